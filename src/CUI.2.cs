@@ -1,0 +1,1145 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using DATA;
+using CommonNet;
+using SimpleJSON;
+using ICSharpCode.SharpZipLib.Zip;
+using ICSharpCode.SharpZipLib.GZip;
+
+public partial class CUI : MonoBehaviour
+{
+    public bool AddDynamicUI(Component ng, string sSelfUIKey, string sPostfix)
+    {
+        if (ng == null)
+        {
+            return false;
+        }
+        bool bNeedPanel = true;
+        if (ng.GetComponent(typeof(UIPanel)) != null)
+        {
+            bNeedPanel = false;
+        }
+        if (fas.ContainsKey(sSelfUIKey))
+        {
+            Component ngSelfUI = fas[sSelfUIKey];
+            // A new UIPanel is added only when neither the new UI nor any ancestor of the existing
+            // sSelfUIKey entry already has one.
+            for (Transform t = ngSelfUI.transform; t != null; t = t.transform.parent)
+            {
+                if (t.GetComponent(typeof(UIPanel)) != null)
+                {
+                    bNeedPanel = false;
+                }
+            }
+        }
+        if (bNeedPanel)
+        {
+            ng.gameObject.AddComponent(typeof(UIPanel));
+        }
+        // Every key is built before any renaming. All components on one GameObject share its name,
+        // so renaming at the first component would otherwise make the next component on that
+        // object get sPostfix appended twice.
+        List<string> sNameKey = new List<string>();
+        Component[] ngChilds = ng.GetComponentsInChildren<Component>(true);
+        for (int k = 0; k < ngChilds.Length; k++)
+        {
+            sNameKey.Add(ngChilds[k].name + sPostfix);
+        }
+        for (int k = 0; k < ngChilds.Length; k++)
+        {
+            AddLocalizeComp(ngChilds[k]);
+            AddUIButton(ngChilds[k]);
+            AddUIJoystick(ngChilds[k]);
+            AddUIDraggablePanel(ngChilds[k]);
+            AddUIButtonMessage(ngChilds[k]);
+            if (IsUITweenerType(ngChilds[k]))
+            {
+                (ngChilds[k] as UITweener).bic = this.gameObject;
+            }
+            if (IsUIType(ngChilds[k]))
+            {
+                // If the key is already held by a component other than a Transform, the first
+                // registration is kept. This component is then neither renamed nor registered.
+                if (!fas.ContainsKey(sNameKey[k]))
+                {
+                    ngChilds[k].name = sNameKey[k];
+                    fas.Add(sNameKey[k], ngChilds[k]);
+                    AddOriginalUIInfo(ngChilds[k]);
+                    // Attach runs only for the root component passed in, and only when it was
+                    // newly registered here.
+                    if (ng == ngChilds[k])
+                    {
+                        Attach(sSelfUIKey, sNameKey[k]);
+                    }
+                }
+                else if (fas[sNameKey[k]].GetType() == typeof(Transform))
+                {
+                    // The Transform comes first among its GameObject's components, so it takes the
+                    // key before any widget on the same object does. A bare Transform entry is
+                    // then replaced by the more specific widget. The fbg entry under this name is
+                    // dropped before AddOriginalUIInfo runs for the replacing component.
+                    fas.Remove(sNameKey[k]);
+                    fas.Add(sNameKey[k], ngChilds[k]);
+                    fbg.Remove(ngChilds[k].name);
+                    AddOriginalUIInfo(ngChilds[k]);
+                }
+            }
+        }
+        sNameKey.Clear();
+        sNameKey = null;
+        return true;
+    }
+
+    public IEnumerator DeleteRemoveDynamicUIToString(System.Object csComponent)
+    {
+        yield return 0;
+        if (csComponent == null)
+        {
+            Debug.LogError("Remove.DynamicUI 명령이 잘못 되었습니다.");
+            yield break;
+        }
+        Component ng = (Component)csComponent;
+        if (ng == null)
+        {
+            Debug.LogError("Remove.DynamicUI 명령이 잘못 되었습니다.");
+            yield break;
+        }
+        if (ng != null)
+        {
+            Destroy(ng.gameObject);
+        }
+        // Destroy takes effect at the end of the frame, so ng.name can still be read here.
+        RemoveDynamicUI(ng.name);
+    }
+
+
+    public IEnumerator DelayRemoveDynamicUI(float fSecond, string m_strUI)
+    {
+        yield return new WaitForSeconds(fSecond);
+        // The named UI is removed only if "RemoveDynamicUIDelay.DefestCore" was registered. If
+        // that key is missing, nothing is removed.
+        if (SetUI("RemoveDynamicUIDelay.DefestCore"))
+        {
+            RemoveDynamicUI("RemoveDynamicUIDelay.DefestCore");
+            if (SetUI(m_strUI))
+            {
+                RemoveDynamicUI(m_strUI);
+            }
+            else
+            {
+                UnityEngine.Debug.LogError("DelayRemoveDynamicUI=>Screen Lobby is not valid");
+                yield break;
+            }
+        }
+        else
+        {
+            UnityEngine.Debug.LogError("DelayRemoveDynamicUI=>RemoveDynamicUIDelay.DefestCore");
+            yield break;
+        }
+    }
+
+    public bool RemoveDynamicUI(string sUIName)
+    {
+        if (SetUI(sUIName) == false)
+        {
+            return false;
+        }
+        Component[] ngChilds = fan.GetComponentsInChildren<Component>(true);
+        for (int k = 0; k < ngChilds.Length; k++)
+        {
+            // The root itself is skipped in this pass and handled after the loop. Destroy is
+            // deferred to the end of the frame, so the remaining components in ngChilds stay
+            // readable while the loop runs.
+            if (fan != ngChilds[k] && fas.ContainsKey(ngChilds[k].name))
+            {
+                fas.Remove(ngChilds[k].name);
+                UnityEngine.Object.Destroy(ngChilds[k].gameObject);
+            }
+            if (fbg.ContainsKey(ngChilds[k].name))
+            {
+                fbg.Remove(ngChilds[k].name);
+            }
+            if (fao != ngChilds[k] && fat.ContainsKey(ngChilds[k].name) == true)
+            {
+                fat.Remove(ngChilds[k].name);
+                UnityEngine.Object.Destroy(ngChilds[k].gameObject);
+            }
+            if (fap != ngChilds[k] && fau.ContainsKey(ngChilds[k].name) == true)
+            {
+                fau.Remove(ngChilds[k].name);
+                UnityEngine.Object.Destroy(ngChilds[k].gameObject);
+            }
+            if (faq != ngChilds[k] && ࠐ.ContainsKey(ngChilds[k].name) == true)
+            {
+                ࠐ.Remove(ngChilds[k].name);
+                UnityEngine.Object.Destroy(ngChilds[k].gameObject);
+            }
+            if (ࡡ != ngChilds[k] && ࠊ.ContainsKey(ngChilds[k].name) == true)
+            {
+                ࠊ.Remove(ngChilds[k].name);
+                UnityEngine.Object.Destroy(ngChilds[k].gameObject);
+            }
+        }
+        if (fas.ContainsKey(sUIName))
+        {
+            fas.Remove(sUIName);
+            UnityEngine.Object.Destroy(fan.gameObject);
+        }
+        if (fbg.ContainsKey(sUIName))
+        {
+            fbg.Remove(sUIName);
+        }
+        if (fat.ContainsKey(sUIName) == true)
+        {
+            fat.Remove(sUIName);
+            UnityEngine.Object.Destroy(fao.gameObject);
+        }
+        if (fau.ContainsKey(sUIName) == true)
+        {
+            fau.Remove(sUIName);
+            UnityEngine.Object.Destroy(fap.gameObject);
+        }
+        if (ࠐ.ContainsKey(sUIName) == true)
+        {
+            ࠐ.Remove(sUIName);
+            UnityEngine.Object.Destroy(faq.gameObject);
+        }
+        if (ࠊ.ContainsKey(sUIName) == true)
+        {
+            ࠊ.Remove(sUIName);
+            UnityEngine.Object.Destroy(ࡡ.gameObject);
+        }
+        // Every cached lookup is cleared, because any of them may now refer to a destroyed object.
+        // The next Set* call fills the cache again.
+        fan = null;
+        fao = null;
+        fap = null;
+        faq = null;
+        ࡡ = null;
+        far = null;
+        return true;
+    }
+
+    protected IEnumerator PopupServerCheckNotice(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        // The NOTICE count is reset to 0 before the server-down popup appears. OK on that popup
+        // calls ReStartGame.
+        OVERLAPPED_UI_CHECK_SET.Instance.SetCount(CHECK_CONTROLLER.CHECK_TYPE.NOTICE, 0);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(CLocalization.Get("script_notice_server_down", false), null, "ReStartGame", this);
+        CSingleton<CGlobalUI>.ࢇ.NGUICheckNoticeUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NOTICE, 0);
+    }
+
+    protected IEnumerator PopupVersionAgreementOK(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        // An empty agreement version skips the agreement popup and goes straight to the title
+        // buttons.
+        if (!string.IsNullOrEmpty(CDefine.CollectedAgreementVersion))
+        {
+            if (!CDefine.VersionIsCollected())
+            {
+                // The changed-agreement message is stored as base64 and decoded to text before it
+                // is shown.
+                CSingleton<CGlobalUI>.ࢇ.NGUIPopupTwoSetOkNo(StringExtension.ConvertListBytesToStringByUniEncoding(Base64Codec.FromBase64(CDefine.ChangedAgreementMessage)), null, null, "", "AgreementCancleGoLogin", "AgreementOKGoLogin", this);
+            }
+            else
+            {
+                CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+            }
+        }
+        else
+        {
+            CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+        }
+    }
+
+    protected IEnumerator PopupAccountOverLap(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk("USER는 해당 USER 아이디가 이중 로그인에 의해 연결 종료되었음을 알려주는 메세지입니다.", null, "OverLapCancleGoTitle", this);
+        CSingleton<CGlobalUI>.ࢇ.NGUICheckAccountOverLapUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.OVERLAP);
+    }
+
+    protected IEnumerator PopupDissconnectionApp(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(CLocalization.Get("script_disconnection_app", false), null, "Btt_popup_set_app_quit", this);
+        CSingleton<CGlobalUI>.ࢇ.NGUICheckDisconnectUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NETWORK_CHECK);
+    }
+
+    // 앱 종료
+    private void ApplicationQuit()
+    {
+        Application.Quit();
+    }
+
+    // 애플스토어 이동
+    private void GoAppleStore()
+    {
+        // The store page is opened before the app quits.
+        Application.OpenURL(CLocalization.Get("script_apple_store_url",false));
+        Application.Quit();
+    }
+
+    // 구글 플레이스토어 이동
+    private void GoGooglePlayStore()
+    {
+        Application.OpenURL(CLocalization.Get("script_google_store_url", false));
+        Application.Quit();
+    }
+
+    protected void NetworkPacketError(CommonNet.ErrorNum csNum)
+    {
+        // The waiting popup is closed before the error popup opens. OK on the error popup calls
+        // ReStartGame.
+        EH_btn_popup_empty();
+        string strlog = CNetError.GetErrorMessage(csNum);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(strlog, null, "ReStartGame", this);
+    }
+
+    protected IEnumerator WaitForCloseEmpty(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+    }
+
+    protected IEnumerator DelayEH_btn_popup_empty(float fWaittingTime)
+    {
+        yield return new WaitForSeconds(fWaittingTime);
+        EH_btn_popup_empty();
+    }
+
+    public void EH_btn_popup_empty()
+    {
+        // The popup's registered name carries CDefine.esz as a suffix, so it is set before the
+        // name is built.
+        CDefine.esz = 9999;
+        this.RemovePopupUI("popup_set_empty(Clone)" + CDefine.esz);
+    }
+
+    protected void EH_btn_popup_set_ok_OK()
+    {
+        CDefine.esz = 9999;
+        this.RemovePopupUI("popup_set_ok(Clone)" + CDefine.esz);
+    }
+
+    protected void EH_btn_popup_set_ok_no_OK()
+    {
+        CDefine.esz = 9999;
+        CGlobalUI.E_POPUP_SET objectData = (CGlobalUI.E_POPUP_SET)(int)this.GetUIData("Btt_popup_ok_no_ok" + CDefine.esz, UIButtonMessage.Trigger.OnClick);
+        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.esz);
+    }
+
+    protected void EH_btn_popup_set_ok_no_NO()
+    {
+        CDefine.esz = 9999;
+        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.esz);
+    }
+
+    // 버튼선물 이벤트
+    protected void PopupEventContinue(object objData)
+    {
+        GameObject ngData = (GameObject)objData;
+        CEventProcess data = (CEventProcess)GetUIData(ngData.name, UIButtonMessage.Trigger.OnClick);
+        RemovePopupUI();
+        // A null result still closes the current popup before returning.
+        if (data == null)
+        {
+            return;
+        }
+        string str = "[" + data.bzs + "] 이벤트 선물을 편지함으로 가져 옵니다.";
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(str, data, "CheckEventContinue", this);
+    }
+
+    protected void CheckEventContinue(object objData)
+    {
+        CEventProcess data = (CEventProcess)GetUIData(((GameObject)objData).name, UIButtonMessage.Trigger.OnClick);
+        RemovePopupUI();
+        if (data == null)
+        {
+            return;
+        }
+        GameServer.CGameClient client = (GameServer.CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        client.SendC_GS_EVENT_CONTINUE(data);
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        // WaitForCloseEmpty shows the waiting popup again after 10 seconds.
+        StartCoroutine("WaitForCloseEmpty", (object)10);
+    }
+
+    // 인앱 재구매
+    protected virtual void FinishCheckReceiptFile()
+    {
+        RemovePopupUI();
+    }
+
+    protected void CheckReceiptFile()
+    {
+        // When ReceiptFile.glj is below 1, no popup is shown and the finish path runs directly.
+        // FinishCheckReceiptFile is also the No callback, so subclasses get the same path when the
+        // player declines.
+        if (ReceiptFile.glj < 1)
+        {
+            FinishCheckReceiptFile();
+            return;
+        }
+        RemovePopupUI();
+
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(
+            CLocalization.Get("script_receipt_file", false),
+            null,
+            "CheckReceiptData", "FinishCheckReceiptFile",
+            this
+        );
+    }
+
+    protected void CheckReceiptData()
+    {
+        // Each confirmation sends only the entry returned by GetHead. A null result sends nothing.
+        string strData = ReceiptFile.GetHead();
+        
+        RemovePopupUI();
+        if (strData != null)
+        {
+            SendReceiptData(strData);
+        }
+    }
+
+    protected void TryAgainReceiptData(object objData)
+    {
+        string strData = (string)GetUIData(((GameObject)objData).name, UIButtonMessage.Trigger.OnClick);
+        RemovePopupUI();
+        if (strData == null)
+        {
+            return;
+        }
+        string strReceipt = ReceiptFile.Find(strData);
+        if (strReceipt != null)
+        {
+            SendReceiptData(strReceipt);
+        }
+    }
+    
+    private void SendReceiptData(string strData)
+    {
+        
+        GameServer.CGameClient csClient = (GameServer.CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        bool flag = false;
+        // The receipt is stored as base64-encoded JSON. "index" and "nonce" must hold integer
+        // text, or int.Parse throws.
+        JSONNode jdata = JSONNode.LoadFromBase64(strData);
+        string developerPayload = (string)jdata["developerPayload"];
+        string purchaseToken = (string)jdata["purchaseToken"];
+        string purchaseTime = (string)jdata["purchaseTime"];
+        string productId = (string)jdata["productId"];
+        string orderId = (string)jdata["orderId"];
+        string strIndex = (string)jdata["index"];
+        string strNonce = (string)jdata["nonce"];
+        string guid = (string)jdata["guid"];
+        string currencycode = (string)jdata["currencycode"];
+        string price = (string)jdata["price"];
+        csClient.SendC_GS_SHOP_CASH( int.Parse(strIndex), guid, int.Parse(strNonce), "", orderId, productId, purchaseTime, developerPayload, purchaseToken, currencycode, price);
+
+        flag = true;
+        if (flag)
+        {
+            CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+            StartCoroutine("WaitForCloseEmpty", (object)10);
+        }
+    }
+
+    public Texture2D GetTexture2D(string strTexture)
+    {
+        // If the load yields null, that null is cached, and later calls return it without loading
+        // again.
+        if (fbf.ContainsKey(strTexture) == false)
+        {
+            fbf.Add(strTexture, (Texture2D)ResourceSwitcher.Load(strTexture));
+        }
+        return fbf[strTexture];
+    }
+
+    public void ClearTexture2D()
+    {
+        List<string> sKey = new List<string>();
+        // Keys are copied first, because removing entries while enumerating Keys throws.
+        foreach (string key in fbf.Keys)
+        {
+            sKey.Add(key);
+        }
+        for (int k = 0; k < sKey.Count; k++)
+        {
+            fbf[sKey[k]] = null;
+            fbf.Remove(sKey[k]);
+        }
+        fbf.Clear();
+        sKey.Clear();
+        sKey = null;
+    }
+
+    public void ClearOriginalUIInfo()
+    {
+        List<string> sKey = new List<string>();
+        // Keys are copied first, because removing entries while enumerating Keys throws.
+        foreach (string key in fbg.Keys)
+        {
+            sKey.Add(key);
+        }
+        for (int k = 0; k < sKey.Count; k++)
+        {
+            fbg[sKey[k]] = null;
+            fbg.Remove(sKey[k]);
+        }
+        fbg.Clear();
+        sKey.Clear();
+        sKey = null;
+    }
+
+    private void ClearParticle()
+    {
+        if (m_goUIRoot == null)
+        {
+            return;
+        }
+        Component[] ngChilds = m_goUIRoot.GetComponentsInChildren<Component>(true);
+        for (int k = 0; k < ngChilds.Length; k++)
+        {
+            // Exact type match. Clear(true) also removes live particles on child systems before
+            // the component is destroyed.
+            if (ngChilds[k].GetType() == typeof(ParticleSystem))
+            {
+                (ngChilds[k] as ParticleSystem).Clear(true);
+                UnityEngine.Object.Destroy((ParticleSystem)ngChilds[k]);
+            }
+        }
+    }
+
+    protected void UpdateUI()
+    {
+        UpdatePackagePopup();
+        UpdateActiveUI();
+        UpdateUISpriteFillAmount();
+        UpdateRotatingUI();
+        UpdateMovingUI();
+        UpdateImpactUI();
+        UpdateFadeUI();
+        UpdateAnimationUI();
+        UpdatePacket();
+        UpdateChatText();
+        UpdateCheckApp();
+        UpdateQuestRewardCheck();
+    }
+
+    public bool AddUI(Component ng)
+    {
+        // The first registration of a name wins. A duplicate name returns false and leaves the
+        // existing entry in place.
+        if (fas.ContainsKey(ng.name) == false)
+        {
+            fas.Add(ng.name, ng);
+            return true;
+        }
+        return false;
+    }
+
+    public Component GetUI(string m_strUI)
+    {
+        if (SetUI(m_strUI))
+        {
+            return fas[m_strUI];
+        }
+        return null;
+    }
+
+    public Component GetUIButton(string m_strUI)
+    {
+        if (SetUIButton(m_strUI))
+        {
+            return fat[m_strUI];
+        }
+        return null;
+    }
+
+    public Component GetUIJoystick(string m_strUI)
+    {
+        if (SetUIJoystick(m_strUI))
+        {
+            return fau[m_strUI];
+        }
+        return null;
+    }
+
+    public Component GetUIDraggablePanel(string m_strUI)
+    {
+        if (SetUIDraggablePanel(m_strUI))
+        {
+            return ࠐ[m_strUI];
+        }
+        return null;
+    }
+
+    public Component GetUIButtonMessage(string m_strUI, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+        if (SetUIButtonMessage(m_strUI, eTrigger))
+        {
+            return ࠊ[m_strUI][eTrigger];
+        }
+        return null;
+    }
+
+    public Component GetSubUI(string m_strRootUI, string m_strSubUI, System.Type m_type)
+    {
+        if (SetUI(m_strRootUI))
+        {
+            // The search includes inactive objects and the root itself. The type must match
+            // exactly, and the first match in hierarchy order is returned.
+            Component[] ngChilds = fas[m_strRootUI].GetComponentsInChildren<Component>(true);
+            for (int k = 0; k < ngChilds.Length; k++)
+            {
+                if (ngChilds[k].name == m_strSubUI && ngChilds[k].GetType() == m_type)
+                {
+                    return ngChilds[k];
+                }
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Expects a string of digits only. For example, "1234567" becomes "1234,567" and then
+    /// "1,234,567". Beyond 15 digits the leading group is left longer than three digits.
+    /// </summary>
+    public string InsertComma(string m_strMoney)
+    {
+        string strMoney = m_strMoney;
+        if (strMoney.Length > 3)
+        {
+            strMoney = strMoney.Insert(strMoney.Length - 3, ",");
+            if (strMoney.Length > 7)
+            {
+                strMoney = strMoney.Insert(strMoney.Length - 7, ",");
+                if (strMoney.Length > 11)
+                {
+                    strMoney = strMoney.Insert(strMoney.Length - 11, ",");
+                    if (strMoney.Length > 15)
+                    {
+                        strMoney = strMoney.Insert(strMoney.Length - 15, ",");
+                    }
+                }
+            }
+        }
+        return strMoney;
+    }
+
+    /// <summary>
+    /// Single-entry cache keyed by component name. On success the match is left in fan, and the
+    /// next SetUI call for another name overwrites it, so callers read fan right away.
+    /// </summary>
+    private bool SetUI(string m_strUI)
+    {
+        if (fas == null)
+        {
+            return false;
+        }
+        if (fan != null && fan.name == m_strUI)
+        {
+            return true;
+        }
+        fan = null;
+        if (fas.ContainsKey(m_strUI))
+        {
+            fan = fas[m_strUI];
+            return true;
+        }
+        return false;
+    }
+
+    private bool SetUIButton(string m_strUI)
+    {
+        if (fao != null && fao.name == m_strUI)
+        {
+            return true;
+        }
+        fao = null;
+        if (fat.ContainsKey(m_strUI))
+        {
+            fao = fat[m_strUI];
+            return true;
+        }
+        return false;
+    }
+
+    private bool SetUIJoystick(string m_strUI)
+    {
+        if (fap != null && fap.name == m_strUI)
+        {
+            return true;
+        }
+        fap = null;
+        if (fau.ContainsKey(m_strUI))
+        {
+            fap = fau[m_strUI];
+            return true;
+        }
+        return false;
+    }
+
+    private bool SetUIDraggablePanel(string m_strUI)
+    {
+        if (faq != null && faq.name == m_strUI)
+        {
+            return true;
+        }
+        faq = null;
+        if (ࠐ.ContainsKey(m_strUI))
+        {
+            faq = ࠐ[m_strUI];
+            return true;
+        }
+        return false;
+    }
+
+    private bool SetUIButtonMessage(string m_strUI, UIButtonMessage.Trigger eTrigger = UIButtonMessage.Trigger.OnClick)
+    {
+
+        // A cache hit needs both the name and the trigger to match. Storage is keyed by name, then
+        // by trigger.
+        if (ࡡ != null && ࡡ.name == m_strUI && ࡡ.trigger == eTrigger)
+        {
+            return true;
+        }
+        ࡡ = null;
+        if (ࠊ.ContainsKey(m_strUI) && ࠊ[m_strUI].ContainsKey(eTrigger))
+        {
+            ࡡ = ࠊ[m_strUI][eTrigger];
+            return true;
+        }
+        return false;
+    }
+
+    private Animation GetAnimation(string m_strAni)
+    {
+        if (fav.ContainsKey(m_strAni))
+        {
+            return fav[m_strAni];
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Same single-entry cache as SetUI, here for Animation components held in fav.
+    /// </summary>
+    private bool SetAnimation(string m_strAni)
+    {
+        if (far != null && far.name == m_strAni)
+        {
+            return true;
+        }
+        far = null;
+        if (fav.ContainsKey(m_strAni))
+        {
+            far = fav[m_strAni];
+            return true;
+        }
+        return false;
+    }
+
+    public void AnimationPlay(string m_strAni, string m_strClip)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return;
+        }
+        far.Play(m_strClip);
+        // Each play call also adds one record to faw.
+        faw.Add(new CUI.CAnimationUI(m_strAni, m_strClip));
+    }
+
+    public void AnimationStop(string m_strAni, string m_strClip)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return;
+        }
+        far.Stop(m_strClip);
+    }
+
+    public bool AnimationIsPlaying(string m_strAni, string m_strClip)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return false;
+        }
+        return far.IsPlaying(m_strClip);
+    }
+
+    public float AnimationLength(string m_strAni, string m_strClip)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return 0.0f;
+        }
+        // The clip must exist on the Animation. An unknown clip yields no state, and reading
+        // .length then throws.
+        return far[m_strClip].length;
+    }
+
+    public float AnimationTime(string m_strAni, string m_strClip)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return 0.0f;
+        }
+        return far[m_strClip].time;
+    }
+
+    public void AnimationTime(string m_strAni, string m_strClip, float m_fTime)
+    {
+        if (SetAnimation(m_strAni) == false)
+        {
+            return;
+        }
+        far[m_strClip].time = m_fTime;
+    }
+
+    protected bool IsUIType(Component ng)
+    {
+        if (ng == null)
+        {
+            return false;
+        }
+        Type t = ng.GetType();
+        // The type must match exactly, so subclasses not listed here are not treated as UI.
+        // Transform is listed so that every GameObject gets at least a name entry.
+        if (t == typeof(UITexture) ||
+            t == typeof(UILabel) ||
+            t == typeof(UISprite) ||
+            t == typeof(UICheckbox) ||
+            t == typeof(UISlider) ||
+            t == typeof(UIPanel) ||
+            t == typeof(UIGrid) ||
+            t == typeof(UISlicedSprite) ||
+            t == typeof(UIActionBtn) ||
+            t == typeof(UIBtnChangePanel) ||
+            t == typeof(UIBtnWWW) ||
+            t == typeof(EZUIButton) ||
+            t == typeof(EZUIButton3D) ||
+            t == typeof(UIListButton) ||
+            t == typeof(UIListItem) ||
+            t == typeof(UIListItemContainer) ||
+            t == typeof(EZUIPanelTab) ||
+            t == typeof(UIProgressBar) ||
+            t == typeof(UIRadioBtn) ||
+            t == typeof(UIRadioBtn3D) ||
+            t == typeof(UIScrollList) ||
+            t == typeof(EZUISlider) ||
+            t == typeof(UIStateToggleBtn) ||
+            t == typeof(UIStateToggleBtn3D) ||
+            t == typeof(UITextField) ||
+            t == typeof(UIVirtualScreen) ||
+            t == typeof(UIBistateInteractivePanel) ||
+            t == typeof(UIInteractivePanel) ||
+            t == typeof(EZUIPanel) ||
+            t == typeof(PackedSprite) ||
+            t == typeof(SimpleSprite) ||
+            t == typeof(Sprite) ||
+            t == typeof(SpriteText) ||
+            t == typeof(Transform))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    protected bool IsAnimation(Component ng)
+    {
+        if (ng == null)
+        {
+            return false;
+        }
+        Type t = ng.GetType();
+        // Exact type match only; subclasses of Animation return false.
+        if (t == typeof(Animation))
+        {
+            return true;
+        }
+        return false;
+    }
+
+    public bool AddRotatingUI(string m_strUI, float fDelay, float fDuration, bool bReverse, bool bOrderX, bool bOrderY, bool bOrderZ, bool bVisibleBeforeStart)
+    {
+        return this.AddRotatingUI(m_strUI, fDelay, fDuration, bReverse, bOrderX, bOrderY, bOrderZ, bVisibleBeforeStart, false);
+    }
+
+    public bool AddRotatingUI(string m_strUI, float fDelay, float fDuration, bool bReverse, bool bOrderX, bool bOrderY, bool bOrderZ, bool bVisibleBeforeStart, bool bActive)
+    {
+        if (SetUI(m_strUI) == false)
+        {
+            return false;
+        }
+        CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
+        m_RotatingUI.fbz = fan;
+        // Times are absolute. With Time.time 10, fDelay 0.5 and fDuration 2, rotation runs from
+        // 10.5 to 12.5.
+        m_RotatingUI.fca = Time.time + fDelay;
+        m_RotatingUI.fcb = Time.time + fDelay + fDuration;
+        m_RotatingUI.ࢥ = bOrderX;
+        m_RotatingUI.fcc = bOrderY;
+        m_RotatingUI.ࡤ = bOrderZ;
+        m_RotatingUI.fcd = bReverse;
+        m_RotatingUI.ࡪ = bVisibleBeforeStart;
+        m_RotatingUI.ࠂ = m_RotatingUI.fbz.transform.localEulerAngles;
+        // With bActive false, an existing rotation for this widget is replaced. With bActive true,
+        // another entry is added under the name plus a counter suffix, so several rotations can
+        // run at once.
+        if (bActive == false && ࡊ.ContainsKey(fan.name) == true)
+        {
+            ࡊ[fan.name] = null;
+            ࡊ.Remove(fan.name);
+        }
+        if (ࡊ.ContainsKey(fan.name) == false)
+        {
+            ࡊ.Add(fan.name, m_RotatingUI);
+        }
+        else
+        {
+            ࡊ.Add(fan.name + (ࡨ++), m_RotatingUI);
+        }
+        return true;
+    }
+
+    public bool AddRotatingUI(string m_strUI, float fDelay, float fDuration, byte bDegreeX, byte bDegreeY, byte bDegreeZ, bool bOrderX, bool bOrderY, bool bOrderZ, bool bVisibleBeforeStart)
+    {
+        return this.AddRotatingUI(m_strUI, fDelay, fDuration, bDegreeX, bDegreeY, bDegreeZ, bOrderX, bOrderY, bOrderZ, bVisibleBeforeStart, false);
+    }
+
+    public bool AddRotatingUI(string m_strUI, float fDelay, float fDuration, byte bDegreeX, byte bDegreeY, byte bDegreeZ, bool bOrderX, bool bOrderY, bool bOrderZ, bool bVisibleBeforeStart, bool bActive)
+    {
+        if (SetUI(m_strUI) == false)
+        {
+            return false;
+        }
+        CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
+        m_RotatingUI.fbz = fan;
+        m_RotatingUI.fca = Time.time + fDelay;
+        m_RotatingUI.fcb = Time.time + fDelay + fDuration;
+        m_RotatingUI.ࡲ = bDegreeX;
+        m_RotatingUI.ࢯ = bDegreeY;
+        m_RotatingUI.ࠁ = bDegreeZ;
+        m_RotatingUI.ࢥ = bOrderX;
+        m_RotatingUI.fcc = bOrderY;
+        m_RotatingUI.ࡤ = bOrderZ;
+        m_RotatingUI.ࡪ = bVisibleBeforeStart;
+        m_RotatingUI.ࠂ = m_RotatingUI.fbz.transform.localEulerAngles;
+        if (bActive == false && ࡊ.ContainsKey(fan.name) == true)
+        {
+            ࡊ[fan.name] = null;
+            ࡊ.Remove(fan.name);
+        }
+        if (ࡊ.ContainsKey(fan.name) == false)
+        {
+            ࡊ.Add(fan.name, m_RotatingUI);
+        }
+        else
+        {
+            ࡊ.Add(fan.name + (ࡨ++), m_RotatingUI);
+        }
+        return true;
+    }
+
+    public void DeleteRotatingUI(string m_strUI)
+    {
+        if (SetUI(m_strUI) == false)
+        {
+            return;
+        }
+        if (ࡊ.ContainsKey(fan.name) == true)
+        {
+            ࡊ[fan.name] = null;
+            ࡊ.Remove(fan.name);
+        }
+        // The loop runs up to and including the counter, so it tries every suffix the counter can
+        // have handed out.
+        for (int k = 0; k <= ࡨ; k++)
+        {
+            if (ࡊ.ContainsKey(fan.name + k) == true)
+            {
+                ࡊ[fan.name + k] = null;
+                ࡊ.Remove(fan.name + k);
+            }
+        }
+    }
+
+    public void ClearRotatingUI()
+    {
+        List<string> sKey = new List<string>();
+        foreach (string key in ࡊ.Keys)
+        {
+            sKey.Add(key);
+        }
+        for (int k = 0; k < sKey.Count; k++)
+        {
+            ࡊ[sKey[k]] = null;
+            ࡊ.Remove(sKey[k]);
+        }
+        ࡊ.Clear();
+        sKey.Clear();
+        sKey = null;
+        for (int k = 0; k < fba.Count; k++)
+        {
+            fba[k] = null;
+        }
+        fba.Clear();
+    }
+
+    private void UpdateRotatingUI()
+    {
+        CUI.CRotatingUI m_RotatingUI = null;
+        // Entries to drop are gathered in fba and removed after the loop, because removing from a
+        // dictionary while enumerating its keys throws InvalidOperationException.
+        foreach (string key in ࡊ.Keys)
+        {
+            m_RotatingUI = ࡊ[key];
+            if (m_RotatingUI == null || m_RotatingUI.fbz == null)
+            {
+                fba.Add(key);
+                continue;
+            }
+            // Once the end time has passed, the starting angles are restored before the entry is
+            // dropped.
+            if (m_RotatingUI.fcb < Time.time)
+            {
+                m_RotatingUI.fbz.transform.localEulerAngles = m_RotatingUI.ࠂ;
+                fba.Add(key);
+                continue;
+            }
+            // Before the start time, the widget and all its descendants are set to the
+            // visible-before-start flag. When that flag is true, the parents are activated too so
+            // the widget actually shows.
+            if (m_RotatingUI.fca > Time.time)
+            {
+                m_RotatingUI.fbz.gameObject.SetActive(m_RotatingUI.ࡪ);
+                if (m_RotatingUI.ࡪ == true)
+                {
+                    for (Transform csParent = m_RotatingUI.fbz.transform.parent; csParent != null; csParent = csParent.transform.parent)
+                    {
+                        csParent.gameObject.SetActive(true);
+                    }
+                }
+                Component[] ngChilds = m_RotatingUI.fbz.GetComponentsInChildren<Component>(true);
+                for (int k = 0; k < ngChilds.Length; k++)
+                {
+                    ngChilds[k].gameObject.SetActive(m_RotatingUI.ࡪ);
+                }
+                continue;
+            }
+            if (m_RotatingUI.fcd == false)
+            {
+                // Each axis flag picks the direction, + or -, and the byte gives the number of
+                // full turns. All three axes are always overwritten, so an axis with 0 turns goes
+                // to 0 rather than keeping its starting angle.
+                Vector3 fRot = m_RotatingUI.ࠂ;
+                float fTemp = CDefine.CalPercent(m_RotatingUI.fcb - m_RotatingUI.fca, Time.time - m_RotatingUI.fca);
+                if (m_RotatingUI.ࢥ == true)
+                {
+                    float fRotX = 360.0f * m_RotatingUI.ࡲ * fTemp;
+                    fRot.x = fRotX;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                else
+                {
+                    float fRotX = -360.0f * m_RotatingUI.ࡲ * fTemp;
+                    fRot.x = fRotX;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                if (m_RotatingUI.fcc == true)
+                {
+                    float fRotY = 360.0f * m_RotatingUI.ࢯ * fTemp;
+                    fRot.y = fRotY;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                else
+                {
+                    float fRotY = -360.0f * m_RotatingUI.ࢯ * fTemp;
+                    fRot.y = fRotY;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                if (m_RotatingUI.ࡤ == true)
+                {
+                    float fRotZ = 360.0f * m_RotatingUI.ࠁ * fTemp;
+                    fRot.z = fRotZ;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                else
+                {
+                    float fRotZ = -360.0f * m_RotatingUI.ࠁ * fTemp;
+                    fRot.z = fRotZ;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+            }
+            else
+            {
+                // Reverse mode ignores the turn counts. Only flagged axes are written, starting
+                // from 180 degrees, and unflagged axes keep their starting angle.
+                Vector3 fRot = m_RotatingUI.ࠂ;
+                float fTemp = CDefine.CalPercent(m_RotatingUI.fcb - m_RotatingUI.fca, Time.time - m_RotatingUI.fca);
+                if (m_RotatingUI.ࢥ == true)
+                {
+                    float fRotX = 180.0f + 180.0f * fTemp;
+                    fRot.x = fRotX;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                if (m_RotatingUI.fcc == true)
+                {
+                    float fRotY = 180.0f + 180.0f * fTemp;
+                    fRot.y = fRotY;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+                if (m_RotatingUI.ࡤ == true)
+                {
+                    float fRotZ = 180.0f + 180.0f * fTemp;
+                    fRot.z = fRotZ;
+                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                }
+            }
+            // Every running frame the widget, its parents and its descendants are forced active.
+            m_RotatingUI.fbz.gameObject.SetActive(true);
+            for (Transform csParent = m_RotatingUI.fbz.transform.parent; csParent != null; csParent = csParent.transform.parent)
+            {
+                csParent.gameObject.SetActive(true);
+            }
+            Component[] ngChildsStart = m_RotatingUI.fbz.GetComponentsInChildren<Component>(true);
+            for (int k = 0; k < ngChildsStart.Length; k++)
+            {
+                ngChildsStart[k].gameObject.SetActive(true);
+            }
+        }
+        for (int k = 0; k < fba.Count; k++)
+        {
+            ࡊ[fba[k]] = null;
+            ࡊ.Remove(fba[k]);
+        }
+        fba.Clear();
+    }
+
+    public bool AddMovingUI(string m_strUI, float fDelay, float fDuration, CUI.E_MOVING_UI_POSITION eMovingEndPosition, Vector3 fMovingPosition)
+    {
+        // This overload uses an explicit end position, with offset 0, up-down and left-right both
+        // true, and bActive false.
+        return this.AddMovingUI(m_strUI, fDelay, fDuration, eMovingEndPosition, 0.0f, true, true, false, fMovingPosition);
+    }
+
+    public bool AddMovingUI(string m_strUI, float fDelay, float fDuration, CUI.E_MOVING_UI_POSITION eMovingEndPosition, float fOffsetDistance, bool bUpDown, bool bLeftRight)
+    {
+        // These overloads pass Vector3.zero as the explicit position, so the end position comes
+        // from eMovingEndPosition and the offset.
+        return this.AddMovingUI(m_strUI, fDelay, fDuration, eMovingEndPosition, fOffsetDistance, bUpDown, bLeftRight, false, Vector3.zero);
+    }
+
+    public bool AddMovingUI(string m_strUI, float fDelay, float fDuration, CUI.E_MOVING_UI_POSITION eMovingEndPosition, float fOffsetDistance, bool bUpDown, bool bLeftRight, bool bActive)
+    {
+        return this.AddMovingUI(m_strUI, fDelay, fDuration, eMovingEndPosition, fOffsetDistance, bUpDown, bLeftRight, bActive, Vector3.zero);
+    }
+}

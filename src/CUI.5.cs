@@ -1,0 +1,925 @@
+using UnityEngine;
+using System.Collections.Generic;
+using PublicEnums;
+using GameServer;
+using UnionAssets.FLE;
+using System;
+
+public partial class CUI : MonoBehaviour {
+    /// <summary>
+    /// ==============================================================
+    /// 함께하기 친구선물 
+    /// ==============================================================
+    /// </summary>
+    protected void EH_btn_OpenFriendGift() {
+        GameObject newuiObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_friends_gift"));
+        // The suffix is the popup count before this one is added, e.g. "2" when two are open.
+        // Instantiate appends "(Clone)". The close button is then looked up with the same suffix,
+        // so the suffix passed to AddDynamicUI and the one used in these names must match.
+        string uiindex = PopupUICount().ToString();
+        AddDynamicUI(newuiObj.transform, "Anchor", uiindex);
+        AddPopupUI("popup_friends_gift(Clone)" + uiindex);
+        EditButtonLinkScript("Btt_friends_close" + uiindex, this, UIButtonMessage.Trigger.OnClick);
+        EditButtonLinkFunction("Btt_friends_close" + uiindex, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+    }
+
+    protected void EH_btn_Tutorial_Next() {
+        CTutorialControl tutorialctrl = (CTutorialControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
+        tutorialctrl.GoToNextStep(this as object);
+    }
+
+    protected void EH_btn_TopHelpPage() {
+        GameObject newuiObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_main_top_help_panel"));
+        string uiindex = PopupUICount().ToString();
+        AddDynamicUI(newuiObj.transform, "Anchor", uiindex);
+        AddPopupUI("popup_main_top_help_panel(Clone)" + uiindex);
+    }
+    protected void EH_btn_SideHelpPage() {
+        GameObject newuiObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_main_side_help_panel"));
+        string uiindex = PopupUICount().ToString();
+        AddDynamicUI(newuiObj.transform, "Anchor", uiindex);
+        AddPopupUI("popup_main_side_help_panel(Clone)" + uiindex);
+    }
+    protected void EH_btn_GoEventShop() {
+        CGameClient client = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        client.SendC_GS_EVENT_SHOP();
+    }
+
+    public void OpenNeedCashPopup() {
+        string msg = CLocalization.Get("script_low_odin", false);
+        string name = PopupUICount().ToString();
+
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopCash", "RemovePopupUI", this);
+    }
+    public void OpenNeedGoldPopup() {
+        string msg = CLocalization.Get("script_low_gold", false);
+        string name = PopupUICount().ToString();
+
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopGold", "RemovePopupUI", this);
+    }
+    public void OpenNeedLifePopup() {
+        string msg = CLocalization.Get("script_low_life", false);
+        string name = PopupUICount().ToString();
+
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopLife", "RemovePopupUI", this);
+    }
+
+
+    /// <summary>
+    /// ==============================================================
+    /// 소비아이템 스크롤
+    /// ==============================================================
+    /// </summary>
+    protected System.Collections.IEnumerator InitConsumeItemScroll(float delay, string suffix = "") {
+        yield break;
+    }
+
+    /// <summary>
+    /// The reply is sent and the popup closed before the store page opens, since opening a URL may
+    /// send the app to the background.
+    /// </summary>
+    private void EH_btn_review_ok(object sender) {
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        game_clieht.SendC_GS_OPTION_REVIEW(true);
+        RemovePopupUI();
+        string url_review = CLocalization.Get("script_google_store_url_kakao", false);
+        Application.OpenURL(url_review);
+    }
+    private void EH_btn_review_no(object sender) {
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        game_clieht.SendC_GS_OPTION_REVIEW(false);
+        RemovePopupUI();
+    }
+    private void EH_btn_review_later(object sender) {
+        RemovePopupUI();
+    }
+    private void EH_btn_item_Checkbox(object sender) {
+        StartCoroutine(CheckMoney(0.15f, sender));
+    }
+
+    /// <summary>
+    /// Same selection and cost rules as CalcMoney, but the totals stay local. Checkbox states are
+    /// read only after the delay, not inside the click handler.
+    /// </summary>
+    public System.Collections.IEnumerator CheckMoney(float delay, object suffix) {
+        yield return new WaitForSeconds(delay);
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+        Dictionary<int, CItemInfo> itemList_consume = itemctl.ࢥ[CItemInfo.e_Part.consume];
+
+        int totGold = 0;
+        int totCash = 0;
+        int totLife = 0;
+        List<int> ItemIndex = new List<int>();
+
+        CItemInfo search_iteminfo = null;
+        foreach (int iteminfo_key in itemList_consume.Keys) {
+            search_iteminfo = itemList_consume[iteminfo_key];
+            if (search_iteminfo == null) {
+                continue;
+            }
+            string checkbox_index = "consume_set_item_Checkbox" + suffix + iteminfo_key;
+            if (GetUICheckbox(checkbox_index)) {
+                if (search_iteminfo.cbp != 0) {
+                    totGold += search_iteminfo.cbp;
+                } else if (search_iteminfo.cbq != 0) {
+                    totCash += search_iteminfo.cbq;
+                } else if (search_iteminfo.cbo != 0) {
+                    totLife += search_iteminfo.cbo;
+                }
+                ItemIndex.Add(iteminfo_key);
+            }
+
+        }
+    }
+    /// <summary>
+    /// Adds onto whatever gold, cash and life already hold and appends to itemIndexes, so callers
+    /// must pass zeroed totals and an empty list. Each checked item counts toward only one
+    /// currency: the first non-zero of cbp (gold), cbq (cash), cbo (life), in that order. A checked
+    /// item whose three fields are all zero is still added to itemIndexes.
+    /// </summary>
+    protected void CalcMoney(ref int gold, ref int cash, ref int life, ref List<int> itemIndexes, string suffix) {
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+        Dictionary<int, CItemInfo> itemList_consume = itemctl.ࢥ[CItemInfo.e_Part.consume];
+
+        CItemInfo search_iteminfo = null;
+        foreach (int iteminfo_key in itemList_consume.Keys) {
+            search_iteminfo = itemList_consume[iteminfo_key];
+            if (search_iteminfo == null) {
+                continue;
+            }
+            // The checkbox name is the prefix, then the suffix, then the item key, e.g.
+            // "consume_set_item_Checkbox_pvp1001" for suffix "_pvp" and key 1001.
+            string checkbox_index = "consume_set_item_Checkbox" + suffix + iteminfo_key;
+            if (GetUICheckbox(checkbox_index)) {
+                if (search_iteminfo.cbp != 0) {
+                    gold += search_iteminfo.cbp;
+                } else if (search_iteminfo.cbq != 0) {
+                    cash += search_iteminfo.cbq;
+                } else if (search_iteminfo.cbo != 0) {
+                    life += search_iteminfo.cbo;
+                }
+                itemIndexes.Add(iteminfo_key);
+            }
+
+        }
+    }
+    public void EH_btn_InvitCallExpand() {
+        RemoveDynamicUI("popup_invite_call(Clone)");
+
+        CSingleton<CGlobalUI>.ࢇ.een.efa = 0.0f;
+        if (!IsExistPopUIName("popup_PvE_join")) {
+            GameObject resultSound = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PvE_join"));
+            AddDynamicUI(resultSound.transform, "Anchor", string.Empty);
+
+            this.AddPopupUI(resultSound.name);
+            this.EditUILabelText("txt_PvE_join_name",
+                CSingleton<CGlobalUI>.ࢇ.GetPVPInviteMsg().eey.Trim() + " 님의\n함께하기 초대", null);
+
+            CMapControl mapctl = (CMapControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_MAP_CONTROL);
+            stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.ࢇ.GetPVPInviteMsg().ࢄ);
+
+            this.EditButtonLinkScript("Btt_PvE_join_accept", this, UIButtonMessage.Trigger.OnClick);
+            this.EditButtonLinkFunction("Btt_PvE_join_accept", "EH_btn_InvitCallOK", UIButtonMessage.Trigger.OnClick);
+
+            this.EditButtonLinkScript("Btt_PvE_join_cancel", this, UIButtonMessage.Trigger.OnClick);
+            this.EditButtonLinkFunction("Btt_PvE_join_cancel", "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+
+            // Starts 22 named timer coroutines, passing indexes 0 to 21. Because they are started
+            // by name, they can be stopped by the same name.
+            for (int ii = 0; ii < 22; ii++) {
+                StartCoroutine("popup_PvE_join_Time", ii);
+            }
+
+
+
+            // Builds the consumable list with the "_pvp" suffix, which must match the suffix
+            // CalcMoney uses in EH_btn_InvitCallOK.
+            StartCoroutine(InitConsumeItemScroll(0, "_pvp"));
+        }
+    }
+    private void EH_btn_InvitCallOK() {
+        List<int> itemIndexes = new List<int>();
+
+        int totGold = 0;
+        int totCash = 0;
+        int totLife = 0;
+        // Cost totals are read before popup_PvE_join is removed, because the "_pvp" checkboxes
+        // live inside that popup and would not be found afterwards.
+        CalcMoney(ref totGold, ref totCash, ref totLife, ref itemIndexes, "_pvp");
+
+        RemovePopupUI("popup_PvE_join");
+
+        CMapControl mapctl = (CMapControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.ࢇ.een.ࢄ);
+        // No reply is sent when this map field is zero.
+        if (mapinfo.cjh == 0) {
+            return;
+        }
+
+        // Stops with the need-life popup when the player's life is below the map's cost, before
+        // any request is sent.
+        if (CSingleton<CClient>.ࢇ.gew.cdu.ceg < mapinfo.cjn) {
+            OpenNeedLifePopup();
+            return;
+        }
+
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        game_clieht.SendC_GS_PVP_RES_INVITE_FRIEND(itemIndexes,
+            CSingleton<CGlobalUI>.ࢇ.een.eew, CSingleton<CGlobalUI>.ࢇ.een.eex);
+
+        // Reset after replying, as when the invite popup opened. The empty waiting popup then gets
+        // a 10-second close timer.
+        CSingleton<CGlobalUI>.ࢇ.een.efa = 0.0f;
+        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        StartCoroutine("WaitForCloseEmpty", 10);
+    }
+    private System.Collections.IEnumerator popup_PvE_join_Time(float index) {
+        yield return new WaitForSeconds(1.0f);
+
+        // Worked example of the integer countdown: index 0 gives 21*30/21 = 30, index 10 gives
+        // 11*30/21 = 15, and index 21 gives 0.
+        int remainmin = (21 - (int)index) * 30 / 21;
+        string strmin = "(" + remainmin.ToString() + ")";
+
+        this.EditUILabelText("txt_PvE_join_timer", strmin, null);
+    }
+
+    /// <summary>
+    /// Any previous level-up popup is removed and its timer stopped first, so an old timer cannot
+    /// close the new popup. Returns the tween time so callers can sync with the close.
+    /// </summary>
+    protected float OpenPopup_equipment_levelup() {
+        RemovePopupUI("popup_equipment_levelup(Clone)");
+        StopCoroutine("DestroyCopytxtLvUp");
+        GameObject newObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_equipment_levelup"));
+        string name = PopupUICount().ToString();
+        AddDynamicUI(newObj.transform, "Anchor", name);
+        AddPopupUI("popup_equipment_levelup(Clone)" + name);
+
+        float tweentime = GetTweenTime("popup_equipment_levelup(Clone)" + name);
+        StartCoroutine("DestroyCopytxtLvUp", tweentime);
+        return tweentime;
+    }
+    protected float OpenPopup_equipment_levelupfail() {
+        RemovePopupUI("popup_equipment_levelup_fail(Clone)");
+        StopCoroutine("DestroyCopytxtLvUpfail");
+        GameObject newObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_equipment_levelup_fail"));
+        string name = PopupUICount().ToString();
+        AddDynamicUI(newObj.transform, "Anchor", name);
+        AddPopupUI("popup_equipment_levelup_fail(Clone)" + name);
+
+        float tweentime = GetTweenTime("popup_equipment_levelup_fail(Clone)" + name);
+        StartCoroutine("DestroyCopytxtLvUpfail", tweentime);
+        return tweentime;
+    }
+
+    /// <summary>
+    /// Closes the top popup, not the level-up popup by name, so popups opened within the delay get
+    /// closed instead.
+    /// </summary>
+    private System.Collections.IEnumerator DestroyCopytxtLvUp(float delay) {
+        yield return new WaitForSeconds(delay);
+        RemovePopupUI();
+    }
+    private System.Collections.IEnumerator DestroyCopytxtLvUpfail(float delay) {
+        yield return new WaitForSeconds(delay);
+        RemovePopupUI();
+    }
+
+    protected void OpenWarningStagePopup(string stage) {
+        GameObject newObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_warning_stage"));
+        string name = PopupUICount().ToString();
+        AddDynamicUI(newObj.transform, "Anchor", name);
+        AddPopupUI("popup_warning_stage(Clone)" + name);
+
+        EditButtonLinkScript("Btt_ready_stage" + name, this, UIButtonMessage.Trigger.OnClick);
+        EditButtonLinkFunction("Btt_ready_stage" + name, "EH_btn_GoPlayReadyScene", UIButtonMessage.Trigger.OnClick);
+
+        EditButtonLinkScript("Btt_cancel_stage" + name, this, UIButtonMessage.Trigger.OnClick);
+        EditButtonLinkFunction("Btt_cancel_stage" + name, "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
+    }
+
+    public System.Collections.IEnumerator DelayRemovePopupUI(float delay, string popupName) {
+        yield return new WaitForSeconds(delay);
+        this.RemovePopupUI(popupName);
+    }
+    public System.Collections.IEnumerator DelayActiveEffect(float delay, string uiName, bool active) {
+        yield return new WaitForSeconds(delay);
+
+        this.ActiveUI(uiName, active, true);
+    }
+    public System.Collections.IEnumerator DelayRemoveEffect(float delay, GameObject effect) {
+        yield return new WaitForSeconds(delay);
+
+        this.RemoveDynamicUI(effect);
+    }
+    public void AddPopupUI(string name) {
+        ࡥ.Add(name);
+    }
+    /// <summary>
+    /// True while at least one popup is open.
+    /// </summary>
+    public bool RestPopupUI() {
+        return (0 < ࡥ.Count) ? true : false;
+    }
+    public int PopupUICount() {
+        return ࡥ.Count;
+    }
+
+    public string GetLastPopupUIName() {
+        if (0 < ࡥ.Count)
+            return ࡥ[ࡥ.Count - 1];
+
+        return string.Empty;
+    }
+
+    /// <summary>
+    /// Substring match from the oldest entry, so a short name can hit a longer one. Returns an
+    /// empty string when nothing matches.
+    /// </summary>
+    public string GetPopupUIName(string name) {
+        for (int ii = 0; ii < ࡥ.Count; ++ii) {
+            if (ࡥ[ii].Contains(name)) {
+                return ࡥ[ii];
+            }
+        }
+
+        return string.Empty;
+    }
+
+    public bool IsExistPopUIName(string name) {
+        for (int ii = 0; ii < ࡥ.Count; ++ii) {
+            if (ࡥ[ii].Contains(name)) {
+                return true;
+            }
+        }
+
+        return false;
+    }
+
+    /// <summary>
+    /// Closes the most recently added popup: it is hidden, destroyed and dropped from the list, in
+    /// that order. Time scale goes back to 1 on every close, whichever popup changed it. Does
+    /// nothing when no popup is open.
+    /// </summary>
+    public void RemovePopupUI() {
+        if (0 < ࡥ.Count) {
+            ActiveUI(ࡥ[ࡥ.Count - 1], false, true);
+            RemoveDynamicUI(ࡥ[ࡥ.Count - 1]);
+            ࡥ.RemoveAt(ࡥ.Count - 1);
+            Time.timeScale = 1.0f;
+        }
+    }
+
+    /// <summary>
+    /// Matches by substring, so the first (oldest) entry containing popupName is the one closed.
+    /// </summary>
+    public void RemovePopupUI(string popupName) {
+        if (0 < ࡥ.Count) {
+            string name = GetPopupUIName(popupName);
+            ActiveUI(name, false, true);
+            RemoveDynamicUI(name);
+            ࡥ.Remove(name);
+            Time.timeScale = 1.0f;
+        }
+    }
+
+    /// <summary>
+    /// Returns true when Escape was consumed. Modal system popups block Escape without closing, and
+    /// otherwise only the top popup closes.
+    /// </summary>
+    public bool ExistProcessEscape() {
+        if (IsExistPopUIName("pvp_wait_panel(Clone)")) {
+            return true;
+        }
+        if (IsExistPopUIName("popup_set_ok_no(Clone)")) {
+            return true;
+        }
+        if (IsExistPopUIName("popup_set_ok(Clone)")) {
+            return true;
+        }
+        if (IsExistPopUIName("popup_set_empty(Clone)")) {
+            return true;
+        }
+        if (RestPopupUI()) {
+            RemovePopupUI();
+            return true;
+        }
+        return false;
+    }
+
+    public string UIName {
+        get {
+            return ࢵ;
+        }
+    }
+    /// <summary>
+    /// Runs UpdateMessage until it returns false, so the whole message is processed within this
+    /// call.
+    /// </summary>
+    public CMessageProcess EditUILabelTextMessageProcess(string labelName, string message, float delay = 0) {
+        CMessageProcess process = new CMessageProcess();
+        process.SetFontInterval(Screen.width, 20.0f, 1);
+        process.ggt = (UILabel)GetUI(labelName);
+        process.ggt.ࡵ = string.Empty;
+        process.ggu = process.ggt.transform.parent;
+        process.ggq = message;
+        process.ࢄ = 0;
+        process.ResetMessageText(false);
+        process.ࠎ = process.GetEmptyMessageText(null);
+        process.ggr = 1;
+        process.ggw.ࡕ = 0;
+        process.ggv = delay;
+        while (process.UpdateMessage()) {
+        }
+        return process;
+    }
+    /// <summary>
+    /// With a key, the localization is registered and its text replaces the text argument; if the
+    /// lookup returns null, the text argument is kept. Without a key, any stored key is cleared so
+    /// later relocalizing will not overwrite this text, and the font is reset unless fixed. A null
+    /// text leaves the label unchanged.
+    /// </summary>
+    public void EditUILabelText(string name, string text, string key = null) {
+        if (!SetUI(name))
+            return;
+        if (!string.IsNullOrEmpty(key)) {
+            AddLocalizeComp(fan, key);
+            CLocalizeComp item = FindLocalizeComp(fan);
+            string label;
+            label = CLocalization.Get(key, item != null && item.m_bForceEnglish);
+            if (label != null) {
+                text = label;
+            }
+        } else {
+            CLocalizeComp item = FindLocalizeComp(fan);
+            if (item != null) {
+                if (fan.GetType() == typeof(UILabel) && !item.m_bFixedFont) {
+                    CLocalization.ResetFont((UILabel)fan, item.m_bForceEnglish);
+                }
+                item.m_strKey = null;
+            }
+        }
+        if (text != null) {
+            ((UILabel)fan).ࡵ = text;
+        }
+    }
+    public string GetUILabelText(string name) {
+        if (!SetUI(name))
+            return string.Empty;
+
+        return ((UILabel)fan).ࡵ;
+    }
+
+    public void SetUILabelFont(string name, UIFont font) {
+        if (!SetUI(name))
+            return;
+
+        ((UILabel)fan).gde = font;
+    }
+    public UIFont GetUILabelFont(string name) {
+        if (!SetUI(name))
+            return null;
+
+        return ((UILabel)fan).gde;
+    }
+
+    public string GetLabelText(string name) {
+        if (!SetUI(name))
+            return string.Empty;
+
+        return ((UILabel)fan).ࡵ;
+    }
+
+    public float GetUILabelWidth(string name) {
+        if (!SetUI(name))
+            return 0.0f;
+
+        return ((UILabel)fan).ࢊ;
+    }
+
+    public float GetUILabelHeight(string name) {
+        if (!SetUI(name))
+            return 0.0f;
+
+        return ((UILabel)fan).ࡄ;
+    }
+
+    public Color GetUISpriteColor(string name) {
+        if (!SetUI(name))
+            return Color.white;
+
+        return ((UIWidget)fan).ࢀ;
+    }
+    public void SetUISpriteColor(string name, Color color) {
+        if (!SetUI(name))
+            return;
+
+        ((UIWidget)fan).ࢀ = color;
+    }
+
+    /// <summary>
+    /// The stored original color's alpha is updated too: 1 when checked, 0 when not. A later color
+    /// revert then keeps the check mark's visibility in line with the state.
+    /// </summary>
+    public void SetUICheckbox(string name, bool check) {
+        if (!SetUI(name))
+            return;
+
+        UICheckbox comp = (UICheckbox)fan;
+        if (comp.checkSprite != null) {
+            COriginalUIInfo originalInfo = GetOriginalUIInfo(comp.checkSprite.name);
+            if (originalInfo != null) {
+                Color color = originalInfo.ࡉ;
+                if (check)
+                    color.a = 1.0f;
+                else
+                    color.a = 0.0f;
+
+                originalInfo.ࡉ = color;
+            }
+        }
+        comp.gaf = check;
+    }
+    public bool GetUICheckbox(string name) {
+        if (!SetUI(name))
+            return false;
+
+        return ((UICheckbox)fan).gaf;
+    }
+    public void SetUICheckboxTweenTime(string name, float tweenTime) {
+        if (!SetUI(name))
+            return;
+
+        ((UICheckbox)fan).checkSpriteTweenTime = tweenTime;
+    }
+
+    public void EditUISpriteAtlas(string name, UIAtlas atlas) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).gdu = atlas;
+    }
+    public void EditUISprite(string name, string spriteName) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).ࡈ = spriteName;
+    }
+    public void EditUISpriteType(string name, UISprite.Type type) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).gdt = type;
+    }
+    public void EditUISpriteFillDirection(string name, UISprite.FillDirection direction) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).gdy = direction;
+    }
+    public void EditUISpriteInvert(string name, bool invert) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).ࢤ = invert;
+    }
+    public void EditUISpriteFillAmount(string name, float amount) {
+        if (!SetUI(name))
+            return;
+
+        ((UISprite)fan).gdz = amount;
+    }
+
+    public float GetUISpriteWidth(string name) {
+        if (!SetUI(name))
+            return 0.0f;
+
+        return ((UISprite)fan).gbp.width;
+    }
+    public float GetUISpriteHeight(string name) {
+        if (!SetUI(name))
+            return 0.0f;
+
+        return ((UISprite)fan).gbp.height;
+    }
+    public string GetUISpriteName(string name) {
+        if (!SetUI(name))
+            return string.Empty;
+
+        return ((UISprite)fan).ࡈ;
+    }
+
+    public void EditUIPanelAlpha(string name, float alpha) {
+        if (!SetUI(name))
+            return;
+
+        ((UIPanel)fan).gdo = alpha;
+    }
+
+    public void SetUIGridRepositionNow(string name, bool reposition) {
+        if (!SetUI(name))
+            return;
+
+        ((UIGrid)fan).repositionNow = reposition;
+    }
+    /// <summary>
+    /// Returns false when the panel has no SpringPanel component.
+    /// </summary>
+    public bool GetSpringPanelEnable(string name) {
+        if (!SetUI(name))
+            return false;
+
+        SpringPanel sp = (SpringPanel)((UIPanel)fan).GetComponent(typeof(SpringPanel));
+        if (sp == null) {
+            return false;
+        }
+
+        return sp.enabled;
+    }
+
+    /// <summary>
+    /// A null texture is ignored, so the current texture stays.
+    /// </summary>
+    public void EditUITexture(string name, Texture2D texture) {
+        if (texture == null) {
+            return;
+        }
+
+        if (!SetUI(name))
+            return;
+
+        ((UITexture)fan).gbp = texture;
+    }
+    public void EditUITexture(string name, string path) {
+        if (!SetUI(name))
+            return;
+
+        Texture2D tex = (Texture2D)ResourceSwitcher.Load(path, typeof(Texture2D));
+        ((UITexture)fan).gbp = tex;
+    }
+
+    public Vector2 GetUIJoystickPosition(string name) {
+        if (!SetUIJoystick(name))
+            return Vector2.zero;
+
+        return fap.position;
+    }
+
+    public int GetUIJoystickTabCount(string name) {
+        if (!SetUIJoystick(name))
+            return 0;
+
+        return fap.tapCount;
+    }
+
+    public bool GetUIButtonPressed(string name) {
+        if (!SetUIButton(name))
+            return false;
+
+        return fao.gac;
+    }
+    /// <summary>
+    /// Child buttons include inactive ones. Enabling reverts to the original colors, and disabling
+    /// applies the button's own color field.
+    /// </summary>
+    public void SetUIButtonEnabled(string name, bool isEnabled, bool includeChildren = true) {
+        if (!SetUIButton(name))
+            return;
+
+        fao.ࡍ = isEnabled;
+        if (includeChildren) {
+            Component[] comps = fao.GetComponentsInChildren<Component>(true);
+            for (int ii = 0; ii < comps.Length; ++ii) {
+                if (comps[ii].GetType() == typeof(UIButton)) {
+                    UIButton uiButton = (UIButton)comps[ii];
+                    uiButton.ࡍ = isEnabled;
+                }
+            }
+        }
+
+        if (isEnabled) {
+            RevertOriginalColor(name, includeChildren);
+        } else {
+            SetColor(name, fao.bax, includeChildren);
+        }
+    }
+    public void SetUIButtonUpdateColor(string name) {
+        if (!SetUIButton(name))
+            return;
+
+        fao.ࡍ = false;
+        fao.UpdateColor(false, true);
+    }
+    /// <summary>
+    /// A zero position means there is no saved position, so the panel is not moved.
+    /// </summary>
+    public void SetUIDraggablePanelLastPos(string name, Vector3 pos) {
+        if (pos == Vector3.zero) {
+            return;
+        }
+
+        if (!SetUIDraggablePanel(name))
+            return;
+
+        faq.MoveAbsoluteUser(pos);
+    }
+
+    public Vector3 GetUIDraggablePanelLastPos(string name) {
+        if (!SetUIDraggablePanel(name))
+            return Vector3.zero;
+
+        return faq.gah;
+    }
+
+    public System.Collections.IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string name, float delay) {
+        yield return new WaitForSeconds(delay);
+        faq.RestrictWithinBounds(name, true, false);
+    }
+
+    public void EditUISliderValue(string name, float value) {
+        if (!SetUI(name))
+            return;
+
+        ((UISlider)fan).gar = value;
+    }
+    /// <summary>
+    /// Does nothing for a null item. The long-press data holds the item's id, and SetItemInfomation
+    /// reads it back.
+    /// </summary>
+    public void SetItemSet(string index, CItem item, bool selected, bool showEquipped = false) {
+        if (item == null)
+            return;
+
+        EditButtonLinkScript("button_item" + index, this, UIButtonMessage.Trigger.OnLongPress);
+        EditButtonLinkFunction("button_item" + index, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
+        SetUIData("button_item" + index, item.ࡅ, UIButtonMessage.Trigger.OnLongPress);
+
+        switch (item.ggo) {
+            case CItemInfo.e_Part.weapon:
+            case CItemInfo.e_Part.costume_weapon: {
+                    GameObject atlas_button_weapon = (GameObject)ResourceSwitcher.Load("Atlas/weapon_set",
+                            typeof(GameObject));
+                    UIAtlas atlas_wp_set = (UIAtlas)atlas_button_weapon.GetComponent(typeof(UIAtlas));
+                    EditUISpriteAtlas("item_icon" + index, atlas_wp_set);
+                    ActiveUI("item_color" + index, false, true);
+                }
+                break;
+            case CItemInfo.e_Part.armor:
+            case CItemInfo.e_Part.costume_armor: {
+                    GameObject atlas_button_armor = (GameObject)ResourceSwitcher.Load("Atlas/armor_set",
+                            typeof(GameObject));
+                    UIAtlas atlas_ar_set = (UIAtlas)atlas_button_armor.GetComponent(typeof(UIAtlas));
+                    EditUISpriteAtlas("item_icon" + index, atlas_ar_set);
+                    ActiveUI("item_color" + index, false, true);
+                }
+                break;
+            case CItemInfo.e_Part.accessory: {
+                    GameObject atlas_button_accessy = (GameObject)ResourceSwitcher.Load("Atlas/shop_accessory_set",
+                            typeof(GameObject));
+                    UIAtlas atlas_ax_set = (UIAtlas)atlas_button_accessy.GetComponent(typeof(UIAtlas));
+                    EditUISpriteAtlas("item_icon" + index, atlas_ax_set);
+                    ActiveUI("item_color" + index, false, true);
+                }
+                break;
+            // Rune parts share one atlas for the icon and the color frame. The frame sprite tells
+            // necklace, ring and earring apart.
+            case CItemInfo.e_Part.necklace:
+            case CItemInfo.e_Part.ring:
+            case CItemInfo.e_Part.earring: {
+                    GameObject atlas_button_rune = (GameObject)ResourceSwitcher.Load("Atlas/Rune_set",
+                            typeof(GameObject));
+                    UIAtlas atlas_rn_set = (UIAtlas)atlas_button_rune.GetComponent(typeof(UIAtlas));
+                    EditUISpriteAtlas("item_icon" + index, atlas_rn_set);
+                    EditUISpriteAtlas("item_color" + index, atlas_rn_set);
+
+                    ActiveUI("item_color" + index, true, true);
+                    switch (item.ggo) {
+                        case CItemInfo.e_Part.necklace:
+                            EditUISprite("item_color" + index, "rune_color_01");
+                            break;
+                        case CItemInfo.e_Part.ring:
+                            EditUISprite("item_color" + index, "rune_color_02");
+                            break;
+                        case CItemInfo.e_Part.earring:
+                            EditUISprite("item_color" + index, "rune_color_03");
+                            break;
+                    }
+                }
+                break;
+        }
+        // The aura shows only when the value is above 4. The same value indexes CDefine.ets, so it
+        // must stay inside that array.
+        ActiveUI("item_aura" + index, item.ࡘ > 4, true);
+        ActiveUI("item_icon" + index, !string.IsNullOrEmpty(item.ࢯ), false);
+        EditUISprite("item_icon" + index, item.ࢯ);
+        EditUISprite("rarity_num" + index, CDefine.ets[item.ࡘ]);
+
+        // Rune parts show no level text.
+        if (item.ggo == CItemInfo.e_Part.necklace ||
+            item.ggo == CItemInfo.e_Part.ring ||
+            item.ggo == CItemInfo.e_Part.earring) {
+            ActiveUI("txt_level" + index, false, true);
+        } else {
+            if (item.IsMaxLevel()) {
+                EditUILabelText("txt_level" + index, "Lv." + item.cci + "(Max)");
+            } else {
+                EditUILabelText("txt_level" + index, "Lv." + item.cci.ToString());
+            }
+            ActiveUI("txt_level" + index, true, true);
+        }
+
+        if (showEquipped) {
+            ActiveUI("equiped_check" + index, item.ࠏ, true);
+        } else {
+            ActiveUI("equiped_check" + index, false, true);
+        }
+
+        ActiveUI("selected_box" + index, selected, true);
+
+        ActiveUI("element" + index, false, true);
+
+        // The rarity sprite was set above but stays hidden for these parts.
+        switch (item.ggo) {
+            case CItemInfo.e_Part.accessory:
+            case CItemInfo.e_Part.consume:
+            case CItemInfo.e_Part.etc:
+            case CItemInfo.e_Part.costume_weapon:
+            case CItemInfo.e_Part.costume_armor: {
+                    ActiveUI("rarity_num" + index, false, true);
+                }
+                break;
+        }
+        SetAlpha("txt_level" + index, 0.04f, false);
+
+    }
+
+    /// <summary>
+    /// Long-press data takes precedence over click data. The stored id may be boxed as long or as
+    /// int. Unboxing needs the exact type, so the long cast throws for a boxed int and the catch
+    /// retries as int.
+    /// </summary>
+    public void SetItemInfomation(object sender) {
+        long ItemUId = 0;
+        if (GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnLongPress) != null) {
+            try {
+                ItemUId = (long)GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnLongPress);
+            }
+            catch {
+                ItemUId = (int)GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnLongPress);
+            }
+        } else if (GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnClick) != null) {
+            try {
+                ItemUId = (long)GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnClick);
+            }
+            catch {
+                ItemUId = (int)GetUIData(((GameObject)sender).name, UIButtonMessage.Trigger.OnClick);
+            }
+        }
+
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+        // If the id is not an owned item, it is looked up as an item-info id and a placeholder
+        // item is built from that table entry. If neither lookup matches, no panel opens.
+        CItem itm = CSingleton<CClient>.ࢇ.gew.cdu.GetItem(ItemUId);
+        if (itm == null) {
+            CItemInfo itemInfo = null;
+            itemInfo = itemctl.GetItemInfo((int)ItemUId);
+            if (itemInfo == null) {
+                return;
+            }
+            itm = new CItem(0, itemInfo.cbe, itemInfo.cbk, itemInfo.ࡥ, itemInfo.ࠍ, false, 0, 1);
+        }
+
+        // A fixed suffix instead of the popup count, so only one detail panel exists; any earlier
+        // one is removed first.
+        string name = "SetItemInfomation";
+
+        RemovePopupUI("popup_item_detail02_Panel");
+        GameObject newObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_item_detail02_Panel"));
+        AddDynamicUI(newObj.transform, "Anchor", name);
+        AddPopupUI("popup_item_detail02_Panel(Clone)" + name);
+
+        SetDetailIfomation(itm, name, false);
+    }
+
+    /// <summary>
+    /// Every other part, consumables included, returns an empty string.
+    /// </summary>
+    public string GetItemPartAtlas(CItemInfo.e_Part part) {
+        switch (part) {
+            case CItemInfo.e_Part.weapon:
+            case CItemInfo.e_Part.armor:
+            case CItemInfo.e_Part.necklace:
+            case CItemInfo.e_Part.ring:
+            case CItemInfo.e_Part.earring:
+            case CItemInfo.e_Part.accessory:
+            case CItemInfo.e_Part.material:
+            case CItemInfo.e_Part.costume_weapon:
+            case CItemInfo.e_Part.costume_armor:
+            case CItemInfo.e_Part.pet:
+                return "Atlas/item_set";
+        }
+
+        return string.Empty;
+    }
+}
