@@ -4,7 +4,7 @@
 /// </summary>
 public class CSingleton<T> where T : new()
 {
-	private static T instance;
+	private static T m_instance;
 
 	private CSingleton()
 	{
@@ -12,10 +12,15 @@ public class CSingleton<T> where T : new()
 
 	public static T ࢇ {
 		get {
-			if( instance == null ) {
-				instance = new T();
+			if( m_instance == null ) {
+				m_instance = new T();
 			}
-			return instance;
+			return m_instance;
 		}
 	}
+
+	public static T Instance { get { return ࢇ; } }
+	public static T instance { get { return ࢇ; } }
+	public static T It { get { return ࢇ; } }
+	public static T GetInstance() { return ࢇ; }
 }

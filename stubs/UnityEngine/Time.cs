@@ -1,0 +1,22 @@
+// Stand-in for UnityEngine.Time, fed by the host's frame driver.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float deltaTime { get; internal set; }
+        public static float time { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static float realtimeSinceStartup { get; internal set; }
+    }
+
+    /// <summary>The host's frame driver: advances the engine by one frame of the given length.</summary>
+    public static class FrameDriver
+    {
+        public static void Step(float delta)
+        {
+            Time.realtimeSinceStartup += delta;
+            Time.deltaTime = delta * Time.timeScale;
+            Time.time += Time.deltaTime;
+        }
+    }
+}
