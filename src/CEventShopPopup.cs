@@ -29,6 +29,7 @@ public class CEventShopPopup : MonoBehaviour
 			return m_instance;
 		}
 	}
+	public static CEventShopPopup Instance { get { return instance; } }
 
     public int m_iEventID;
     public int iEventID { get { return m_iEventID; } set { m_iEventID = value; } }

@@ -89,6 +89,8 @@ public class CFriendKakao : MonoBehaviour
             return instance;
         }
     }
+    public static CFriendKakao gku { get { return Instance; } }
+    public static CFriendKakao Kakao { get { return Instance; } }
 
     void Awake()
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using CommonStruct;
 using CommonNet;
 
-public class CGlobalUI
+public partial class CGlobalUI
 {
     public struct stGetItemMessage
     {
@@ -21,7 +21,7 @@ public class CGlobalUI
         }
     }
 
-    public class cPVPInviteMsg
+    public partial class cPVPInviteMsg
     {
         public long SerialNo;
         public short sKind;
@@ -1056,7 +1056,7 @@ public class CGlobalUI
 
         // The reward type comes from the last share recorded by the Soomla manager, not from the
         // packet.
-        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.instance.m_iShareFacebookType;
+        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.gky.m_iShareFacebookType;
         switch ( share_type )
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
@@ -1210,7 +1210,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoInviteList(revMsg);
+                CFriendKakao.Instance.KakaoInviteList(revMsg);
                 break;
             default: break;
         }
@@ -1224,7 +1224,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoFriendList(revMsg);
+                CFriendKakao.Instance.KakaoFriendList(revMsg);
                 break;
             default: break;
         }
@@ -1238,7 +1238,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoFriendUpdate(revMsg);
+                CFriendKakao.Instance.KakaoFriendUpdate(revMsg);
                 break;
             default: break;
         }

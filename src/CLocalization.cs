@@ -29,6 +29,7 @@ public class CLocalization : MonoBehaviour
             }
 		}
 	}
+	public static string CurrentLanguage { get { return language; } }
 
     /// <summary>
     /// Loads the chosen language, or the system language, and finds the two fonts. It also always

@@ -89,7 +89,7 @@ public class CPatchUI : CUI
 
        if (getInitYFromResourcesSuccess == true)
        {
-           CSoomlaManager.CSoomlaManager.Instance().FacebookInit();
+           CSoomlaManager.Instance.FacebookInit();
        }
 
        Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -136,7 +136,7 @@ public class CPatchUI : CUI
            if (nonetworking == true)
            {
                StartCoroutine(LoadDefaultSettingXML(0.0f));
-               CSoomlaManager.CSoomlaManager.Instance().FacebookInit();
+               CSoomlaManager.Instance.FacebookInit();
                nonetworking = false;
            }
        }
@@ -784,7 +784,7 @@ public class CPatchUI : CUI
 
     void onFriendsComplete()
     {
-        CFriendKakao.Instance().SetKakaoFriends();
+        CFriendKakao.Instance.SetKakaoFriends();
         COptionControl ctrlOption = (COptionControl)CSingleton<CClient>.GetInstance().Control(CControl.EControlID.CI_OPTION_CONTROL);
         CFileControl cFileControl = (CFileControl)CSingleton<CClient>.GetInstance().Control(CControl.EControlID.CI_FILE_CONTROL);
 

@@ -32,6 +32,9 @@ public class CSoomlaManager : MonoBehaviour
 			return instance;
 		}
 	}
+	public static CSoomlaManager Instance { get { return gky; } }
+	public static CSoomlaManager sInstance { get { return gky; } }
+	public static string mPathScreenShot { get { return ࡂ; } set { ࡂ = value; } }
 	#endregion
 	
 	public int m_iShareFacebookType;

@@ -10,7 +10,7 @@ using ICSharpCode.SharpZipLib.GZip;
 
 public partial class CUI : MonoBehaviour
 {
-    public bool AddDynamicUI(Component ng, string sSelfUIKey, string sPostfix)
+    public bool AddDynamicUI(Component ng, string sSelfUIKey, string sPostfix = "")
     {
         if (ng == null)
         {

@@ -311,7 +311,7 @@ public partial class CUI : MonoBehaviour {
     public System.Collections.IEnumerator DelayRemoveEffect(float delay, GameObject effect) {
         yield return new WaitForSeconds(delay);
 
-        this.RemoveDynamicUI(effect);
+        this.RemoveDynamicUI(effect.name);
     }
     public void AddPopupUI(string name) {
         ࡥ.Add(name);

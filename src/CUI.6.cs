@@ -452,7 +452,7 @@ public partial class CUI : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		RevertUIData("Btt_share_return");
 		RemovePopupUI();
-		ScreenshotDestroy();
+		CSoomlaManager.gky.ScreenshotDestroy();
 	}
 	
 	/// <summary>

@@ -23,6 +23,7 @@ public class OptionManager : MonoBehaviour {
          return s_instance;
       }
    }		// °ü¸®ÀÚÀÇ µ¶¸³¼Ó¼º
+   public static OptionManager ࡢ { get { return Instance; } }
 
    protected CUI m_ui;
    public Color OFF_COLOR = new Color(1.0f, 0.4745098f, 0.0f, 1.0f);
@@ -227,6 +228,16 @@ public class OptionManager : MonoBehaviour {
          fileControl.LobbyUI.EditUILabelText("txt_player_name", CSingleton<CNetClient>.Instance.Nickname, null);
          fileControl.LobbyUI.ResetProfileImage("img_player_profile");
       }
+   }
+
+   void EH_BTN_LANGUAGE() {
+      // The language picked in the popup list is loaded, kept in the options and saved.
+      UIPopupList popupUIPopuplist = (UIPopupList)m_ui.GetUI("popup_option(Clone)").GetComponentInChildren(typeof(UIPopupList));
+      CLocalization.Load(popupUIPopuplist.value);
+      COptionControl optionControl = (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL);
+      optionControl.m_strLanguage = CLocalization.CurrentLanguage;
+      CFileControl fcFile = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
+      fcFile.SaveFile();
    }
 
    void EH_BTN_MUSIC() {

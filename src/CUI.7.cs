@@ -1,0 +1,290 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public partial class CUI : MonoBehaviour
+{
+	#region ## 필드 별칭 ##
+	// CUI.2 ~ CUI.6 reach the fields CUI.cs declares under these names; each reads and writes the
+	// same storage.
+	protected Dictionary<string, Component> fas { get { return _components; } }
+	protected Component fan { get { return _target; } set { _target = value; } }
+	protected Dictionary<string, UIButton> fat { get { return _button; } }
+	protected UIButton fao { get { return _button_target; } set { _button_target = value; } }
+	protected Dictionary<string, UIJoystick> fau { get { return _joystick; } }
+	protected UIJoystick fap { get { return _joystick_target; } set { _joystick_target = value; } }
+	protected Dictionary<string, UIDraggablePanel> ࠐ { get { return _uiDraggablePanel; } }
+	protected UIDraggablePanel faq { get { return _uiDraggablePanel_target; } set { _uiDraggablePanel_target = value; } }
+	protected Dictionary<string, Dictionary<UIButtonMessage.Trigger, UIButtonMessage>> ࠊ { get { return _uiButtonMessages; } }
+	protected UIButtonMessage ࡡ { get { return _uiButtonMessage_target; } set { _uiButtonMessage_target = value; } }
+	protected Dictionary<string, Animation> fav { get { return _animations; } }
+	protected Animation far { get { return _animation_target; } set { _animation_target = value; } }
+	protected List<CAnimationUI> faw { get { return _animationList; } }
+	protected Dictionary<string, CFadeUI> fax { get { return _fadeUI; } }
+	protected List<string> ࢿ { get { return _fadeListDestroy; } }
+	protected Dictionary<string, CImpactUI> ࢫ { get { return _impactUI; } }
+	protected List<string> ࡾ { get { return _impactListDestroy; } }
+	protected Dictionary<string, CMovingUI> fay { get { return _movingUI; } }
+	protected List<string> faz { get { return _movingListDestroy; } }
+	protected Dictionary<string, CRotatingUI> ࡊ { get { return _rotatingUI; } }
+	protected List<string> fba { get { return _rotatingListDestroy; } }
+	protected Dictionary<string, CUISpriteFillAmount> ࡦ { get { return _spriteFillAmountList; } }
+	protected List<string> fbb { get { return _spriteFillAmountListDestroy; } }
+	protected Dictionary<string, CActiveUI> ࣈ { get { return _activeUI; } }
+	protected List<string> fbc { get { return _activeListDestroy; } }
+	protected Dictionary<string, Texture2D> fbf { get { return _profileUI; } }
+	protected Dictionary<string, COriginalUIInfo> fbg { get { return _originalUIInfo; } }
+	protected Dictionary<string, float> ࢽ { get { return _hero_timeStop; } }
+
+	// 화면 이름: the screens and CGlobalUI name _langPath in their own way.
+	protected string ࢵ { get { return _langPath; } set { _langPath = value; } }
+	protected string m_strSceneName { get { return _langPath; } set { _langPath = value; } }
+	public string sceneName { get { return _langPath; } set { _langPath = value; } }
+	#endregion
+
+	// 팝업 리스트 (oldest first)
+	protected List<string> ࡥ = new List<string>();
+
+	// Suffix counters for the effects added with bPlusList / bActive.
+	protected int ࡨ;
+	protected int fbd;
+	protected int fbe;
+	protected int ࡠ;
+
+	// 패키지: rookie and monthly popup requests, the monthly claim's unlock time and current day.
+	protected bool fbh;
+	protected bool fbi;
+	protected DateTime fbj;
+	protected int fbk;
+
+	// Set by the screens before InitUI.
+	protected Vector2 m_uiDesignSize;
+	protected int m_nCurWidth;
+	protected int mType;
+
+	protected int m_nBackBtnDisableCount;
+
+	#region ## UI 효과 클래스 ##
+	public enum E_MOVING_UI_POSITION
+	{
+		E_TOP_LEFT, E_TOP_CENTER, E_TOP_RIGHT,
+		E_MID_LEFT, E_MID_CENTER, E_MID_RIGHT,
+		E_BOT_LEFT, E_BOT_CENTER, E_BOT_RIGHT,
+		E_TARGET,
+	}
+
+	public class CAnimationUI
+	{
+		public string _strUI_GO_NAME;
+		public string _strAnimationName;
+
+		public CAnimationUI(string strUI_GO_NAME, string strAnimationName)
+		{
+			_strUI_GO_NAME = strUI_GO_NAME;
+			_strAnimationName = strAnimationName;
+		}
+	}
+
+	public class CFadeUI
+	{
+		public Component _compTarget;
+		public float _nStartTime;
+		public float _nEndTime;
+		public bool _bFadeIn;
+		public bool _bActiveLaunch;
+		public Color _colorOriginal;
+	}
+
+	public class CImpactUI
+	{
+		public Component _compTarget;
+		public float _nStartTime;
+		public float _nEndTime;
+		public byte _byteActionType;
+		public float _nRange;
+		public bool _bState;
+		public bool _bActiveLaunch;
+		public Vector3 _originalScale;
+	}
+
+	public class CMovingUI
+	{
+		public Component _compTarget;
+		public float _nStartTime;
+		public float _nEndTime;
+		public E_MOVING_UI_POSITION _eMovePos;
+		public float _nRangePixel;
+		public bool _bMoveIn;
+		public bool _bActive;
+		public bool _bActiveLaunch;
+		public Vector3 _originalPosition;
+		public Vector3 _targetPosition;
+	}
+
+	public class CRotatingUI
+	{
+		public Component fbz;
+		public float fca;
+		public float fcb;
+		public Vector3 ࠂ;
+		public bool ࡪ;
+		public bool ࢥ;
+		public bool fcc;
+		public bool ࡤ;
+		public bool fcd;
+		public byte ࡲ;
+		public byte ࢯ;
+		public byte ࠁ;
+	}
+
+	public class CUISpriteFillAmount
+	{
+		public Component _compTarget;
+		public float _nStartTime;
+		public float _nEndTime;
+		public float _fBeforeFillAmount;
+		public float _fChangeFillAmount;
+
+		public Component fce { get { return _compTarget; } }
+		public float ࠚ { get { return _nStartTime; } }
+		public float fcf { get { return _nEndTime; } }
+		public float fcg { get { return _fBeforeFillAmount; } }
+		public float fch { get { return _fChangeFillAmount; } }
+	}
+
+	public class CActiveUI
+	{
+		public bool ࡤ;
+		public bool ࠏ;
+		public float ࡥ;
+	}
+
+	public class COriginalUIInfo
+	{
+		public Vector3 fbl;
+		public Vector3 ࡅ;
+		public Color ࡉ;
+
+		public COriginalUIInfo(Vector3 position, Vector3 scale, Color color)
+		{
+			fbl = position;
+			ࡅ = scale;
+			ࡉ = color;
+		}
+	}
+	#endregion
+
+	/// <summary>
+	/// Shows or hides the named UI at once; with setChild every child, inactive ones included,
+	/// follows it.
+	/// </summary>
+	public void ActiveUI(string UI_Name, bool active = true, bool setChild = true)
+	{
+		if (this.SetUI(UI_Name) == false)
+			return;
+
+		this.fan.gameObject.SetActive(active);
+		if (setChild == true)
+		{
+			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			for (int i = 0; i < childAry.Length; ++i)
+				childAry[i].gameObject.SetActive(active);
+		}
+	}
+
+	// 버튼 메시지의 대상과 함수를 바꾼다.
+	public void EditButtonLinkScript(string UI_Name, MonoBehaviour script, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+	{
+		if (this.SetUIButtonMessage(UI_Name, trigger))
+			this.ࡡ.target = script.gameObject;
+	}
+
+	public void EditButtonLinkFunction(string UI_Name, string functionName, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+	{
+		if (this.SetUIButtonMessage(UI_Name, trigger))
+			this.ࡡ.functionName = functionName;
+	}
+
+	public void RevertUIData(string UI_Name, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+	{
+		this.SetUIData(UI_Name, null, trigger);
+	}
+
+	// 로딩화면을 띄우고 다음 씬을 읽는다.
+	public void LoadingScene()
+	{
+		_asyncOperation = Application.LoadLevelAsync(CMiscManager.ࢇ.m_strLoadLevel);
+	}
+
+	public virtual void onProcessGS_C_SHARE_REWARD()
+	{
+		RemovePopupUI();
+	}
+
+	protected void AutoSaveUpTick()
+	{
+		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
+	}
+
+	// 뒤로가기 버튼 막기: positive while a share is running.
+	protected void BackBtnDisableCount(int count)
+	{
+		m_nBackBtnDisableCount += count;
+	}
+
+	#region ## 이름으로 연결된 핸들러 ##
+	protected void Close_AllPopup()
+	{
+		while (RestPopupUI())
+			RemovePopupUI();
+	}
+
+	protected void OverLapCancleGoTitle()
+	{
+		RemovePopupUI();
+		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
+		StartCoroutine(LoadScene(CDefine.APP_TITLESCENE));
+	}
+
+	protected void AgreementCancleGoLogin()
+	{
+		RemovePopupUI();
+		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
+		CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+	}
+
+	protected void AgreementOKGoLogin()
+	{
+		RemovePopupUI();
+		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
+		CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+	}
+
+	protected void Btt_popup_set_app_quit()
+	{
+		ApplicationQuit();
+	}
+
+	protected IEnumerator LoginWaitAfterImpact()
+	{
+		yield return null;
+		WaitForLoginServerPopup();
+	}
+
+	protected void EH_btn_GoPlayReadyScene()
+	{
+		RemovePopupUI();
+		EH_btn_GoSelectMission();
+	}
+
+	// The OK button of warning_popup carries the action to run.
+	protected void EH_btn_warning_popup_OK(object sender)
+	{
+		System.Action action = (System.Action)GetUIData(((GameObject)sender).name);
+		EH_btn_popup_set_ok_OK();
+		if (action != null)
+			action();
+	}
+	#endregion
+}
