@@ -9,7 +9,7 @@ using GameServer;
 
 using GameServer.CGameData;
 using GameServer.CResultCode;
-using GameServer.CGamePacket;
+using static GameServer.CGamePacket;
 
 public partial class CUI : MonoBehaviour
 {

@@ -1,0 +1,509 @@
+// Stand-in for the game server and the PvP server (the servers are not here).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using CommonNet;
+using NetworkLibrary;
+using NetworkLibrary.Packet;
+using static GameServer.CGamePacket;
+
+namespace GameServer
+{
+	/// <summary>
+	/// Stand-in for the game server and the PvP server: listens on loopback and answers each request
+	/// with the reply its handler expects, computed from the request and the one player's state. A
+	/// connection must enter the lobby (C_GS_MAIN_ENTER) before anything else; a request it cannot
+	/// serve is answered with an error packet.
+	/// </summary>
+	public class CGameServer
+	{
+		class Session { public bool entered; }
+
+		readonly string m_strSeedFile;
+		readonly byte[] m_ReceiptKey;
+		readonly Random m_Random = new Random();
+		readonly List<TcpClient> m_Clients = new List<TcpClient>();
+		TcpListener m_Game, m_PVP;
+		public CPlayerState m_State;
+
+		public int GamePort { get { return ((IPEndPoint)m_Game.LocalEndpoint).Port; } }
+		public int PVPPort { get { return ((IPEndPoint)m_PVP.LocalEndpoint).Port; } }
+
+		public CGameServer(string strSeedFile, string strReceiptKey)
+		{
+			m_strSeedFile = strSeedFile;
+			m_ReceiptKey = Encoding.UTF8.GetBytes(strReceiptKey);
+			m_State = CPlayerState.Load(strSeedFile);
+		}
+
+		// Port 0 takes a free port.
+		public void Start(int nGamePort, int nPVPPort)
+		{
+			m_Game = Listen(nGamePort, Game);
+			m_PVP = Listen(nPVPPort, PVP);
+		}
+
+		public void Stop()
+		{
+			m_Game.Stop();
+			m_PVP.Stop();
+			lock (m_Clients)
+				foreach (TcpClient client in m_Clients)
+					client.Close();
+		}
+
+		TcpListener Listen(int nPort, Func<int, JsonElement, Session, List<PKS_PACKET>> handler)
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
+			listener.Start();
+			Run(() =>
+			{
+				try
+				{
+					while (true)
+					{
+						TcpClient client = listener.AcceptTcpClient();
+						lock (m_Clients)
+							m_Clients.Add(client);
+						Run(() => Serve(client, handler));
+					}
+				}
+				catch (SocketException) { }
+				catch (ObjectDisposedException) { }
+			});
+			return listener;
+		}
+
+		static void Run(ThreadStart start)
+		{
+			Thread thread = new Thread(start);
+			thread.IsBackground = true;
+			thread.Start();
+		}
+
+		void Serve(TcpClient client, Func<int, JsonElement, Session, List<PKS_PACKET>> handler)
+		{
+			Session session = new Session();
+			try
+			{
+				NetworkStream stream = client.GetStream();
+				byte[] frame;
+				while ((frame = CNetSocket.ReadFrame(stream)) != null)
+				{
+					JsonElement args = JsonDocument.Parse(new ReadOnlyMemory<byte>(frame, 8, frame.Length - 8)).RootElement;
+					List<PKS_PACKET> replies;
+					lock (this)
+						replies = handler(BitConverter.ToInt32(frame, 0), args, session);
+					foreach (PKS_PACKET reply in replies)
+					{
+						byte[] answer = CNetSocket.MakeFrame(reply, BitConverter.ToInt32(frame, 4));
+						stream.Write(answer, 0, answer.Length);
+					}
+				}
+			}
+			catch (IOException) { }
+			catch (ObjectDisposedException) { }
+			client.Close();
+		}
+
+		static List<PKS_PACKET> Reply(params PKS_PACKET[] packets) { return new List<PKS_PACKET>(packets); }
+		static List<PKS_PACKET> Error(ErrorNum error) { return Reply(new PKS_PACKET { sError = (short)error }); }
+		static T Fail<T>(T packet, ErrorNum error) where T : PKS_PACKET { packet.sError = (short)error; return packet; }
+		static PKS_VALUE<int> N(int n) { return new PKS_VALUE<int>(n); }
+		static PKS_VALUE<long> N(long n) { return new PKS_VALUE<long>(n); }
+		static PKS_BOOL B(bool b) { return new PKS_BOOL(b); }
+		static PKS_STRING S(string str) { return new PKS_STRING(str); }
+		static PackItem Pack(long uid, int index) { return new PackItem { m_nUniqueID = N(uid), m_nIndex = N(index) }; }
+		static int Int(JsonElement e) { return e.ValueKind == JsonValueKind.True ? 1 : e.ValueKind == JsonValueKind.False ? 0 : e.GetInt32(); }
+
+		List<PKS_PACKET> PVP(int sub, JsonElement a, Session s)
+		{
+			if ((PVPServer.CPVPPacket.SUB)sub != PVPServer.CPVPPacket.SUB.C_PVP_REQ_LOGIN)
+				return Error(ErrorNum.FAIL_UNKNOWN_PACKET);
+			return Reply(new PVPServer.CPVPPacket.PVP_C_RES_LOGIN { roomIndex = N(m_State.pvpRoom) });
+		}
+
+		List<PKS_PACKET> Game(int sub, JsonElement a, Session s)
+		{
+			CPlayerState p = m_State;
+			if ((SUB)sub != SUB.C_GS_MAIN_ENTER && !s.entered)
+				return Error(ErrorNum.FAIL_NOT_LOGIN);
+			switch ((SUB)sub)
+			{
+				case SUB.C_GS_MAIN_ENTER:
+					s.entered = true;
+					return Reply(new GS_C_MAIN_ENTER
+					{
+						m_SZPersonalNumber = S(p.personalNumber), m_sRankName = S(p.rankName), m_strMapEvent = S(string.Empty),
+						m_nExp = N(p.exp), m_nEquip = N(p.equip), m_nCash = N(p.cash), m_nGold = N(p.gold), m_nLife = N(p.life),
+						m_nArrow = N(p.arrow), m_nArena = N(p.arena), m_nRank = N(p.rank), m_nTotalMailCnt = N(p.mails.Count),
+						m_nChapterCap = N(p.chapterCap), m_nLottoPoint = N(p.lottoPoint), m_nPVPWinCount = N(p.pvpWin),
+						m_nPVPLoseCount = N(p.pvpLose), m_nMaxStage = N(p.maxStage), m_nEventCash = N(p.eventProduct),
+						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(p.lotterySeconds),
+						m_bPetDragon = B(p.petDragon), m_bSalesPackge1 = B(p.monthlyPackage), m_bSalesPackge2 = B(p.rookiePackage),
+						m_PackItemArray = new PKS_LIST<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index))),
+					});
+				case SUB.C_GS_DAILY_CHECK:
+					return Reply(new GS_C_DAILY_CHECK
+					{
+						m_nTotalRanker = N(p.totalRanker), m_bEventID = new PKS_VALUE<byte>((byte)p.dailyEvent),
+						m_nRewardType = new PKS_VALUE<byte>((byte)p.dailyReward), m_nEventType = new PKS_VALUE<byte>((byte)p.dailyType),
+					});
+				case SUB.C_GS_EVENT_SHOP:
+					return Reply(new GS_C_EVENT_SHOP
+					{
+						m_nEventCash = N(p.eventProduct), m_nEventCashRemainTime = N((long)p.eventSeconds),
+						m_PackItemArray = new PKS_LIST<PackItem>(p.eventItems.ConvertAll(i => Pack(0, i.index))),
+						m_Price_ItemArray = new PKS_ARRAY<PKS_VALUE<int>>(p.eventItems.ConvertAll(i => N(i.cost)).ToArray()),
+					});
+				case SUB.C_GS_EVENT_LIST: return Reply(new GS_C_EVENT_LIST());
+				case SUB.C_GS_QUEST_LIST: return Reply(new GS_C_QUEST_LIST());
+				case SUB.C_GS_MAIL_LIST:
+					return Reply(new GS_C_MAIL_LIST { m_PackMailInfoArray = new PKS_ARRAY<PackMailInfo>(p.mails.ConvertAll(m => new PackMailInfo { m_nSerial = N(m.serial), m_PackItem = Pack(0, m.index) }).ToArray()) });
+				case SUB.C_GS_MAIL_ITEM:
+				{
+					long serial = a[0].GetInt64();
+					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 || m.serial == serial);
+					GS_C_MAIL_ITEM reply = new GS_C_MAIL_ITEM { m_nMailSerial = N(serial), m_PackItemArray = new PKS_LIST<PackItem>(new List<PackItem>()) };
+					if (taken.Count == 0)
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+					foreach (CPlayerState.Mail mail in taken)
+					{
+						p.mails.Remove(mail);
+						CPlayerState.Item item = p.AddItem(mail.index);
+						reply.m_PackItemArray.array.Add(Pack(item.uid, item.index));
+					}
+					return Reply(reply);
+				}
+				case SUB.C_GS_CLEAR_MAP_LIST:
+					return Reply(new GS_C_CLEAR_MAP_LIST
+					{
+						m_PackClearMapArray = new PKS_ARRAY<PackClearMap>(p.clearMaps.ConvertAll(c => new PackClearMap
+						{
+							m_nUnitIndex = N(c.map), m_nClearRank = N(c.rank), m_nClearScore_Kill = N(c.kill), m_nClearScore_Star = N(c.star),
+							m_nMaxScore = N(c.score), m_ClearDate = new PKS_TIME(c.date),
+						}).ToArray()),
+					});
+				case SUB.C_GS_GET_PAID_PACKAGE_INFO:
+					return Reply(new GS_C_GET_PAID_PACKAGE_INFO { m_bRookiePackage = B(p.rookiePackage) });
+				case SUB.C_GS_KAKAO_FRIEND_LIST:
+				{
+					List<PackFriend> friends = new List<PackFriend>();
+					foreach (JsonElement id in a[0].EnumerateArray())
+						friends.Add(Friend(id.GetString()));
+					return Reply(new GS_C_KAKAO_FRIEND_LIST { friendlist = new PKS_ARRAY<PackFriend>(friends.ToArray()) });
+				}
+				case SUB.C_GS_KAKAO_FRIEND_GIFT:
+					p.gifts[a[0].GetString()] = DateTime.Now;
+					return Reply(new GS_C_KAKAO_FRIEND_GIFT { pf = Friend(a[0].GetString()) });
+				case SUB.C_GS_KAKAO_INVITE_LIST:
+				{
+					List<PKS_STRING> invited = new List<PKS_STRING>();
+					foreach (string id in p.invited)
+						invited.Add(S(id));
+					return Reply(new GS_C_KAKAO_INVITE_LIST { iCount = N(invited.Count), invitefriendlist = new PKS_ARRAY<PKS_STRING>(invited.ToArray()) });
+				}
+				case SUB.C_GS_KAKAO_INVITE:
+					if (p.invited.Add(a[0].GetString()))
+						p.cash += p.inviteReward;
+					return Reply(new GS_C_KAKAO_INVITE { ps_cash = N(p.cash) });
+				case SUB.C_GS_KAKAO_GIFT_COUPON:
+				{
+					// 1: no such coupon, 2: already used, 0: its cash is granted.
+					string code = a[0].GetString();
+					int result = !p.coupons.ContainsKey(code) ? 1 : !p.usedCoupons.Add(code) ? 2 : 0;
+					if (result == 0)
+						p.cash += p.coupons[code];
+					return Reply(new GS_C_KAKAO_GIFT_COUPON { ps_result = N(result), ps_cash = N(p.cash) });
+				}
+				case SUB.C_GS_UPDATE_ID:
+					p.googleID = a[1].GetString();
+					p.googleName = a[2].GetString();
+					return Reply(new PKS_PACKET());
+				case SUB.C_GS_FLAG_EGG:
+					p.petDragon = true;
+					return Reply(new PKS_PACKET());
+				case SUB.C_GS_EQUIP_ITEM:
+				{
+					CPlayerState.Item item = p.items.Find(i => i.uid == a[0].GetInt64());
+					if (item == null)
+						return Error(ErrorNum.FAIL_NOT_FOUND);
+					p.equip = item.index;
+					return Reply(new PKS_PACKET());
+				}
+				case SUB.C_GS_DIS_ACCOUNT_REGIST:
+				case SUB.C_GS_QUEST_PROCESS:
+					return Reply(new PKS_PACKET());
+				case SUB.C_GS_SHOP_PURCHASE:
+				{
+					int index = Int(a[0]);
+					GS_C_SHOP_PURCHASE reply = new GS_C_SHOP_PURCHASE { shopCashIndex = N(index), uid = new PKS_GUID(Guid.NewGuid()) };
+					if (!p.shopCash.ContainsKey(index.ToString()))
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+					string payload = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
+					reply.payload = new PKS_ARRAY<PKS_STRING>(new PKS_STRING[] { S(payload.Substring(0, 16)), S(payload.Substring(16)) });
+					return Reply(reply);
+				}
+				case SUB.C_GS_SHOP_CASH: return Reply(ShopCash(p, Int(a[0]), a[1].GetString(), a[8].GetString()));
+				case SUB.C_GS_SHOP_GOLD:
+				case SUB.C_GS_SHOP_LIFE:
+				{
+					int index = Int(a[0]);
+					bool bGold = (SUB)sub == SUB.C_GS_SHOP_GOLD;
+					CPlayerState.Product product;
+					ErrorNum error = !(bGold ? p.shopGold : p.shopLife).TryGetValue(index.ToString(), out product) ? ErrorNum.FAIL_NOT_FOUND
+						: p.cash < product.cost ? ErrorNum.FAIL_NOT_ENOUGH_CASH : ErrorNum.NONE;
+					if (error == ErrorNum.NONE)
+					{
+						p.cash -= product.cost;
+						if (bGold) p.gold += product.amount; else p.life += product.amount;
+					}
+					PKS_PACKET reply = bGold
+						? (PKS_PACKET)new GS_C_SHOP_GOLD { shopGoldIndex = N(index), cash = N(p.cash), gold = N(p.gold), honor = N(p.honor) }
+						: new GS_C_SHOP_LIFE { shopLifeIndex = N(index), cash = N(p.cash), gold = N(p.gold), life = N(p.life), honor = N(p.honor) };
+					return Reply(Fail(reply, error));
+				}
+				case SUB.C_GS_SHOP_ITEM:
+				{
+					// The item is chosen by its place in the event shop list.
+					int index = Int(a[0]), count = Int(a[1]);
+					GS_C_SHOP_ITEM reply = new GS_C_SHOP_ITEM();
+					if (index < 0 || index >= p.eventItems.Count)
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+					CPlayerState.Product product = p.eventItems[index];
+					if (p.cash < product.cost * count)
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_ENOUGH_CASH));
+					p.cash -= product.cost * count;
+					CPlayerState.Item item = null;
+					for (int i = 0; i < count; i++)
+						item = p.AddItem(product.index);
+					reply.item_list = Pack(item.uid, item.index);
+					reply.cash = N(p.cash);
+					reply.gold = N(p.gold);
+					reply.honor = N(p.honor);
+					reply.player_rank = N(p.rank);
+					return Reply(reply);
+				}
+				case SUB.C_GS_EVENT_CONTINUE:
+				{
+					JsonElement value;
+					GS_C_EVENT_CONTINUE reply = new GS_C_EVENT_CONTINUE { eventFinish = B(true) };
+					if (a[0].TryGetProperty("parentType", out value)) reply.parentType = N(Int(value));
+					if (a[0].TryGetProperty("shopCashIndex", out value)) reply.shopCashIndex = N(Int(value));
+					return Reply(reply);
+				}
+				case SUB.C_GS_MONTHLY_PACKAGE_LIST:
+				{
+					// Day 0 asks for the list; the current day claims that day's reward once it is due.
+					int day = Int(a[0]);
+					GS_C_MONTHLY_PACKAGE_LIST reply = new GS_C_MONTHLY_PACKAGE_LIST();
+					if (!p.monthlyPackage || (day != 0 && (day != p.monthlyDay || DateTime.Now < p.monthlyNext || p.monthlyDay > p.monthlyDays)))
+						reply.sError = (short)ErrorNum.FAIL_NOT_FOUND;
+					else if (day != 0)
+					{
+						p.gold += p.monthlyGold;
+						p.cash += p.monthlyCash;
+						p.monthlyDay++;
+						p.monthlyNext = DateTime.Now.AddDays(1);
+					}
+					reply.ࠓ = N(p.monthlyDay);
+					reply.ࡢ = N((int)Math.Max(0, (p.monthlyNext - DateTime.Now).TotalSeconds));
+					reply.cyy = N(p.monthlyGold);
+					reply.ࡠ = N(p.monthlyCash);
+					reply.cyz = N(Math.Max(0, p.monthlyDays - p.monthlyDay + 1));
+					return Reply(reply);
+				}
+				case SUB.C_GS_OPTION_REVIEW:
+					if (a[0].GetBoolean() && !p.reviewed)
+					{
+						p.reviewed = true;
+						p.cash += p.reviewReward;
+					}
+					return Reply(new GS_C_OPTION_REVIEW_CONFORM { player_cash = N(p.cash) });
+				case SUB.C_GS_SHARE_REWARD:
+					p.cash += p.shareReward;
+					return Reply(new GS_C_SHARE_REWARD { cash = N(p.cash) });
+				case SUB.C_GS_PVP_RES_INVITE_FRIEND:
+					// Accepting an invitation opens a room on the PvP server stand-in.
+					return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, new GS_C_PVP_CREATE_ROOM
+					{
+						pvp_point = N(p.pvpPoint), life = N(p.life), cash = N(p.cash), gold = N(p.gold), room_title_name = S("PvP"),
+						pvp_ip_name = S("pvp"), pvp_ip_address = S(IPAddress.Loopback.ToString()), pvp_port = N(PVPPort),
+						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(new PKS_VALUE<int>[] { N(p.equip) }),
+					});
+				case SUB.C_GS_GAME_RESULT:
+				{
+					bool win = a[0].GetBoolean();
+					int rating = Int(a[1]), kill = Int(a[2]);
+					int addGold = kill * p.killGold + (win ? p.winGold : 0), addExp = kill * p.killExp + (win ? p.winExp : 0);
+					p.gold += addGold;
+					p.exp += addExp;
+					return Reply(new GS_C_GAME_RESULT
+					{
+						bApplyReward = B(true), n32AddGold = N(addGold), n32AddExp = N(addExp), n32KillCount = N(kill),
+						n32TotalGold = N(p.gold), n32TotalExp = N(p.exp), n32TotalHonor = N(p.honor), n32TotalRank = N(rating),
+						stPlayResult = new PackPlayResult { eRank = N(rating), n32MapIndex = N(p.maxStage), n32DropExp = N(addExp), stClearTime = new PKS_TIME(DateTime.Now) },
+					});
+				}
+				case SUB.C_GS_PVP_GAME_RESULT:
+				{
+					bool win = a[0].GetBoolean();
+					int addGold = win ? p.winGold : 0, addExp = win ? p.winExp : 0;
+					if (win) p.pvpWin++; else p.pvpLose++;
+					p.pvpPoint += win ? p.pvpWinPoint : 0;
+					p.gold += addGold;
+					p.exp += addExp;
+					return Reply(new GS_C_PVP_GAME_RESULT
+					{
+						bApplyReward = B(true), bPVPClassWin = B(win), bPVPClassLose = B(!win), n32RewardGold = N(addGold), n32RewardExp = N(addExp),
+						n32TotalExp = N(p.exp), n32TotalGold = N(p.gold), n32TotalHonor = N(p.honor), n32TotalPVPPoint = N(p.pvpPoint),
+						n32TotalPVPWinCount = N(p.pvpWin), n32TotalPVPLoseCount = N(p.pvpLose),
+					});
+				}
+				case SUB.C_GS_SELECT_REWARD:
+				{
+					int slot = m_Random.Next(p.lottery.Count);
+					long uid = Grant(p, p.lottery[slot]);
+					return Reply(new GS_C_SELECT_REWARD
+					{
+						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.cost), lottery_win_item = BoardItems(p),
+						GameConst_ClearStageId = N(Int(a[0])), Pickup = new PKS_VALUE<short>((short)slot), eContentType = N(p.lottery[slot].type),
+						eContentValue = N(p.lottery[slot].value), nDBItemUniqueID = N(uid), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
+						m_I_LIFE = N(p.life), m_I_EXP = N(p.exp), m_I_LEVEL = N(Level(p)),
+					});
+				}
+				case SUB.C_GS_GET_LOTTERYBOARD:
+					if (a[0].GetBoolean())
+					{
+						p.picked = new bool[p.lottery.Count];
+						p.pickCount = 0;
+					}
+					return Reply(new GS_C_GET_LOTTERYBOARD
+					{
+						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.cost), lottery_win_item = BoardItems(p),
+						Lottery_Pick = new PKS_ARRAY<PKS_VALUE<int>>(Array.ConvertAll(p.picked, b => N(b ? 1 : 0))), PickCount = N(p.pickCount),
+						Lottery_RefreshTime = new PKS_VALUE<double>(p.lotterySeconds), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
+					});
+				case SUB.C_GS_PICK_LOTTERY:
+				{
+					// A pick is charged, then takes one of the slots not picked yet (the board starts over when all are).
+					GS_C_PICK_LOTTERY reply = new GS_C_PICK_LOTTERY();
+					if (p.cash < p.lotteryCost)
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_ENOUGH_CASH));
+					if (Array.TrueForAll(p.picked, b => b))
+						p.picked = new bool[p.lottery.Count];
+					int slot;
+					do slot = m_Random.Next(p.lottery.Count); while (p.picked[slot]);
+					p.picked[slot] = true;
+					p.pickCount++;
+					p.cash -= p.lotteryCost;
+					reply.nDBItemUniqueID = N(Grant(p, p.lottery[slot]));
+					reply.m_iPickup = new PKS_VALUE<short>((short)slot);
+					reply.eContentType = N(p.lottery[slot].type);
+					reply.eContentValue = N(p.lottery[slot].value);
+					reply.m_I_CASH = N(p.cash);
+					reply.m_I_GOLD = N(p.gold);
+					reply.m_I_LIFE = N(p.life);
+					return Reply(reply);
+				}
+				case SUB.C_GS_ADMIN_LEVEL:
+					p.exp = p.levelExp[Math.Clamp(Int(a[0]) - 1, 0, p.levelExp.Length - 1)];
+					return Reply(new GS_C_ADMIN_LEVEL { m_nExp = N(p.exp) });
+				case SUB.C_GS_ADMIN_ITEM:
+					p.AddItem(Int(a[0]));
+					return Reply(new PKS_PACKET());
+				case SUB.C_GS_ADMIN_LIFE:
+					p.life = Int(a[0]);
+					return Reply(new GS_C_ADMIN_LIFE { life = N(p.life) });
+				case SUB.C_GS_ADMIN_GOLD:
+					p.gold = Int(a[0]);
+					return Reply(new GS_C_ADMIN_GOLD { gold = N(p.gold) });
+				case SUB.C_GS_ADMIN_CASH:
+					p.cash = Int(a[0]);
+					return Reply(new GS_C_ADMIN_CASH { cash = N(p.cash) });
+				case SUB.C_GS_ADMIN_RESET:
+					m_State = CPlayerState.Load(m_strSeedFile);
+					return Reply(new GS_C_ADMIN_RESET());
+				case SUB.C_GS_ADMIN_RESETALL:
+					m_State = CPlayerState.Load(m_strSeedFile);
+					return Reply(new GS_C_ADMIN_RESETALL());
+			}
+			return Error(ErrorNum.FAIL_UNKNOWN_PACKET);
+		}
+
+		// Cash is granted only for a receipt the billing stand-in signed ("index|payload|guid|sig", the
+		// purchase token) for this product, and only once.
+		PKS_PACKET ShopCash(CPlayerState p, int index, string guid, string receipt)
+		{
+			string[] part = (receipt ?? string.Empty).Split('|');
+			CPlayerState.Product product;
+			bool valid = part.Length == 4 && part[0] == index.ToString() && p.shopCash.TryGetValue(part[0], out product)
+				&& part[3] == Convert.ToHexString(HMACSHA256.HashData(m_ReceiptKey, Encoding.UTF8.GetBytes(part[0] + "|" + part[1] + "|" + part[2]))).ToLowerInvariant()
+				&& p.receipts.Add(receipt);
+			if (index == 65537 || index == 65538)
+			{
+				GS_C_PURCHASE_PACKAGE package = new GS_C_PURCHASE_PACKAGE { sRecepit = S(guid), shopCashIndex = N(index) };
+				if (!valid)
+					return Fail(package, ErrorNum.FAIL_SHOP_CASH_RECEIPT);
+				List<long> uids = new List<long>();
+				product = p.shopCash[part[0]];
+				foreach (int item in product.items ?? new int[0])
+					uids.Add(p.AddItem(item).uid);
+				p.cash += product.cash;
+				p.gold += product.gold;
+				if (index == 65537) p.monthlyPackage = true; else p.rookiePackage = true;
+				if (index == 65537 && p.monthlyDay == 0) p.monthlyDay = 1;
+				package.cash = N(p.cash);
+				package.gold = N(p.gold);
+				package.list = new PKS_ARRAY<long>(uids.ToArray());
+				return package;
+			}
+			GS_C_SHOP_CASH reply = new GS_C_SHOP_CASH { receipt = S(guid), shopCashIndex = N(index) };
+			if (!valid)
+				return Fail(reply, ErrorNum.FAIL_SHOP_CASH_RECEIPT);
+			p.cash += p.shopCash[part[0]].cash;
+			reply.cash = N(p.cash);
+			reply.honor = N(p.honor);
+			return reply;
+		}
+
+		PackFriend Friend(string id)
+		{
+			// atime is the time since the last gift, as an offset from DateTime.MinValue; two days means none.
+			DateTime last;
+			TimeSpan since = m_State.gifts.TryGetValue(id, out last) ? DateTime.Now - last : TimeSpan.FromDays(2);
+			return new PackFriend { id = S(id), lv = N(1), atime = new PKS_TIME(DateTime.MinValue + since) };
+		}
+
+		static long Grant(CPlayerState p, CPlayerState.Slot slot)
+		{
+			p.gold += slot.gold;
+			p.cash += slot.cash;
+			return slot.item != 0 ? p.AddItem(slot.item).uid : 0;
+		}
+
+		static PKS_ARRAY<PKS_VALUE<int>> Board(CPlayerState p, Converter<CPlayerState.Slot, int> value)
+		{
+			return new PKS_ARRAY<PKS_VALUE<int>>(p.lottery.ConvertAll(slot => N(value(slot))).ToArray());
+		}
+
+		static PKS_ARRAY<PackItem> BoardItems(CPlayerState p)
+		{
+			return new PKS_ARRAY<PackItem>(p.lottery.FindAll(slot => slot.item != 0).ConvertAll(slot => Pack(0, slot.item)).ToArray());
+		}
+
+		static int Level(CPlayerState p)
+		{
+			int level = 0;
+			while (level < p.levelExp.Length && p.levelExp[level] <= p.exp)
+				level++;
+			return level;
+		}
+	}
+}

@@ -1,0 +1,52 @@
+// Part of the game server stand-in: the one player it keeps.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+
+namespace GameServer
+{
+	/// <summary>The one player the server stand-in keeps, loaded from seed.json, and its tables.</summary>
+	public class CPlayerState
+	{
+		public class Item { public long uid; public int index; }
+		public class Mail { public long serial; public int index; }
+		public class ClearMap { public int map, rank, kill, star, score; public DateTime date; }
+		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
+		public class Slot { public int type, value, gold, cash, item, cost; }
+
+		public string personalNumber, rankName, googleID, googleName;
+		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
+			totalRanker, lotterySeconds, lotteryCost, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
+			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, shareReward, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
+		public long nextUid;
+		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
+		public DateTime monthlyNext;
+		public List<Item> items;
+		public List<Mail> mails;
+		public List<ClearMap> clearMaps;
+		public Dictionary<string, int> coupons;
+		public Dictionary<string, string> patchFiles;
+		public Dictionary<string, Product> shopCash, shopGold, shopLife;
+		public List<Product> eventItems;
+		public List<Slot> lottery;
+		public int[] levelExp;
+		public bool[] picked;
+		public HashSet<string> usedCoupons = new HashSet<string>(), invited = new HashSet<string>(), receipts = new HashSet<string>();
+		public Dictionary<string, DateTime> gifts = new Dictionary<string, DateTime>();
+
+		public static CPlayerState Load(string strSeedFile)
+		{
+			CPlayerState state = JsonSerializer.Deserialize<CPlayerState>(File.ReadAllText(strSeedFile), new JsonSerializerOptions { IncludeFields = true });
+			state.picked = new bool[state.lottery.Count];
+			return state;
+		}
+
+		public Item AddItem(int index)
+		{
+			Item item = new Item { uid = nextUid++, index = index };
+			items.Add(item);
+			return item;
+		}
+	}
+}
