@@ -1,0 +1,117 @@
+// Stand-in for UnityEngine.Application (with scene loading), Screen, Input, Social and Handheld. The host sets
+// persistentDataPath, internetReachability and sceneLoader, presses keys; OpenURL and Quit are recorded, not performed.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public enum SystemLanguage
+    {
+        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
+        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+    }
+
+    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+
+    /// <summary>A scene load; the scene is put in place at the start of the first frame that allows it.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        internal string m_scene;
+        public bool isDone { get; internal set; }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+
+    public static class Application
+    {
+        static readonly List<AsyncOperation> s_loads = new List<AsyncOperation>();
+
+        /// <summary>Host: the folder for saved files (a temp folder until the host sets one).</summary>
+        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "game-persistent");
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static bool isPlaying { get { return true; } }
+
+        /// <summary>Host: fills the named scene once the objects of the old one are gone.</summary>
+        public static Action<string> sceneLoader;
+        public static string loadedLevelName { get; private set; }
+
+        public static readonly List<string> openedURLs = new List<string>();
+        public static bool quitRequested { get; private set; }
+        public static void OpenURL(string url) { openedURLs.Add(url); }
+        public static void Quit() { quitRequested = true; }
+
+        public static void LoadLevel(string name) { LoadLevelAsync(name); }
+
+        public static AsyncOperation LoadLevelAsync(string levelName)
+        {
+            var op = new AsyncOperation { m_scene = levelName };
+            s_loads.Add(op);
+            return op;
+        }
+
+        /// <summary>Destroys every root object not kept by DontDestroyOnLoad, then asks the host for the scene.</summary>
+        internal static void ActivatePendingScene()
+        {
+            AsyncOperation op = s_loads.Find(o => o.allowSceneActivation);
+            if (op == null) return;
+            s_loads.Remove(op);
+            Object.FlushDestroyed();
+            foreach (Object o in Object.live.ToArray())
+                if (o is GameObject go && go.transform.parent == null && !go.m_asset && !go.m_keepOnLoad) go.DestroyTree();
+            loadedLevelName = op.m_scene;
+            sceneLoader?.Invoke(op.m_scene);
+            op.isDone = true;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Input
+    {
+        internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+
+        /// <summary>Host: the key goes down during the next frame.</summary>
+        public static void PressKey(KeyCode key) { s_keysDown.Add(key); }
+        /// <summary>Host: an axis value (such as a drag's "Mouse X") until it is set again.</summary>
+        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
+
+        public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
+        public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
+    }
+
+    /// <summary>No platform sign-in here: the local user is not authenticated.</summary>
+    public static class Social
+    {
+        public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
+        class LocalUser : SocialPlatforms.ILocalUser { public bool authenticated { get { return false; } } }
+    }
+
+    public static class Handheld
+    {
+        internal static AndroidActivityIndicatorStyle s_style = AndroidActivityIndicatorStyle.DontShow;
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_style = style; }
+    }
+}
+
+namespace UnityEngine.SocialPlatforms
+{
+    public interface ILocalUser { bool authenticated { get; } }
+}
