@@ -69,7 +69,7 @@ namespace GameServer
 			{
 				// The reply is the image's address, the Android link and the iOS link, "__sep__" between.
 				string name = Upload(context.Request);
-				string host = "http://" + context.Request.Url.Host + "/";
+				string host = "http://" + context.Request.Url.Authority + "/";
 				body = name == null ? null : Encoding.UTF8.GetBytes(host + "files/" + name + "__sep__" + host + "link/android__sep__" + host + "link/ios");
 			}
 			else if (path.StartsWith("/files/"))

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
@@ -189,18 +188,18 @@ public class NetworkTests : IDisposable
         free.Stop();
         CHttpServer http = new CHttpServer(server, port);
         http.Start();
-        using (HttpClient web = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + port) })
-        {
-            Assert.Equal("<version number=\"2\"><file name=\"ui.bundle\" size=\"11\"/></version>", web.GetStringAsync("/patch/version.xml").Result);
-            Assert.Equal("ui bundle 2", web.GetStringAsync("/patch/ui.bundle").Result);
-            Assert.NotEmpty(web.GetByteArrayAsync("/images/shop/monthly_pack.jpg").Result);
+        foreach (string host in new[] { "patch.local", "images.example", "upload.example" })
+            UnityEngine.WWW.hostMap[host] = "127.0.0.1:" + port;
 
-            MultipartFormDataContent form = new MultipartFormDataContent();
-            form.Add(new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "shot.png");
-            string[] links = web.PostAsync("/api/fileup/upload.php", form).Result.Content.ReadAsStringAsync().Result.Split("__sep__");
-            Assert.Equal(3, links.Length);
-            Assert.Equal(new byte[] { 1, 2, 3 }, web.GetByteArrayAsync(new Uri(links[0]).AbsolutePath).Result);
-        }
+        Assert.Equal("<version number=\"2\"><file name=\"ui.bundle\" size=\"11\"/></version>", new UnityEngine.WWW("http://patch.local/patch/version.xml").text);
+        Assert.Equal("ui bundle 2", new UnityEngine.WWW("http://patch.local/patch/ui.bundle").text);
+        Assert.NotEmpty(new UnityEngine.WWW("http://images.example/images/shop/monthly_pack.jpg").bytes);
+
+        UnityEngine.WWWForm form = new UnityEngine.WWWForm();
+        form.AddBinaryData("file", new byte[] { 1, 2, 3 }, "shot.png", "image/png");
+        string[] links = new UnityEngine.WWW("http://upload.example/api/fileup/upload.php", form).text.Split("__sep__");
+        Assert.Equal(3, links.Length);
+        Assert.Equal(new byte[] { 1, 2, 3 }, new UnityEngine.WWW(links[0]).bytes);
         http.Stop();
     }
 }
