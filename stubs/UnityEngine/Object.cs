@@ -82,6 +82,8 @@ namespace UnityEngine
             return clone;
         }
 
+        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
+
         public static Object Instantiate(Object original)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
