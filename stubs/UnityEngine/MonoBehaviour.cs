@@ -47,7 +47,7 @@ namespace UnityEngine
             if (m_awoken) Call("OnDestroy");
         }
 
-        void Call(string message) { Invoke(Find(GetType(), message, false), null); }
+        void Call(string message) { CallMethod(Find(GetType(), message, false), null); }
 
         /// <summary>The named method of the class or a base class, any access, taking one argument (preferred when
         /// one is given) or none.</summary>
@@ -72,7 +72,7 @@ namespace UnityEngine
 
         /// <summary>Runs a message; an exception is logged, as Unity does, and the frame goes on. A method that
         /// returns IEnumerator starts as a coroutine.</summary>
-        void Invoke(MethodInfo m, object value)
+        void CallMethod(MethodInfo m, object value)
         {
             if (m == null) return;
             try
@@ -90,7 +90,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && Find(b.GetType(), methodName, value != null) is MethodInfo m)
                 {
                     received = true;
-                    b.Invoke(m, value);
+                    b.CallMethod(m, value);
                 }
             return received;
         }

@@ -122,7 +122,14 @@ namespace UnityEngine
             if (from is Behaviour b) ((Behaviour)to).m_enabled = b.m_enabled;
             for (Type t = from.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (Copies(f.FieldType)) f.SetValue(to, CopyValue(f.GetValue(from), map));
+        }
+
+        /// <summary>As Unity, a copy keeps its own (constructed) delegates and dictionaries; arrays and lists are copied.</summary>
+        static bool Copies(Type t)
+        {
+            return !typeof(Delegate).IsAssignableFrom(t) && (t == typeof(string) || t.IsArray || !typeof(IEnumerable).IsAssignableFrom(t)
+                || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>));
         }
 
         static object CopyValue(object v, Dictionary<Object, Object> map)
