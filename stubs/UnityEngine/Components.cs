@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
@@ -31,7 +31,7 @@ namespace UnityEngine
     {
         float m_time, m_since;
         internal bool m_playing;
-        public float length { get; internal set; }
+        public float length { get; }
         public float time
         {
             get { return m_time + (m_playing ? Time.time - m_since : 0f); }
