@@ -99,7 +99,7 @@ namespace UnityEngine
     {
         Material m_material;
         public bool enabled { get; set; } = true;
-        public Material material { get { return m_material ?? (m_material = new Material { name = name + " (Instance)" }); } set { m_material = value; } }
+        public Material material { get { return m_material ?? (m_material = new Material { name = name + " (Instance)" }); } }
     }
 
     public class MeshRenderer : Renderer { }
