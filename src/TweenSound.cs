@@ -1,0 +1,8 @@
+/// <summary>
+/// The game's own tween type, named among the tweeners in CUI.3's type list. It carries no value of its own to
+/// move: its timing, delay and finish message are the UITweener's.
+/// </summary>
+public class TweenSound : UITweener
+{
+	protected override void OnUpdate(float factor) { }
+}
