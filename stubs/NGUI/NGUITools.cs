@@ -18,8 +18,8 @@ public static class NGUITools
             UnityEngine.Object.DontDestroyOnLoad(go);
             mSource = go.AddComponent<AudioSource>();
         }
-        mSource.pitch = pitch;
-        mSource.PlayOneShot(clip, volume);
+        mSource.clip = clip;
+        mSource.Play();
         return mSource;
     }
 

@@ -134,9 +134,9 @@ public class UIGrid : MonoBehaviour
     {
         if (!repositionNow) return;
         repositionNow = false;
-        int i = 0;
-        foreach (Transform t in transform)
+        for (int c = 0, i = 0; c < transform.childCount; ++c)
         {
+            Transform t = transform.GetChild(c);
             if (!t.gameObject.activeSelf) continue;
             float z = t.localPosition.z;
             t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);

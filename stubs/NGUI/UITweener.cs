@@ -159,27 +159,6 @@ public class TweenTransform : UITweener
     }
 }
 
-public class TweenFOV : UITweener
-{
-    public float from = 60f, to = 60f;
-
-    protected override void OnUpdate(float factor) { Camera c = GetComponent<Camera>(); if (c != null) c.fieldOfView = Lerp(from, to, factor); }
-}
-
-public class TweenOrthoSize : UITweener
-{
-    public float from = 1f, to = 1f;
-
-    protected override void OnUpdate(float factor) { Camera c = GetComponent<Camera>(); if (c != null) c.orthographicSize = Lerp(from, to, factor); }
-}
-
-public class TweenVolume : UITweener
-{
-    public float from = 1f, to = 1f;
-
-    protected override void OnUpdate(float factor) { AudioSource s = GetComponent<AudioSource>(); if (s != null) s.volume = Lerp(from, to, factor); }
-}
-
 /// <summary>Eases a panel to a position, scrolling its clip region with it, and disables itself there.</summary>
 public class SpringPanel : IgnoreTimeScale
 {

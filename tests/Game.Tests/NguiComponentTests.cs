@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class NguiComponentTests
+{
+    [Fact]
+    public void SpriteAnimationStepsThroughThePrefixedFramesAtItsRate()
+    {
+        Time.timeScale = 1f;
+        var atlas = new GameObject("atlas").AddComponent<UIAtlas>();
+        foreach (string name in new[] { "run03", "idle01", "run01", "run02" })
+            atlas.ࢯ.Add(new UIAtlas.Sprite { name = name });
+        var go = new GameObject("anim");
+        var sprite = go.AddComponent<UISprite>();
+        sprite.gdu = atlas;
+        var anim = go.AddComponent<UISpriteAnimation>();
+        anim.namePrefix = "run";
+        anim.framesPerSecond = 10;
+        anim.loop = false;
+
+        var shown = new List<string>();
+        for (int i = 0; i < 7; i++)
+        {
+            FrameDriver.Step(0.07f);   // a frame is due every 0.1 s
+            shown.Add(sprite.spriteName);
+        }
+        Assert.Equal(new[] { null, "run01", "run02", "run02", "run03", "run03", "run03" }, shown);
+        Assert.False(anim.isPlaying);   // not looping: stops after its last frame
+        Object.DestroyImmediate(go);
+        Object.DestroyImmediate(atlas.gameObject);
+    }
+
+    [Fact]
+    public void CheckboxControlledObjectShowsAndHidesItsTargetOnActivate()
+    {
+        var target = new GameObject("target");
+        var go = new GameObject("checkbox");
+        go.AddComponent<UICheckbox>();   // starts checked
+        var controlled = go.AddComponent<UICheckboxControlledObject>();
+        controlled.target = target;
+
+        go.SendMessage("OnClick");   // unchecks: the checkbox sends OnActivate(false)
+        Assert.False(target.activeSelf);
+        go.SendMessage("OnClick");
+        Assert.True(target.activeSelf);
+
+        controlled.inverse = true;
+        controlled.enabled = false;
+        controlled.enabled = true;   // OnEnable syncs with the checked box, inverted
+        Assert.False(target.activeSelf);
+        Object.DestroyImmediate(go);
+        Object.DestroyImmediate(target);
+    }
+}
