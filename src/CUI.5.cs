@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PublicEnums;
 using GameServer;
-using UnionAssets.FLE;
 using System;
 
 public partial class CUI : MonoBehaviour {

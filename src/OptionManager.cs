@@ -3,7 +3,6 @@ using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using GooglePlayGames;
 using GameServer;
-using D2hPopup;
 
 /// <summary>
 /// Options popup controller; shows the option panel on a CUI and wires its NGUI buttons to the EH_

@@ -1,0 +1,149 @@
+// Stand-in for the Kakao SDK for Unity: every request goes, as a KakaoParamBase, to the project's own
+// KakaoPluginEditor, which answers through KakaoResponseHandler. The local user and the friends it
+// answers with are read from the text asset Kakao/Account (src/Resources/Kakao/Account.json).
+using System;
+using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
+
+public class KakaoNativeExtension
+{
+    public class CKakaoManager
+    {
+        public static KakaoNativeExtension Instance() { return KakaoNativeExtension.Instance; }
+    }
+
+    public static KakaoNativeExtension Instance { get; } = new KakaoNativeExtension();
+
+    // The token cache lives for the process, as the SDK's does for a session.
+    private static string s_strAccessToken, s_strRefreshToken;
+    private readonly KakaoPluginBase m_plugin = new KakaoPluginEditor();
+
+    public static bool hasValidTokenCache() { return !string.IsNullOrEmpty(s_strAccessToken); }
+
+    public static void updateTokenCache(string accessToken, string refreshToken)
+    {
+        s_strAccessToken = accessToken;
+        s_strRefreshToken = refreshToken;
+    }
+
+    public void Init(KakaoResponseHandler.CompleteDelegate onInitComplete, KakaoResponseHandler.CompleteDelegate onTokens)
+    {
+        KakaoResponseHandler.self.initComplete = onInitComplete;
+        KakaoResponseHandler.self.tokens = onTokens;
+        m_plugin.request(new KakaoParamBase(KakaoAction.Init));
+    }
+
+    public void Authorized(Action<bool> onAuthorized)
+    {
+        KakaoResponseHandler.self.authorized = onAuthorized;
+        m_plugin.request(new KakaoParamBase(KakaoAction.Authorized));
+    }
+
+    // The error delegates are taken as the SDK takes them; the editor back end never reports an error.
+    public void Login(KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        KakaoResponseHandler.self.loginComplete = onComplete;
+        m_plugin.request(new KakaoParamBase(KakaoAction.Login));
+    }
+
+    public void LocalUser(KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        KakaoResponseHandler.self.localUserComplete = delegate { KakaoLocalUser.Instance = ReadAccount<KakaoLocalUser>("LocalUser"); onComplete(); };
+        m_plugin.request(new KakaoParamBase(KakaoAction.LocalUser));
+    }
+
+    public void Friends(KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        KakaoResponseHandler.self.friendsComplete = delegate { KakaoFriends.Instance = ReadAccount<KakaoFriends>("Friends"); onComplete(); };
+        m_plugin.request(new KakaoParamBase(KakaoAction.Friends));
+    }
+
+    public void Logout(KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        KakaoResponseHandler.self.logoutComplete = onComplete;
+        m_plugin.request(new KakaoParamBase(KakaoAction.Logout));
+    }
+
+    public void Unregister(KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        KakaoResponseHandler.self.unregisterComplete = onComplete;
+        m_plugin.request(new KakaoParamBase(KakaoAction.Unregister));
+    }
+
+    public void SendLinkMessage(string templateId, string receiverId, string imageURL, string executeUrl, Dictionary<string, string> metaInfo,
+        KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
+    {
+        m_plugin.request(new KakaoParamBase(KakaoAction.SendLinkMessage, new { templateId, receiverId, imageURL, executeUrl, metaInfo }));
+    }
+
+    private static T ReadAccount<T>(string part)
+    {
+        TextAsset asset = (TextAsset)Resources.Load("Kakao/Account");
+        return JsonDocument.Parse(asset.text).RootElement.GetProperty(part).Deserialize<T>(new JsonSerializerOptions { IncludeFields = true });
+    }
+}
+
+public abstract class KakaoPluginBase
+{
+    public abstract void request(KakaoParamBase p);
+}
+
+public class KakaoParamBase
+{
+    private readonly KakaoAction m_action;
+    private readonly object m_param;
+
+    public KakaoParamBase(KakaoAction action, object param = null)
+    {
+        m_action = action;
+        m_param = param;
+    }
+
+    public KakaoAction getAction() { return m_action; }
+
+    public string getParamString() { return JsonSerializer.Serialize(new { action = m_action.ToString(), param = m_param }); }
+}
+
+// Holds the listeners of the requests in flight; the back end calls them.
+public class KakaoResponseHandler
+{
+    public delegate void CompleteDelegate();
+    public delegate void ErrorDelegate(string strErrorCode, string strErrorDescription);
+
+    public static readonly KakaoResponseHandler self = new KakaoResponseHandler();
+
+    public CompleteDelegate initComplete, tokens, loginComplete, localUserComplete, friendsComplete;
+    public CompleteDelegate postStoryComplete, logoutComplete, unregisterComplete;
+    public Action<bool> authorized;
+}
+
+public class KakaoLocalUser
+{
+    public static KakaoLocalUser Instance { get; internal set; } = new KakaoLocalUser();
+    public static KakaoLocalUser LocalUser { get { return Instance; } }
+
+    public string m_strUserId;
+    public string m_strNickName;
+
+    public string id { get { return m_strUserId; } }
+    public string NickName { get { return m_strNickName; } }
+}
+
+public class KakaoFriends
+{
+    public class Friend
+    {
+        public string UserID;
+        public string NickName;
+        public string ProfileImageURL;
+        public bool UserHasTalk;
+        public bool Blocked;
+    }
+
+    public static KakaoFriends Instance { get; internal set; } = new KakaoFriends();
+
+    // Friends who play the game, and the other friends, who can be invited.
+    public List<Friend> arrGameFriend = new List<Friend>();
+    public List<Friend> arrMobileFriend = new List<Friend>();
+}
