@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The mailbox: the mails the server lists, by tab, and taking their items.
+/// </summary>
+public class CMailControl : CControl
+{
+	public enum e_Tab
+	{
+		item,
+		presentPoint,
+		coin,
+	}
+
+	public e_Tab m_eTab = e_Tab.item;
+	public List<stMailInfo> m_lstMail = new List<stMailInfo>();
+	// The mails of the tab the popup shows.
+	public List<stMailInfo> m_lstShowMail = new List<stMailInfo>();
+	public bool m_bShowNotice;
+
+	// Asked for and not yet answered: one mail's serial, or 0 for all of a tab.
+	long m_nRequestSerial = -1;
+	e_Tab m_eRequestTab;
+
+	public void SetMailList(stMailInfo[] array)
+	{
+		m_lstMail.Clear();
+		if( array != null )
+			m_lstMail.AddRange(array);
+	}
+
+	// The tab a mail is listed in, by what it gives.
+	static e_Tab TabOf(stMailInfo mail)
+	{
+		if( mail.type == eContentType.gold || mail.type == eContentType.cash )
+			return e_Tab.coin;
+		if( mail.type == eContentType.life )
+			return e_Tab.presentPoint;
+		return e_Tab.item;
+	}
+
+	public void OpenMailPopup()
+	{
+		m_lstShowMail = m_lstMail.FindAll(mail => TabOf(mail) == m_eTab);
+	}
+
+	public void OpenNoticePopup()
+	{
+		m_bShowNotice = true;
+	}
+
+	// Asks the server for the mail's item, or for all the tab's with 0.
+	public void GetMailItem(long nMailSerial, e_Tab eTab)
+	{
+		m_nRequestSerial = nMailSerial;
+		m_eRequestTab = eTab;
+		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
+		gameClient.SendC_GS_MAIL_ITEM(nMailSerial, (int)eTab);
+	}
+
+	// The server gave what was asked for: those mails leave the box.
+	public void SetMailItem(GameServer.CGamePacket.GS_C_MAIL_ITEM revMsg)
+	{
+		if( m_nRequestSerial == 0 )
+			m_lstMail.RemoveAll(mail => TabOf(mail) == m_eRequestTab);
+		else
+			m_lstMail.RemoveAll(mail => mail.mail_serial == m_nRequestSerial);
+		m_nRequestSerial = -1;
+		OpenMailPopup();
+	}
+
+	public void Clear()
+	{
+		m_lstMail.Clear();
+		m_lstShowMail.Clear();
+		m_nRequestSerial = -1;
+	}
+}

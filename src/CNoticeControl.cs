@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The lobby's notices: the web event popups shown one after another, then the web notice.
+/// </summary>
+public class CNoticeControl : CControl
+{
+	public class CWebEvent
+	{
+		public string m_strIDEventBoard;
+		public string m_strURL;
+	}
+
+	public List<CWebEvent> m_lstWebEvent = new List<CWebEvent>();
+	// One past the event popup shown last.
+	public int iActiveIndex = 0;
+	public bool bCurrentActiveNotice = false;
+	// The page the web view shows; empty while it is closed.
+	public string m_strWebViewURL = string.Empty;
+
+	// Starts over for a lobby visit: the events of Data/WebEvent, none shown yet.
+	public void init()
+	{
+		m_lstWebEvent.Clear();
+		foreach( Dictionary<string, string> row in LoadTable("Data/WebEvent") )
+			m_lstWebEvent.Add(new CWebEvent { m_strIDEventBoard = row["id"], m_strURL = row["url"] });
+		iActiveIndex = 0;
+		bCurrentActiveNotice = false;
+	}
+
+	public void ShowEventPopup(int nIndex)
+	{
+		m_strWebViewURL = m_lstWebEvent[nIndex].m_strURL;
+	}
+
+	public void ActiveInWebNotice()
+	{
+		m_strWebViewURL = "notice";
+	}
+
+	public void DeactivateWebView()
+	{
+		m_strWebViewURL = string.Empty;
+	}
+}

@@ -1,0 +1,51 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The shop's prices (Data/ShopPrice): cash, gold and life products and the two packages.
+/// </summary>
+public class CShopControl : CControl
+{
+	Dictionary<string, List<stShopPrice>> m_dicShopPrice = new Dictionary<string, List<stShopPrice>>();
+
+	// The number of players in the ranking.
+	public int m_nTotalRanker;
+
+	public override void Init()
+	{
+		m_dicShopPrice.Clear();
+		foreach( Dictionary<string, string> row in LoadTable("Data/ShopPrice") )
+		{
+			stShopPrice price = new stShopPrice();
+			price.index = Int(row, "index");
+			price.price_res = row["price_res"];
+			price.price_gem = Int(row, "price_gem");
+			price.itemquan = Int(row, "itemquan");
+			if( m_dicShopPrice.ContainsKey(row["kind"]) == false )
+				m_dicShopPrice.Add(row["kind"], new List<stShopPrice>());
+			m_dicShopPrice[row["kind"]].Add(price);
+		}
+	}
+
+	stShopPrice Find(string strKind, int nIndex)
+	{
+		List<stShopPrice> list;
+		if( m_dicShopPrice.TryGetValue(strKind, out list) )
+			foreach( stShopPrice price in list )
+				if( price.index == nIndex )
+					return price;
+		return new stShopPrice();
+	}
+
+	public stShopPrice GetShopCash(int nIndex) { return Find("cash", nIndex); }
+	public stShopPrice GetShopGold(int nIndex) { return Find("gold", nIndex); }
+	public stShopPrice GetShopLife(int nIndex) { return Find("life", nIndex); }
+
+	// The rookie and the monthly package.
+	public stShopPrice ggc { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE); } }
+	public stShopPrice ggd { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.MONTHLY); } }
+
+	public void SetRanker(int nTotalRanker)
+	{
+		m_nTotalRanker = nTotalRanker;
+	}
+}

@@ -1,0 +1,20 @@
+/// <summary>
+/// A reward of the gacha, the mail or the attendance.
+/// </summary>
+public struct stGachaElement
+{
+	public enum e_GachaRewardType
+	{
+		gold,
+		cash,
+		life,
+		item,
+	}
+}
+
+// The reward of one day of attendance.
+public struct stDailyReward
+{
+	public stGachaElement.e_GachaRewardType type;
+	public int amount;
+}
