@@ -66,6 +66,7 @@ namespace GameServer
 	{
 		public void SendC_GS_QUEST_PROCESS(int nStepIndex, int nValue) { }
 		public void SendC_GS_MAIL_ITEM(long nMailSerial, int nTab) { }
+		public void SendC_GS_SHOP_PURCHASE(int nIndex) { }
 		public void SendC_GS_SHOP_GOLD(int nIndex) { }
 		public void SendC_GS_SHOP_LIFE(int nIndex) { }
 		public void SendC_GS_SHOP_CASH(int p0, string guid, int p2, string p3, string orderId, string productId, string purchaseTime, string developerPayload, string purchaseToken, string currencycode, string price) { }

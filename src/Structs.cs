@@ -97,6 +97,12 @@ public struct stMapInfo
     public bool farming;
     public bool ridingFarming;
     public bool RepresentMap;
+    public int nMapID { get { return index; } }
+    public int cjh { get { return index; } }
+    public short cjn { get { return needHeartCount; } }
+    public e_Type nPlayType { get { return type; } }
+    public int nChapter { get { return level; } }
+    public int nStepCount { get { return stage; } }
 
 	/// <summary>
 	/// Values run from 0 in declaration order, so adding a type in the middle shifts every later
@@ -307,6 +313,8 @@ public struct stShopPrice
 {
 	public int index;  // 상품 인덱스
 	public string price_res; public string resJP;  // 가격 리소스
+	public int ࡹ { get { return index; } }
+	public string bwj { get { return price_res; } }
 	/// <summary>
 	/// One price string per country because each formats prices differently.
 	/// </summary>
