@@ -101,8 +101,8 @@ public struct stMapInfo
     public int cjh { get { return index; } }
     public short cjn { get { return needHeartCount; } }
     public e_Type nPlayType { get { return type; } }
-    public int nChapter { get { return level; } }
-    public int nStepCount { get { return stage; } }
+    public ushort nChapter { get { return level; } }
+    public ushort nStepCount { get { return stage; } }
 
 	/// <summary>
 	/// Values run from 0 in declaration order, so adding a type in the middle shifts every later
