@@ -100,8 +100,8 @@ public class CDefine
 	// Cuts the value down to the given number of decimals.
 	public static float FloorPoint(float fValue, float fPoint)
 	{
-		float fScale = Mathf.Pow(10.0f, fPoint);
-		return Mathf.Floor(fValue * fScale) / fScale;
+		float fScale = (float)System.Math.Pow(10.0, fPoint);
+		return (float)System.Math.Floor(fValue * fScale) / fScale;
 	}
 
 	public static void DebugLog(string strLog)

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The touch state of the frame, read by the screens. CClient.Update refreshes it once a frame.
+/// The touch state of the frame, read by the screens. CClient.Update refreshes it once a frame;
+/// the touches come from CInput.Touch.cs.
 /// </summary>
-public class CInput
+public partial class CInput
 {
 	Vector2 m_vStartPosition;
 	float m_fLastTouchTime = 0.0f;
@@ -13,15 +14,11 @@ public class CInput
 	public bool isHelpTouch;
 	public bool isAndroidBackButton;
 
+	partial void UpdateTouch();
+
 	public void Update()
 	{
-		m_bTouchBegan = Input.GetMouseButtonDown(0);
-		if( m_bTouchBegan )
-		{
-			m_vStartPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-			m_fLastTouchTime = Time.time;
-		}
-		isHelpTouch = Input.GetMouseButtonUp(0);
+		UpdateTouch();
 		isAndroidBackButton = Input.GetKeyDown(KeyCode.Escape);
 	}
 

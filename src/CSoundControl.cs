@@ -39,12 +39,12 @@ public class CSoundControl : CControl
 		return bEffect ? m_cEffectSource : m_cMusicSource;
 	}
 
-	// Plays the sound once, over whatever plays.
+	// Plays the sound on the effect source.
 	public void Play(string strName, float fVolume)
 	{
-		AudioClip clip = Clip(strName);
-		if( clip != null )
-			Source(true).PlayOneShot(clip, fVolume);
+		AudioSource source = Source(true);
+		source.clip = Clip(strName);
+		source.Play();
 	}
 
 	// Plays the sound on the music source, in place of what played there.
