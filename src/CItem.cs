@@ -57,9 +57,8 @@ public class CItem
 
 	public CItem(GameServer.CGamePacket.PackItem pack)
 	{
-		serverId = pack.serverId.n;
-		SetInfo(ItemControl().GetItemInfo(pack.index.n));
-		m_iGrowLevel = pack.level.n;
+		serverId = pack.m_nUniqueID.n;
+		SetInfo(ItemControl().GetItemInfo(pack.m_nIndex.n));
 	}
 
 	// An item built from its table row alone; the row is the one of that shop type, part and affix.

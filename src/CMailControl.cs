@@ -22,11 +22,22 @@ public class CMailControl : CControl
 	long m_nRequestSerial = -1;
 	e_Tab m_eRequestTab;
 
-	public void SetMailList(stMailInfo[] array)
+	// Each mail with the item it holds, as what that item counts for.
+	public void SetMailList(GameServer.CGamePacket.PackMailInfo[] array)
 	{
 		m_lstMail.Clear();
-		if( array != null )
-			m_lstMail.AddRange(array);
+		if( array == null )
+			return;
+		CItemControl itemControl = (CItemControl)m_cClient.Control(EControlID.CI_START_INIT);
+		foreach( GameServer.CGamePacket.PackMailInfo pack in array )
+		{
+			stMailInfo mail = new stMailInfo();
+			mail.mail_serial = pack.m_nSerial.n;
+			mail.item_index = pack.m_PackItem.m_nIndex.n;
+			CItemInfo info = itemControl.GetItemInfo(mail.item_index);
+			mail.type = info == null ? eContentType.gold : (eContentType)info.ContentTypeFromPartType(info.m_ePartType);
+			m_lstMail.Add(mail);
+		}
 	}
 
 	// The tab a mail is listed in, by what it gives.
@@ -55,7 +66,7 @@ public class CMailControl : CControl
 		m_nRequestSerial = nMailSerial;
 		m_eRequestTab = eTab;
 		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
-		gameClient.SendC_GS_MAIL_ITEM(nMailSerial, (int)eTab);
+		gameClient.SendC_GS_MAIL_ITEM(nMailSerial);
 	}
 
 	// The server gave what was asked for: those mails leave the box.

@@ -34,12 +34,8 @@ namespace GameServer
 	{
 		public enum E_PAID_PACKAGE_TYPE { ROOKIE, MONTHLY }
 
-		public class PackItem
-		{
-			public PKS_VALUE<long> serverId;
-			public PKS_VALUE<int> index;
-			public PKS_VALUE<int> level;
-		}
+		public class PackItem { public PKS_VALUE<long> m_nUniqueID; public PKS_VALUE<int> m_nIndex; }
+		public class PackMailInfo { public PKS_VALUE<long> m_nSerial; public PackItem m_PackItem; }
 
 		public class PackQuest
 		{
@@ -56,7 +52,7 @@ namespace GameServer
 			public PKS_STRING name;
 		}
 
-		public class GS_C_MAIL_LIST : PKS_PACKET { public PKS_ARRAY<stMailInfo> m_PackMailInfoArray; }
+		public class GS_C_MAIL_LIST : PKS_PACKET { public PKS_ARRAY<PackMailInfo> m_PackMailInfoArray; }
 		public class GS_C_MAIL_ITEM : PKS_PACKET { }
 		public class GS_C_QUEST_LIST : PKS_PACKET { public PKS_ARRAY<PackQuest> quest_list; }
 		public class GS_C_EVENT_LIST : PKS_PACKET { public PKS_ARRAY<PackEvent> event_list; }
@@ -65,7 +61,7 @@ namespace GameServer
 	public class CGameClient
 	{
 		public void SendC_GS_QUEST_PROCESS(int nStepIndex, int nValue) { }
-		public void SendC_GS_MAIL_ITEM(long nMailSerial, int nTab) { }
+		public void SendC_GS_MAIL_ITEM(long lMailSerial) { }
 		public void SendC_GS_SHOP_PURCHASE(int nIndex) { }
 		public void SendC_GS_SHOP_GOLD(int nIndex) { }
 		public void SendC_GS_SHOP_LIFE(int nIndex) { }

@@ -58,10 +58,10 @@ public class ModelTests
 		var pet = Assert.IsType<CItemInfoPet>(items.gameItemDB[CItemInfo.e_Part.pet][4001]);
 		Assert.Equal("Prefabs/Pet/pet_01", pet.pathName);
 
-		var item = new CItem(new CGamePacket.PackItem { serverId = new PKS_VALUE<long> { n = 77 }, index = new PKS_VALUE<int> { n = 1002 }, level = new PKS_VALUE<int> { n = 15 } });
+		var item = new CItem(new CGamePacket.PackItem { m_nUniqueID = new PKS_VALUE<long> { n = 77 }, m_nIndex = new PKS_VALUE<int> { n = 1002 } });
 		Assert.Equal(CItemInfo.e_Part.weapon, item.ggo);
 		Assert.Equal(eItemOption.aim_speed, item.m_dicOption[0].m_opType);
-		Assert.True(item.IsMaxLevel());
+		Assert.False(item.IsMaxLevel());
 	}
 
 	[Fact]
