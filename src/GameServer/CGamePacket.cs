@@ -42,6 +42,8 @@ namespace GameServer
 
 		public class PackItem { public N64 m_nUniqueID; public N32 m_nIndex; }
 		public class PackMailInfo { public N64 m_nSerial; public PackItem m_PackItem; }
+		public class PackQuest { public N32 questIndex, state, value; }
+		public class PackEvent { public N32 eventIndex, eventType, value; public S name; }
 		public class PackClearMap { public N32 m_nUnitIndex, m_nClearRank, m_nClearScore_Kill, m_nClearScore_Star, m_nMaxScore; public T m_ClearDate; }
 		public class PackPlayResult { public N32 eRank, n32DropCapCash, n32DropExp, n32LimitTime, n32MapIndex; public T stClearTime; }
 		public class PackFriend { public S id; public N32 lv, iOnline; public N64 cash; public T atime; }
@@ -68,7 +70,7 @@ namespace GameServer
 		}
 		public class GS_C_EVENT_ADC_REWARD : PKS_PACKET { public N32 add_seller_cash_reward; }
 		public class GS_C_EVENT_CONTINUE : PKS_PACKET { public N32 parentType, shopCashIndex; public B eventFinish; }
-		public class GS_C_EVENT_LIST : PKS_PACKET { }
+		public class GS_C_EVENT_LIST : PKS_PACKET { public PKS_ARRAY<PackEvent> event_list; }
 		public class GS_C_EVENT_REWARD : PKS_PACKET
 		{
 			public N32 m_nEventStartPackCount, m_nEventStartPackItemRewardArrow;
@@ -162,7 +164,7 @@ namespace GameServer
 		}
 		public class GS_C_PVP_RES_INVITE_FRIEND : PKS_PACKET { public N32 sResult; }
 		public class GS_C_PVP_USER_LIST : PKS_PACKET { public N32 pvp_score; public PKS_ARRAY<PackPVPUser> user_list; }
-		public class GS_C_QUEST_LIST : PKS_PACKET { }
+		public class GS_C_QUEST_LIST : PKS_PACKET { public PKS_ARRAY<PackQuest> quest_list; }
 		public class GS_C_QUEST_REWARD : PKS_PACKET
 		{
 			public N32 questIndex, questKind, questValue, select_imgIndex, player_cash, player_gold, player_life;

@@ -162,8 +162,10 @@ namespace GameServer
 						m_PackItemArray = new PKS_LIST<PackItem>(p.eventItems.ConvertAll(i => Pack(0, i.index))),
 						m_Price_ItemArray = new PKS_ARRAY<PKS_VALUE<int>>(p.eventItems.ConvertAll(i => N(i.cost)).ToArray()),
 					});
-				case SUB.C_GS_EVENT_LIST: return Reply(new GS_C_EVENT_LIST());
-				case SUB.C_GS_QUEST_LIST: return Reply(new GS_C_QUEST_LIST());
+				case SUB.C_GS_EVENT_LIST:
+					return Reply(new GS_C_EVENT_LIST { event_list = new PKS_ARRAY<PackEvent>(p.events.ConvertAll(e => new PackEvent { eventIndex = N(e.index), eventType = N(e.type), value = N(e.value), name = new PKS_STRING(e.name) }).ToArray()) });
+				case SUB.C_GS_QUEST_LIST:
+					return Reply(new GS_C_QUEST_LIST { quest_list = new PKS_ARRAY<PackQuest>(p.quests.ConvertAll(q => new PackQuest { questIndex = N(q.index), state = N(q.state), value = N(q.value) }).ToArray()) });
 				case SUB.C_GS_MAIL_LIST:
 					return Reply(new GS_C_MAIL_LIST { m_PackMailInfoArray = new PKS_ARRAY<PackMailInfo>(p.mails.ConvertAll(m => new PackMailInfo { m_nSerial = N(m.serial), m_PackItem = Pack(0, m.index) }).ToArray()) });
 				case SUB.C_GS_MAIL_ITEM:

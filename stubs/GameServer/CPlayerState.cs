@@ -13,6 +13,8 @@ namespace GameServer
 		public class Mail { public long serial; public int index; }
 		public class ClearMap { public int map, rank, kill, star, score; public DateTime date; }
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
+		public class Quest { public int index, state, value; }
+		public class Event { public int index, type, value; public string name; }
 		public class Slot { public int type, value, gold, cash, item, cost; }
 
 		public string personalNumber, rankName, googleID, googleName;
@@ -30,6 +32,8 @@ namespace GameServer
 		public Dictionary<string, Product> shopCash, shopGold, shopLife;
 		public List<Product> eventItems;
 		public List<Slot> lottery;
+		public List<Quest> quests;
+		public List<Event> events;
 		public int[] levelExp;
 		public bool[] picked;
 		public HashSet<string> usedCoupons = new HashSet<string>(), invited = new HashSet<string>(), receipts = new HashSet<string>();
