@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length { get; internal set; }
+        public float length { get; }
     }
 
     public class AudioSource : Behaviour
@@ -31,7 +31,7 @@ namespace UnityEngine
     {
         float m_time, m_since;
         internal bool m_playing;
-        public float length { get; internal set; }
+        public float length { get; }
         public float time
         {
             get { return m_time + (m_playing ? Time.time - m_since : 0f); }
@@ -99,7 +99,7 @@ namespace UnityEngine
     {
         Material m_material;
         public bool enabled { get; set; } = true;
-        public Material material { get { return m_material ?? (m_material = new Material { name = name + " (Instance)" }); } set { m_material = value; } }
+        public Material material { get { return m_material ?? (m_material = new Material { name = name + " (Instance)" }); } }
     }
 
     public class MeshRenderer : Renderer { }
