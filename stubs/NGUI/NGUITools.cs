@@ -1,7 +1,6 @@
 // Stand-in for NGUI (the UI library is not here): NGUITools and ByteReader, with the members the game calls.
 using System;
 using System.Collections.Generic;
-using System.Text;
 using UnityEngine;
 
 public static class NGUITools
@@ -48,8 +47,7 @@ public class ByteReader
 
     public ByteReader(TextAsset asset)
     {
-        string text = asset != null && asset.bytes != null ? Encoding.UTF8.GetString(asset.bytes).TrimStart('\uFEFF') : string.Empty;
-        mLines = text.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        mLines = (asset != null ? asset.text : string.Empty).Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
     }
 
     public bool canRead { get { return mIndex < mLines.Length; } }

@@ -134,10 +134,10 @@ public class UIGrid : MonoBehaviour
     {
         if (!repositionNow) return;
         repositionNow = false;
-        for (int c = 0, i = 0; c < transform.childCount; ++c)
+        int i = 0;
+        foreach (Transform t in GetComponentsInChildren<Transform>(true))
         {
-            Transform t = transform.GetChild(c);
-            if (!t.gameObject.activeSelf) continue;
+            if (t.parent != transform || !t.gameObject.activeSelf) continue;
             float z = t.localPosition.z;
             t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
             ++i;
