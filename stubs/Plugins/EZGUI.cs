@@ -31,7 +31,7 @@ public class SimpleSprite : SpriteRoot { }
 
 public class SpriteText : MonoBehaviour
 {
-    public enum Anchor_Pos { Upper_Left, Upper_Center, Upper_Right, Middle_Left, Middle_Center, Middle_Right, Lower_Left, Lower_Center, Lower_Right }
+    public enum Anchor_Pos { }
 
     public Color color;
     public Vector3 v3OriginalPosition;
@@ -40,7 +40,7 @@ public class SpriteText : MonoBehaviour
 
     public string Text { get; set; }
     public Color Color { get { return color; } }
-    // The stand-in font is one unit wide a character.
+    // Each character of the stand-in font is one unit wide.
     public float TotalWidth { get { return Text == null ? 0f : Text.Length; } }
 
     public void SetColor(Color c) { color = c; }

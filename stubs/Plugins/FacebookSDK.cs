@@ -1,7 +1,6 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity), under the names CSoomlaManager calls
-// (fop = IsInitialized, foo = IsLoggedIn, AccessToken.fny = CurrentAccessToken, foa = UserId,
-// ࢄ = PostId). Init and login answer through their callbacks; the login dialog signs in nobody
-// unless a test has named the user who signs in (FB.SetLoginUser), as no one uses it on this host.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity), under the names CSoomlaManager calls.
+// Init and login answer through their callbacks; the login dialog signs in nobody unless a test has
+// named the user who signs in (FB.SetLoginUser), as no one uses it on this host.
 using System;
 using System.Collections.Generic;
 

@@ -71,6 +71,7 @@ public class KakaoNativeExtension
         m_plugin.request(new KakaoParamBase(KakaoAction.Unregister));
     }
 
+    // KakaoPluginEditor answers no link message, so its listeners are not kept.
     public void SendLinkMessage(string templateId, string receiverId, string imageURL, string executeUrl, Dictionary<string, string> metaInfo,
         KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
     {
