@@ -101,7 +101,18 @@ namespace UnityEngine
     public static class Social
     {
         public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
-        class LocalUser : SocialPlatforms.ILocalUser { public bool authenticated { get { return false; } } }
+        class LocalUser : SocialPlatforms.ILocalUser
+        {
+            public bool authenticated { get { return false; } }
+            public string id { get { return "0"; } }
+            public string userName { get { return string.Empty; } }
+            public void Authenticate(System.Action<bool> callback) { callback(false); }
+        }
+
+        public static void ReportProgress(string achievementID, double progress, System.Action<bool> callback) { callback(false); }
+        public static void ReportScore(long score, string board, System.Action<bool> callback) { callback(false); }
+        public static void ShowLeaderboardUI() { }
+        public static void ShowAchievementsUI() { }
     }
 
     public static class Handheld
@@ -113,5 +124,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser { bool authenticated { get; } }
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+        string id { get; }
+        string userName { get; }
+        void Authenticate(System.Action<bool> callback);
+    }
 }
