@@ -44,9 +44,10 @@ public class CEventControl : CControl
 		return found != null ? found : new CEventProcess { isError = true };
 	}
 
-	public void ClearEventItem(CEventProcess eventItem)
+	// Drops the events of the type.
+	public void ClearEventItem(int nType)
 	{
-		m_lstEvent.Remove(eventItem);
+		m_lstEvent.RemoveAll(e => (int)e.m_eType == nType);
 	}
 
 	// The first comment of the type; -1 when there is none.

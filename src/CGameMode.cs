@@ -8,6 +8,9 @@ public class CGameMode
 {
     public int nGameMode = 10001; //10000 : SinglePlay
     public int nStageIndex;
+    public int roomIndex { get { return nStageIndex; } set { nStageIndex = value; } }
+    public int m_gameStage { get { return nStageIndex; } set { nStageIndex = value; } }
+    public int ewh { get { return nStageIndex; } set { nStageIndex = value; } }
     public byte byHero_Power = 1; // 네트워크로 받은 유져의 Power
 
     // 인게임에 들어가면 계속 유지해야 할 변수들.
@@ -32,10 +35,16 @@ public class CGameMode
         begin_attack,
         attack,
 
-        count
+        count,
+
+        eUser = ready_attack,
+        eBoss = ready_defense,
     }
     public e_TurnType e_TurnMode = e_TurnType.ready_defense;
+    public e_TurnType turnType { get { return e_TurnMode; } set { e_TurnMode = value; } }
     public int nMakeTurnCount = 0;
+    public int turnCount { get { return nMakeTurnCount; } set { nMakeTurnCount = value; } }
+    public bool forceUserTurn;
 
     bool m_bPVPMode = false;
 

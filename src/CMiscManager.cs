@@ -6,8 +6,12 @@ public class CMiscManager
 {
 	public static CMiscManager ࢇ { get { return CSingleton<CMiscManager>.ࢇ; } }
 
+	// The level last asked for, which the loading scene then loads.
+	public string m_strLoadLevel;
+
 	public bool addressablePreLoadLevel(string levelName)
 	{
+		m_strLoadLevel = levelName;
 		return false;
 	}
 }

@@ -102,16 +102,23 @@ public class CQuestControl : CControl
 		ProcessQuests(CheckQuestList(eType, nValue).FindAll(quest => quest.nValue3 == nValue3));
 	}
 
-	// Each quest goes one step on, here and on the server, and says so.
-	void ProcessQuests(List<CQuestProcess> list)
+	// nCount steps at once (a purchase counts its amount).
+	public void CheckQuestMessage(E_QUEST_TYPE eType, int nValue, int nValue3, int nCount)
+	{
+		ProcessQuests(CheckQuestList(eType, nValue).FindAll(quest => quest.nValue3 == nValue3), nCount);
+	}
+
+	// Each quest goes nCount steps on, here and on the server, and says so.
+	void ProcessQuests(List<CQuestProcess> list, int nCount = 1)
 	{
 		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
 		CSystemMessageControl messageControl = (CSystemMessageControl)CSingleton<CClient>.ࢇ.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
 		foreach( CQuestProcess quest in list )
 		{
 			if( gameClient != null )
-				gameClient.SendC_GS_QUEST_PROCESS(quest.nStepIndex, 1);
-			quest.QuestProcess();
+				gameClient.SendC_GS_QUEST_PROCESS(quest.nStepIndex, nCount);
+			for( int i = 0; i < nCount; i++ )
+				quest.QuestProcess();
 			messageControl.Add(E_SYS_MESSAGE.questitem, 5f, quest.stepName);
 		}
 	}

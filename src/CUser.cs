@@ -18,4 +18,6 @@ public class CUser
 
 	public string name = string.Empty;
 	public int userClass;
+	public bool continueTrainingMode;
+	public bool itemTouchEnable;
 }

@@ -12,8 +12,8 @@ public class CUserInfo
 	public int m_nLife { get { return life; } set { life = value; } }
 	public int m_I_LIFE { get { return life; } set { life = value; } }
 	public int ceg { get { return life; } }
-	public long player_life_time;
-	public long m_I_LIFE_TIME { get { return player_life_time; } set { player_life_time = value; } }
+	public int player_life_time;
+	public int m_I_LIFE_TIME { get { return player_life_time; } set { player_life_time = value; } }
 	// When the life count was last refreshed (CClock seconds).
 	public long cur_energy_time;
 	public int gold;
@@ -65,7 +65,7 @@ public class CUserInfo
 	public int gender;
 	public int job;
 	public string pc_name;
-	public int compose_code;
+	public string compose_code;
 	public int StatsStrength;
 	public int StatsDex;
 	public int StatsHp;
@@ -95,7 +95,7 @@ public class CUserInfo
 	public bool player_monthly_package;
 	public bool player_pm_premium;
 	public bool player_pm_secret;
-	public long player_pm_sync_time;
+	public DateTime player_pm_sync_time;
 	public bool m_bIsPrevTutorialIncentive;
 	public bool m_bGetLotteryFreeCoupon;
 	public int m_nEventStartPackItemRewardArrow;

@@ -103,6 +103,9 @@ public struct stMapInfo
     public e_Type nPlayType { get { return type; } }
     public ushort nChapter { get { return level; } }
     public ushort nStepCount { get { return stage; } }
+    public int mapIndex { get { return index; } }
+    public int moneyKind;
+    public byte roomAlligment;
 
 	/// <summary>
 	/// Values run from 0 in declaration order, so adding a type in the middle shifts every later
@@ -315,6 +318,10 @@ public struct stShopPrice
 	public string price_res; public string resJP;  // 가격 리소스
 	public int ࡹ { get { return index; } }
 	public string bwj { get { return price_res; } }
+	public int shopPriceIndex { get { return index; } }
+	public int cashEA { get { return itemquan; } }
+	public int bonusCashEA;
+	public string name;
 	/// <summary>
 	/// One price string per country because each formats prices differently.
 	/// </summary>
