@@ -1,0 +1,6 @@
+/// <summary>
+/// A gacha item on sale (CUI.m_lstGachaItem).
+/// </summary>
+public class cShopGachaItem
+{
+}
