@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using CommonStruct;
 using CommonNet;
 
 public partial class CGlobalUI
@@ -616,7 +615,7 @@ public partial class CGlobalUI
                     if ( revMsg.bot_mode.b )
                     {
                         CMapControl m_ctl = (CMapControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                        CommonStruct.stMapInfo mapInfo = m_ctl.GetMapInfo(CSingleton<CClient>.instance.roomInfo.roomIndex);
+                        stMapInfo mapInfo = m_ctl.GetMapInfo(CSingleton<CClient>.instance.roomInfo.roomIndex);
                         // An unknown room index yields a map with mapIndex 0. The handler stops
                         // here, after resources are applied but before any scene change.
                         if ( mapInfo.mapIndex == 0 )
@@ -626,7 +625,7 @@ public partial class CGlobalUI
                         CSingleton<CClient>.instance.roomInfo.roomIndex = mapInfo.mapIndex;
                         // The second argument is 0 and the third is true in bot mode. The login
                         // path passes the map's alignment and false.
-                        CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.level, 0, true);
+                        CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.type, 0, true);
 
                         CSingleton<CClient>.instance.user.continueTrainingMode = false;
                         CSingleton<CClient>.instance.user.itemTouchEnable = false;
@@ -706,13 +705,13 @@ public partial class CGlobalUI
                 {
                     // 로그인 성공
                     CMapControl m_ctl = (CMapControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                    CommonStruct.stMapInfo mapInfo = m_ctl.GetMapInfo(revMsg.roomIndex.n);
+                    stMapInfo mapInfo = m_ctl.GetMapInfo(revMsg.roomIndex.n);
                     if ( mapInfo.mapIndex == 0 )
                         return;
 
                     CDefine.moneyKind = mapInfo.moneyKind;
                     CSingleton<CClient>.instance.roomInfo.roomIndex = mapInfo.mapIndex;
-                    CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.level, mapInfo.roomAlligment, false);
+                    CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.type, mapInfo.roomAlligment, false);
 
                     CSingleton<CClient>.instance.user.continueTrainingMode = false;
                     CSingleton<CClient>.instance.user.itemTouchEnable = false;
@@ -766,7 +765,7 @@ public partial class CGlobalUI
 
                     // 결제 성공 및 신뢰 할 수 있는 영수증에 대해서 아이템 지급.
                     CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-                    CommonStruct.stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
+                    stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
                     // An index the shop table does not know returns a price with shopPriceIndex 0.
                     // The handler stops there, after the receipt is already deleted.
                     if ( price_item.shopPriceIndex == 0 )
@@ -857,7 +856,7 @@ public partial class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopGold(revMsg.shopGoldIndex.n);
+        stShopPrice price_item = s_ctl.GetShopGold(revMsg.shopGoldIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 
@@ -902,7 +901,7 @@ public partial class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopLife(revMsg.shopLifeIndex.n);
+        stShopPrice price_item = s_ctl.GetShopLife(revMsg.shopLifeIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 
@@ -954,7 +953,7 @@ public partial class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
+        stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 

@@ -168,6 +168,7 @@ public partial class CUI : MonoBehaviour
     protected void InitUI()
     {
         CSingleton<CGlobalUI>.Instance._langPath = _langPath;
+        ((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL))._ui = this;
 
         _ClientGame = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         _ClientPVP = (PVPServer.CPVPClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_PVP);
