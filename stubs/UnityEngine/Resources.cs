@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: a text asset is read from the output's Resources/<path>.*
-// (Game.csproj copies src/Resources there); any other asset is a blank placeholder of the asked type named after the
-// path's last part (a prefab is an empty game object outside the scene until it is instantiated).
+// (Game.csproj copies src/Resources there), none when no such file exists; any other asset is a blank placeholder
+// of the asked type named after the path's last part (a prefab is an empty game object outside the scene until it
+// is instantiated).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,7 +32,7 @@ namespace UnityEngine
         {
             string key = systemTypeInstance.FullName + ":" + path;
             if (!s_loaded.TryGetValue(key, out Object asset) || asset == null)
-                s_loaded[key] = asset = TextFile(path, systemTypeInstance) ?? Placeholder(path, systemTypeInstance);
+                s_loaded[key] = asset = TextFile(path, systemTypeInstance) ?? (systemTypeInstance == typeof(TextAsset) ? null : Placeholder(path, systemTypeInstance));
             return asset;
         }
 
