@@ -1,8 +1,6 @@
 using UnityEngine;
 using Xunit;
 
-// Left out of the test build (Game.Tests.csproj) until src/UIButtonSound.cs joins: it needs the game model's
-// CClient and COptionControl.
 public class UIButtonSoundTests
 {
     static AudioClip Played() { return GameObject.Find("NGUITools.PlaySound")?.GetComponent<AudioSource>().clip; }

@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using System.Threading;
+using CommonNet;
+using GameServer;
+using NetworkLibrary.Packet;
+using UnityEngine;
+using Xunit;
+using SUB = GameServer.CGamePacket.SUB;
+
+public class CoreTests : IDisposable
+{
+    // No screen of the build fits yet: a bare one over a layout with the anchor that popups hang on,
+    // pumping its frame as the screens do.
+    class CTestScreen : CUI
+    {
+        public readonly List<SUB> m_lstParsed = new List<SUB>();
+
+        void Awake()
+        {
+            m_goUIRoot = gameObject;
+            Child(gameObject, "Anchor");
+            Child(gameObject, "Btt_restart").AddComponent<UIButtonMessage>();
+            InitUI();
+        }
+
+        void Update() { UpdateUI(); }
+
+        public override void NetworkMessageParser(SUB subNumber, PKS_PACKET packet) { m_lstParsed.Add(subNumber); }
+    }
+
+    static UIFont s_font;
+    readonly CGameServer server = new CGameServer(Path.Combine(AppContext.BaseDirectory, "seed.json"), CNetClient.ReadSetting("Settings/Billing", "ReceiptKey"));
+    readonly CGameClient client = CSingleton<CNetClient>.Instance.m_ClientGame;
+    readonly List<string> loaded = new List<string>();
+    readonly CTestScreen ui;
+
+    static GameObject Child(GameObject parent, string name)
+    {
+        Transform found = parent.transform.Find(name);
+        if (found != null) return found.gameObject;
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go;
+    }
+
+    // The prefabs' art is not here: their widgets are put on the blank prefab the resources hand out.
+    static GameObject Prefab(string path, string label, params string[] buttons)
+    {
+        var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + path);
+        GameObject text = Child(prefab, label);
+        if (text.GetComponent<UILabel>() == null) text.AddComponent<UILabel>().font = s_font;
+        foreach (string button in buttons)
+            if (Child(prefab, button).GetComponent<UIButtonMessage>() == null) Child(prefab, button).AddComponent<UIButtonMessage>();
+        return prefab;
+    }
+
+    public CoreTests()
+    {
+        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Application.sceneLoader = loaded.Add;
+        if (s_font == null)
+        {
+            foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
+            {
+                s_font = new GameObject(name).AddComponent<UIFont>();
+                UnityEngine.Object.DontDestroyOnLoad(s_font);
+            }
+            Prefab("popup_set_ok", "txt_popup_set_ok_contents", "Btt_popup_set_ok");
+            Prefab("popup_set_ok_no", "txt_popup_set_ok_no_contents", "Btt_popup_set_ok_no_ok", "Btt_popup_set_ok_no_no");
+            Prefab("popup_set_empty", "txt_popup_set_empty_contents");
+            Child(Prefab("ChatWindow", "ChatTextListUILabel"), "ChatTextList");
+        }
+        CLocalization.Initialize();
+        server.Start(0, 0);
+        client.pConnectInfo.iPort = server.GamePort;
+        client.ResetErrorPacket();
+        ui = new GameObject("screen").AddComponent<CTestScreen>();
+    }
+
+    public void Dispose()
+    {
+        UnityEngine.Object.DestroyImmediate(ui?.gameObject);
+        client.Disconnect();
+        server.Stop();
+    }
+
+    void RunUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 300 && !done(); i++)
+        {
+            FrameDriver.Step(0.05f);
+            Thread.Sleep(5);
+        }
+        Assert.True(done());
+    }
+
+    void Login()
+    {
+        Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
+        client.SendC_GS_MAIN_ENTER(false);
+        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_MAIN_ENTER));
+    }
+
+    static void Click(CUI screen, string button)
+    {
+        screen.GetUI(button).gameObject.SendMessage("OnClick");
+    }
+
+    [Fact]
+    public void OkPopupIsRegisteredAndItsButtonReachesItsHandler()
+    {
+        string popup = CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Saved.", 7, "EH_btn_popup_set_ok_OK", ui);
+
+        Assert.Equal("popup_set_ok(Clone)9999", popup);
+        Assert.Equal(popup, ui.GetLastPopupUIName());
+        Assert.True(ui.GetActiveUI(popup));
+        Assert.Equal("Saved.", ui.GetUILabelText("txt_popup_set_ok_contents9999"));
+        Assert.Equal(7, ui.GetUIData("Btt_popup_set_ok9999"));
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Again.", null, "RemovePopupUI", ui);   // one at a time
+        Assert.Equal(1, ui.PopupUICount());
+
+        Click(ui, "Btt_popup_set_ok9999");
+        Assert.Equal(0, ui.PopupUICount());
+        FrameDriver.Step(0.05f);
+        Assert.Null(ui.GetUI(popup));
+    }
+
+    [Fact]
+    public void GameReplyGoesToTheGlobalParserThenTheScreens()
+    {
+        Login();
+        client.SendC_GS_ADMIN_LIFE(7);
+        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_LIFE));
+        Assert.Equal(7, CSingleton<CClient>.Instance.user.player.life);
+    }
+
+    [Fact]
+    public void ServerErrorOpensTheErrorPopupWhoseOkRestartsAtTheInitScene()
+    {
+        client.Connect();
+        client.SendC_GS_MAIL_LIST();   // before entering the lobby
+        RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+        Assert.Equal(CNetError.GetErrorMessage(ErrorNum.FAIL_NOT_LOGIN), ui.GetUILabelText("txt_popup_set_ok_contents9999"));
+
+        Click(ui, "Btt_popup_set_ok9999");
+        RunUntil(() => loaded.Contains(CDefine.INIT_SCENE_NAME));
+    }
+
+    [Fact]
+    public void RestartFromThePatchSceneButtonResetsThePatchState()
+    {
+        CSingleton<CState>.Instance._nextState = CState.E_PATCH_STATE.patchingOver;
+        CSingleton<CNetClient>.Instance.m_bReconnect = false;
+        ui.SetUIData("Btt_restart", "patchScene");
+
+        ui.ReStartGame(ui.GetUI("Btt_restart").gameObject);
+        Assert.Equal(CState.E_PATCH_STATE.splashLogo, CSingleton<CState>.Instance._nextState);
+        Assert.True(CSingleton<CNetClient>.Instance.m_bReconnect);
+        RunUntil(() => loaded.Contains(CDefine.PATCH_SCENE_NAME));
+        Assert.False(ui);   // the old scene's screen is gone
+    }
+
+    [Fact]
+    public void LocalizationGetsKeysAndLoadRelocalizesLabels()
+    {
+        Assert.Equal("Options", CLocalization.Get("script_txt_option"));
+        Assert.Null(CLocalization.Get("script_no_such_key"));
+
+        var root = new GameObject("root");
+        root.AddComponent<UIRoot>();
+        var label = Child(root, "label").AddComponent<UILabel>();
+        label.font = s_font;
+        label.gameObject.AddComponent<CLocalizeComp>().m_strKey = "script_txt_option";
+        CLocalization.Load("Klingon");   // no such table: English
+        Assert.Equal("English", CLocalization.language);
+        Assert.Equal("Options", label.text);
+        UnityEngine.Object.DestroyImmediate(root);
+    }
+
+    [Fact]
+    public void ChatGoldCommandSendsItAndTheReplySetsTheGold()
+    {
+        Login();
+        ui.EditUILabelText("ChatTextListUILabel", CSingleton<CClock>.Instance.GetTimeString() + "/gold 100");
+        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
+        Assert.Equal(100, server.m_State.gold);
+        Assert.Equal(100, CSingleton<CClient>.Instance.user.player.gold);
+    }
+
+    [Fact]
+    public void KeptReceiptIsSentAgainWithShopCash()
+    {
+        Login();
+        ReceiptFile.InitFilePath(Application.persistentDataPath);
+        ReceiptFile.Load();
+        string json = "{\"index\":\"1\",\"nonce\":\"0\",\"guid\":\"guid-7\",\"orderId\":\"order\",\"productId\":\"product\",\"purchaseTime\":\"time\","
+            + "\"developerPayload\":\"payload\",\"purchaseToken\":\"1|payload|guid-7|00\",\"currencycode\":\"KRW\",\"price\":\"1000\"}";
+        ReceiptFile.Add("guid-7", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
+
+        ui.SendMessage("CheckReceiptFile");
+        Click(ui, "Btt_popup_set_ok_no_ok9999");
+        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHOP_CASH));
+        Assert.Equal(0, ReceiptFile.count);   // answered (a receipt the store did not sign: no cash), so dropped
+        Assert.Equal(50, server.m_State.cash);
+    }
+}
