@@ -852,7 +852,7 @@ public class CResultUI : CUI
 			{
 				// The level label advances once for each crossed level.
 				EditUILabelText("txt_Lv", "Lv. " + (byte)(num + num12));
-				AddImpactUI("txt_Lv", 0f, 0.8f);
+				AddImpactUI("txt_Lv", 0f, 0.8f, true, true);
 				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_equipment_levelup"));
 				gameObject.transform.parent = GetUI("Anchor").gameObject.transform;
 				gameObject.transform.localPosition = GetUI("Anchor").gameObject.transform.localPosition;
