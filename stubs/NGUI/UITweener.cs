@@ -28,7 +28,8 @@ public abstract class UITweener : IgnoreTimeScale
 
     public Style tweenStyle = Style.Once;
     public float delay, duration = 1f;
-    /// <summary>The screen whose UI this tween belongs to (the game's own member).</summary>
+    /// <summary>The screen whose UI this tween belongs to (the game's own member); it gets callWhenFinished when no
+    /// eventReceiver is set.</summary>
     public GameObject tweenGroup;
     /// <summary>Gets callWhenFinished(this tween) when a one-shot tween ends.</summary>
     public GameObject eventReceiver;
@@ -55,8 +56,9 @@ public abstract class UITweener : IgnoreTimeScale
         {
             mFactor = mFactor > 1f ? 1f : 0f;
             OnUpdate(mFactor);
-            if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+            GameObject receiver = eventReceiver != null ? eventReceiver : tweenGroup;
+            if (receiver != null && !string.IsNullOrEmpty(callWhenFinished))
+                receiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
             // The receiver may have played the tween again.
             if (mFactor == 1f && mDirection > 0f || mFactor == 0f && mDirection < 0f) enabled = false;
         }
