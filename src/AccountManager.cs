@@ -43,7 +43,7 @@ public class AccountManager : MonoBehaviour
 	// Nothing is asked of the player here, so the answer comes at once.
 	public void CheckPermission(MonoBehaviour target)
 	{
-		target.SendMessage("onCheckPermissionResult");
+		target.gameObject.SendMessage("onCheckPermissionResult");
 	}
 
 	// Answers "<id><separator><name>", or "failed<separator>" when the sign-in fails.

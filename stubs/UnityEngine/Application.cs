@@ -94,14 +94,27 @@ namespace UnityEngine
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
     }
 
-    /// <summary>No platform sign-in here: the local user is not authenticated.</summary>
+    /// <summary>No platform sign-in here: the local user is not authenticated, and every report or sign-in fails.</summary>
     public static class Social
     {
         public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
-        class LocalUser : SocialPlatforms.ILocalUser { public bool authenticated { get { return false; } } }
+        class LocalUser : SocialPlatforms.ILocalUser
+        {
+            public bool authenticated { get { return false; } }
+            public string id { get { return "0"; } }
+            public string userName { get { return string.Empty; } }
+            public void Authenticate(Action<bool> callback) { callback(false); }
+        }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+        public static void ShowLeaderboardUI() { }
+        public static void ShowAchievementsUI() { }
     }
 
     public static class Handheld
@@ -113,5 +126,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface ILocalUser { bool authenticated { get; } }
+    public interface ILocalUser
+    {
+        bool authenticated { get; }
+        string id { get; }
+        string userName { get; }
+        void Authenticate(System.Action<bool> callback);
+    }
 }

@@ -61,6 +61,7 @@ namespace UnityEngine
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
         public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
+        public Texture2D texture { get { var tex = new Texture2D(2, 2); tex.LoadImage(bytes); return tex; } }
         public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
         public void Dispose() { }
     }
