@@ -115,6 +115,7 @@ public class UIPopupList : MonoBehaviour
     public string value;
 }
 
+/// <summary>The game's own joystick widget: where the stick stands and how many taps it had.</summary>
 public class UIJoystick : MonoBehaviour
 {
     public Vector2 position;
@@ -125,6 +126,7 @@ public class UIGrid : MonoBehaviour
 {
     public enum Arrangement { Horizontal, Vertical }
 
+    /// <summary>Rows or a column (the lottery reels are columns laid out by cellHeight).</summary>
     public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f, cellHeight = 200f;
     /// <summary>Set to lay the children out on the next frame.</summary>

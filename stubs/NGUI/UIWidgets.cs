@@ -84,7 +84,7 @@ public class UIRoot : MonoBehaviour
     public static void Broadcast(string funcName)
     {
         foreach (UIRoot root in mRoots.ToArray())
-            if (root != null) root.gameObject.BroadcastMessage(funcName, SendMessageOptions.DontRequireReceiver);
+            if (root != null) root.gameObject.BroadcastMessage(funcName, null, SendMessageOptions.DontRequireReceiver);
     }
 }
 
