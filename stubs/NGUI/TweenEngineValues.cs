@@ -1,6 +1,5 @@
 // Stand-in for NGUI (the UI library is not here): the tweens of a camera's field of view and size and of a sound's
-// volume. Left out of the build (Game.csproj) until the engine stand-in has Camera.fieldOfView, Camera.orthographicSize
-// and AudioSource.volume.
+// volume.
 using UnityEngine;
 
 public class TweenFOV : UITweener

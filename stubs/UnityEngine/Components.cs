@@ -14,6 +14,7 @@ namespace UnityEngine
         float m_started = float.MinValue;
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
+        public float volume { get; set; } = 1f;
         public bool isPlaying { get { return clip != null && Time.realtimeSinceStartup - m_started < clip.length; } }
         public void Play() { m_started = Time.realtimeSinceStartup; }
     }
@@ -122,6 +123,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        public float fieldOfView { get; set; } = 60f;
+        public float orthographicSize { get; set; } = 5f;
         /// <summary>A ray straight into the screen from the point.</summary>
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, 0f), new Vector3(0f, 0f, 1f)); }
     }
