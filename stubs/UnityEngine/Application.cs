@@ -94,10 +94,13 @@ namespace UnityEngine
         public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
+        public static bool GetMouseButtonDown(int button) { return false; }
+        public static bool GetMouseButtonUp(int button) { return false; }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
     }
 
-    /// <summary>No platform sign-in here: the local user is not authenticated.</summary>
+    /// <summary>No platform sign-in here: the local user is not authenticated, and every report or sign-in fails.</summary>
     public static class Social
     {
         public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
@@ -106,11 +109,10 @@ namespace UnityEngine
             public bool authenticated { get { return false; } }
             public string id { get { return "0"; } }
             public string userName { get { return string.Empty; } }
-            public void Authenticate(System.Action<bool> callback) { callback(false); }
+            public void Authenticate(Action<bool> callback) { callback(false); }
         }
-
-        public static void ReportProgress(string achievementID, double progress, System.Action<bool> callback) { callback(false); }
-        public static void ReportScore(long score, string board, System.Action<bool> callback) { callback(false); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
         public static void ShowLeaderboardUI() { }
         public static void ShowAchievementsUI() { }
     }
