@@ -145,7 +145,6 @@ namespace UnityEngine
             set { if (m_gameObject != null) m_gameObject.name = value; else base.name = value; }
         }
 
-        public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
         public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }

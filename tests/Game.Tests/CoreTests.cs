@@ -201,7 +201,7 @@ public class CoreTests : IDisposable
             + "\"developerPayload\":\"payload\",\"purchaseToken\":\"1|payload|guid-7|00\",\"currencycode\":\"KRW\",\"price\":\"1000\"}";
         ReceiptFile.Add("guid-7", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
 
-        ui.SendMessage("CheckReceiptFile");
+        ui.gameObject.SendMessage("CheckReceiptFile");
         Click(ui, "Btt_popup_set_ok_no_ok9999");
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHOP_CASH));
         Assert.Equal(0, ReceiptFile.count);   // answered (a receipt the store did not sign: no cash), so dropped
