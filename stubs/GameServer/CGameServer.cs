@@ -76,6 +76,7 @@ namespace GameServer
 				}
 				catch (SocketException) { }
 				catch (ObjectDisposedException) { }
+				catch (InvalidOperationException) { }   // stopped before the first accept
 			});
 			return listener;
 		}
