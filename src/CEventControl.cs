@@ -38,10 +38,10 @@ public class CEventControl : CControl
 		return found != null ? found : new CEventProcess { isError = true };
 	}
 
+	// The event of the type tied to the product; null when there is none.
 	public CEventProcess FindEventItem(int nType, int nValue)
 	{
-		CEventProcess found = m_lstEvent.Find(e => (int)e.m_eType == nType && e.m_nValue == nValue);
-		return found != null ? found : new CEventProcess { isError = true };
+		return m_lstEvent.Find(e => (int)e.m_eType == nType && e.m_nValue == nValue);
 	}
 
 	// Drops the events of the type.

@@ -206,9 +206,9 @@ public partial class CUI : MonoBehaviour
 			this.ࡡ.functionName = functionName;
 	}
 
-	public void RevertUIData(string UI_Name, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
+	public void RevertUIData(string UI_Name)
 	{
-		this.SetUIData(UI_Name, null, trigger);
+		this.SetUIData(UI_Name, null);
 	}
 
 	// 로딩화면을 띄우고 다음 씬을 읽는다.
