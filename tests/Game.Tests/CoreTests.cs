@@ -64,6 +64,7 @@ public class CoreTests : IDisposable
         Application.sceneLoader = loaded.Add;
         if (s_font == null)
         {
+            // The labels' two fonts; labels here use SAF_B, the one English keeps.
             foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
             {
                 s_font = new GameObject(name).AddComponent<UIFont>();
@@ -125,7 +126,6 @@ public class CoreTests : IDisposable
 
         Click(ui, "Btt_popup_set_ok9999");
         Assert.Equal(0, ui.PopupUICount());
-        FrameDriver.Step(0.05f);
         Assert.Null(ui.GetUI(popup));
     }
 
