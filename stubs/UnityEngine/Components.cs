@@ -14,7 +14,8 @@ namespace UnityEngine
         float m_started = float.MinValue;
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public bool isPlaying { get { return clip != null && Time.realtimeSinceStartup - m_started < clip.length; } }
+        public bool loop { get; set; }
+        public bool isPlaying { get { return clip != null && (loop || Time.realtimeSinceStartup - m_started < clip.length); } }
         public void Play() { m_started = Time.realtimeSinceStartup; }
     }
 
@@ -24,6 +25,8 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public void SetInteger(string name, int value) { m_parameters[name] = value; }
         public void SetFloat(string name, float value) { m_parameters[name] = value; }
+        public int GetInteger(string name) { return m_parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+        public float GetFloat(string name) { return m_parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     /// <summary>A clip's state: its time runs from Play while it plays, until its length.</summary>
@@ -62,7 +65,7 @@ namespace UnityEngine
         public Vector3[] corners { get; internal set; } = new Vector3[0];
     }
 
-    /// <summary>Keeps the path it is given (a straight line); the agent itself does not walk.</summary>
+    /// <summary>Keeps the path it is given (a straight line) and walks it at its speed, one step a frame.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float acceleration { get; set; }
@@ -86,13 +89,29 @@ namespace UnityEngine
 
         public void ResetPath() { hasPath = false; path.corners = new Vector3[0]; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
+
+        /// <summary>The frame driver's step: each enabled agent with a path moves toward its destination.</summary>
+        internal static void MoveAgents(float delta)
+        {
+            foreach (Object o in SceneObjects())
+                if (o is NavMeshAgent a && a.enabled && a.hasPath)
+                {
+                    Vector3 to = a.destination - a.transform.position;
+                    float step = a.speed * delta, left = to.magnitude;
+                    a.transform.position = left <= step ? a.destination : a.transform.position + to * (step / left);
+                    a.path.corners = new[] { a.transform.position, a.destination };
+                }
+        }
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
         internal Material() { }
+        readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         public void SetTextureOffset(string name, Vector2 offset) { m_offsets[name] = offset; }
+        public Color GetColor(string name) { return m_colors.TryGetValue(name, out Color c) ? c : Color.white; }
+        public void SetColor(string name, Color value) { m_colors[name] = value; }
     }
 
     public class Renderer : Component

@@ -24,6 +24,7 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
+        public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
@@ -54,6 +55,12 @@ namespace UnityEngine
             return Axis(0f, 1f, 0f, y) * Axis(1f, 0f, 0f, x) * Axis(0f, 0f, 1f, z);
         }
         public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+        /// <summary>The rotation whose forward (z) axis points along forward, kept upright.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            return Euler(Deg(-Math.Atan2(forward.y, Math.Sqrt(forward.x * forward.x + forward.z * forward.z))), Deg(Math.Atan2(forward.x, forward.z)), 0f);
+        }
 
         static Quaternion Axis(float ax, float ay, float az, float degrees)
         {

@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type jump.
+/// </summary>
+public class CMonsterSkillJump : CMonsterSkill
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type rushAction.
+/// </summary>
+public class CMonsterSkillRushAction : CMonsterSkill
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type rushAttack.
+/// </summary>
+public class CMonsterSkillRushAttack : CMonsterSkill
+{
+}

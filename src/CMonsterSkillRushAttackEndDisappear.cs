@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type rushAttackEndDisappear.
+/// </summary>
+public class CMonsterSkillRushAttackEndDisappear : CMonsterSkill
+{
+}

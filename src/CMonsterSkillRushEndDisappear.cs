@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type rushEndDisappear.
+/// </summary>
+public class CMonsterSkillRushEndDisappear : CMonsterSkill
+{
+}

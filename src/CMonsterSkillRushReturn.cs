@@ -1,0 +1,6 @@
+/// <summary>
+/// The monster skill of type rushReturn.
+/// </summary>
+public class CMonsterSkillRushReturn : CMonsterSkill
+{
+}
