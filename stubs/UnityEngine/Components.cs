@@ -14,9 +14,9 @@ namespace UnityEngine
         float m_started = float.MinValue;
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public bool loop { get; set; }
-        public bool isPlaying { get { return clip != null && (loop || Time.realtimeSinceStartup - m_started < clip.length); } }
+        public bool isPlaying { get { return clip != null && Time.realtimeSinceStartup - m_started < clip.length; } }
         public void Play() { m_started = Time.realtimeSinceStartup; }
+        public bool loop { get; set; }
     }
 
     public class Animator : Behaviour
@@ -108,10 +108,10 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
         internal Material() { }
-        readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         public void SetTextureOffset(string name, Vector2 offset) { m_offsets[name] = offset; }
+        readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         public Color GetColor(string name) { return m_colors.TryGetValue(name, out Color c) ? c : Color.white; }
-        public void SetColor(string name, Color value) { m_colors[name] = value; }
+        public void SetColor(string name, Color color) { m_colors[name] = color; }
     }
 
     public class Renderer : Component
