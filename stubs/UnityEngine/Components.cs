@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, animation, navigation, rendering, physics-shape and camera components: plain values
-// the code sets and reads back. Nothing is drawn or heard; a clip plays for its length (0 for a blank clip).
+// the code sets and reads back. Nothing is drawn or heard; a clip plays for its length (0 for a blank clip); a
+// navigation agent walks its path.
 using System.Collections.Generic;
 
 namespace UnityEngine

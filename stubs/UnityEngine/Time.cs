@@ -14,7 +14,8 @@ namespace UnityEngine
     public static class FrameDriver
     {
         /// <summary>Time, then a pending scene load, then the behaviours' frame (Start, Update, coroutines, LateUpdate,
-        /// destroys, end-of-frame coroutines), the navigation agents' steps; keys pressed for this frame are released after it.</summary>
+        /// destroys, end-of-frame coroutines) and the navigation agents' steps; keys pressed for this frame are
+        /// released after it.</summary>
         public static void Step(float delta)
         {
             Time.frameCount++;
