@@ -1,16 +1,20 @@
+using UnityEngine;
+
 /// <summary>
-/// A pet in the scene: its model, animator and movement.
+/// A pet beside the player: its model and the animator that drives it.
 /// </summary>
 public class CPetInfo
 {
 	public CVisual visual;
 	public CAnimatorPet animator;
-	public bool isAutoRespawn;
+	public bool isAutoRespawn = false;
 	public float m_fMoveSpeed = 1f;
 
-	// Back to the pet's own state after a roll or a hit.
+	public GameObject m_goPet { get { return visual.objVisual; } }
+
+	// Back to idle after a motion that ends by itself (a roll, a hit).
 	public void ResetPetAnimState()
 	{
-		animator.SetAnimState(CAnimatorController.e_State.Idle);
+		animator.SetAnimState( CAnimatorController.e_State.Idle );
 	}
 }

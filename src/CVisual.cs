@@ -1,15 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// A unit's model in the scene and the resource it came from.
+/// A unit's look: its model object, made from the prefab at pathName.
 /// </summary>
 public class CVisual
 {
 	public GameObject objVisual;
-	public string m_strPath;
+	public string pathName;
 
-	public void Init(string pathName)
+	// The object the model moves and turns by.
+	public GameObject modelParent { get { return objVisual; } }
+
+	public void Init( string pathName )
 	{
-		m_strPath = pathName;
+		this.pathName = pathName;
 	}
 }

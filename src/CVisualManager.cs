@@ -1,18 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// The look of the models in the scene.
+/// Changes how unit models look.
 /// </summary>
 public class CVisualManager : CManager
 {
-	// Sets the alpha of a colour of every skinned mesh of the model.
-	public void SetSkinnedMeshTextureAlpha(GameObject model, string strProperty, float fAlpha)
+	// Sets the alpha of the colour property on every skinned mesh of the model.
+	public void SetSkinnedMeshTextureAlpha( GameObject modelObject, string strProperty, float fAlpha )
 	{
-		foreach( SkinnedMeshRenderer renderer in model.GetComponentsInChildren<SkinnedMeshRenderer>(true) )
+		foreach( SkinnedMeshRenderer renderer in modelObject.GetComponentsInChildren<SkinnedMeshRenderer>( true ) )
 		{
-			Color color = renderer.material.GetColor(strProperty);
+			Color color = renderer.material.GetColor( strProperty );
 			color.a = fAlpha;
-			renderer.material.SetColor(strProperty, color);
+			renderer.material.SetColor( strProperty, color );
 		}
 	}
 }

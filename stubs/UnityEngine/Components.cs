@@ -1,5 +1,6 @@
 // Stand-in for Unity's audio, animation, navigation, rendering, physics-shape and camera components: plain values
-// the code sets and reads back. Nothing is drawn or heard; a clip plays for its length (0 for a blank clip).
+// the code sets and reads back. Nothing is drawn or heard; a clip plays for its length (0 for a blank clip); a
+// navigation agent walks its path.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -17,6 +18,7 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public bool isPlaying { get { return clip != null && Time.realtimeSinceStartup - m_started < clip.length; } }
         public void Play() { m_started = Time.realtimeSinceStartup; }
+        public bool loop { get; set; }
     }
 
     public class Animator : Behaviour
@@ -25,6 +27,8 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public void SetInteger(string name, int value) { m_parameters[name] = value; }
         public void SetFloat(string name, float value) { m_parameters[name] = value; }
+        public int GetInteger(string name) { return m_parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+        public float GetFloat(string name) { return m_parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
     }
 
     /// <summary>A clip's state: its time runs from Play while it plays, until its length.</summary>
@@ -63,7 +67,7 @@ namespace UnityEngine
         public Vector3[] corners { get; internal set; } = new Vector3[0];
     }
 
-    /// <summary>Keeps the path it is given (a straight line); the agent itself does not walk.</summary>
+    /// <summary>Keeps the path it is given (a straight line) and walks it at its speed, one step a frame.</summary>
     public class NavMeshAgent : Behaviour
     {
         public float acceleration { get; set; }
@@ -87,6 +91,19 @@ namespace UnityEngine
 
         public void ResetPath() { hasPath = false; path.corners = new Vector3[0]; }
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
+
+        /// <summary>The frame driver's step: each enabled agent with a path moves toward its destination.</summary>
+        internal static void MoveAgents(float delta)
+        {
+            foreach (Object o in SceneObjects())
+                if (o is NavMeshAgent a && a.enabled && a.hasPath)
+                {
+                    Vector3 to = a.destination - a.transform.position;
+                    float step = a.speed * delta, left = to.magnitude;
+                    a.transform.position = left <= step ? a.destination : a.transform.position + to * (step / left);
+                    a.path.corners = new[] { a.transform.position, a.destination };
+                }
+        }
     }
 
     public class Material : Object
