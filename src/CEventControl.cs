@@ -38,15 +38,16 @@ public class CEventControl : CControl
 		return found != null ? found : new CEventProcess { isError = true };
 	}
 
+	// The event of the type tied to the product; null when there is none.
 	public CEventProcess FindEventItem(int nType, int nValue)
 	{
-		CEventProcess found = m_lstEvent.Find(e => (int)e.m_eType == nType && e.m_nValue == nValue);
-		return found != null ? found : new CEventProcess { isError = true };
+		return m_lstEvent.Find(e => (int)e.m_eType == nType && e.m_nValue == nValue);
 	}
 
-	public void ClearEventItem(CEventProcess eventItem)
+	// Drops the events of the type.
+	public void ClearEventItem(int nType)
 	{
-		m_lstEvent.Remove(eventItem);
+		m_lstEvent.RemoveAll(e => (int)e.m_eType == nType);
 	}
 
 	// The first comment of the type; -1 when there is none.

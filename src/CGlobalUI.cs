@@ -2,10 +2,9 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using CommonStruct;
 using CommonNet;
 
-public class CGlobalUI
+public partial class CGlobalUI
 {
     public struct stGetItemMessage
     {
@@ -21,7 +20,7 @@ public class CGlobalUI
         }
     }
 
-    public class cPVPInviteMsg
+    public partial class cPVPInviteMsg
     {
         public long SerialNo;
         public short sKind;
@@ -616,7 +615,7 @@ public class CGlobalUI
                     if ( revMsg.bot_mode.b )
                     {
                         CMapControl m_ctl = (CMapControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                        CommonStruct.stMapInfo mapInfo = m_ctl.GetMapInfo(CSingleton<CClient>.instance.roomInfo.roomIndex);
+                        stMapInfo mapInfo = m_ctl.GetMapInfo(CSingleton<CClient>.instance.roomInfo.roomIndex);
                         // An unknown room index yields a map with mapIndex 0. The handler stops
                         // here, after resources are applied but before any scene change.
                         if ( mapInfo.mapIndex == 0 )
@@ -626,7 +625,7 @@ public class CGlobalUI
                         CSingleton<CClient>.instance.roomInfo.roomIndex = mapInfo.mapIndex;
                         // The second argument is 0 and the third is true in bot mode. The login
                         // path passes the map's alignment and false.
-                        CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.level, 0, true);
+                        CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.type, 0, true);
 
                         CSingleton<CClient>.instance.user.continueTrainingMode = false;
                         CSingleton<CClient>.instance.user.itemTouchEnable = false;
@@ -706,13 +705,13 @@ public class CGlobalUI
                 {
                     // 로그인 성공
                     CMapControl m_ctl = (CMapControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-                    CommonStruct.stMapInfo mapInfo = m_ctl.GetMapInfo(revMsg.roomIndex.n);
+                    stMapInfo mapInfo = m_ctl.GetMapInfo(revMsg.roomIndex.n);
                     if ( mapInfo.mapIndex == 0 )
                         return;
 
                     CDefine.moneyKind = mapInfo.moneyKind;
                     CSingleton<CClient>.instance.roomInfo.roomIndex = mapInfo.mapIndex;
-                    CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.level, mapInfo.roomAlligment, false);
+                    CSingleton<CClient>.instance.roomInfo.SetMapType(mapInfo.type, mapInfo.roomAlligment, false);
 
                     CSingleton<CClient>.instance.user.continueTrainingMode = false;
                     CSingleton<CClient>.instance.user.itemTouchEnable = false;
@@ -766,7 +765,7 @@ public class CGlobalUI
 
                     // 결제 성공 및 신뢰 할 수 있는 영수증에 대해서 아이템 지급.
                     CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-                    CommonStruct.stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
+                    stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
                     // An index the shop table does not know returns a price with shopPriceIndex 0.
                     // The handler stops there, after the receipt is already deleted.
                     if ( price_item.shopPriceIndex == 0 )
@@ -857,7 +856,7 @@ public class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopGold(revMsg.shopGoldIndex.n);
+        stShopPrice price_item = s_ctl.GetShopGold(revMsg.shopGoldIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 
@@ -902,7 +901,7 @@ public class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopLife(revMsg.shopLifeIndex.n);
+        stShopPrice price_item = s_ctl.GetShopLife(revMsg.shopLifeIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 
@@ -954,7 +953,7 @@ public class CGlobalUI
         }
 
         CShopControl s_ctl = (CShopControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
-        CommonStruct.stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
+        stShopPrice price_item = s_ctl.GetShopCash(revMsg.shopCashIndex.n);
         if ( price_item.shopPriceIndex == 0 )
             return;
 
@@ -1056,7 +1055,7 @@ public class CGlobalUI
 
         // The reward type comes from the last share recorded by the Soomla manager, not from the
         // packet.
-        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.instance.m_iShareFacebookType;
+        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.gky.m_iShareFacebookType;
         switch ( share_type )
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:
@@ -1210,7 +1209,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoInviteList(revMsg);
+                CFriendKakao.Instance.KakaoInviteList(revMsg);
                 break;
             default: break;
         }
@@ -1224,7 +1223,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoFriendList(revMsg);
+                CFriendKakao.Instance.KakaoFriendList(revMsg);
                 break;
             default: break;
         }
@@ -1238,7 +1237,7 @@ public class CGlobalUI
         switch ( (ErrorNum)revMsg.sError )
         {
             case ErrorNum.NONE:
-                CFriendKakao.instance.KakaoFriendUpdate(revMsg);
+                CFriendKakao.Instance.KakaoFriendUpdate(revMsg);
                 break;
             default: break;
         }
