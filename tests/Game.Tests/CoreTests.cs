@@ -31,84 +31,29 @@ public class CoreTests : IDisposable
         public override void NetworkMessageParser(SUB subNumber, PKS_PACKET packet) { m_lstParsed.Add(subNumber); }
     }
 
-    static UIFont s_font;
-    readonly CGameServer server = new CGameServer(Path.Combine(AppContext.BaseDirectory, "seed.json"), CNetClient.ReadSetting("Settings/Billing", "ReceiptKey"));
-    readonly CGameClient client = CSingleton<CNetClient>.Instance.m_ClientGame;
-    readonly List<string> loaded = new List<string>();
+    readonly TestHost host = new TestHost();
     readonly CTestScreen ui;
 
-    static GameObject Child(GameObject parent, string name)
-    {
-        Transform found = parent.transform.Find(name);
-        if (found != null) return found.gameObject;
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go;
-    }
-
-    // The prefabs' art is not here: their widgets are put on the blank prefab the resources hand out.
-    static GameObject Prefab(string path, string label, params string[] buttons)
-    {
-        var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + path);
-        GameObject text = Child(prefab, label);
-        if (text.GetComponent<UILabel>() == null) text.AddComponent<UILabel>().font = s_font;
-        foreach (string button in buttons)
-            if (Child(prefab, button).GetComponent<UIButtonMessage>() == null) Child(prefab, button).AddComponent<UIButtonMessage>();
-        return prefab;
-    }
+    static GameObject Child(GameObject parent, string name) { return TestHost.Child(parent, name); }
 
     public CoreTests()
     {
-        Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "core-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(Application.persistentDataPath);
-        Application.sceneLoader = loaded.Add;
-        if (s_font == null)
-        {
-            // The labels' two fonts; labels here use SAF_B, the one English keeps.
-            foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
-            {
-                s_font = new GameObject(name).AddComponent<UIFont>();
-                UnityEngine.Object.DontDestroyOnLoad(s_font);
-            }
-            Prefab("popup_set_ok", "txt_popup_set_ok_contents", "Btt_popup_set_ok");
-            Prefab("popup_set_ok_no", "txt_popup_set_ok_no_contents", "Btt_popup_set_ok_no_ok", "Btt_popup_set_ok_no_no");
-            Prefab("popup_set_empty", "txt_popup_set_empty_contents");
-            Child(Prefab("ChatWindow", "ChatTextListUILabel"), "ChatTextList");
-        }
-        CLocalization.Initialize();
-        server.Start(0, 0);
-        client.pConnectInfo.iPort = server.GamePort;
-        client.ResetErrorPacket();
         ui = new GameObject("screen").AddComponent<CTestScreen>();
     }
 
     public void Dispose()
     {
         UnityEngine.Object.DestroyImmediate(ui?.gameObject);
-        client.Disconnect();
-        server.Stop();
+        host.Dispose();
     }
 
-    void RunUntil(Func<bool> done)
-    {
-        for (int i = 0; i < 300 && !done(); i++)
-        {
-            FrameDriver.Step(0.05f);
-            Thread.Sleep(5);
-        }
-        Assert.True(done());
-    }
+    static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
 
     void Login()
     {
         Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
-        client.SendC_GS_MAIN_ENTER(false);
+        host.client.SendC_GS_MAIN_ENTER(false);
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_MAIN_ENTER));
-    }
-
-    static void Click(CUI screen, string button)
-    {
-        screen.GetUI(button).gameObject.SendMessage("OnClick");
     }
 
     [Fact]
@@ -124,7 +69,7 @@ public class CoreTests : IDisposable
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("Again.", null, "RemovePopupUI", ui);   // one at a time
         Assert.Equal(1, ui.PopupUICount());
 
-        Click(ui, "Btt_popup_set_ok9999");
+        TestHost.Click(ui, "Btt_popup_set_ok9999");
         Assert.Equal(0, ui.PopupUICount());
         Assert.Null(ui.GetUI(popup));
     }
@@ -133,7 +78,7 @@ public class CoreTests : IDisposable
     public void GameReplyGoesToTheGlobalParserThenTheScreens()
     {
         Login();
-        client.SendC_GS_ADMIN_LIFE(7);
+        host.client.SendC_GS_ADMIN_LIFE(7);
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_LIFE));
         Assert.Equal(7, CSingleton<CClient>.Instance.user.player.life);
     }
@@ -141,13 +86,13 @@ public class CoreTests : IDisposable
     [Fact]
     public void ServerErrorOpensTheErrorPopupWhoseOkRestartsAtTheInitScene()
     {
-        client.Connect();
-        client.SendC_GS_MAIL_LIST();   // before entering the lobby
+        host.client.Connect();
+        host.client.SendC_GS_MAIL_LIST();   // before entering the lobby
         RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
         Assert.Equal(CNetError.GetErrorMessage(ErrorNum.FAIL_NOT_LOGIN), ui.GetUILabelText("txt_popup_set_ok_contents9999"));
 
-        Click(ui, "Btt_popup_set_ok9999");
-        RunUntil(() => loaded.Contains(CDefine.INIT_SCENE_NAME));
+        TestHost.Click(ui, "Btt_popup_set_ok9999");
+        RunUntil(() => host.loaded.Contains(CDefine.INIT_SCENE_NAME));
     }
 
     [Fact]
@@ -160,7 +105,7 @@ public class CoreTests : IDisposable
         ui.ReStartGame(ui.GetUI("Btt_restart").gameObject);
         Assert.Equal(CState.E_PATCH_STATE.splashLogo, CSingleton<CState>.Instance._nextState);
         Assert.True(CSingleton<CNetClient>.Instance.m_bReconnect);
-        RunUntil(() => loaded.Contains(CDefine.PATCH_SCENE_NAME));
+        RunUntil(() => host.loaded.Contains(CDefine.PATCH_SCENE_NAME));
         Assert.False(ui);   // the old scene's screen is gone
     }
 
@@ -173,7 +118,7 @@ public class CoreTests : IDisposable
         var root = new GameObject("root");
         root.AddComponent<UIRoot>();
         var label = Child(root, "label").AddComponent<UILabel>();
-        label.font = s_font;
+        label.font = TestHost.Font;
         label.gameObject.AddComponent<CLocalizeComp>().m_strKey = "script_txt_option";
         CLocalization.Load("Klingon");   // no such table: English
         Assert.Equal("English", CLocalization.language);
@@ -187,7 +132,7 @@ public class CoreTests : IDisposable
         Login();
         ui.EditUILabelText("ChatTextListUILabel", CSingleton<CClock>.Instance.GetTimeString() + "/gold 100");
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
-        Assert.Equal(100, server.m_State.gold);
+        Assert.Equal(100, host.server.m_State.gold);
         Assert.Equal(100, CSingleton<CClient>.Instance.user.player.gold);
     }
 
@@ -202,9 +147,9 @@ public class CoreTests : IDisposable
         ReceiptFile.Add("guid-7", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
 
         ui.gameObject.SendMessage("CheckReceiptFile");
-        Click(ui, "Btt_popup_set_ok_no_ok9999");
+        TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHOP_CASH));
         Assert.Equal(0, ReceiptFile.count);   // answered (a receipt the store did not sign: no cash), so dropped
-        Assert.Equal(50, server.m_State.cash);
+        Assert.Equal(50, host.server.m_State.cash);
     }
 }
