@@ -21,6 +21,12 @@ public class CGameMode
     public bool bRaidPartyMode; //부대전멘버 거점필드 모드
     public bool bLeaveDungeon;
     public bool bEventDungeon;
+    // 게임이 끝날 때 게임 씬이 남기는 결과 (CResultUI가 서버에 보낸다).
+    public bool mWin;
+    public int mRating;
+    public int mReviveCount;
+    public int mContinueCount;
+    public int mNextMap;
 
     //턴생성 구체적 타입.
     public enum e_TurnType

@@ -17,11 +17,11 @@ public class CQuestProcess
 	public int nValue3;
 	public int m_nState = (int)CQuestControl.e_State.progress;
 
-	// One more toward the goal; reaching it clears the quest.
-	public void QuestProcess()
+	// nCount more toward the goal (one by default); reaching it clears the quest.
+	public void QuestProcess(int nCount = 1)
 	{
 		if( nValue2_Now < nValue2_Max )
-			nValue2_Now++;
+			nValue2_Now = System.Math.Min(nValue2_Now + nCount, nValue2_Max);
 		if( nValue2_Now >= nValue2_Max )
 			m_nState = (int)CQuestControl.e_State.clear;
 	}

@@ -20,6 +20,7 @@ public class CUserInfo
 	public int m_nGold { get { return gold; } set { gold = value; } }
 	public int m_I_GOLD { get { return gold; } set { gold = value; } }
 	public int player_gold { get { return gold; } set { gold = value; } }
+	public int nGold { get { return gold; } set { gold = value; } }
 	public int cash;
 	public int m_nDiamond { get { return cash; } set { cash = value; } }
 	public int m_I_CASH { get { return cash; } set { cash = value; } }
