@@ -89,11 +89,12 @@ public class CDefine
 		return CSingleton<CPatchData>.ࢇ.IsCloseApp() == false;
 	}
 
-	// gain as a share of need (0 to 1); 0 when nothing is needed.
+	// gain as a share of need (0 to 1); 1 when nothing is needed (a bar at the last level is full,
+	// a step of no length is done: the result screen's bars end when the match changed nothing).
 	public static float CalPercent(float need, float gain)
 	{
 		if( need <= 0 )
-			return 0.0f;
+			return 1.0f;
 		return gain / need;
 	}
 

@@ -3,7 +3,7 @@
 /// </summary>
 public class CLotteryItem
 {
-	public eContentType m_ContentsCategory;
+	public eContentType m_ContentsCategory { get { return (eContentType)m_I_ContentsPart; } }
 	public int m_I_ContentsPart;
 	public int m_I_BonusCost;
 	public int m_I_Picked;

@@ -145,6 +145,14 @@ public class CResultUI : CUI
 		UpdateUI();
 		UpdateExpBar();
 		UpdateHonorBar();
+		// Once the bars end, a share popup the result earned opens (each clears its own flag and
+		// mAllowExit).
+		if (mView && mAllowExit)
+		{
+			if (mApplyReward && mChapterClear) ShowShareRewardChapterClearPopup();
+			else if (mApplyReward && mShareLevelup != CUnitControl.E_SHARE_REWARD_LEVELUP_LEVEL.NONE) ShowShareRewardLevelupPopup();
+			else if (mApplyPVPReward) ShowShareRewardPopup();
+		}
 		// Leaving is allowed only after a bar animation has finished (mView), never during the
 		// experience shift, and never while a share popup has cleared mAllowExit.
 		if ((Input.GetKeyDown(KeyCode.Escape) || CSingleton<CInput>.instance.isAndroidBackButton) && !mExpShift && mView && mAllowExit)

@@ -241,8 +241,15 @@ namespace GameServer
 					return Reply(new PKS_PACKET());
 				}
 				case SUB.C_GS_DIS_ACCOUNT_REGIST:
-				case SUB.C_GS_QUEST_PROCESS:
 					return Reply(new PKS_PACKET());
+				case SUB.C_GS_QUEST_PROCESS:
+				{
+					CPlayerState.Quest quest = p.quests.Find(q => q.index == Int(a[0]));
+					if (quest == null)
+						p.quests.Add(quest = new CPlayerState.Quest { index = Int(a[0]) });
+					quest.value += Int(a[1]);
+					return Reply(new PKS_PACKET());
+				}
 				case SUB.C_GS_SHOP_PURCHASE:
 				{
 					int index = Int(a[0]);
@@ -371,12 +378,17 @@ namespace GameServer
 				}
 				case SUB.C_GS_SELECT_REWARD:
 				{
+					// One of the draws the clear of the stage left.
+					CPlayerState.ClearMap clear = p.clearMaps.Find(c => c.map == Int(a[0]));
+					if (clear == null || clear.reward <= 0)
+						return Reply(Fail(new GS_C_SELECT_REWARD(), ErrorNum.FAIL_NOT_FOUND));
+					clear.reward--;
 					int slot = m_Random.Next(p.lottery.Count);
 					long uid = Grant(p, p.lottery[slot]);
 					return Reply(new GS_C_SELECT_REWARD
 					{
-						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.cost), lottery_win_item = BoardItems(p),
-						GameConst_ClearStageId = N(Int(a[0])), Pickup = new PKS_VALUE<short>((short)slot), eContentType = N(p.lottery[slot].type),
+						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.value), lottery_win_item = BoardItems(p),
+						GameConst_ClearStageId = N(Int(a[0])), GameConst_PointRemain = N(clear.reward), Pickup = new PKS_VALUE<short>((short)slot), eContentType = N(p.lottery[slot].type),
 						eContentValue = N(p.lottery[slot].value), nDBItemUniqueID = N(uid), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
 						m_I_LIFE = N(p.life), m_I_EXP = N(p.exp), m_I_LEVEL = N(Level(p)),
 					});
@@ -389,23 +401,28 @@ namespace GameServer
 					}
 					return Reply(new GS_C_GET_LOTTERYBOARD
 					{
-						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.cost), lottery_win_item = BoardItems(p),
+						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.value), lottery_win_item = BoardItems(p),
 						Lottery_Pick = new PKS_ARRAY<PKS_VALUE<int>>(Array.ConvertAll(p.picked, b => N(b ? 1 : 0))), PickCount = N(p.pickCount),
 						Lottery_RefreshTime = new PKS_VALUE<double>(p.lotterySeconds), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
 					});
 				case SUB.C_GS_PICK_LOTTERY:
 				{
-					// A pick is charged, then takes one of the slots not picked yet (the board starts over when all are).
+					// 0 draws: it is charged, then takes one of the slots not picked yet (the board starts over when all
+					// are). 1..3 buys that slot at its cost.
 					GS_C_PICK_LOTTERY reply = new GS_C_PICK_LOTTERY();
-					if (p.cash < p.lotteryCost)
+					int buy = Int(a[0]), cost = buy > 0 ? p.lottery[buy - 1].cost : p.lotteryCost;
+					if (buy > 0 && p.picked[buy - 1])
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+					if (p.cash < cost)
 						return Reply(Fail(reply, ErrorNum.FAIL_NOT_ENOUGH_CASH));
 					if (Array.TrueForAll(p.picked, b => b))
 						p.picked = new bool[p.lottery.Count];
-					int slot;
-					do slot = m_Random.Next(p.lottery.Count); while (p.picked[slot]);
+					int slot = buy - 1;
+					if (buy == 0)
+						do slot = m_Random.Next(p.lottery.Count); while (p.picked[slot]);
 					p.picked[slot] = true;
 					p.pickCount++;
-					p.cash -= p.lotteryCost;
+					p.cash -= cost;
 					reply.nDBItemUniqueID = N(Grant(p, p.lottery[slot]));
 					reply.m_iPickup = new PKS_VALUE<short>((short)slot);
 					reply.eContentType = N(p.lottery[slot].type);

@@ -11,7 +11,7 @@ namespace GameServer
 	{
 		public class Item { public long uid; public int index; }
 		public class Mail { public long serial; public int index; }
-		public class ClearMap { public int map, rank, kill, star, score; public DateTime date; }
+		public class ClearMap { public int map, rank, kill, star, score, reward; public DateTime date; }
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
 		public class Quest { public int index, state, value; }
 		public class Event { public int index, type, value; public string name; }
