@@ -147,7 +147,7 @@ public class CResultUI : CUI
 		UpdateHonorBar();
 		// Once the bars end, a share popup the result earned opens (each clears its own flag and
 		// mAllowExit).
-		if (mView && mAllowExit)
+		if (mView && !mHonorShift && mAllowExit)
 		{
 			if (mApplyReward && mChapterClear) ShowShareRewardChapterClearPopup();
 			else if (mApplyReward && mShareLevelup != CUnitControl.E_SHARE_REWARD_LEVELUP_LEVEL.NONE) ShowShareRewardLevelupPopup();
