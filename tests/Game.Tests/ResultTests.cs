@@ -26,7 +26,8 @@ public class ResultTests : IDisposable
 
     static T Widget<T>(GameObject parent, string name) where T : Component
     {
-        T widget = TestHost.Child(parent, name).AddComponent<T>();
+        GameObject go = TestHost.Child(parent, name);
+        T widget = go.GetComponent<T>() ?? go.AddComponent<T>();
         if (widget is UILabel label) label.font = TestHost.Font;
         return widget;
     }
@@ -176,5 +177,162 @@ public class ResultTests : IDisposable
             return ui.GetActiveUI("txt_help");
         });
         Assert.Equal(new[] { "", "Lv. 1", "Lv. 2", "Lv. 3" }, shown);
+    }
+
+    /// <summary>The reward scene: the reels' panels and grids, the board's arrows and booms, the pick and reset
+    /// buttons; the card's and the popups' prefabs with what the board reads from them.</summary>
+    CRewardUI Reward(CGlobalUI.E_REWARD_TYPE type)
+    {
+        CSingleton<CGlobalUI>.Instance.m_RewardType = type;
+        GameObject card = TestHost.Prefab("inven_armor", "txt_item_title", "Btt_inven");
+        foreach (string name in new[] { "image_item", "image_rune", "image_grade", "Background" })
+            Widget<UISprite>(card, name);
+        TestHost.Child(card, "Panel_disable");
+        Widget<UISprite>(TestHost.Prefab("popup_set_empty", "txt_popup_set_empty_contents"), "black_bg");
+        Widget<UILabel>(TestHost.Prefab("popup_lotto_result", "txt_popup_set_ok_no_name", "Btt_close", "Btt_popup_set_ok_no_no",
+            "Btt_popup_share_reward", "Btt_popup_share_continue"), "txt_Cancel_popup_x");
+        GameObject buy = TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item", "Btt_close");
+        foreach (string name in new[] { "popup_item", "popup_item_rune", "popup_rarity_num" })
+            Widget<UISprite>(buy, name);
+        foreach (string sound in new[] { "fx_reel", "fx_roulette" })
+        {
+            var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound);
+            if (prefab.GetComponent<AudioSource>() == null) prefab.AddComponent<AudioSource>();
+        }
+        return Scene<CRewardUI>(scene =>
+        {
+            for (int i = 1; i <= 3; i++)
+                Widget<UIGrid>(Widget<UIPanel>(scene, "itempack0" + i).gameObject, "itempack" + i + "_grid").cellHeight = 235;
+            foreach (string name in CRewardUI.cfObjBoardInfos)
+                TestHost.Child(scene, name);
+            foreach (string name in CRewardUI.cfObjBoomInfos)
+                TestHost.Child(scene, name);
+            Widget<BoxCollider>(scene, "Btt_reset_now_00");
+            Widget<UIButtonMessage>(scene, "Btt_reset_now_00").functionName = "EH_btn_Reset_RewardCard";
+            Widget<UIButtonMessage>(scene, "Btt_pick");
+            foreach (string name in new[] { "Label_pick_00", "pick_count_num_00", "price_pick_00", "price_reset_00", "Label_Boom_TL" })
+                Widget<UILabel>(scene, name);
+        });
+    }
+
+    /// <summary>The lobby's part for the gacha: the player's cash and when the next free shuffle is due.</summary>
+    CRewardUI Gacha(int cash, DateTime freeShuffle)
+    {
+        EnterLobby(1200);
+        host.server.m_State.cash = cash;
+        CClient.Instance.userData.userInfo.cash = cash;
+        CClient.Instance.userData.userInfo.m_LotteryDate = freeShuffle;
+        CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_GACHA);
+        TestHost.RunUntil(() => ui.GetUILabelText("price_reset_00") != "");
+        FrameDriver.Step(0.05f);   // the board comes up a frame after it arrives
+        return ui;
+    }
+
+    [Fact]
+    public void GachaBoardShowsItsPricesAndADrawRunsTheRouletteToTheWonCard()
+    {
+        CRewardUI ui = Gacha(50, DateTime.Now.AddHours(1));
+        Assert.Equal(("1", "5"), (ui.GetUILabelText("price_pick_00"), ui.GetUILabelText("price_reset_00")));
+        Assert.Equal("icon_bow_02", ui.GetUISpriteName("image_item401"));   // the third reel's card
+
+        TestHost.Click(ui, "Btt_pick");
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_lotto_result(Clone)Winning"));
+        Assert.Equal("Win!!", ui.GetUILabelText("Label_Boom_TL"));
+        int won = Array.IndexOf(host.server.m_State.picked, true);
+        Assert.Equal(40 + host.server.m_State.lottery[won].cash, CClient.Instance.userData.userInfo.cash);
+    }
+
+    [Fact]
+    public void MissionBoardDrawsOnceMoreThenReturnsToTheInventory()
+    {
+        EnterLobby(1200);
+        host.server.m_State.clearMaps.Add(new GameServer.CPlayerState.ClearMap { map = 101, rank = 5, reward = 2 });   // two draws left
+        CClient.Instance.userData.userInfo.AddClearMapInfo(new stClearMapInfo { n32MapIndex = 101, eClearRank = CUnitControl.e_Rank.B, m_iRewardCount = 2 });
+        CClient.Instance.gameInfo.m_gameStage = 101;
+        CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION);
+
+        TestHost.RunUntil(() => ui.GetUILabelText("pick_count_num_00") == "1" && !ui.IsExistPopUIName("popup_set_empty(Clone)Reward"));   // the reels
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_lotto_result(Clone)Winning"));   // the roulette
+        CUserInfo me = CClient.Instance.userData.userInfo;
+        Assert.Equal((host.server.m_State.cash, host.server.m_State.gold), (me.cash, me.gold));   // the won slot granted
+
+        TestHost.Click(ui, "Btt_closeWinning");   // once more
+        TestHost.RunUntil(() =>
+        {
+            Input.PressKey(KeyCode.Escape);   // skips the shuffle, then the roulette
+            return ui.IsExistPopUIName("popup_lotto_result(Clone)Winning");
+        });
+        Assert.Equal((0, "Return to the inven"), (me.GetClearMapReward(101), ui.GetUILabelText("txt_Cancel_popup_xWinning")));
+        TestHost.Click(ui, "Btt_closeWinning");
+        TestHost.RunUntil(() => host.loaded.Contains(CDefine.ksInvenFileName));
+    }
+
+    [Fact]
+    public void GachaResetWithoutTheResetPriceAsksForCashAndWithItStartsTheBoardOver()
+    {
+        host.server.m_State.picked[1] = true;   // an earlier draw
+        CRewardUI ui = Gacha(3, DateTime.Now.AddHours(1));   // the reset costs 5
+        Assert.True(ui.GetActiveUI("Panel_disable301"));
+
+        TestHost.Click(ui, "Btt_reset_now_00");
+        Assert.True(ui.IsExistPopUIName("popup_set_ok_no(Clone)"));   // the need-cash popup, nothing sent
+        TestHost.Click(ui, "Btt_popup_set_ok_no_no9999");
+        CClient.Instance.userData.userInfo.cash = 5;
+        TestHost.Click(ui, "Btt_reset_now_00");
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)Reward"));   // the new board shuffles
+        Assert.False(ui.GetActiveUI("Panel_disable301"));
+        Assert.DoesNotContain(true, host.server.m_State.picked);
+    }
+
+    [Fact]
+    public void FreeShuffleComingDueOffersAResetThatNeedsNoCash()
+    {
+        host.server.m_State.picked[1] = true;
+        CRewardUI ui = Gacha(0, DateTime.Now.AddHours(1));
+        CClient.Instance.userData.userInfo.m_LotteryDate = DateTime.Now.AddSeconds(-1);   // the hour has passed
+
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+        TestHost.Click(ui, "Btt_popup_set_ok9999");
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)Reward"));
+        Assert.DoesNotContain(true, host.server.m_State.picked);
+    }
+
+    [Fact]
+    public void BuyingACardOutrightChargesItsPriceAndRefreshesTheBoard()
+    {
+        CRewardUI ui = Gacha(50, DateTime.Now.AddHours(1));
+        TestHost.Click(ui, "Btt_inven201");   // the gold card: its type's rate, 10
+        Assert.Equal("10", ui.GetUILabelText("popup_txt_cost_num_buypopup"));
+
+        TestHost.Click(ui, "Btt_shop_buy_item_buypopup");
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+        Assert.Equal("You bought Gold.", ui.GetUILabelText("txt_popup_set_ok_contents9999"));
+        Assert.Equal((40, 3500), (CClient.Instance.userData.userInfo.cash, host.server.m_State.gold));
+        TestHost.Click(ui, "Btt_popup_set_ok9999");
+        TestHost.RunUntil(() => ui.GetActiveUI("Panel_disable201"));   // the refreshed board has it bought
+    }
+
+    [Fact]
+    public void DrawWithoutEnoughCashIsRefusedAndLeavesTheBoard()
+    {
+        CRewardUI ui = Gacha(5, DateTime.Now.AddHours(1));   // a draw costs 10
+        TestHost.Click(ui, "Btt_pick");
+        TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));   // answered
+        Assert.Equal(5, CClient.Instance.userData.userInfo.cash);
+        Assert.DoesNotContain(true, host.server.m_State.picked);
+        Assert.False(ui.IsExistPopUIName("popup_lotto_result(Clone)"));
+    }
+
+    [Fact]
+    public void MissionBoardWithNoDrawsLeftGetsAnErrorAndBuildsNoBoard()
+    {
+        EnterLobby(1200);
+        CClient.Instance.gameInfo.m_gameStage = 102;   // no clear left draws there
+        CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION);
+
+        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)"));
+        TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));
+        Assert.Null(ui.GetUI("inven_armor(Clone)201"));
+        Assert.Equal(0, ui.PopupUICount());
     }
 }
