@@ -188,6 +188,7 @@ public class ResultTests : IDisposable
         foreach (string name in new[] { "image_item", "image_rune", "image_grade", "Background" })
             Widget<UISprite>(card, name);
         TestHost.Child(card, "Panel_disable");
+        TestHost.Child(card, "item_rare");
         Widget<UISprite>(TestHost.Prefab("popup_set_empty", "txt_popup_set_empty_contents"), "black_bg");
         Widget<UILabel>(TestHost.Prefab("popup_lotto_result", "txt_popup_set_ok_no_name", "Btt_close", "Btt_popup_set_ok_no_no",
             "Btt_popup_share_reward", "Btt_popup_share_continue"), "txt_Cancel_popup_x");
@@ -334,5 +335,20 @@ public class ResultTests : IDisposable
         TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));
         Assert.Null(ui.GetUI("inven_armor(Clone)201"));
         Assert.Equal(0, ui.PopupUICount());
+    }
+
+    [Fact]
+    public void RareCardWinOffersItsShareRewardAndContinueShowsTheResult()
+    {
+        host.server.m_State.lottery[2].item = host.server.m_State.lottery[2].value = 1003;   // a bow whose option tops its range
+        host.server.m_State.picked[0] = host.server.m_State.picked[1] = true;   // the draw can only take it
+        CRewardUI ui = Gacha(50, DateTime.Now.AddHours(1));
+        Assert.True(ui.GetActiveUI("item_rare401"));
+
+        TestHost.Click(ui, "Btt_pick");
+        TestHost.RunUntil(() => Equals(3, ui.GetUIData("Btt_popup_share_rewardWinning")));   // the lottery's share reward
+        Assert.Equal("I got a special item!", CSoomlaManager.Instance.m_strMessage);
+        TestHost.Click(ui, "Btt_popup_share_continueWinning");
+        Assert.False(ui.GetActiveUI("Btt_popup_share_rewardWinning"));
     }
 }
