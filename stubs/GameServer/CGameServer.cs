@@ -23,12 +23,13 @@ namespace GameServer
 	/// </summary>
 	public class CGameServer
 	{
-		class Session { public bool entered; }
+		class Session { public bool entered; public NetworkStream stream; }
 
 		readonly string m_strSeedFile;
 		readonly byte[] m_ReceiptKey;
 		readonly Random m_Random = new Random();
 		readonly List<TcpClient> m_Clients = new List<TcpClient>();
+		readonly List<Session> m_Sessions = new List<Session>();
 		TcpListener m_Game, m_PVP;
 		public CPlayerState m_State;
 
@@ -88,12 +89,25 @@ namespace GameServer
 			thread.Start();
 		}
 
+		// A push (number 0) to every connection in the lobby, as another player's act makes the server send.
+		public void Push(PKS_PACKET packet)
+		{
+			byte[] frame = CNetSocket.MakeFrame(packet, 0);
+			lock (m_Sessions)
+				foreach (Session session in m_Sessions)
+					if (session.entered)
+						lock (session)
+							session.stream.Write(frame, 0, frame.Length);
+		}
+
 		void Serve(TcpClient client, Func<int, JsonElement, Session, List<PKS_PACKET>> handler)
 		{
 			Session session = new Session();
+			lock (m_Sessions)
+				m_Sessions.Add(session);
 			try
 			{
-				NetworkStream stream = client.GetStream();
+				NetworkStream stream = session.stream = client.GetStream();
 				byte[] frame;
 				while ((frame = CNetSocket.ReadFrame(stream)) != null)
 				{
@@ -104,12 +118,15 @@ namespace GameServer
 					foreach (PKS_PACKET reply in replies)
 					{
 						byte[] answer = CNetSocket.MakeFrame(reply, BitConverter.ToInt32(frame, 4));
-						stream.Write(answer, 0, answer.Length);
+						lock (session)
+							stream.Write(answer, 0, answer.Length);
 					}
 				}
 			}
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
+			lock (m_Sessions)
+				m_Sessions.Remove(session);
 			client.Close();
 		}
 
