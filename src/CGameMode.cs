@@ -97,7 +97,7 @@ public class CGameMode
         return m_bBotGame;
     }
 
-    public void SetMapType(stMapInfo.e_Type eMapType, byte byConsume, bool bBotGame)
+    public void SetMapType(stMapInfo.e_Type eMapType, byte byConsume = 0, bool bBotGame = false)
     {
         m_eMapType = eMapType;
         m_byConsume = byConsume;
