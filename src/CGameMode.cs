@@ -21,7 +21,7 @@ public class CGameMode
     public bool bRaidPartyMode; //부대전멘버 거점필드 모드
     public bool bLeaveDungeon;
     public bool bEventDungeon;
-    // 게임이 끝날 때 게임 씬이 남기는 결과 (CResultUI가 서버에 보낸다).
+    // The match's outcome as the game scene leaves it (CResultUI reports it); mNextMap is the map the result offers next.
     public bool mWin;
     public int mRating;
     public int mReviveCount;

@@ -31,13 +31,13 @@ public partial class CGlobalUI
     // Web event id -> the day ("yyMMdd") its popup was hidden.
     public Dictionary<string, string> m_dicEventPopup = new Dictionary<string, string>();
 
-    // 결과 화면이 남기는 표시와 퀘스트 진행
+    // What the result screen leaves for the lobby.
     public bool mPVPCheck;
     public bool mReferenceResultChapterClear;
     public bool mReferenceResultNewRecord;
     // Monster index -> kills in the match, for the hunt quests (the game scene counts them).
     public Dictionary<int, int> mQuestMonsterProgress = new Dictionary<int, int>();
-    // 보상 받은 아이템의 server id (스크린샷 공유용)
+    // Server ids of the reward items won, for the screenshot share.
     public Dictionary<int, string> m_RewardItemShareList = new Dictionary<int, string>();
 
     public bool flagTermCheck;
