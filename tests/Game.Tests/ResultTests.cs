@@ -247,7 +247,7 @@ public class ResultTests : IDisposable
     public void MissionBoardDrawsOnceMoreThenReturnsToTheInventory()
     {
         EnterLobby(1200);
-        host.server.m_State.clearMaps.Add(new GameServer.CPlayerState.ClearMap { map = 101, rank = 5, reward = 2 });   // two draws left
+        host.server.m_State.clearMaps.Add(new GameServer.CPlayerState.ClearMap { map = 101, reward = 2 });   // two draws left
         CClient.Instance.userData.userInfo.AddClearMapInfo(new stClearMapInfo { n32MapIndex = 101, eClearRank = CUnitControl.e_Rank.B, m_iRewardCount = 2 });
         CClient.Instance.gameInfo.m_gameStage = 101;
         CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION);
