@@ -176,6 +176,7 @@ public partial class CGlobalUI
             case GameServer.CGamePacket.SUB.GS_C_KAKAO_INVITE_LIST: ProcessGS_C_KAKAO_INVITE_LIST(packet as GameServer.CGamePacket.GS_C_KAKAO_INVITE_LIST); break;
             case GameServer.CGamePacket.SUB.GS_C_KAKAO_FRIEND_LIST: ProcessGS_C_KAKAO_FRIEND_LIST(packet as GameServer.CGamePacket.GS_C_KAKAO_FRIEND_LIST); break;
             case GameServer.CGamePacket.SUB.GS_C_KAKAO_FRIEND_GIFT: ProcessGS_C_KAKAO_FRIEND_GIFT(packet as GameServer.CGamePacket.GS_C_KAKAO_FRIEND_GIFT); break;
+            case GameServer.CGamePacket.SUB.GS_C_KAKAO_INVITE: ProcessGS_C_KAKAO_INVITE(packet as GameServer.CGamePacket.GS_C_KAKAO_INVITE); break;
             case GameServer.CGamePacket.SUB.GS_C_KAKAO_GIFT_COUPON: ProcessGS_C_KAKAO_GIFT_COUPON(packet as GameServer.CGamePacket.GS_C_KAKAO_GIFT_COUPON); break;
 
             // Package
