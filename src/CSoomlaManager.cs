@@ -429,6 +429,8 @@ public class CSoomlaManager : MonoBehaviour
 		{
 			string strMessage	= CLocalization.Get("script_check_internet", false);
 			CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo( strMessage, null, "FBShareCancel", "FBShareRetry", FileManager.ࢍ );
+			FileManager.ࢍ.EditButtonLinkScript( "Btt_popup_set_ok_no_ok" + CDefine.esz, this, UIButtonMessage.Trigger.OnClick );
+			FileManager.ࢍ.EditButtonLinkScript( "Btt_popup_set_ok_no_no" + CDefine.esz, this, UIButtonMessage.Trigger.OnClick );
 			FileManager.ࢍ.EditUILabelText( "txt_ok_popup_ok" + CDefine.esz, null, "script_check_internet_retry" );
 			m_bFeedShareReq		= false;
 		}
