@@ -3,6 +3,7 @@
 // answers with are read from the text asset Kakao/Account (src/Resources/Kakao/Account.json).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 using UnityEngine;
 
@@ -71,11 +72,15 @@ public class KakaoNativeExtension
         m_plugin.request(new KakaoParamBase(KakaoAction.Unregister));
     }
 
-    // KakaoPluginEditor answers no link message, so its listeners are not kept.
+    // KakaoPluginEditor logs the request and answers no link message; here the message reaches a friend who has
+    // KakaoTalk and has not blocked the game's messages, and fails for anyone else, as the SDK answers.
     public void SendLinkMessage(string templateId, string receiverId, string imageURL, string executeUrl, Dictionary<string, string> metaInfo,
         KakaoResponseHandler.CompleteDelegate onComplete, KakaoResponseHandler.ErrorDelegate onError)
     {
         m_plugin.request(new KakaoParamBase(KakaoAction.SendLinkMessage, new { templateId, receiverId, imageURL, executeUrl, metaInfo }));
+        KakaoFriends.Friend friend = KakaoFriends.Instance.arrGameFriend.Concat(KakaoFriends.Instance.arrMobileFriend).FirstOrDefault(f => f.UserID == receiverId);
+        if (friend != null && friend.UserHasTalk && !friend.Blocked) onComplete();
+        else onError("MessageBlocked", "the receiver takes no message from this game");
     }
 
     private static T ReadAccount<T>(string part)
