@@ -241,6 +241,9 @@ namespace GameServer
 					return Reply(new PKS_PACKET());
 				}
 				case SUB.C_GS_DIS_ACCOUNT_REGIST:
+					// The account is gone: the next entry starts from the seed.
+					m_State = CPlayerState.Load(m_strSeedFile);
+					return Reply(new PKS_PACKET());
 				case SUB.C_GS_QUEST_PROCESS:
 					return Reply(new PKS_PACKET());
 				case SUB.C_GS_SHOP_PURCHASE:
@@ -479,9 +482,11 @@ namespace GameServer
 		PackFriend Friend(string id)
 		{
 			// atime is the time since the last gift, as an offset from DateTime.MinValue; two days means none.
+			// A Kakao friend who does not play the game has no cash and no last login.
 			DateTime last;
 			TimeSpan since = m_State.gifts.TryGetValue(id, out last) ? DateTime.Now - last : TimeSpan.FromDays(2);
-			return new PackFriend { id = S(id), lv = N(1), atime = new PKS_TIME(DateTime.MinValue + since) };
+			CPlayerState.Friend friend = m_State.friends.GetValueOrDefault(id, new CPlayerState.Friend());
+			return new PackFriend { id = S(id), lv = N(1), cash = N((long)friend.cash), iOnline = N(friend.online), atime = new PKS_TIME(DateTime.MinValue + since) };
 		}
 
 		static long Grant(CPlayerState p, CPlayerState.Slot slot)

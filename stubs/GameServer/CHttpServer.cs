@@ -64,7 +64,11 @@ namespace GameServer
 			else if (path.StartsWith("/patch/") && p.patchFiles.ContainsKey(path.Substring(7)))
 				body = Encoding.UTF8.GetBytes(p.patchFiles[path.Substring(7)]);
 			else if (path.StartsWith("/images/shop/"))
+			{
+				// The file name a downloaded picture is kept under, in the header CFriendKakao reads.
+				context.Response.AddHeader("Disposition", "attachment; filename=\"" + Path.GetFileName(path) + "\"");
 				body = s_BlankImage;
+			}
 			else if (path == "/api/fileup/upload.php")
 			{
 				// The reply is the image's address, the Android link and the iOS link, "__sep__" between.

@@ -16,6 +16,7 @@ namespace GameServer
 		public class Quest { public int index, state, value; }
 		public class Event { public int index, type, value; public string name; }
 		public class Slot { public int type, value, gold, cash, item, cost; }
+		public class Friend { public int cash, online; }
 
 		public string personalNumber, rankName, googleID, googleName;
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
@@ -28,6 +29,7 @@ namespace GameServer
 		public List<Mail> mails;
 		public List<ClearMap> clearMaps;
 		public Dictionary<string, int> coupons;
+		public Dictionary<string, Friend> friends;
 		public Dictionary<string, string> patchFiles;
 		public Dictionary<string, Product> shopCash, shopGold, shopLife;
 		public List<Product> eventItems;
