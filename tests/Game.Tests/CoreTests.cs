@@ -14,7 +14,7 @@ public class CoreTests : IDisposable
 {
     // No screen of the build fits yet: a bare one over a layout with the anchor that popups hang on,
     // pumping its frame as the screens do.
-    class CTestScreen : CUI
+    internal class CTestScreen : CUI
     {
         public readonly List<SUB> m_lstParsed = new List<SUB>();
 
