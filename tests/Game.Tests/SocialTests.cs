@@ -100,7 +100,7 @@ public class SocialTests : IDisposable
     {
         ui.gameObject.SendMessage("EH_btn_Kakao_Friend");
         if (inviteTab)
-            TestHost.Click(ui, "Btt_tab_1");
+            Click("Btt_tab_1");
         TestHost.RunUntil(() => ui.GetUI("txt_friend_name" + (inviteTab ? "88100000004" : "88100000002")) != null);
     }
 
@@ -277,7 +277,6 @@ public class SocialTests : IDisposable
     [Fact]
     public void EmptyCouponIsRefusedWithoutAsking()
     {
-        Login();
         EnterCoupon(" | ");
         Assert.Equal("Please enter a coupon code.", PopupText());
         Assert.Null(ui.GetUI("popup_set_empty(Clone)9999"));   // no reply awaited
@@ -364,14 +363,27 @@ public class SocialTests : IDisposable
         return ui.GetUI("Btt_facebook_connect").gameObject;
     }
 
-    // The share popups' button, with the screenshot they took; the dialog never sends the game to the background here.
-    void ShareWithoutReturn()
+    void LoginWithFacebook()
+    {
+        Login();
+        FB.SetLoginUser("fb-1");
+        CSoomlaManager.Instance.SoomlaLoginFacebook();
+    }
+
+    // The share popups take the screenshot, then their share button hides the share buttons and shares it.
+    void ShareFromPopup()
     {
         ui.m_lstParsed.Clear();
         ui.StartCoroutine(CSoomlaManager.sInstance.SoomlaTakeScreenshot());
         FrameDriver.Step(0.05f);
         ui.gameObject.SendMessage("EH_btn_ShareImage_Facebook", ShareButton(1));
         Assert.False(ui.GetActiveUI("Btt_facebook_connect"));
+    }
+
+    // The dialog never sends the game to the background here, so the manager asks whether to retry.
+    void ShareWithoutReturn()
+    {
+        ShareFromPopup();
         TestHost.RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHARE_REWARD));
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
         Assert.Equal("Please check your internet connection.", PopupText("popup_set_ok_no"));
@@ -380,9 +392,7 @@ public class SocialTests : IDisposable
     [Fact]
     public void ScreenshotIsUploadedSharedAndRewarded()
     {
-        Login();
-        FB.SetLoginUser("fb-1");
-        CSoomlaManager.Instance.SoomlaLoginFacebook();
+        LoginWithFacebook();
         ui.gameObject.SendMessage("EH_btn_ShareImage", ShareButton(2));
 
         TestHost.RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHARE_REWARD));
@@ -397,9 +407,7 @@ public class SocialTests : IDisposable
     [Fact]
     public void ShareWithNoReturnFromTheDialogOffersRetryAndCancel()
     {
-        Login();
-        FB.SetLoginUser("fb-1");
-        CSoomlaManager.Instance.SoomlaLoginFacebook();
+        LoginWithFacebook();
         ShareWithoutReturn();
         Click("Btt_popup_set_ok_no_no9999");   // retry: the share buttons come back
         Assert.True(ui.GetActiveUI("Btt_facebook_connect"));
@@ -413,16 +421,10 @@ public class SocialTests : IDisposable
     [Fact]
     public void UploadFailureOffersTheShareAgainWithoutAReward()
     {
-        Login();
-        FB.SetLoginUser("fb-1");
-        CSoomlaManager.Instance.SoomlaLoginFacebook();
+        LoginWithFacebook();
         http.Stop();
-        ui.StartCoroutine(CSoomlaManager.sInstance.SoomlaTakeScreenshot());   // as the result popups take it
-        FrameDriver.Step(0.05f);
-        ui.gameObject.SendMessage("EH_btn_ShareImage_Facebook", ShareButton(1));
-
+        ShareFromPopup();
         TestHost.RunUntil(() => PopupText() == "The image could not be uploaded. Please check your network.");
-        Assert.False(ui.GetActiveUI("Btt_facebook_connect"));
         Click("Btt_popup_set_ok9999");
         Assert.True(ui.GetActiveUI("Btt_facebook_connect"));
         Assert.Equal(0, ui.PopupUICount());
