@@ -47,7 +47,7 @@ public class CPatchUI : CUI
 
         // Startup continues in onCheckPermissionResult. Until that callback arrives, Update
         // returns early.
-        AccountManager.Instance().CheckPermission(this);
+        AccountManager.Instance.CheckPermission(this);
     }
 
     public void onCheckPermissionResult()
@@ -78,6 +78,7 @@ public class CPatchUI : CUI
             StartCoroutine(LoadDefaultSettingXML(0.0f));
         }
 
+       ReceiptFile.InitFilePath(Application.persistentDataPath);
        ReceiptFile.Load();
        CLocalization.Initialize();
        InitUI();
@@ -200,8 +201,8 @@ public class CPatchUI : CUI
                    // AddFadeUI above, so kakaoLogo starts once the splash logo has faded out.
                    CSingleton<CState>.GetInstance().PatchState_Time = Time.time + 3.3f;
 
-                   AccountManager.Instance().ResetPackageImage(GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.MONTHLY, "http://images.example/images/shop/monthly_pack.jpg");
-                   AccountManager.Instance().ResetPackageImage(GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE, "http://images.example/images/shop/rooky_pack.jpg");
+                   AccountManager.Instance.ResetPackageImage(GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.MONTHLY, "http://images.example/images/shop/monthly_pack.jpg");
+                   AccountManager.Instance.ResetPackageImage(GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE, "http://images.example/images/shop/rooky_pack.jpg");
                    break;
                // kakao_logo 페이드 인/아웃
                case CState.E_PATCH_STATE.kakaoLogo:
@@ -558,7 +559,7 @@ public class CPatchUI : CUI
     {
         ActiveUI("Btt_gamecenter_login_ios", false, true);
         ActiveUI("Btt_guest_login_ios", false, true);
-        AccountManager.Instance().AuthAccount(AuthAccountCallback);
+        AccountManager.Instance.AuthAccount(AuthAccountCallback);
     }
 
     public void EH_btn_IOS_Guest_Login()
