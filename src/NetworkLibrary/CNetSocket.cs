@@ -31,6 +31,8 @@ namespace NetworkLibrary
 		public CConnectInfo pConnectInfo = new CConnectInfo();
 		// Time.time when the last reply was handed out.
 		public float _fMoveTime;
+		// Host: told of each request sent (its sub-code).
+		public static Action<Enum> onSend;
 
 		static readonly JsonSerializerOptions s_Json = new JsonSerializerOptions { IncludeFields = true };
 		readonly Type m_PacketClass;
@@ -125,6 +127,7 @@ namespace NetworkLibrary
 
 		protected bool Send(Enum sub, params object[] args)
 		{
+			onSend?.Invoke(sub);
 			List<object> body = new List<object>();
 			foreach (object arg in args)
 				body.Add(ToWire(arg));

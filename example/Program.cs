@@ -1,0 +1,117 @@
+// The host's part, which Unity plays for the game: sets the save folder, fills each scene the game loads with the
+// screen that scene starts, loads the first scene and runs frames on the engine stand-in's frame driver, printing what
+// the game logs, each scene load, each popup opened and each request sent. The scenes' art is not here: a scene is its
+// screen over the few widgets the code looks up without a check.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+	const string USAGE = "options: --scene <name> --frames <n> | --seconds <s> --click <frame>:<handler>[:<button>] --data <folder>";
+	// Game time of one frame.
+	const float FRAME = 0.05f;
+
+	// The screen class each scene starts; a scene whose screen is not in the build stays empty.
+	static readonly Dictionary<string, string> s_screens = new Dictionary<string, string>
+	{
+		{ CDefine.PATCH_SCENE_NAME, "CPatchUI" },
+		{ CDefine.APP_TITLESCENE, "CTitleUI" },
+		{ CDefine.LOBBY_SCENE_NAME, "CMainUI" },
+		{ CDefine.sceneResult, "CResultUI" },
+		{ CDefine.est, "CRewardUI" },
+	};
+
+	// The widgets under each screen's root: the anchor popups hang on and the sprite the patch scene fades.
+	static readonly Dictionary<string, Type> s_widgets = new Dictionary<string, Type>
+	{
+		{ "Anchor", typeof(Transform) },
+		{ "company_logo", typeof(UISprite) },
+	};
+
+	static CUI s_screen;
+	static int s_frame;
+
+	// The host's own lines carry the frame they come in; the game's log lines are printed as the game writes them.
+	static void Print(string line)
+	{
+		Console.WriteLine("[frame " + s_frame + "] " + line);
+	}
+
+	public static int Main(string[] args)
+	{
+		string scene = CDefine.PATCH_SCENE_NAME, data = Path.Combine(Path.GetTempPath(), "game-example");
+		int frames = 400;
+		List<string[]> clicks = new List<string[]>();
+		for (int i = 0; i < args.Length; i += 2)
+		{
+			string value = i + 1 < args.Length ? args[i + 1] : null;
+			if (value == null || !args[i].StartsWith("--")) { Console.Error.WriteLine(USAGE); return 1; }
+			switch (args[i])
+			{
+				case "--scene": scene = value; break;
+				case "--frames": frames = int.Parse(value); break;
+				case "--seconds": frames = (int)(float.Parse(value) / FRAME); break;
+				case "--click": clicks.Add(value.Split(':')); break;
+				case "--data": data = value; break;
+				default: Console.Error.WriteLine(USAGE); return 1;
+			}
+		}
+
+		Application.persistentDataPath = Path.GetFullPath(data);
+		Directory.CreateDirectory(Application.persistentDataPath);
+		Application.sceneLoader = Fill;
+		NetworkLibrary.CNetSocket.onSend = sub => Print("request " + sub);
+		Application.LoadLevel(scene);
+
+		int popups = 0;
+		for (s_frame = 1; s_frame <= frames && !Application.quitRequested; s_frame++)
+		{
+			foreach (string[] click in clicks)
+				if (int.Parse(click[0]) == s_frame && s_screen)
+				{
+					// As NGUI's button message: the handler on the screen, with the button's object.
+					Print("click " + click[1]);
+					Component button = click.Length > 2 ? s_screen.GetUI(click[2]) : null;
+					s_screen.gameObject.SendMessage(click[1], button ? button.gameObject : null);
+				}
+			FrameDriver.Step(FRAME);
+			int count = s_screen ? s_screen.PopupUICount() : 0;
+			if (count > popups)
+				Print("popup " + s_screen.GetLastPopupUIName());
+			popups = count;
+			Thread.Sleep(10);
+		}
+		s_frame--;
+		Print(Application.quitRequested ? "quit" : "end of the frames, in scene " + Application.loadedLevelName);
+		return 0;
+	}
+
+	// A scene: its screen over its root's widgets; the screen wakes once the scene's content is in place.
+	static void Fill(string scene)
+	{
+		Print("scene " + scene);
+		string name;
+		Type type = s_screens.TryGetValue(scene, out name) ? typeof(CUI).Assembly.GetType(name) : null;
+		if (type == null)
+		{
+			Print("no screen for " + scene + " in this build");
+			return;
+		}
+		GameObject root = new GameObject(name);
+		root.SetActive(false);
+		foreach (KeyValuePair<string, Type> widget in s_widgets)
+		{
+			GameObject go = new GameObject(widget.Key);
+			go.transform.parent = root.transform;
+			if (widget.Value != typeof(Transform))
+				go.AddComponent(widget.Value);
+		}
+		s_screen = (CUI)root.AddComponent(type);
+		s_screen.m_goUIRoot = root;
+		s_screen.sceneName = scene;
+		root.SetActive(true);
+	}
+}
