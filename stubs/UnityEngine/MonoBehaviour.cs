@@ -26,7 +26,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal static readonly List<MonoBehaviour> s_live = new List<MonoBehaviour>();
-        static readonly Dictionary<(Type, string, bool), MethodInfo> s_methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> s_methods = new Dictionary<(Type, string, Type), MethodInfo>();
         internal bool m_awoken, m_isActive, m_started;
 
         internal void Activate()
@@ -47,18 +47,25 @@ namespace UnityEngine
             if (m_awoken) Call("OnDestroy");
         }
 
-        void Call(string message) { CallMethod(Find(GetType(), message, false), null); }
+        void Call(string message) { CallMethod(Find(GetType(), message, null), null); }
 
-        /// <summary>The named method of the class or a base class, any access, taking one argument (preferred when
-        /// one is given) or none.</summary>
-        static MethodInfo Find(Type type, string name, bool hasArg)
+        /// <summary>The named method of the class or a base class, any access, taking one argument that accepts the
+        /// given one's type (preferred when one is given) or none.</summary>
+        static MethodInfo Find(Type type, string name, Type arg)
         {
-            if (s_methods.TryGetValue((type, name, hasArg), out MethodInfo found)) return found;
+            if (s_methods.TryGetValue((type, name, arg), out MethodInfo found)) return found;
             for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1
-                        && (found == null || m.GetParameters().Length == (hasArg ? 1 : 0))) found = m;
-            return s_methods[(type, name, hasArg)] = found;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && Accepts(m, arg)
+                        && (found == null || m.GetParameters().Length == (arg != null ? 1 : 0))) found = m;
+            return s_methods[(type, name, arg)] = found;
+        }
+
+        static bool Accepts(MethodInfo m, Type arg)
+        {
+            ParameterInfo[] ps = m.GetParameters();
+            return arg == null || ps.Length == 0 || ps[0].ParameterType.IsAssignableFrom(arg)
+                || ps[0].ParameterType.IsPrimitive && typeof(IConvertible).IsAssignableFrom(arg);
         }
 
         static object[] Args(MethodInfo m, object value)
@@ -87,7 +94,7 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (Component c in go.m_components.ToArray())
-                if (c is MonoBehaviour b && Find(b.GetType(), methodName, value != null) is MethodInfo m)
+                if (c is MonoBehaviour b && Find(b.GetType(), methodName, value?.GetType()) is MethodInfo m)
                 {
                     received = true;
                     b.CallMethod(m, value);
@@ -114,7 +121,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo m = Find(GetType(), methodName, value != null);
+            MethodInfo m = Find(GetType(), methodName, value?.GetType());
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Coroutine.Start(this, methodName, (IEnumerator)m.Invoke(this, Args(m, value)));
         }
