@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class PatchTests : IDisposable
+{
+	readonly TestHost host = new TestHost();
+	readonly CHttpServer http;
+	// The scenes this test fills with their screens as the example does; others load empty.
+	readonly Dictionary<string, Type> screens = new Dictionary<string, Type>();
+	CUI ui;
+
+	static CState State { get { return CSingleton<CState>.Instance; } }
+	static CNetClient Net { get { return CSingleton<CNetClient>.Instance; } }
+	static COptionControl Option { get { return (COptionControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL); } }
+
+	public PatchTests()
+	{
+		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int port = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+		http = new CHttpServer(host.server, port);
+		http.Start();
+		foreach (string name in new[] { "patch.local", "images.example" })
+			WWW.hostMap[name] = "127.0.0.1:" + port;
+		Application.sceneLoader = scene =>
+		{
+			host.loaded.Add(scene);
+			if (screens.ContainsKey(scene))
+				Fill(screens[scene], scene);
+		};
+		// A first start of the app: the patch scene's first state, no Kakao session.
+		State.PatchState = State.PatchState_Next = CState.E_PATCH_STATE.splashLogo;
+		CDefine.is_KakaoInit = false;
+		KakaoNativeExtension.updateTokenCache(null, null);
+	}
+
+	public void Dispose()
+	{
+		UnityEngine.Object.DestroyImmediate(ui?.gameObject);
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		http.Stop();
+		host.Dispose();
+	}
+
+	// A scene as the example fills it: the screen over the anchor popups hang on and the logo it fades (here also the
+	// terms checkboxes), set before the screen wakes.
+	void Fill(Type screen, string scene)
+	{
+		GameObject root = new GameObject(scene);
+		root.SetActive(false);
+		TestHost.Child(root, "Anchor");
+		TestHost.Child(root, "company_logo").AddComponent<UISprite>();
+		TestHost.Child(root, "terms_Checkbox").AddComponent<UICheckbox>();
+		TestHost.Child(root, "users_Checkbox").AddComponent<UICheckbox>();
+		TestHost.Child(root, "popup_term_Panel").SetActive(false);
+		ui = (CUI)root.AddComponent(screen);
+		ui.m_goUIRoot = root;
+		ui.sceneName = scene;
+		root.SetActive(true);
+	}
+
+	// The patch scene, started at the given state.
+	void Start(CState.E_PATCH_STATE state)
+	{
+		State.PatchState = State.PatchState_Next = state;
+		Fill(typeof(CPatchUI), CDefine.PATCH_SCENE_NAME);
+	}
+
+	static void Send(CUI screen, string handler)
+	{
+		screen.gameObject.SendMessage(handler);
+	}
+
+	[Fact]
+	public void PermissionCallbackLoadsTheSaveTheReceiptsAndTheLocalization()
+	{
+		Option.eSound = COptionControl.E_SOUND.SOUND_OFF;
+		Option.m_strLanguage = "English";
+		((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
+		ReceiptFile.InitFilePath(Application.persistentDataPath);
+		ReceiptFile.Add("guid-1", "receipt");
+		Option.eSound = COptionControl.E_SOUND.SOUND_ON;
+		ReceiptFile.InitFilePath(Path.Combine(Application.persistentDataPath, "none"));
+		ReceiptFile.Load();
+		Assert.Equal(0, ReceiptFile.count);
+
+		Start(CState.E_PATCH_STATE.splashLogo);
+		Assert.Equal(COptionControl.E_SOUND.SOUND_OFF, Option.eSound);
+		Assert.Equal(1, ReceiptFile.count);
+		Assert.Equal("English", CLocalization.language);
+		Assert.Equal("Please check your internet connection.", CLocalization.Get("script_check_internet"));
+		ReceiptFile.Delete("guid-1");
+		Option.eSound = COptionControl.E_SOUND.SOUND_ON;
+	}
+
+	[Fact]
+	public void LogosRunThenTheKakaoLoginSetsTheSessionAndTheAccount()
+	{
+		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = false;
+		Start(CState.E_PATCH_STATE.splashLogo);
+		TestHost.RunUntil(() => State.PatchState == CState.E_PATCH_STATE.termsCheck);
+		Assert.True(AccountManager.Instance.RookiePackageImgDownloaded && AccountManager.Instance.MonthlyPackageImgDownloaded);
+		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);   // waits for a login: no token yet
+
+		Send(ui, "EH_btn_LoginKakao");
+		Assert.Equal("KAKAO88100000001", Net.strSessionID);
+		Assert.Equal("Haneul", Net.strAccountID);
+		Assert.True(Option.bLogin);
+		Assert.Contains("88100000002", CFriendKakao.Instance.m_lstKakaoFriend);
+		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+	}
+
+	[Fact]
+	public void OfflineOpensTheRetryPopupAndNetworkCheckRetries()
+	{
+		Application.internetReachability = NetworkReachability.NotReachable;
+		Start(CState.E_PATCH_STATE.splashLogo);
+		TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
+
+		TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
+		Assert.Equal("popup_set_empty(Clone)9999", ui.GetLastPopupUIName());
+		TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));   // still offline after the wait
+
+		TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		TestHost.RunUntil(() => State.PatchState == CState.E_PATCH_STATE.kakaoLogo);
+		Assert.Equal(0, ui.PopupUICount());
+	}
+
+	[Fact]
+	public void TermsGoOnToTheVersionCheckOnlyWithBothBoxesTicked()
+	{
+		Start(CState.E_PATCH_STATE.termsCheck);
+		TestHost.RunUntil(() => State.PatchState_Next == CState.E_PATCH_STATE.max);
+		ui.GetUI("users_Checkbox").GetComponent<UICheckbox>().isChecked = false;
+
+		Send(ui, "EH_btn_AccountOK");
+		Assert.True(ui.GetUI("popup_term_Panel").gameObject.activeSelf);
+		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);
+
+		Send(ui, "CloseTermPopup");
+		ui.GetUI("users_Checkbox").GetComponent<UICheckbox>().isChecked = true;
+		Send(ui, "EH_btn_AccountOK");
+		Assert.False(ui.GetUI("popup_term_Panel").gameObject.activeSelf);
+		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+	}
+
+	[Fact]
+	public void GameCenterSignInThatFailsGoesOnAsAGuest()
+	{
+		Start(CState.E_PATCH_STATE.termsCheck);
+		TestHost.RunUntil(() => State.PatchState_Next == CState.E_PATCH_STATE.max);
+
+		Send(ui, "EH_btn_IOS_Gamecenter_Login");
+		Assert.Equal("Guest", Net.strAccountID);
+		Assert.False(Option.bLogin);
+		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+	}
+
+	[Fact]
+	public void NewerPatchOnTheServerIsDownloadedThenTheTitleLoads()
+	{
+		string patch = Path.Combine(Application.persistentDataPath, "Patch");
+		Directory.CreateDirectory(patch);
+		File.WriteAllText(Path.Combine(patch, "version.txt"), "1");
+		host.server.m_State.patchFiles["ui.bundle"] = "ui bundle 2, patched";
+
+		Start(CState.E_PATCH_STATE.versionCheck);
+		Assert.Equal(1, ResourceSwitcher.GetCurrentVersion());
+		TestHost.RunUntil(() => host.loaded.Contains(CDefine.APP_TITLESCENE));
+		Assert.Equal("ui bundle 2, patched", File.ReadAllText(Path.Combine(patch, "ui.bundle")));
+		Assert.Equal(2, ResourceSwitcher.GetCurrentVersion());
+	}
+
+	[Fact]
+	public void VersionAboveTheBuildTurnsOnTheTitleButtonsAndStaysInTheCheck()
+	{
+		CSingleton<CTitleMenu>.Instance.m_bTitleBtnOn = false;
+		host.server.m_State.patchVersion = ResourceSwitcher.GetBuildVersion() + 1;
+
+		Start(CState.E_PATCH_STATE.versionCheck);
+		TestHost.RunUntil(() => CSingleton<CTitleMenu>.Instance.m_bTitleBtnOn);
+		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+	}
+
+	[Fact]
+	public void EscapeAfterTheLogosAsksBeforeQuitting()
+	{
+		Start(CState.E_PATCH_STATE.termsCheck);
+		Input.PressKey(KeyCode.Escape);
+		TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)0"));
+		Assert.Equal("EH_btn_Quit_OK", ui.GetUI("Btt_popup_set_ok_no_ok0").GetComponent<UIButtonMessage>().functionName);
+
+		TestHost.Click(ui, "Btt_popup_set_ok_no_no0");
+		Assert.Equal(0, ui.PopupUICount());
+		Assert.False(Application.quitRequested);
+	}
+
+	[Fact]
+	public void TitleStartConnectsAndGoesOnToTheLobby()
+	{
+		screens[CDefine.APP_TITLESCENE] = typeof(CTitleUI);
+		Application.LoadLevel(CDefine.APP_TITLESCENE);
+		TestHost.RunUntil(() => host.loaded.Contains(CDefine.LOBBY_SCENE_NAME));
+	}
+}
