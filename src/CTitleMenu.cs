@@ -12,7 +12,7 @@ public class CTitleMenu
 	}
 
 	// Connects the game client and goes on to the lobby, whose screen enters it (MAIN_ENTER). A
-	// failed connect shows there: the lobby's first request comes back as a network error.
+	// failed connect is met there: the lobby's first request is answered with a network error.
 	public void StartGame(CUI ui)
 	{
 		CSingleton<CNetClient>.ࢇ.ConnectGameServer();
