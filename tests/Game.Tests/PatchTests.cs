@@ -209,5 +209,11 @@ public class PatchTests : IDisposable
 		screens[CDefine.APP_TITLESCENE] = typeof(CTitleUI);
 		Application.LoadLevel(CDefine.APP_TITLESCENE);
 		TestHost.RunUntil(() => host.loaded.Contains(CDefine.LOBBY_SCENE_NAME));
+
+		// The lobby's screen sends this as it starts; it is not in this build yet.
+		host.client.SendC_GS_MAIN_ENTER(false);
+		NetworkLibrary.Packet.PKS_PACKET reply = null;
+		TestHost.RunUntil(() => (reply = reply ?? host.client.GetPostProcessPacket()) != null);
+		Assert.IsType<CGamePacket.GS_C_MAIN_ENTER>(reply);
 	}
 }
