@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -182,14 +180,7 @@ public class NetworkTests : IDisposable
     [Fact]
     public void HttpServesPatchFilesImagesAndUploads()
     {
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        CHttpServer http = new CHttpServer(server, port);
-        http.Start();
-        foreach (string host in new[] { "patch.local", "images.example", "upload.example" })
-            UnityEngine.WWW.hostMap[host] = "127.0.0.1:" + port;
+        CHttpServer http = TestHost.StartHttp(server, "patch.local", "images.example", "upload.example");
 
         Assert.Equal("<version number=\"2\"><file name=\"ui.bundle\" size=\"11\"/></version>", new UnityEngine.WWW("http://patch.local/patch/version.xml").text);
         Assert.Equal("ui bundle 2", new UnityEngine.WWW("http://patch.local/patch/ui.bundle").text);

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -21,14 +19,7 @@ public class PatchTests : IDisposable
 
 	public PatchTests()
 	{
-		TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int port = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-		http = new CHttpServer(host.server, port);
-		http.Start();
-		foreach (string name in new[] { "patch.local", "images.example" })
-			WWW.hostMap[name] = "127.0.0.1:" + port;
+		http = TestHost.StartHttp(host.server, "patch.local", "images.example");
 		Application.sceneLoader = scene =>
 		{
 			host.loaded.Add(scene);

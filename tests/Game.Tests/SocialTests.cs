@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using Facebook.Unity;
 using GameServer;
 using UnityEngine;
@@ -48,14 +46,7 @@ public class SocialTests : IDisposable
         Widgets<UIPopupList>("popup_option", "Language_list");
         Widgets<Transform>("popup_option", "popup_option_panel_coupon", "popup_option_panel_kakao");
 
-        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        http = new CHttpServer(host.server, port);
-        http.Start();
-        foreach (string name in new[] { "images.example", "upload.example" })
-            WWW.hostMap[name] = "127.0.0.1:" + port;
+        http = TestHost.StartHttp(host.server, "images.example", "upload.example");
         ui = new GameObject("screen").AddComponent<CoreTests.CTestScreen>();
     }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using GameServer;
 using UnityEngine;
@@ -48,6 +50,20 @@ public class TestHost : IDisposable
     {
         client.Disconnect();
         server.Stop();
+    }
+
+    /// <summary>The server stand-in's HTTP hosts on a free loopback port, the named hosts mapped to it.</summary>
+    public static CHttpServer StartHttp(CGameServer server, params string[] hosts)
+    {
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        CHttpServer http = new CHttpServer(server, port);
+        http.Start();
+        foreach (string name in hosts)
+            WWW.hostMap[name] = "127.0.0.1:" + port;
+        return http;
     }
 
     public static GameObject Child(GameObject parent, string name)
