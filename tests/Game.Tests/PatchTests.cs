@@ -26,8 +26,7 @@ public class PatchTests : IDisposable
 			if (screens.ContainsKey(scene))
 				Fill(screens[scene], scene);
 		};
-		// A first start of the app: the patch scene's first state, no Kakao session.
-		State.PatchState = State.PatchState_Next = CState.E_PATCH_STATE.splashLogo;
+		// A first start of the app: no Kakao session.
 		CDefine.is_KakaoInit = false;
 		KakaoNativeExtension.updateTokenCache(null, null);
 	}
@@ -64,9 +63,10 @@ public class PatchTests : IDisposable
 		Fill(typeof(CPatchUI), CDefine.PATCH_SCENE_NAME);
 	}
 
-	static void Send(CUI screen, string handler)
+	// A handler the scene's buttons link (they are not here).
+	void Send(string handler)
 	{
-		screen.gameObject.SendMessage(handler);
+		ui.gameObject.SendMessage(handler);
 	}
 
 	[Fact]
@@ -100,7 +100,7 @@ public class PatchTests : IDisposable
 		Assert.True(AccountManager.Instance.RookiePackageImgDownloaded && AccountManager.Instance.MonthlyPackageImgDownloaded);
 		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);   // waits for a login: no token yet
 
-		Send(ui, "EH_btn_LoginKakao");
+		Send("EH_btn_LoginKakao");
 		Assert.Equal("KAKAO88100000001", Net.strSessionID);
 		Assert.Equal("Haneul", Net.strAccountID);
 		Assert.True(Option.bLogin);
@@ -132,13 +132,13 @@ public class PatchTests : IDisposable
 		TestHost.RunUntil(() => State.PatchState_Next == CState.E_PATCH_STATE.max);
 		ui.GetUI("users_Checkbox").GetComponent<UICheckbox>().isChecked = false;
 
-		Send(ui, "EH_btn_AccountOK");
+		Send("EH_btn_AccountOK");
 		Assert.True(ui.GetUI("popup_term_Panel").gameObject.activeSelf);
 		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);
 
-		Send(ui, "CloseTermPopup");
+		Send("CloseTermPopup");
 		ui.GetUI("users_Checkbox").GetComponent<UICheckbox>().isChecked = true;
-		Send(ui, "EH_btn_AccountOK");
+		Send("EH_btn_AccountOK");
 		Assert.False(ui.GetUI("popup_term_Panel").gameObject.activeSelf);
 		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
 	}
@@ -149,7 +149,7 @@ public class PatchTests : IDisposable
 		Start(CState.E_PATCH_STATE.termsCheck);
 		TestHost.RunUntil(() => State.PatchState_Next == CState.E_PATCH_STATE.max);
 
-		Send(ui, "EH_btn_IOS_Gamecenter_Login");
+		Send("EH_btn_IOS_Gamecenter_Login");
 		Assert.Equal("Guest", Net.strAccountID);
 		Assert.False(Option.bLogin);
 		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
