@@ -42,6 +42,17 @@ public class CControl
 	{
 	}
 
+	// A popup of the prefab on the screen now showing, whose button calls the screen's handler of that name.
+	protected CUI OpenPopup(string strPrefab, string strButton, string strHandler)
+	{
+		CUI ui = ((CFileControl)m_cClient.Control(EControlID.CI_FILE_CONTROL)).CurrentUI;
+		ui.AddDynamicUI(((GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/" + strPrefab))).transform, "Anchor");
+		ui.AddPopupUI(strPrefab + "(Clone)");
+		ui.EditButtonLinkScript(strButton, ui);
+		ui.EditButtonLinkFunction(strButton, strHandler);
+		return ui;
+	}
+
 	/// <summary>
 	/// Reads a table from Resources: tab-separated text whose first line names the columns. Each
 	/// later non-empty line is one row, keyed by column name.

@@ -39,6 +39,7 @@ public class CDailyControl : CControl
 		m_nOpenEvent = bEventType;
 		m_nRewardDay = bEventRewardType;
 		m_bWeekend = false;
+		OpenPopup("popup_daily", "Btt_daily_close", "EH_btn_daily_close");
 	}
 
 	public IEnumerator OpenWeeklyPopup(byte bEventRewardType, byte bEventType, bool bIsWeekendATT, float fDelay)
@@ -47,10 +48,12 @@ public class CDailyControl : CControl
 		m_nOpenEvent = bEventType;
 		m_nRewardDay = bEventRewardType;
 		m_bWeekend = bIsWeekendATT;
+		OpenPopup("popup_daily", "Btt_daily_close", "EH_btn_daily_close");
 	}
 
 	public void CloseDailyPopup()
 	{
 		m_nOpenEvent = -1;
+		((CFileControl)m_cClient.Control(EControlID.CI_FILE_CONTROL)).CurrentUI.RemovePopupUI("popup_daily(Clone)");
 	}
 }

@@ -33,6 +33,7 @@ public class CEventShopPopup : MonoBehaviour
 
     public int m_iEventID;
     public int iEventID { get { return m_iEventID; } set { m_iEventID = value; } }
+    public int m_EventProductItem_ID { get { return m_iEventID; } set { m_iEventID = value; } }
 
     public List<CItem> lstEventItem = new List<CItem>();
     
@@ -47,6 +48,8 @@ public class CEventShopPopup : MonoBehaviour
 
     public long expireDateTime { get { return m_expireDateTime; } }
     public DateTime currectDateTime { get { return m_currectDateTime; } }
+    public long m_nEventCashRemainTime { get { return m_expireDateTime; } }
+    public DateTime m_SpecialExpiredTimer { get { return m_currectDateTime; } }
 	
     string strRemainTime;
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// The mailbox: the mails the server lists, by tab, and taking their items.
@@ -50,9 +51,19 @@ public class CMailControl : CControl
 		return e_Tab.item;
 	}
 
+	// The tab's mails in the mail popup: a row a mail, whose button carries its serial.
 	public void OpenMailPopup()
 	{
 		m_lstShowMail = m_lstMail.FindAll(mail => TabOf(mail) == m_eTab);
+		((CFileControl)m_cClient.Control(EControlID.CI_FILE_CONTROL)).CurrentUI.RemovePopupUI("popup_mail(Clone)");
+		CUI ui = OpenPopup("popup_mail", "Btt_mail_item_all", "EH_btn_mail_item_all");
+		for( int i = 0; i < m_lstShowMail.Count; ++i )
+		{
+			ui.AddDynamicUI(((GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/mail_item"))).transform, "mail_grid", i.ToString());
+			ui.SetUIData("Btt_mail_item" + i, m_lstShowMail[i].mail_serial);
+			ui.EditButtonLinkScript("Btt_mail_item" + i, ui);
+			ui.EditButtonLinkFunction("Btt_mail_item" + i, "EH_btn_mail_item");
+		}
 	}
 
 	public void OpenNoticePopup()

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 /// <summary>
@@ -26,16 +27,28 @@ public class CNoticeControl : CControl
 			m_lstWebEvent.Add(new CWebEvent { m_strIDEventBoard = row["id"], m_strURL = row["url"] });
 		iActiveIndex = 0;
 		bCurrentActiveNotice = false;
+		// The first event not hidden today opens at once; the lobby's close handler shows the next.
+		string strToday = DateTime.Now.ToString("yyMMdd");
+		Dictionary<string, string> dicHidden = CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup;
+		int nFirst = m_lstWebEvent.FindIndex(e => !dicHidden.ContainsKey(e.m_strIDEventBoard) || dicHidden[e.m_strIDEventBoard] != strToday);
+		if( nFirst >= 0 )
+		{
+			ShowEventPopup(nFirst);
+			iActiveIndex = nFirst + 1;
+		}
 	}
 
+	// The event's page in the event popup, closed by the lobby's EH_btn_Event_close.
 	public void ShowEventPopup(int nIndex)
 	{
 		m_strWebViewURL = m_lstWebEvent[nIndex].m_strURL;
+		OpenPopup("popup_notice_list", "Btt_notice_list_close", "EH_btn_Event_close");
 	}
 
 	public void ActiveInWebNotice()
 	{
 		m_strWebViewURL = "notice";
+		OpenPopup("popup_notice", "Btt_notice_close", "EH_btn_Notice_close");
 	}
 
 	public void DeactivateWebView()

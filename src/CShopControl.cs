@@ -20,20 +20,23 @@ public class CShopControl : CControl
 			price.price_res = row["price_res"];
 			price.price_gem = Int(row, "price_gem");
 			price.itemquan = Int(row, "itemquan");
+			price.name = row["name"];
 			if( m_dicShopPrice.ContainsKey(row["kind"]) == false )
 				m_dicShopPrice.Add(row["kind"], new List<stShopPrice>());
 			m_dicShopPrice[row["kind"]].Add(price);
 		}
 	}
 
-	stShopPrice Find(string strKind, int nIndex)
+	// The products of a kind (cash, gold, life, package), in the table's order.
+	public List<stShopPrice> GetShopList(string strKind)
 	{
 		List<stShopPrice> list;
-		if( m_dicShopPrice.TryGetValue(strKind, out list) )
-			foreach( stShopPrice price in list )
-				if( price.index == nIndex )
-					return price;
-		return new stShopPrice();
+		return m_dicShopPrice.TryGetValue(strKind, out list) ? list : new List<stShopPrice>();
+	}
+
+	stShopPrice Find(string strKind, int nIndex)
+	{
+		return GetShopList(strKind).Find(price => price.index == nIndex);
 	}
 
 	public stShopPrice GetShopCash(int nIndex) { return Find("cash", nIndex); }

@@ -87,12 +87,13 @@ public class CUserInfo
 	public bool m_bRookiePackage;
 	public bool ࡢ { get { return m_bRookiePackage; } }
 	public bool player_rookie_package { get { return m_bRookiePackage; } set { m_bRookiePackage = value; } }
+	// The monthly package is owned.
 	public bool m_bSalesPackage;
 	public bool cfo { get { return m_bSalesPackage; } }
+	public bool player_monthly_package { get { return m_bSalesPackage; } set { m_bSalesPackage = value; } }
 	public bool m_bSalesPackge1;
 	public bool m_bSalesPackge2;
 	public bool m_bSalesPackge3;
-	public bool player_monthly_package;
 	public bool player_pm_premium;
 	public bool player_pm_secret;
 	public DateTime player_pm_sync_time;

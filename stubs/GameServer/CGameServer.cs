@@ -58,6 +58,16 @@ namespace GameServer
 					client.Close();
 		}
 
+		// A packet the server sends of its own accord (a reward, a prompt) to the connected clients.
+		public void Push(PKS_PACKET packet)
+		{
+			byte[] frame = CNetSocket.MakeFrame(packet, 0);
+			lock (m_Clients)
+				foreach (TcpClient client in m_Clients)
+					if (client.Connected)
+						client.GetStream().Write(frame, 0, frame.Length);
+		}
+
 		TcpListener Listen(int nPort, Func<int, JsonElement, Session, List<PKS_PACKET>> handler)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
@@ -194,7 +204,7 @@ namespace GameServer
 						}).ToArray()),
 					});
 				case SUB.C_GS_GET_PAID_PACKAGE_INFO:
-					return Reply(new GS_C_GET_PAID_PACKAGE_INFO { m_bRookiePackage = B(p.rookiePackage) });
+					return Reply(new GS_C_GET_PAID_PACKAGE_INFO { m_bRookiePackage = B(p.rookiePackage), m_bSalesPackage = B(p.monthlyPackage) });
 				case SUB.C_GS_KAKAO_FRIEND_LIST:
 				{
 					List<PackFriend> friends = new List<PackFriend>();
@@ -297,8 +307,8 @@ namespace GameServer
 				{
 					JsonElement value;
 					GS_C_EVENT_CONTINUE reply = new GS_C_EVENT_CONTINUE { eventFinish = B(true) };
-					if (a[0].TryGetProperty("parentType", out value)) reply.parentType = N(Int(value));
-					if (a[0].TryGetProperty("shopCashIndex", out value)) reply.shopCashIndex = N(Int(value));
+					if (a[0].TryGetProperty("m_eType", out value)) reply.parentType = N(Int(value));
+					if (a[0].TryGetProperty("m_nValue", out value)) reply.shopCashIndex = N(Int(value));
 					return Reply(reply);
 				}
 				case SUB.C_GS_MONTHLY_PACKAGE_LIST:
