@@ -26,7 +26,7 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal static readonly List<MonoBehaviour> s_live = new List<MonoBehaviour>();
-        static readonly Dictionary<(Type, string, bool), MethodInfo> s_methods = new Dictionary<(Type, string, bool), MethodInfo>();
+        static readonly Dictionary<(Type, string, Type), MethodInfo> s_methods = new Dictionary<(Type, string, Type), MethodInfo>();
         internal bool m_awoken, m_isActive, m_started;
 
         internal void Activate()
@@ -47,18 +47,26 @@ namespace UnityEngine
             if (m_awoken) Call("OnDestroy");
         }
 
-        void Call(string message) { CallMethod(Find(GetType(), message, false), null); }
+        void Call(string message) { CallMethod(Find(GetType(), message, null), null); }
 
-        /// <summary>The named method of the class or a base class, any access, taking one argument (preferred when
-        /// one is given) or none.</summary>
-        static MethodInfo Find(Type type, string name, bool hasArg)
+        /// <summary>The named method of the class or a base class, any access, taking the argument (preferred when
+        /// one is given and its type fits, as Unity picks the overload) or none.</summary>
+        static MethodInfo Find(Type type, string name, Type argType)
         {
-            if (s_methods.TryGetValue((type, name, hasArg), out MethodInfo found)) return found;
+            if (s_methods.TryGetValue((type, name, argType), out MethodInfo found)) return found;
             for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1
-                        && (found == null || m.GetParameters().Length == (hasArg ? 1 : 0))) found = m;
-            return s_methods[(type, name, hasArg)] = found;
+                        && (found == null || Fit(m, argType) > Fit(found, argType))) found = m;
+            return s_methods[(type, name, argType)] = found;
+        }
+
+        static int Fit(MethodInfo m, Type argType)
+        {
+            ParameterInfo[] ps = m.GetParameters();
+            if (ps.Length == 0) return 1;
+            Type p = ps[0].ParameterType;
+            return argType != null && (p.IsAssignableFrom(argType) || p.IsPrimitive && typeof(IConvertible).IsAssignableFrom(argType)) ? 2 : 0;
         }
 
         static object[] Args(MethodInfo m, object value)
@@ -87,7 +95,7 @@ namespace UnityEngine
         {
             bool received = false;
             foreach (Component c in go.m_components.ToArray())
-                if (c is MonoBehaviour b && Find(b.GetType(), methodName, value != null) is MethodInfo m)
+                if (c is MonoBehaviour b && Find(b.GetType(), methodName, value?.GetType()) is MethodInfo m)
                 {
                     received = true;
                     b.CallMethod(m, value);
@@ -114,7 +122,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
-            MethodInfo m = Find(GetType(), methodName, value != null);
+            MethodInfo m = Find(GetType(), methodName, value?.GetType());
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
             return Coroutine.Start(this, methodName, (IEnumerator)m.Invoke(this, Args(m, value)));
         }
