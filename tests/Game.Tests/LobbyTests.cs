@@ -80,6 +80,7 @@ public class LobbyTests : IDisposable
 	public void Dispose()
 	{
 		UnityEngine.Object.DestroyImmediate(ui?.gameObject);
+		FrameDriver.Step(0.05f);   // the end of the scene's frame takes what it destroyed (the player model)
 		BillingManager.instance.SetPaying(false);
 		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = false;
 		host.Dispose();
@@ -163,5 +164,339 @@ public class LobbyTests : IDisposable
 		Assert.True(Player.m_bSetClearMapInfo);
 		Assert.Equal("50", ui.GetUILabelText("cash_count"));
 		Assert.Equal("EH_btn_GoShopGacha", ui.GetUI("Btt_gacha").GetComponent<UIButtonMessage>().functionName);
+	}
+
+	[Fact]
+	public void WebEventsHideForTodayThenTheNoticeThenAttendance()
+	{
+		Global.m_dicEventPopup.Clear();
+		Enter();
+		CNoticeControl notice = Control<CNoticeControl>(CControl.EControlID.CI_NOTICE_CONTROL);
+		Assert.Equal("http://images.example/event/1", notice.m_strWebViewURL);
+
+		ui.SetUICheckbox("notice_Checkbox", true);
+		Click("Btt_notice_list_close");
+		Assert.Equal(Today, Global.m_dicEventPopup["event_1"]);
+		Assert.Equal("http://images.example/event/2", notice.m_strWebViewURL);
+		Click("Btt_notice_list_close");
+		Assert.False(Global.m_dicEventPopup.ContainsKey("event_2"));
+		Assert.True(ui.IsExistPopUIName("popup_notice(Clone)"));
+
+		Click("Btt_notice_close");
+		RunUntil(() => ui.IsExistPopUIName("popup_daily(Clone)"));
+		Assert.Equal(1, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).m_nOpenEvent);
+		Click("Btt_daily_close");
+		Assert.Equal(0, ui.PopupUICount());
+	}
+
+	[Fact]
+	public void MailboxTakesOneMailThenAllOfATab()
+	{
+		Enter();
+		Click("Btt_mail");
+		Assert.Equal(11L, ui.GetUIData("Btt_mail_item0"));
+		Click("Btt_mail_item0");
+		RunUntil(() => host.server.m_State.mails.Count == 1 && Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 1);
+
+		Click("Btt_tab_coin");
+		Assert.Equal(12L, ui.GetUIData("Btt_mail_item0"));
+		Click("Btt_mail_item_all");
+		RunUntil(() => Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 0);
+		Assert.Empty(host.server.m_State.mails);
+		Assert.Equal(4, host.server.m_State.items.Count);
+	}
+
+	[Fact]
+	public void EventRewardShowsTheArrowsThenThePackThenAsksForAReview()
+	{
+		Enter();
+		host.server.Push(new GS_C_EVENT_REWARD { m_nEventStartPackItemRewardArrow = new PKS_VALUE<int>(3), m_nEventStartPackItemType = new PKS_VALUE<byte>((byte)eContentType.cash),
+			m_nEventStartPackCount = new PKS_VALUE<int>(20), m_bOptionReview = new PKS_BOOL(true) });
+		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+		Assert.Equal("You received 3 arrows. (3)", OkText);
+
+		Click("Btt_popup_set_ok9999");
+		Assert.Equal("You received Odin +20.", OkText);
+		Assert.Equal(70, Player.cash);
+		Click("Btt_popup_set_ok9999");
+		Assert.True(ui.IsExistPopUIName("popup_set_review(Clone)"));
+	}
+
+	[Fact]
+	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouched()
+	{
+		Enter();
+		CEventControl events = Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
+		RunUntil(() => events.m_nCurrentCommentIndex == events.CommentTypeToIndex(stCommentInfo.e_Type.loginWeek));
+
+		Click("Btt_girl");
+		Assert.Equal(events.CommentTypeToIndex(stCommentInfo.e_Type.touch), events.m_nCurrentCommentIndex);
+		Assert.True(ui.GetActiveUI("character_info"));
+		Assert.Equal(("3 wins 2 losses", "60%"), (ui.GetUILabelText("playResult"), ui.GetUILabelText("playPVP_Rate")));
+		FrameDriver.Step(10.5f);
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.GetActiveUI("character_info"));
+	}
+
+	[Fact]
+	public void LobbyMakesThePlayerModelWhichGoesIdle()
+	{
+		Enter();
+		GameObject model = GameObject.Find("testerc0");
+		Assert.Equal((8, new Vector3(0f, -0.9f, 0.7f), new Vector3(0.9f, 0.9f, 0.9f)), (model.layer, model.transform.localPosition, model.transform.localScale));
+		Assert.False(model.GetComponent<Collider>().enabled);
+		RunUntil(() => model.GetComponent<Animator>().GetInteger("iAnimState") == (int)CAnimatorController.e_State.Idle);
+	}
+
+	[Fact]
+	public void EggBelowLevelFiveOnlyExplainsAndFromFiveBecomesThePet()
+	{
+		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 4001 });
+		Enter();
+		Player.equipItemList.Add(3);   // the pet the player equipped
+
+		Click("egg_touch(Clone)");
+		Assert.True(ui.IsExistPopUIName("popup_egg_ok(Clone)egg"));
+		Click("Btt_popup_set_okegg");
+
+		host.client.SendC_GS_ADMIN_LEVEL(5);
+		RunUntil(() => Player.m_nExp == 1500);
+		Click("egg_touch(Clone)");
+		Assert.Null(ui.GetUI("egg_touch(Clone)"));
+		Assert.True(Player.m_bPetDragon);
+		RunUntil(() => host.server.m_State.petDragon);
+
+		Click("Btt_popup_set_ok9999");
+		GameObject pet = GameObject.Find("main_pet0");
+		Assert.Equal(new Vector3(0.9f, -0.65f, 3f), pet.transform.localPosition);
+		Assert.True(ui.GetActiveUI("shadow_big"));
+	}
+
+	[Fact]
+	public void LotteryCountsDownAndTurnsFreeWhenItsTimeHasCome()
+	{
+		Enter();
+		Assert.StartsWith("Next free draw\n00:59:", ui.GetUILabelText("Label_date"));
+		Assert.False(ui.GetActiveUI("on_time"));
+
+		host.server.m_State.lotterySeconds = 0;
+		host.client.SendC_GS_MAIN_ENTER(false);
+		RunUntil(() => ui.GetUILabelText("Label_date") == "Free");
+		Assert.True(ui.GetActiveUI("on_time"));
+	}
+
+	[Fact]
+	public void HelpPagesOpenOnceTheTopThenTheSide()
+	{
+		Global.isUseHelpPage = Global.isUseHelpPageSide = false;
+		Enter();
+		RunUntil(() => ui.IsExistPopUIName("popup_main_top_help_panel(Clone)"));
+
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.IsExistPopUIName("popup_main_top_help_panel(Clone)"));
+		Assert.True(ui.IsExistPopUIName("popup_main_side_help_panel(Clone)"));
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		FrameDriver.Step(0.05f);
+		Assert.Equal(0, ui.PopupUICount());
+	}
+
+	[Fact]
+	public void EscapeAsksToQuitAndOkQuits()
+	{
+		Enter();
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		Assert.Equal("Do you want to quit the game?", ui.GetUILabelText("txt_popup_set_ok_no_contents0"));
+		Click("Btt_popup_set_ok_no_ok0");
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void GoldShopBuysGoldWithCash()
+	{
+		Enter();
+		Click("Btt_shop_gold");
+		Assert.Equal("1,000 Gold", ui.GetUILabelText("txt_shop_item_name0"));
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => Player.gold == 4000);
+		Assert.Equal((40, 40), (Player.cash, host.server.m_State.cash));
+		Assert.Equal("You bought 1,000 Gold.", OkText);
+		Assert.False(ui.IsExistPopUIName("popup_shop(Clone)"));
+	}
+
+	[Fact]
+	public void PaidPurchaseKeepsItsReceiptUntilTheServerGrantsTheCash()
+	{
+		Enter();
+		BillingManager.instance.SetPaying(true);
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => ReceiptFile.count == 1);
+		RunUntil(() => Player.cash == 150);
+		Assert.Equal((0, 150), (ReceiptFile.count, host.server.m_State.cash));
+		Assert.Equal("You bought 100 Odin.", OkText);
+	}
+
+	[Fact]
+	public void KeptReceiptIsOfferedOnTheLobbysFirstFrameAndSentAgain()
+	{
+		KeepPaidReceipt("guid-kept");
+		Enter();
+		RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
+		Assert.Equal("An unfinished purchase was found. Send it again?", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
+
+		Click("Btt_popup_set_ok_no_ok9999");
+		RunUntil(() => Player.cash == 150);
+		Assert.Equal(0, ReceiptFile.count);
+	}
+
+	[Fact]
+	public void PackagesShowThenTheMonthlyOneIsBoughtAndItsDayClaimed()
+	{
+		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = true;
+		BillingManager.instance.SetPaying(true);
+		Enter();
+		Assert.True(ui.GetActiveUI("Btt_rookie_package") && ui.GetActiveUI("Btt_monthly_package"));
+		Click("Btt_rookie_package");
+		FrameDriver.Step(0.05f);
+		Assert.Equal((65538, "$9.99"), ((int)ui.GetUIData("Btt_purchase"), ui.GetUILabelText("popup_monthly_package_price")));
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+
+		Click("Btt_monthly_package");
+		FrameDriver.Step(0.05f);
+		Assert.Equal(65537, ui.GetUIData("Btt_purchase"));
+		Click("Btt_purchase");
+		RunUntil(() => Player.player_monthly_package);
+		Assert.Equal((350, 13000), (Player.cash, Player.gold));
+		Click("Btt_popup_set_ok9999");
+
+		Click("Btt_monthly_package");
+		RunUntil(() => ui.GetActiveUI("Btt_receive1"));
+		Click("Btt_receive1");
+		RunUntil(() => ui.GetUILabelText("package_item_remain_time2").StartsWith("23:59:"));   // the next day's claim counts down
+		Assert.Equal((14000, 360), (host.server.m_State.gold, host.server.m_State.cash));
+		Assert.False(ui.GetActiveUI("Btt_receive2"));
+	}
+
+	[Fact]
+	public void EventShopListsItsItemsCountsDownAndSellsOne()
+	{
+		Enter();
+		Assert.StartsWith("Event shop\n23:59:", ui.GetUILabelText("Label_event_item"));
+		Click("Btt_event");
+		RunUntil(() => ui.IsExistPopUIName("popup_event_item_Panel(Clone)_event"));
+		FrameDriver.Step(0.05f);
+		Assert.StartsWith("Time left : 23:59:", ui.GetUILabelText("popup_time_event"));
+
+		Click("Btt_inven_event1");
+		Assert.Equal("50", ui.GetUILabelText("popup_txt_cost_num"));
+		Click("Btt_shop_buy_item");
+		RunUntil(() => Player.ItemListTemp.Count == 3);
+		Assert.Equal((0, 4002), (Player.cash, Player.ItemListTemp[2].m_sItemInfo.m_iItemIndex));
+	}
+
+	[Fact]
+	public void CashPurchaseUnderACashEventSendsTheEventGift()
+	{
+		host.server.m_State.events[0].value = 1;   // the event of product 1
+		BillingManager.instance.SetPaying(true);
+		Enter();
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => Player.cash == 150);
+
+		Click("Btt_popup_set_ok9999");
+		Assert.Contains("event_cash_buy", OkText);
+		Click("Btt_popup_set_ok9999");
+		RunUntil(() => Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).m_lstEvent.Count == 0);
+		Assert.StartsWith("[event_cash_buy]", OkText);
+	}
+
+	[Fact]
+	public void CouponFromTheOptionsGrantsItsCashOnce()
+	{
+		Enter();
+		Click("Btt_option");
+		for (int i = 0; i < 2; i++)
+		{
+			Click("Btt_facebook");
+			ui.EditUILabelText("UILabel_Coupon", "WELCOME100 ");
+			Click("Btt_coupon_ok");
+			RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+			Assert.Equal(i == 0 ? "You received Odin +100." : "This coupon was already used.", OkText);
+			Click("Btt_popup_set_ok9999");
+		}
+		Assert.Equal(150, Player.cash);
+	}
+
+	[Fact]
+	public void ReviewPromptOkOpensTheStoreAndTheRewardArrives()
+	{
+		Enter();
+		host.server.Push(new GS_C_OPTION_REVIEW());
+		RunUntil(() => ui.IsExistPopUIName("popup_set_review(Clone)"));
+		Click("Btt_popup_set_review_ok");
+		Assert.Contains("http://store.example/google-kakao", Application.openedURLs);
+		RunUntil(() => Player.cash == 60);
+		Assert.Equal("You received Odin +10.", OkText);
+	}
+
+	[Fact]
+	public void TutorialAndAdRewardsFromTheServerFillTheClient()
+	{
+		Enter();
+		host.server.Push(new GS_C_TUTORIAL_REWARD { player_gold = new PKS_VALUE<int>(3100), player_cash = new PKS_VALUE<int>(55), player_life = new PKS_VALUE<int>(6),
+			player_honor = new PKS_VALUE<int>(11), item_list = new PKS_ARRAY<PackItem>(new[] { new PackItem { m_nUniqueID = new PKS_VALUE<long>(50), m_nIndex = new PKS_VALUE<int>(1002) } }) });
+		RunUntil(() => Player.gold == 3100);
+		Assert.Equal((55, 6, 11, 3), (Player.cash, Player.life, Player.honor, Player.ItemListTemp.Count));
+		Assert.Contains("50", Global.m_dicNewItem.Values);
+
+		host.server.Push(new GS_C_EVENT_ADC_REWARD { add_seller_cash_reward = new PKS_VALUE<int>(5) });
+		RunUntil(() => Player.cash == 60);
+		Assert.Equal("You received Odin +5.", OkText);
+	}
+
+	// Rules and error paths the jobs rest on.
+
+	[Fact]
+	public void TooLittleCashOffersTheCashShopAndTheServerRefusesABuy()
+	{
+		host.server.m_State.cash = 5;
+		Enter();
+		Click("Btt_event");
+		RunUntil(() => ui.IsExistPopUIName("popup_event_item_Panel(Clone)_event"));
+		Click("Btt_inven_event0");
+		Assert.Equal("Not enough Odin. Go to the shop?", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
+		Click("Btt_popup_set_ok_no_ok9999");
+		Assert.True(ui.IsExistPopUIName("popup_shop(Clone)"));
+
+		Click("Btt_shop_gold");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => !ui.IsExistPopUIName("popup_shop(Clone)"));
+		Assert.Equal((5, 3000, 3000), (Player.cash, Player.gold, host.server.m_State.gold));
+	}
+
+	[Fact]
+	public void UnpaidPurchaseKeepsNoReceiptAndGrantsNothing()
+	{
+		Enter();
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)"));
+		for (int i = 0; i < 5; i++)
+			FrameDriver.Step(0.05f);
+		Assert.Equal((0, 50, 50), (ReceiptFile.count, Player.cash, host.server.m_State.cash));
+	}
+
+	[Fact]
+	public void ExpiredEventHidesTheEventShopButton()
+	{
+		host.server.m_State.eventSeconds = 0;
+		Enter();
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.GetActiveUI("Btt_event"));
 	}
 }
