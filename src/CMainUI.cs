@@ -88,7 +88,7 @@ public class CMainUI : CUI
 		if(visualControl != null)
 			visualControl.ResetLobbyMotion();
 
-		CSingleton<CClient>.It.m_Map.SetMapType(stMapInfo.e_Type.normal, 0, false);
+		CSingleton<CClient>.It.m_Map.SetMapType(stMapInfo.e_Type.normal);
 
 		// Until cleared-map info has arrived, inventory and gacha buttons have their handler
 		// cleared. ProcessGS_C_CLEAR_MAP_LIST links them again.

@@ -59,16 +59,6 @@ namespace GameServer
 					client.Close();
 		}
 
-		// A packet the server sends of its own accord (a reward, a prompt) to the connected clients.
-		public void Push(PKS_PACKET packet)
-		{
-			byte[] frame = CNetSocket.MakeFrame(packet, 0);
-			lock (m_Clients)
-				foreach (TcpClient client in m_Clients)
-					if (client.Connected)
-						client.GetStream().Write(frame, 0, frame.Length);
-		}
-
 		TcpListener Listen(int nPort, Func<int, JsonElement, Session, List<PKS_PACKET>> handler)
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
