@@ -53,28 +53,19 @@ public class LobbyTests : IDisposable
 		TestHost.Child(Prefab("popup_mail"), "mail_grid");
 		Button(Prefab("mail_item"), "Btt_mail_item");
 		TestHost.Child(Prefab("popup_shop"), "shop_grid");
-		Button(Prefab("shop_item"), "Btt_shop_item_buy");
-		Label(Prefab("shop_item"), "txt_shop_item_name");
+		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
 		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
 		Label(Prefab("popup_event_item_Panel"), "popup_time");
 		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
 			Widget<UISprite>(Prefab("inven_armor"), sprite);
 		Button(Prefab("inven_armor"), "Btt_inven");
-		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item");
+		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
 		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
-		Label(Prefab("popup_buy_equip_item_Panel"), "popup_txt_cost_num");
-		Button(Prefab("popup_buy_equip_item_Panel"), "Btt_shop_buy_item");
+		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
 		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
-		Label(Prefab("popup_monthly_package"), "popup_monthly_package_price");
-		Widget<UIGrid>(Prefab("popup_monthly_package"), "monthly_package_list_grid");
-		Button(Prefab("monthly_package_item"), "Btt_receive");
-		Label(Prefab("monthly_package_item"), "package_item_remain_time");
-		foreach (string button in new[] { "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later" })
-			Button(Prefab("popup_set_review"), button);
-		Widget<UIPopupList>(Prefab("popup_option"), "Language");
-		Button(Prefab("popup_option"), "Btt_facebook");
-		Button(Prefab("popup_option"), "Btt_coupon_ok");
-		Label(Prefab("popup_option"), "UILabel_Coupon");
+		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
+		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
+		Widget<UIPopupList>(TestHost.Prefab("popup_option", "UILabel_Coupon", "Btt_facebook", "Btt_coupon_ok"), "Language");
 	}
 
 	public void Dispose()
