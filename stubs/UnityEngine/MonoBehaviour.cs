@@ -49,24 +49,23 @@ namespace UnityEngine
 
         void Call(string message) { CallMethod(Find(GetType(), message, null), null); }
 
-        /// <summary>The named method of the class or a base class, any access, taking the argument (preferred when
-        /// one is given and its type fits, as Unity picks the overload) or none.</summary>
-        static MethodInfo Find(Type type, string name, Type argType)
+        /// <summary>The named method of the class or a base class, any access, taking one argument that accepts the
+        /// given one's type (preferred when one is given) or none.</summary>
+        static MethodInfo Find(Type type, string name, Type arg)
         {
-            if (s_methods.TryGetValue((type, name, argType), out MethodInfo found)) return found;
+            if (s_methods.TryGetValue((type, name, arg), out MethodInfo found)) return found;
             for (Type t = type; found == null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1
-                        && (found == null || Fit(m, argType) > Fit(found, argType))) found = m;
-            return s_methods[(type, name, argType)] = found;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length <= 1 && Accepts(m, arg)
+                        && (found == null || m.GetParameters().Length == (arg != null ? 1 : 0))) found = m;
+            return s_methods[(type, name, arg)] = found;
         }
 
-        static int Fit(MethodInfo m, Type argType)
+        static bool Accepts(MethodInfo m, Type arg)
         {
             ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length == 0) return 1;
-            Type p = ps[0].ParameterType;
-            return argType != null && (p.IsAssignableFrom(argType) || p.IsPrimitive && typeof(IConvertible).IsAssignableFrom(argType)) ? 2 : 0;
+            return arg == null || ps.Length == 0 || ps[0].ParameterType.IsAssignableFrom(arg)
+                || ps[0].ParameterType.IsPrimitive && typeof(IConvertible).IsAssignableFrom(arg);
         }
 
         static object[] Args(MethodInfo m, object value)
