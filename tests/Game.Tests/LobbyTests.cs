@@ -107,11 +107,11 @@ public class LobbyTests : IDisposable
 		var root = new GameObject("lobby");
 		root.SetActive(false);
 		TestHost.Child(root, "Anchor");
-		foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "gold_count", "playResult", "playPVP_Rate" })
+		foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
 			Label(root, label);
 		foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
 			TestHost.Child(root, plain);
-		foreach (string button in new[] { "Btt_inventory", "Btt_gacha", "Btt_event" })
+		foreach (string button in new[] { "Btt_gacha", "Btt_event" })
 			Button(root, button);
 		Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
 		Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
