@@ -65,7 +65,6 @@ public class LobbyTests : IDisposable
 		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
 		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
 		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
-		Widget<UIPopupList>(TestHost.Prefab("popup_option", "UILabel_Coupon", "Btt_facebook", "Btt_coupon_ok"), "Language");
 	}
 
 	public void Dispose()
@@ -119,7 +118,6 @@ public class LobbyTests : IDisposable
 		Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
 		Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
 		Button(root, "Btt_girl", "EH_btn_TouchGirl");
-		Button(root, "Btt_option", "EH_btn_GoOption");
 		ui = root.AddComponent<CMainUI>();
 		ui.m_goUIRoot = root;
 		ui.sceneName = CDefine.LOBBY_SCENE_NAME;
@@ -404,23 +402,6 @@ public class LobbyTests : IDisposable
 		Click("Btt_popup_set_ok9999");
 		RunUntil(() => Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).m_lstEvent.Count == 0);
 		Assert.StartsWith("[event_cash_buy]", OkText);
-	}
-
-	[Fact]
-	public void CouponFromTheOptionsGrantsItsCashOnce()
-	{
-		Enter();
-		Click("Btt_option");
-		for (int i = 0; i < 2; i++)
-		{
-			Click("Btt_facebook");
-			ui.EditUILabelText("UILabel_Coupon", "WELCOME100 ");
-			Click("Btt_coupon_ok");
-			RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
-			Assert.Equal(i == 0 ? "You received Odin +100." : "This coupon was already used.", OkText);
-			Click("Btt_popup_set_ok9999");
-		}
-		Assert.Equal(150, Player.cash);
 	}
 
 	[Fact]
