@@ -46,6 +46,9 @@ public class CFileControl : CControl
 		lines.Add("facebookLogin=" + option.bFacebookLogin);
 		lines.Add("feverPopup=" + option.IsFeverPopup);
 		lines.Add("splashLogoNext=" + m_bSplashLogoNext);
+		// The web events hidden for a day: "eventPopup.<id>=<yyMMdd>".
+		foreach( KeyValuePair<string, string> hidden in CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup )
+			lines.Add("eventPopup." + hidden.Key + "=" + hidden.Value);
 		File.WriteAllLines(SavePath, lines);
 	}
 
@@ -73,6 +76,9 @@ public class CFileControl : CControl
 			option.bFacebookLogin = bool.Parse(values["facebookLogin"]);
 			option.IsFeverPopup = bool.Parse(values["feverPopup"]);
 			m_bSplashLogoNext = bool.Parse(values["splashLogoNext"]);
+			foreach( KeyValuePair<string, string> value in values )
+				if( value.Key.StartsWith("eventPopup.") )
+					CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup[value.Key.Substring("eventPopup.".Length)] = value.Value;
 		}
 		m_bLoadComplete = true;
 	}

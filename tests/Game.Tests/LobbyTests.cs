@@ -176,6 +176,10 @@ public class LobbyTests : IDisposable
 		Assert.Equal(1, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).m_nOpenEvent);
 		Click("Btt_daily_close");
 		Assert.Equal(0, ui.PopupUICount());
+
+		Global.m_dicEventPopup.Clear();   // the next start reads the hidden event back from the save file
+		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
+		Assert.Equal(Today, Global.m_dicEventPopup["event_1"]);
 	}
 
 	[Fact]
