@@ -195,16 +195,13 @@ public class PatchTests : IDisposable
 	}
 
 	[Fact]
-	public void TitleStartConnectsAndGoesOnToTheLobby()
+	public void TitleStartConnectsAndTheLobbyEntersTheGame()
 	{
 		screens[CDefine.APP_TITLESCENE] = typeof(CTitleUI);
+		screens[CDefine.LOBBY_SCENE_NAME] = typeof(CMainUI);
+		CSingleton<CClient>.Instance.m_Player = new CUser();
 		Application.LoadLevel(CDefine.APP_TITLESCENE);
-		TestHost.RunUntil(() => host.loaded.Contains(CDefine.LOBBY_SCENE_NAME));
-
-		// The lobby's screen sends this as it starts; it is not in this build yet.
-		host.client.SendC_GS_MAIN_ENTER(false);
-		NetworkLibrary.Packet.PKS_PACKET reply = null;
-		TestHost.RunUntil(() => (reply = reply ?? host.client.GetPostProcessPacket()) != null);
-		Assert.IsType<CGamePacket.GS_C_MAIN_ENTER>(reply);
+		TestHost.RunUntil(() => CSingleton<CClient>.Instance.m_Player.m_Info.m_nDiamond == host.server.m_State.cash);   // MAIN_ENTER answered
+		Assert.Equal(new[] { CDefine.APP_TITLESCENE, CDefine.LOBBY_SCENE_NAME }, host.loaded);
 	}
 }

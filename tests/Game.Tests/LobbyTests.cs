@@ -1,0 +1,478 @@
+using System;
+using System.Reflection;
+using System.Text;
+using GameServer;
+using NetworkLibrary.Packet;
+using UnityEngine;
+using Xunit;
+using static GameServer.CGamePacket;
+
+/// <summary>
+/// The lobby (CMainUI) and the event shop as the game reaches them: the lobby scene on the server stand-in, replies
+/// through the packet pump, clicks as button messages, frames through the driver.
+/// </summary>
+public class LobbyTests : IDisposable
+{
+	readonly TestHost host = new TestHost();
+	CMainUI ui;
+
+	static CClient Client { get { return CSingleton<CClient>.Instance; } }
+	static CUserInfo Player { get { return Client.m_Player.m_Info; } }
+	static CGlobalUI Global { get { return CSingleton<CGlobalUI>.Instance; } }
+	static T Control<T>(CControl.EControlID id) where T : CControl { return (T)Client.Control(id); }
+	static string Today { get { return DateTime.Now.ToString("yyMMdd"); } }
+
+	public LobbyTests()
+	{
+		// A fresh start: the client model and the screens' shared state as the app builds them.
+		foreach (Type type in new[] { typeof(CSingleton<CClient>), typeof(CSingleton<CGlobalUI>) })
+			type.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// What the patch and title scenes leave: the save and receipt files read, the player signed in and connected.
+		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
+		ReceiptFile.InitFilePath(Application.persistentDataPath);
+		ReceiptFile.Load();
+		Client.m_Player.name = CSingleton<CNetClient>.Instance.m_strPlayerName = "tester";
+		Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
+		// Seen before: the help pages and today's web events.
+		Global.isUseHelpPage = Global.isUseHelpPageSide = true;
+		Global.m_dicEventPopup["event_1"] = Global.m_dicEventPopup["event_2"] = Today;
+
+		// The prefabs' parts the jobs use (their art is not here).
+		GameObject model = (GameObject)ResourceSwitcher.Load("Prefabs/Player/cr_woman", typeof(GameObject));
+		Widget<CAnimatorUser>(model, null);
+		Widget<CharacterController>(model, null);
+		Widget<CAnimatorPet>((GameObject)ResourceSwitcher.Load("Prefabs/Pet/pet_01", typeof(GameObject)), null);
+		Widget<UIButtonMessage>(Prefab("egg_touch"), null);
+		Button(Prefab("popup_egg_ok"), "Btt_popup_set_ok");
+		Widget<UICheckbox>(Prefab("popup_notice_list"), "notice_Checkbox").isChecked = false;
+		Button(Prefab("popup_notice_list"), "Btt_notice_list_close");
+		Button(Prefab("popup_notice"), "Btt_notice_close");
+		Button(Prefab("popup_daily"), "Btt_daily_close");
+		Button(Prefab("popup_mail"), "Btt_mail_item_all");
+		Button(Prefab("popup_mail"), "Btt_tab_coin", "EH_btn_SelectTab_Coin");
+		TestHost.Child(Prefab("popup_mail"), "mail_grid");
+		Button(Prefab("mail_item"), "Btt_mail_item");
+		TestHost.Child(Prefab("popup_shop"), "shop_grid");
+		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
+		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
+		Label(Prefab("popup_event_item_Panel"), "popup_time");
+		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
+			Widget<UISprite>(Prefab("inven_armor"), sprite);
+		Button(Prefab("inven_armor"), "Btt_inven");
+		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
+		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
+		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
+		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
+		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
+		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
+	}
+
+	public void Dispose()
+	{
+		UnityEngine.Object.DestroyImmediate(ui?.gameObject);
+		FrameDriver.Step(0.05f);   // the end of the scene's frame takes what it destroyed (the player model)
+		BillingManager.instance.SetPaying(false);
+		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = false;
+		host.Dispose();
+	}
+
+	static GameObject Prefab(string name) { return (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + name); }
+
+	// The component on the named child (the object itself for no name), added once.
+	static T Widget<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = name == null ? parent : TestHost.Child(parent, name);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static UILabel Label(GameObject parent, string name)
+	{
+		UILabel label = Widget<UILabel>(parent, name);
+		label.font = TestHost.Font;
+		return label;
+	}
+
+	// A button; with a handler, wired to it as the scene or prefab wires it.
+	static void Button(GameObject parent, string name, string handler = null)
+	{
+		UIButtonMessage button = Widget<UIButtonMessage>(parent, name);
+		button.functionName = handler ?? button.functionName;
+	}
+
+	// The lobby scene as the host fills it: the screen over the widgets and scene buttons the jobs use; then frames
+	// until the request chain has run to its end.
+	void Enter()
+	{
+		var root = new GameObject("lobby");
+		root.SetActive(false);
+		TestHost.Child(root, "Anchor");
+		foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
+			Label(root, label);
+		foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
+			TestHost.Child(root, plain);
+		foreach (string button in new[] { "Btt_gacha", "Btt_event" })
+			Button(root, button);
+		Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
+		Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
+		Button(root, "Btt_shop_gold", "EH_btn_GoShopGold");
+		Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
+		Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
+		Button(root, "Btt_girl", "EH_btn_TouchGirl");
+		ui = root.AddComponent<CMainUI>();
+		ui.m_goUIRoot = root;
+		ui.sceneName = CDefine.LOBBY_SCENE_NAME;
+		root.SetActive(true);
+		TestHost.RunUntil(() => Global.isStoreValid);
+	}
+
+	void Click(string button) { TestHost.Click(ui, button); }
+
+	static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
+
+	string OkText { get { return ui.GetUILabelText("txt_popup_set_ok_contents9999"); } }
+
+	// A paid cash purchase's receipt the server has not answered yet, kept as the shop keeps it.
+	static void KeepPaidReceipt(string guid)
+	{
+		string receipt = null;
+		BillingManager.instance.SetPaying(true);
+		BillingManager.instance.Purchase(1, "payload", guid, r => receipt = r);
+		BillingManager.instance.SetPaying(false);
+		string json = "{\"index\":\"1\",\"nonce\":\"0\",\"guid\":\"" + guid + "\",\"orderId\":\"\",\"productId\":\"1\",\"purchaseTime\":\"\","
+			+ "\"developerPayload\":\"payload\",\"purchaseToken\":\"" + receipt + "\",\"currencycode\":\"\",\"price\":\"\"}";
+		ReceiptFile.Add(guid, Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
+	}
+
+	[Fact]
+	public void EnteringTheLobbyRunsTheRequestChainIntoTheClient()
+	{
+		Enter();
+		Assert.Equal((50, 3000, "tester"), (Player.cash, Player.gold, ui.GetUILabelText("txt_player_name")));
+		Assert.Equal(2, Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count);
+		Assert.Equal(1, Control<CQuestControl>(CControl.EControlID.CI_QUEST_CONTROL).QuestClearCount());
+		Assert.True(Player.m_bSetClearMapInfo);
+		Assert.Equal("50", ui.GetUILabelText("cash_count"));
+		Assert.Equal("EH_btn_GoShopGacha", ui.GetUI("Btt_gacha").GetComponent<UIButtonMessage>().functionName);
+	}
+
+	[Fact]
+	public void WebEventsHideForTodayThenTheNoticeThenAttendance()
+	{
+		Global.m_dicEventPopup.Clear();
+		Enter();
+		CNoticeControl notice = Control<CNoticeControl>(CControl.EControlID.CI_NOTICE_CONTROL);
+		Assert.Equal("http://images.example/event/1", notice.m_strWebViewURL);
+
+		ui.SetUICheckbox("notice_Checkbox", true);
+		Click("Btt_notice_list_close");
+		Assert.Equal(Today, Global.m_dicEventPopup["event_1"]);
+		Assert.Equal("http://images.example/event/2", notice.m_strWebViewURL);
+		Click("Btt_notice_list_close");
+		Assert.False(Global.m_dicEventPopup.ContainsKey("event_2"));
+		Assert.True(ui.IsExistPopUIName("popup_notice(Clone)"));
+
+		Click("Btt_notice_close");
+		RunUntil(() => ui.IsExistPopUIName("popup_daily(Clone)"));
+		Assert.Equal(1, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).m_nOpenEvent);
+		Click("Btt_daily_close");
+		Assert.Equal(0, ui.PopupUICount());
+
+		Global.m_dicEventPopup.Clear();   // the next start reads the hidden event back from the save file
+		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
+		Assert.Equal(Today, Global.m_dicEventPopup["event_1"]);
+	}
+
+	[Fact]
+	public void MailboxTakesOneMailThenAllOfATab()
+	{
+		Enter();
+		Click("Btt_mail");
+		Assert.Equal(11L, ui.GetUIData("Btt_mail_item0"));
+		Click("Btt_mail_item0");
+		RunUntil(() => host.server.m_State.mails.Count == 1 && Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 1);
+
+		Click("Btt_tab_coin");
+		Assert.Equal(12L, ui.GetUIData("Btt_mail_item0"));
+		Click("Btt_mail_item_all");
+		RunUntil(() => Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 0);
+		Assert.Empty(host.server.m_State.mails);
+		Assert.Equal(4, host.server.m_State.items.Count);
+	}
+
+	[Fact]
+	public void EventRewardShowsTheArrowsThenThePackThenAsksForAReview()
+	{
+		Enter();
+		host.server.Push(new GS_C_EVENT_REWARD { m_nEventStartPackItemRewardArrow = new PKS_VALUE<int>(3), m_nEventStartPackItemType = new PKS_VALUE<byte>((byte)eContentType.cash),
+			m_nEventStartPackCount = new PKS_VALUE<int>(20), m_bOptionReview = new PKS_BOOL(true) });
+		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+		Assert.Equal("You received 3 arrows. (3)", OkText);
+
+		Click("Btt_popup_set_ok9999");
+		Assert.Equal("You received Odin +20.", OkText);
+		Assert.Equal(70, Player.cash);
+		Click("Btt_popup_set_ok9999");
+		Assert.True(ui.IsExistPopUIName("popup_set_review(Clone)"));
+	}
+
+	[Fact]
+	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouched()
+	{
+		Enter();
+		CEventControl events = Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
+		RunUntil(() => events.m_nCurrentCommentIndex == events.CommentTypeToIndex(stCommentInfo.e_Type.loginWeek));
+
+		Click("Btt_girl");
+		Assert.Equal(events.CommentTypeToIndex(stCommentInfo.e_Type.touch), events.m_nCurrentCommentIndex);
+		Assert.True(ui.GetActiveUI("character_info"));
+		Assert.Equal(("3 wins 2 losses", "60%"), (ui.GetUILabelText("playResult"), ui.GetUILabelText("playPVP_Rate")));
+		FrameDriver.Step(10.5f);
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.GetActiveUI("character_info"));
+	}
+
+	[Fact]
+	public void LobbyMakesThePlayerModelWhichGoesIdle()
+	{
+		Enter();
+		GameObject model = GameObject.Find("testerc0");
+		Assert.Equal((8, new Vector3(0f, -0.9f, 0.7f), new Vector3(0.9f, 0.9f, 0.9f)), (model.layer, model.transform.localPosition, model.transform.localScale));
+		Assert.False(model.GetComponent<Collider>().enabled);
+		RunUntil(() => model.GetComponent<Animator>().GetInteger("iAnimState") == (int)CAnimatorController.e_State.Idle);
+	}
+
+	[Fact]
+	public void EggBelowLevelFiveOnlyExplainsAndFromFiveBecomesThePet()
+	{
+		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 4001 });
+		Enter();
+		Player.equipItemList.Add(3);   // the pet the player equipped
+
+		Click("egg_touch(Clone)");
+		Assert.True(ui.IsExistPopUIName("popup_egg_ok(Clone)egg"));
+		Click("Btt_popup_set_okegg");
+
+		host.client.SendC_GS_ADMIN_LEVEL(5);
+		RunUntil(() => Player.m_nExp == 1500);
+		Click("egg_touch(Clone)");
+		Assert.Null(ui.GetUI("egg_touch(Clone)"));
+		Assert.True(Player.m_bPetDragon);
+		RunUntil(() => host.server.m_State.petDragon);
+
+		Click("Btt_popup_set_ok9999");
+		GameObject pet = GameObject.Find("main_pet0");
+		Assert.Equal(new Vector3(0.9f, -0.65f, 3f), pet.transform.localPosition);
+		Assert.True(ui.GetActiveUI("shadow_big"));
+	}
+
+	[Fact]
+	public void LotteryCountsDownAndTurnsFreeWhenItsTimeHasCome()
+	{
+		Enter();
+		Assert.StartsWith("Next free draw\n00:59:", ui.GetUILabelText("Label_date"));
+		Assert.False(ui.GetActiveUI("on_time"));
+
+		host.server.m_State.lotterySeconds = 0;
+		host.client.SendC_GS_MAIN_ENTER(false);
+		RunUntil(() => ui.GetUILabelText("Label_date") == "Free");
+		Assert.True(ui.GetActiveUI("on_time"));
+	}
+
+	[Fact]
+	public void HelpPagesOpenOnceTheTopThenTheSide()
+	{
+		Global.isUseHelpPage = Global.isUseHelpPageSide = false;
+		Enter();
+		RunUntil(() => ui.IsExistPopUIName("popup_main_top_help_panel(Clone)"));
+
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.IsExistPopUIName("popup_main_top_help_panel(Clone)"));
+		Assert.True(ui.IsExistPopUIName("popup_main_side_help_panel(Clone)"));
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		FrameDriver.Step(0.05f);
+		Assert.Equal(0, ui.PopupUICount());
+	}
+
+	[Fact]
+	public void EscapeAsksToQuitAndOkQuits()
+	{
+		Enter();
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+		Assert.Equal("Do you want to quit the game?", ui.GetUILabelText("txt_popup_set_ok_no_contents0"));
+		Click("Btt_popup_set_ok_no_ok0");
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void GoldShopBuysGoldWithCash()
+	{
+		Enter();
+		Click("Btt_shop_gold");
+		Assert.Equal("1,000 Gold", ui.GetUILabelText("txt_shop_item_name0"));
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => Player.gold == 4000);
+		Assert.Equal((40, 40), (Player.cash, host.server.m_State.cash));
+		Assert.Equal("You bought 1,000 Gold.", OkText);
+		Assert.False(ui.IsExistPopUIName("popup_shop(Clone)"));
+	}
+
+	[Fact]
+	public void PaidPurchaseKeepsItsReceiptUntilTheServerGrantsTheCash()
+	{
+		Enter();
+		BillingManager.instance.SetPaying(true);
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => ReceiptFile.count == 1);
+		RunUntil(() => Player.cash == 150);
+		Assert.Equal((0, 150), (ReceiptFile.count, host.server.m_State.cash));
+		Assert.Equal("You bought 100 Odin.", OkText);
+	}
+
+	[Fact]
+	public void KeptReceiptIsOfferedOnTheLobbysFirstFrameAndSentAgain()
+	{
+		KeepPaidReceipt("guid-kept");
+		Enter();
+		RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
+		Assert.Equal("An unfinished purchase was found. Send it again?", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
+
+		Click("Btt_popup_set_ok_no_ok9999");
+		RunUntil(() => Player.cash == 150);
+		Assert.Equal(0, ReceiptFile.count);
+	}
+
+	[Fact]
+	public void PackagesShowThenTheMonthlyOneIsBoughtAndItsDayClaimed()
+	{
+		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = true;
+		BillingManager.instance.SetPaying(true);
+		Enter();
+		Assert.True(ui.GetActiveUI("Btt_rookie_package") && ui.GetActiveUI("Btt_monthly_package"));
+		Click("Btt_rookie_package");
+		FrameDriver.Step(0.05f);
+		Assert.Equal((65538, "$9.99"), ((int)ui.GetUIData("Btt_purchase"), ui.GetUILabelText("popup_monthly_package_price")));
+		Input.PressKey(KeyCode.Escape);
+		FrameDriver.Step(0.05f);
+
+		Click("Btt_monthly_package");
+		FrameDriver.Step(0.05f);
+		Assert.Equal(65537, ui.GetUIData("Btt_purchase"));
+		Click("Btt_purchase");
+		RunUntil(() => Player.player_monthly_package);
+		Assert.Equal((350, 13000), (Player.cash, Player.gold));
+		Click("Btt_popup_set_ok9999");
+
+		Click("Btt_monthly_package");
+		RunUntil(() => ui.GetActiveUI("Btt_receive1"));
+		Click("Btt_receive1");
+		RunUntil(() => ui.GetUILabelText("package_item_remain_time2").StartsWith("23:59:"));   // the next day's claim counts down
+		Assert.Equal((14000, 360), (host.server.m_State.gold, host.server.m_State.cash));
+		Assert.False(ui.GetActiveUI("Btt_receive2"));
+	}
+
+	[Fact]
+	public void EventShopListsItsItemsCountsDownAndSellsOne()
+	{
+		Enter();
+		Assert.StartsWith("Event shop\n23:59:", ui.GetUILabelText("Label_event_item"));
+		Click("Btt_event");
+		RunUntil(() => ui.IsExistPopUIName("popup_event_item_Panel(Clone)_event"));
+		FrameDriver.Step(0.05f);
+		Assert.StartsWith("Time left : 23:59:", ui.GetUILabelText("popup_time_event"));
+
+		Click("Btt_inven_event1");
+		Assert.Equal("50", ui.GetUILabelText("popup_txt_cost_num"));
+		Click("Btt_shop_buy_item");
+		RunUntil(() => Player.ItemListTemp.Count == 3);
+		Assert.Equal((0, 4002), (Player.cash, Player.ItemListTemp[2].m_sItemInfo.m_iItemIndex));
+	}
+
+	[Fact]
+	public void CashPurchaseUnderACashEventSendsTheEventGift()
+	{
+		host.server.m_State.events[0].value = 1;   // the event of product 1
+		BillingManager.instance.SetPaying(true);
+		Enter();
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => Player.cash == 150);
+
+		Click("Btt_popup_set_ok9999");
+		Assert.Contains("event_cash_buy", OkText);
+		Click("Btt_popup_set_ok9999");
+		RunUntil(() => Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).m_lstEvent.Count == 0);
+		Assert.StartsWith("[event_cash_buy]", OkText);
+	}
+
+	[Fact]
+	public void ReviewPromptOkOpensTheStoreAndTheRewardArrives()
+	{
+		Enter();
+		host.server.Push(new GS_C_OPTION_REVIEW());
+		RunUntil(() => ui.IsExistPopUIName("popup_set_review(Clone)"));
+		Click("Btt_popup_set_review_ok");
+		Assert.Contains("http://store.example/google-kakao", Application.openedURLs);
+		RunUntil(() => Player.cash == 60);
+		Assert.Equal("You received Odin +10.", OkText);
+	}
+
+	[Fact]
+	public void TutorialAndAdRewardsFromTheServerFillTheClient()
+	{
+		Enter();
+		host.server.Push(new GS_C_TUTORIAL_REWARD { player_gold = new PKS_VALUE<int>(3100), player_cash = new PKS_VALUE<int>(55), player_life = new PKS_VALUE<int>(6),
+			player_honor = new PKS_VALUE<int>(11), item_list = new PKS_ARRAY<PackItem>(new[] { new PackItem { m_nUniqueID = new PKS_VALUE<long>(50), m_nIndex = new PKS_VALUE<int>(1002) } }) });
+		RunUntil(() => Player.gold == 3100);
+		Assert.Equal((55, 6, 11, 3), (Player.cash, Player.life, Player.honor, Player.ItemListTemp.Count));
+		Assert.Contains("50", Global.m_dicNewItem.Values);
+
+		host.server.Push(new GS_C_EVENT_ADC_REWARD { add_seller_cash_reward = new PKS_VALUE<int>(5) });
+		RunUntil(() => Player.cash == 60);
+		Assert.Equal("You received Odin +5.", OkText);
+	}
+
+	// Rules and error paths the jobs rest on.
+
+	[Fact]
+	public void TooLittleCashOffersTheCashShopAndTheServerRefusesABuy()
+	{
+		host.server.m_State.cash = 5;
+		Enter();
+		Click("Btt_event");
+		RunUntil(() => ui.IsExistPopUIName("popup_event_item_Panel(Clone)_event"));
+		Click("Btt_inven_event0");
+		Assert.Equal("Not enough Odin. Go to the shop?", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
+		Click("Btt_popup_set_ok_no_ok9999");
+		Assert.True(ui.IsExistPopUIName("popup_shop(Clone)"));
+
+		Click("Btt_shop_gold");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => !ui.IsExistPopUIName("popup_shop(Clone)"));
+		Assert.Equal((5, 3000, 3000), (Player.cash, Player.gold, host.server.m_State.gold));
+	}
+
+	[Fact]
+	public void UnpaidPurchaseKeepsNoReceiptAndGrantsNothing()
+	{
+		Enter();
+		Click("Btt_shop_cash");
+		Click("Btt_shop_item_buy0");
+		RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)"));
+		for (int i = 0; i < 5; i++)
+			FrameDriver.Step(0.05f);
+		Assert.Equal((0, 50, 50), (ReceiptFile.count, Player.cash, host.server.m_State.cash));
+	}
+
+	[Fact]
+	public void ExpiredEventHidesTheEventShopButton()
+	{
+		host.server.m_State.eventSeconds = 0;
+		Enter();
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.GetActiveUI("Btt_event"));
+	}
+}
