@@ -64,6 +64,15 @@ public static class Program
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Application.sceneLoader = Fill;
 		NetworkLibrary.CNetSocket.onSend = sub => Print("request " + sub);
+		if (scene != CDefine.PATCH_SCENE_NAME)
+		{
+			// Started past the patch and title scenes: the host does what they would have done (the boot's loads, the connect).
+			((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).LoadFile();
+			ReceiptFile.InitFilePath(Application.persistentDataPath);
+			ReceiptFile.Load();
+			CLocalization.Initialize();
+			CSingleton<CNetClient>.Instance.ConnectGameServer();
+		}
 		Application.LoadLevel(scene);
 
 		int popups = 0;
