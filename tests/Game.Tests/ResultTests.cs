@@ -260,8 +260,9 @@ public class ResultTests : IDisposable
         TestHost.Click(ui, "Btt_closeWinning");   // once more
         TestHost.RunUntil(() =>
         {
-            Input.PressKey(KeyCode.Escape);   // skips the shuffle, then the roulette
-            return ui.IsExistPopUIName("popup_lotto_result(Clone)Winning");
+            bool shown = ui.IsExistPopUIName("popup_lotto_result(Clone)Winning");
+            if (!shown) Input.PressKey(KeyCode.Escape);   // skips the shuffle, then the roulette
+            return shown;
         });
         Assert.Equal((0, "Return to the inven"), (me.GetClearMapReward(101), ui.GetUILabelText("txt_Cancel_popup_xWinning")));
         TestHost.Click(ui, "Btt_closeWinning");
