@@ -73,6 +73,8 @@ public static class Program
 			CLocalization.Initialize();
 			CSingleton<CNetClient>.Instance.ConnectGameServer();
 		}
+		if (scene == CDefine.est)
+			LeaveLobbyForTheGacha();
 		Application.LoadLevel(scene);
 
 		int popups = 0;
@@ -90,6 +92,8 @@ public static class Program
 			int count = s_screen ? s_screen.PopupUICount() : 0;
 			if (count > popups)
 				Print("popup " + s_screen.GetLastPopupUIName());
+			if (count > popups && s_screen.GetLastPopupUIName().StartsWith("popup_lotto_result"))
+				PrintCard();
 			popups = count;
 			Thread.Sleep(10);
 		}
@@ -118,9 +122,53 @@ public static class Program
 			if (widget.Value != typeof(Transform))
 				go.AddComponent(widget.Value);
 		}
+		if (scene == CDefine.est)
+			FillReward(root);
 		s_screen = (CUI)root.AddComponent(type);
 		s_screen.m_goUIRoot = root;
 		s_screen.sceneName = scene;
 		root.SetActive(true);
+	}
+
+	static T Widget<T>(GameObject parent, string name) where T : Component
+	{
+		Transform found = parent.transform.Find(name);
+		GameObject go = found != null ? found.gameObject : new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	// Started at the reward scene, the host also does what the lobby would have: the session entered, the gacha chosen.
+	static void LeaveLobbyForTheGacha()
+	{
+		CSingleton<CNetClient>.Instance.m_ClientGame.SendC_GS_MAIN_ENTER(false);
+		CSingleton<CGlobalUI>.Instance.m_RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
+	}
+
+	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button; on the prefabs
+	// it clones, the card's images and highlight, the shuffle cover's backdrop, and the reel and roulette sounds.
+	static void FillReward(GameObject root)
+	{
+		for (int i = 1; i <= 3; i++)
+			Widget<UIGrid>(Widget<UIPanel>(root, "itempack0" + i).gameObject, "itempack" + i + "_grid").cellHeight = 235;
+		foreach (string[] names in new[] { CRewardUI.cfObjBoardInfos, CRewardUI.cfObjBoomInfos })
+			foreach (string name in names)
+				Widget<Transform>(root, name);
+		Widget<BoxCollider>(root, "Btt_reset_now_00");
+		GameObject card = (GameObject)ResourceSwitcher.Load("Prefabs/UI/inven_armor");
+		foreach (string name in new[] { "image_item", "image_rune", "image_grade" })
+			Widget<UISprite>(card, name);
+		Widget<Transform>(card, "Background-sel");
+		Widget<UISprite>((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_set_empty"), "black_bg");
+		foreach (string sound in new[] { "fx_reel", "fx_roulette" })
+			((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound)).AddComponent<AudioSource>();
+	}
+
+	// The card the roulette stopped on, as the board shows it.
+	static void PrintCard()
+	{
+		foreach (int slot in new[] { CRewardUI.ARROW_CENTER_INDEX, CRewardUI.ARROW_RIGHT_INDEX, CRewardUI.ARROW_BOTTOM_INDEX })
+			if (s_screen.GetActiveUI("Background-sel" + slot))
+				Print("card " + s_screen.GetUISpriteName("image_item" + slot));
 	}
 }
