@@ -41,7 +41,7 @@ namespace UnityEngine
         public static string loadedLevelName { get; private set; }
 
         public static readonly List<string> openedURLs = new List<string>();
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; set; }
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void Quit() { quitRequested = true; }
 

@@ -27,6 +27,7 @@ public class TestHost : IDisposable
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
         Application.sceneLoader = loaded.Add;
+        Application.quitRequested = false;   // each test is a run of its own
         if (s_font == null)
         {
             // The labels' two fonts; labels here use SAF_B, the one English keeps.
