@@ -21,6 +21,12 @@ public class CGameMode
     public bool bRaidPartyMode; //부대전멘버 거점필드 모드
     public bool bLeaveDungeon;
     public bool bEventDungeon;
+    // The match's outcome as the game scene leaves it (CResultUI reports it); mNextMap is the map the result offers next.
+    public bool mWin;
+    public int mRating;
+    public int mReviveCount;
+    public int mContinueCount;
+    public int mNextMap;
 
     //턴생성 구체적 타입.
     public enum e_TurnType

@@ -31,6 +31,15 @@ public partial class CGlobalUI
     // Web event id -> the day ("yyMMdd") its popup was hidden.
     public Dictionary<string, string> m_dicEventPopup = new Dictionary<string, string>();
 
+    // What the result screen leaves for the lobby.
+    public bool mPVPCheck;
+    public bool mReferenceResultChapterClear;
+    public bool mReferenceResultNewRecord;
+    // Monster index -> kills in the match, for the hunt quests (the game scene counts them).
+    public Dictionary<int, int> mQuestMonsterProgress = new Dictionary<int, int>();
+    // Server ids of the reward items won, for the screenshot share.
+    public Dictionary<int, string> m_RewardItemShareList = new Dictionary<int, string>();
+
     public bool flagTermCheck;
     public bool isRequestedImageUpload;
 
