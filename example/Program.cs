@@ -14,14 +14,15 @@ public static class Program
 	// Game time of one frame.
 	const float FRAME = 0.05f;
 
-	// The screen class each scene starts; a scene whose screen is not in the build stays empty.
-	static readonly Dictionary<string, string> s_screens = new Dictionary<string, string>
+	// The screen class each scene starts; a scene whose screen is not in this code (the game, mission select,
+	// inventory) stays empty.
+	static readonly Dictionary<string, Type> s_screens = new Dictionary<string, Type>
 	{
-		{ CDefine.PATCH_SCENE_NAME, "CPatchUI" },
-		{ CDefine.APP_TITLESCENE, "CTitleUI" },
-		{ CDefine.LOBBY_SCENE_NAME, "CMainUI" },
-		{ CDefine.sceneResult, "CResultUI" },
-		{ CDefine.est, "CRewardUI" },
+		{ CDefine.PATCH_SCENE_NAME, typeof(CPatchUI) },
+		{ CDefine.APP_TITLESCENE, typeof(CTitleUI) },
+		{ CDefine.LOBBY_SCENE_NAME, typeof(CMainUI) },
+		{ CDefine.sceneResult, typeof(CResultUI) },
+		{ CDefine.est, typeof(CRewardUI) },
 	};
 
 	// The widgets under each screen's root: the anchor popups hang on and the sprite the patch scene fades.
@@ -106,14 +107,13 @@ public static class Program
 	static void Fill(string scene)
 	{
 		Print("scene " + scene);
-		string name;
-		Type type = s_screens.TryGetValue(scene, out name) ? typeof(CUI).Assembly.GetType(name) : null;
-		if (type == null)
+		Type type;
+		if (!s_screens.TryGetValue(scene, out type))
 		{
-			Print("no screen for " + scene + " in this build");
+			Print("no screen for " + scene + " in this code");
 			return;
 		}
-		GameObject root = new GameObject(name);
+		GameObject root = new GameObject(type.Name);
 		root.SetActive(false);
 		foreach (KeyValuePair<string, Type> widget in s_widgets)
 		{
