@@ -43,7 +43,6 @@ namespace GameServer
 		public void SendC_GS_SHOP_GOLD(int shopGoldIndex) { Send(SUB.C_GS_SHOP_GOLD, shopGoldIndex); }
 		public void SendC_GS_SHOP_LIFE(int shopLifeIndex) { Send(SUB.C_GS_SHOP_LIFE, shopLifeIndex); }
 		public void SendC_GS_SHOP_ITEM(int iItemNo, int nCount) { Send(SUB.C_GS_SHOP_ITEM, iItemNo, nCount); }
-		// The event goes as its plain public fields.
 		public void SendC_GS_EVENT_CONTINUE(object eventItem) { Send(SUB.C_GS_EVENT_CONTINUE, eventItem); }
 		public void SendC_GS_MONTHLY_PACKAGE_LIST(int nDay) { Send(SUB.C_GS_MONTHLY_PACKAGE_LIST, nDay); }
 		public void SendC_GS_OPTION_REVIEW(bool bReview) { Send(SUB.C_GS_OPTION_REVIEW, bReview); }

@@ -1,9 +1,7 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text.Json;
 using System.Threading;
 using CommonNet;
@@ -128,10 +126,7 @@ namespace NetworkLibrary
 		protected bool Send(Enum sub, params object[] args)
 		{
 			onSend?.Invoke(sub);
-			List<object> body = new List<object>();
-			foreach (object arg in args)
-				body.Add(ToWire(arg));
-			return Write(MakeFrame(Convert.ToInt32(sub), 0, JsonSerializer.SerializeToUtf8Bytes(body, s_Json)));
+			return Write(MakeFrame(Convert.ToInt32(sub), 0, JsonSerializer.SerializeToUtf8Bytes(args, s_Json)));
 		}
 
 		bool Write(byte[] frame)
@@ -211,27 +206,6 @@ namespace NetworkLibrary
 			PKS_PACKET packet = (PKS_PACKET)JsonSerializer.Deserialize(new ReadOnlySpan<byte>(frame, 8, frame.Length - 8), type ?? typeof(PKS_PACKET), s_Json);
 			packet.m_nSUB = sub;
 			return packet;
-		}
-
-		// Plain values go as they are, lists as arrays, anything else as its plain public fields.
-		static object ToWire(object value)
-		{
-			if (value == null || value is string || value.GetType().IsPrimitive)
-				return value;
-			if (value is Enum)
-				return Convert.ToInt64(value);
-			if (value is IEnumerable)
-			{
-				List<object> list = new List<object>();
-				foreach (object item in (IEnumerable)value)
-					list.Add(ToWire(item));
-				return list;
-			}
-			Dictionary<string, object> fields = new Dictionary<string, object>();
-			foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-				if (field.FieldType == typeof(string) || field.FieldType.IsPrimitive || field.FieldType.IsEnum)
-					fields[field.Name] = ToWire(field.GetValue(value));
-			return fields;
 		}
 
 		public static byte[] MakeFrame(int sub, int seq, byte[] body)
