@@ -81,7 +81,7 @@ namespace GameServer
 		{
 			public N32 m_nEventCash;
 			public N64 m_nEventCashRemainTime;
-			public PKS_LIST<PackItem> m_PackItemArray;
+			public PKS_ARRAY<PackItem> m_PackItemArray;
 			public PKS_ARRAY<N32> m_Price_ItemArray;
 		}
 		public class GS_C_GAME_RESULT : PKS_PACKET
@@ -110,8 +110,7 @@ namespace GameServer
 		public class GS_C_KAKAO_GIFT_COUPON : PKS_PACKET { public N32 ps_result, ps_cash; }
 		public class GS_C_KAKAO_INVITE : PKS_PACKET { public N32 ps_cash; }
 		public class GS_C_KAKAO_INVITE_LIST : PKS_PACKET { public N32 iCount; public PKS_ARRAY<S> invitefriendlist; }
-		// The mail taken (0: all of them) and the items it held.
-		public class GS_C_MAIL_ITEM : PKS_PACKET { public N64 m_nMailSerial; public PKS_LIST<PackItem> m_PackItemArray; }
+		public class GS_C_MAIL_ITEM : PKS_PACKET { }
 		public class GS_C_MAIL_LIST : PKS_PACKET { public PKS_ARRAY<PackMailInfo> m_PackMailInfoArray; }
 		public class GS_C_MAIN_ENTER : PKS_PACKET
 		{
@@ -123,7 +122,7 @@ namespace GameServer
 			public F64 m_nLotteryTimer;
 			public B m_bIsSoundON, m_bPetDragon, m_bSalesPackge1, m_bSalesPackge2, m_bSalesPackge3, m_bRevengeBattleInvite, m_bNoticeUpdate;
 			public T m_EventStartSoundOnDateTime;
-			public PKS_LIST<PackItem> m_PackItemArray;
+			public PKS_ARRAY<PackItem> m_PackItemArray;
 		}
 		// ࠓ the current day, ࡢ seconds until it can be claimed, cyy and ࡠ the daily gold and cash, cyz the days left.
 		public class GS_C_MONTHLY_PACKAGE_LIST : PKS_PACKET { public N32 ࠓ, ࡢ, cyy, ࡠ, cyz; }

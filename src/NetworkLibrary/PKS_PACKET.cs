@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace NetworkLibrary.Packet
 {
@@ -61,12 +60,5 @@ namespace NetworkLibrary.Packet
 		public T[] array;
 		public PKS_ARRAY() { }
 		public PKS_ARRAY(T[] value) { array = value; }
-	}
-
-	public class PKS_LIST<T>
-	{
-		public List<T> array;
-		public PKS_LIST() { }
-		public PKS_LIST(List<T> value) { array = value; }
 	}
 }

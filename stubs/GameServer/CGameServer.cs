@@ -165,7 +165,7 @@ namespace GameServer
 						m_nPVPLoseCount = N(p.pvpLose), m_nMaxStage = N(p.maxStage), m_nEventCash = N(p.eventProduct),
 						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(p.lotterySeconds),
 						m_bPetDragon = B(p.petDragon), m_bSalesPackge1 = B(p.monthlyPackage), m_bSalesPackge2 = B(p.rookiePackage),
-						m_PackItemArray = new PKS_LIST<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index))),
+						m_PackItemArray = new PKS_ARRAY<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index)).ToArray()),
 					});
 				case SUB.C_GS_DAILY_CHECK:
 					return Reply(new GS_C_DAILY_CHECK
@@ -177,7 +177,7 @@ namespace GameServer
 					return Reply(new GS_C_EVENT_SHOP
 					{
 						m_nEventCash = N(p.eventProduct), m_nEventCashRemainTime = N((long)p.eventSeconds),
-						m_PackItemArray = new PKS_LIST<PackItem>(p.eventItems.ConvertAll(i => Pack(0, i.index))),
+						m_PackItemArray = new PKS_ARRAY<PackItem>(p.eventItems.ConvertAll(i => Pack(0, i.index)).ToArray()),
 						m_Price_ItemArray = new PKS_ARRAY<PKS_VALUE<int>>(p.eventItems.ConvertAll(i => N(i.cost)).ToArray()),
 					});
 				case SUB.C_GS_EVENT_LIST:
@@ -190,16 +190,14 @@ namespace GameServer
 				{
 					long serial = a[0].GetInt64();
 					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 || m.serial == serial);
-					GS_C_MAIL_ITEM reply = new GS_C_MAIL_ITEM { m_nMailSerial = N(serial), m_PackItemArray = new PKS_LIST<PackItem>(new List<PackItem>()) };
 					if (taken.Count == 0)
-						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+						return Reply(Fail(new GS_C_MAIL_ITEM(), ErrorNum.FAIL_NOT_FOUND));
 					foreach (CPlayerState.Mail mail in taken)
 					{
 						p.mails.Remove(mail);
-						CPlayerState.Item item = p.AddItem(mail.index);
-						reply.m_PackItemArray.array.Add(Pack(item.uid, item.index));
+						p.AddItem(mail.index);
 					}
-					return Reply(reply);
+					return Reply(new GS_C_MAIL_ITEM());
 				}
 				case SUB.C_GS_CLEAR_MAP_LIST:
 					return Reply(new GS_C_CLEAR_MAP_LIST
