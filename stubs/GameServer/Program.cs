@@ -10,24 +10,13 @@ namespace GameServer
 	{
 		public static void Main(string[] args)
 		{
-			string dir = AppContext.BaseDirectory;
-			string[] game = Setting(dir, "Server", "GameServer").Split(':');
-			CGameServer server = new CGameServer(Path.Combine(dir, "seed.json"), Setting(dir, "Billing", "ReceiptKey"));
-			server.Start(int.Parse(game[1]), int.Parse(Setting(dir, "Server", "PvpPort")));
-			new CHttpServer(server, int.Parse(Setting(dir, "Server", "HttpPort"))).Start();
-			Console.WriteLine("game server on 127.0.0.1:" + server.GamePort + ", PvP on " + server.PVPPort + ", HTTP on " + Setting(dir, "Server", "HttpPort"));
+			string[] game = CNetClient.ReadSetting("Settings/Server", "GameServer").Split(':');
+			string http = CNetClient.ReadSetting("Settings/Server", "HttpPort");
+			CGameServer server = new CGameServer(Path.Combine(AppContext.BaseDirectory, "seed.json"), CNetClient.ReadSetting("Settings/Billing", "ReceiptKey"));
+			server.Start(int.Parse(game[1]), int.Parse(CNetClient.ReadSetting("Settings/Server", "PvpPort")));
+			new CHttpServer(server, int.Parse(http)).Start();
+			Console.WriteLine("game server on 127.0.0.1:" + server.GamePort + ", PvP on " + server.PVPPort + ", HTTP on " + http);
 			Thread.Sleep(Timeout.Infinite);
-		}
-
-		public static string Setting(string dir, string strAsset, string strKey)
-		{
-			foreach (string line in File.ReadAllLines(Path.Combine(dir, "Resources", "Settings", strAsset + ".txt")))
-			{
-				string[] pair = line.Split('=', 2);
-				if (pair.Length == 2 && pair[0].Trim() == strKey)
-					return pair[1].Trim();
-			}
-			return null;
 		}
 	}
 }

@@ -25,17 +25,7 @@ public class BillingManager
             return;
         }
         string receipt = index + "|" + payload + "|" + guid;
-        byte[] sig = HMACSHA256.HashData(Encoding.UTF8.GetBytes(ReceiptKey()), Encoding.UTF8.GetBytes(receipt));
+        byte[] sig = HMACSHA256.HashData(Encoding.UTF8.GetBytes(CNetClient.ReadSetting("Settings/Billing", "ReceiptKey")), Encoding.UTF8.GetBytes(receipt));
         purchaseCallback(receipt + "|" + Convert.ToHexString(sig).ToLowerInvariant());
-    }
-
-    private static string ReceiptKey()
-    {
-        foreach (string line in ((TextAsset)Resources.Load("Settings/Billing")).text.Split('\n'))
-        {
-            string[] kv = line.Split('=', 2);
-            if (kv.Length == 2 && kv[0].Trim() == "ReceiptKey") return kv[1].Trim();
-        }
-        return null;
     }
 }
