@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames): no one is signed in to Play Games on
-// this host, so the local user is not authenticated unless a test sets it.
+// this host, so the local user is not authenticated.
 namespace GooglePlayGames.BasicApi.SavedGame { }
 
 namespace GooglePlayGames
@@ -13,6 +13,6 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser
     {
-        public bool authenticated { get; set; }
+        public bool authenticated { get; }
     }
 }

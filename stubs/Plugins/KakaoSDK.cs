@@ -17,7 +17,7 @@ public class KakaoNativeExtension
     public static KakaoNativeExtension Instance { get; } = new KakaoNativeExtension();
 
     // The token cache lives for the process, as the SDK's does for a session.
-    private static string s_strAccessToken, s_strRefreshToken;
+    private static string s_strAccessToken;
     private readonly KakaoPluginBase m_plugin = new KakaoPluginEditor();
 
     public static bool hasValidTokenCache() { return !string.IsNullOrEmpty(s_strAccessToken); }
@@ -25,7 +25,6 @@ public class KakaoNativeExtension
     public static void updateTokenCache(string accessToken, string refreshToken)
     {
         s_strAccessToken = accessToken;
-        s_strRefreshToken = refreshToken;
     }
 
     public void Init(KakaoResponseHandler.CompleteDelegate onInitComplete, KakaoResponseHandler.CompleteDelegate onTokens)
