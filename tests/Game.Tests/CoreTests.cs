@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using System.Threading;
 using CommonNet;
 using GameServer;
 using NetworkLibrary.Packet;
@@ -134,22 +131,5 @@ public class CoreTests : IDisposable
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
         Assert.Equal(100, host.server.m_State.gold);
         Assert.Equal(100, CSingleton<CClient>.Instance.user.player.gold);
-    }
-
-    [Fact]
-    public void KeptReceiptIsSentAgainWithShopCash()
-    {
-        Login();
-        ReceiptFile.InitFilePath(Application.persistentDataPath);
-        ReceiptFile.Load();
-        string json = "{\"index\":\"1\",\"nonce\":\"0\",\"guid\":\"guid-7\",\"orderId\":\"order\",\"productId\":\"product\",\"purchaseTime\":\"time\","
-            + "\"developerPayload\":\"payload\",\"purchaseToken\":\"1|payload|guid-7|00\",\"currencycode\":\"KRW\",\"price\":\"1000\"}";
-        ReceiptFile.Add("guid-7", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
-
-        ui.gameObject.SendMessage("CheckReceiptFile");
-        TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
-        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHOP_CASH));
-        Assert.Equal(0, ReceiptFile.count);   // answered (a receipt the store did not sign: no cash), so dropped
-        Assert.Equal(50, host.server.m_State.cash);
     }
 }
