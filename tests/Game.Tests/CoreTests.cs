@@ -6,11 +6,12 @@ using NetworkLibrary.Packet;
 using UnityEngine;
 using Xunit;
 using SUB = GameServer.CGamePacket.SUB;
+using static TestHost;
 
 public class CoreTests : IDisposable
 {
-    // No screen of the build fits yet: a bare one over a layout with the anchor that popups hang on,
-    // pumping its frame as the screens do.
+    // A bare screen over a layout with the anchor that popups hang on, pumping its frame as the screens
+    // do and keeping the replies it is handed.
     public class CTestScreen : CUI
     {
         public readonly List<SUB> m_lstParsed = new List<SUB>();
@@ -31,8 +32,6 @@ public class CoreTests : IDisposable
     readonly TestHost host = new TestHost();
     readonly CTestScreen ui;
 
-    static GameObject Child(GameObject parent, string name) { return TestHost.Child(parent, name); }
-
     public CoreTests()
     {
         ui = new GameObject("screen").AddComponent<CTestScreen>();
@@ -43,8 +42,6 @@ public class CoreTests : IDisposable
         UnityEngine.Object.DestroyImmediate(ui?.gameObject);
         host.Dispose();
     }
-
-    static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
 
     void Login()
     {
@@ -114,8 +111,7 @@ public class CoreTests : IDisposable
 
         var root = new GameObject("root");
         root.AddComponent<UIRoot>();
-        var label = Child(root, "label").AddComponent<UILabel>();
-        label.font = TestHost.Font;
+        var label = Widget<UILabel>(root, "label");
         label.gameObject.AddComponent<CLocalizeComp>().m_strKey = "script_txt_option";
         CLocalization.Load("Klingon");   // no such table: English
         Assert.Equal("English", CLocalization.language);

@@ -6,6 +6,7 @@ using NetworkLibrary.Packet;
 using UnityEngine;
 using Xunit;
 using static GameServer.CGamePacket;
+using static TestHost;
 
 /// <summary>
 /// The lobby (CMainUI) and the event shop as the game reaches them: the lobby scene on the server stand-in, replies
@@ -50,21 +51,21 @@ public class LobbyTests : IDisposable
 		Button(Prefab("popup_daily"), "Btt_daily_close");
 		Button(Prefab("popup_mail"), "Btt_mail_item_all");
 		Button(Prefab("popup_mail"), "Btt_tab_coin", "EH_btn_SelectTab_Coin");
-		TestHost.Child(Prefab("popup_mail"), "mail_grid");
+		Child(Prefab("popup_mail"), "mail_grid");
 		Button(Prefab("mail_item"), "Btt_mail_item");
-		TestHost.Child(Prefab("popup_shop"), "shop_grid");
-		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
+		Child(Prefab("popup_shop"), "shop_grid");
+		Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
 		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
-		Label(Prefab("popup_event_item_Panel"), "popup_time");
+		Widget<UILabel>(Prefab("popup_event_item_Panel"), "popup_time");
 		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
 			Widget<UISprite>(Prefab("inven_armor"), sprite);
 		Button(Prefab("inven_armor"), "Btt_inven");
-		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
+		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
 		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
-		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
+		Widget<UIGrid>(Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
 		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
-		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
-		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
+		Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
+		Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
 	}
 
 	public void Dispose()
@@ -74,22 +75,6 @@ public class LobbyTests : IDisposable
 		BillingManager.instance.SetPaying(false);
 		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = false;
 		host.Dispose();
-	}
-
-	static GameObject Prefab(string name) { return (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + name); }
-
-	// The component on the named child (the object itself for no name), added once.
-	static T Widget<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = name == null ? parent : TestHost.Child(parent, name);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static UILabel Label(GameObject parent, string name)
-	{
-		UILabel label = Widget<UILabel>(parent, name);
-		label.font = TestHost.Font;
-		return label;
 	}
 
 	// A button; with a handler, wired to it as the scene or prefab wires it.
@@ -103,31 +88,25 @@ public class LobbyTests : IDisposable
 	// until the request chain has run to its end.
 	void Enter()
 	{
-		var root = new GameObject("lobby");
-		root.SetActive(false);
-		TestHost.Child(root, "Anchor");
-		foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
-			Label(root, label);
-		foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
-			TestHost.Child(root, plain);
-		foreach (string button in new[] { "Btt_gacha", "Btt_event" })
-			Button(root, button);
-		Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
-		Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
-		Button(root, "Btt_shop_gold", "EH_btn_GoShopGold");
-		Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
-		Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
-		Button(root, "Btt_girl", "EH_btn_TouchGirl");
-		ui = root.AddComponent<CMainUI>();
-		ui.m_goUIRoot = root;
-		ui.sceneName = CDefine.LOBBY_SCENE_NAME;
-		root.SetActive(true);
-		TestHost.RunUntil(() => Global.isStoreValid);
+		ui = (CMainUI)Scene(typeof(CMainUI), CDefine.LOBBY_SCENE_NAME, root =>
+		{
+			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
+				Widget<UILabel>(root, label);
+			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
+				Child(root, plain);
+			foreach (string button in new[] { "Btt_gacha", "Btt_event" })
+				Button(root, button);
+			Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
+			Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
+			Button(root, "Btt_shop_gold", "EH_btn_GoShopGold");
+			Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
+			Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
+			Button(root, "Btt_girl", "EH_btn_TouchGirl");
+		});
+		RunUntil(() => Global.isStoreValid);
 	}
 
 	void Click(string button) { TestHost.Click(ui, button); }
-
-	static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
 
 	string OkText { get { return ui.GetUILabelText("txt_popup_set_ok_contents9999"); } }
 

@@ -39,21 +39,16 @@ public class PatchTests : IDisposable
 		host.Dispose();
 	}
 
-	// A scene as the example fills it: the screen over the anchor popups hang on and the logo it fades (here also the
-	// terms checkboxes), set before the screen wakes.
+	// A scene as the example fills it, with the logo the patch scene fades (here also the terms checkboxes).
 	void Fill(Type screen, string scene)
 	{
-		GameObject root = new GameObject(scene);
-		root.SetActive(false);
-		TestHost.Child(root, "Anchor");
-		TestHost.Child(root, "company_logo").AddComponent<UISprite>();
-		TestHost.Child(root, "terms_Checkbox").AddComponent<UICheckbox>();
-		TestHost.Child(root, "users_Checkbox").AddComponent<UICheckbox>();
-		TestHost.Child(root, "popup_term_Panel").SetActive(false);
-		ui = (CUI)root.AddComponent(screen);
-		ui.m_goUIRoot = root;
-		ui.sceneName = scene;
-		root.SetActive(true);
+		ui = TestHost.Scene(screen, scene, root =>
+		{
+			TestHost.Widget<UISprite>(root, "company_logo");
+			TestHost.Widget<UICheckbox>(root, "terms_Checkbox");
+			TestHost.Widget<UICheckbox>(root, "users_Checkbox");
+			TestHost.Child(root, "popup_term_Panel").SetActive(false);
+		});
 	}
 
 	// The patch scene, started at the given state.

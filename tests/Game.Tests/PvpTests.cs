@@ -23,8 +23,7 @@ public class PvpTests : IDisposable
     {
         TestHost.Prefab("popup_invite_call", "txt_invite_call_name", "Btt_invite_call_ok");
         TestHost.Prefab("popup_PvE_join", "txt_PvE_join_name", "Btt_PvE_join_accept", "Btt_PvE_join_cancel");
-        GameObject potion = TestHost.Child(TestHost.Prefab("popup_PvE_join", "txt_PvE_join_timer"), "consume_set_item_Checkbox_pvp6101");
-        if (potion.GetComponent<UICheckbox>() == null) potion.AddComponent<UICheckbox>();
+        TestHost.Widget<UICheckbox>(TestHost.Prefab("popup_PvE_join", "txt_PvE_join_timer"), "consume_set_item_Checkbox_pvp6101");
         Client.Init();   // the tables, as the lobby loads them
         ui = new GameObject("screen").AddComponent<CPvpScreen>();
         Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
@@ -110,8 +109,8 @@ public class PvpTests : IDisposable
     {
         foreach (string name in new[] { "PVP_RANK", "honnor_mark_1", "honnor_mark_2", "honnor_mark_3", "honnor_mark_BG_1", "honnor_mark_BG_2", "honnor_mark_BG_3" })
             TestHost.Child(ui.gameObject, name);
-        TestHost.Child(ui.gameObject, "txt_pvp_grade").AddComponent<UILabel>().font = TestHost.Font;
-        TestHost.Child(ui.gameObject, "txt_Lv_count").AddComponent<UILabel>().font = TestHost.Font;
+        TestHost.Widget<UILabel>(ui.gameObject, "txt_pvp_grade");
+        TestHost.Widget<UILabel>(ui.gameObject, "txt_Lv_count");
         ui.gameObject.SendMessage("InitUI");
         ui.Grade(2, 2, 3);
         Assert.Equal(("Silver 3", "III"), (ui.GetUILabelText("txt_pvp_grade"), ui.GetUILabelText("txt_Lv_count")));

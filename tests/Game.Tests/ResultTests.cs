@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 /// <summary>
 /// The result and reward screens. The game scene and the lobby are not in this part: a test sets what they leave
@@ -22,14 +23,6 @@ public class ResultTests : IDisposable
         UnityEngine.Object.DestroyImmediate(root);
         Screen.SetResolution(1280, 720, false);
         host.Dispose();
-    }
-
-    static T Widget<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject go = TestHost.Child(parent, name);
-        T widget = go.GetComponent<T>() ?? go.AddComponent<T>();
-        if (widget is UILabel label) label.font = TestHost.Font;
-        return widget;
     }
 
     static void Tween(GameObject parent, string name, string callWhenFinished, bool active)
@@ -60,23 +53,18 @@ public class ResultTests : IDisposable
         CClient.Instance.userData.userInfo.GetMainPlayer().nKill = kills;
     }
 
-    /// <summary>The screen on a scene with what its jobs look up; the tweens of what a reply shows end in the
+    /// <summary>The screen on its scene with what its jobs look up; the tweens of what a reply shows end in the
     /// screen's callbacks, as the prefab links them.</summary>
-    T Scene<T>(Action<GameObject> fill) where T : CUI
+    T Scene<T>(string scene, Action<GameObject> fill) where T : CUI
     {
-        root = new GameObject("scene");
-        root.SetActive(false);
-        TestHost.Child(root, "Anchor");
-        fill(root);
-        T ui = root.AddComponent<T>();
-        ui.m_goUIRoot = root;
-        root.SetActive(true);
+        T ui = (T)TestHost.Scene(typeof(T), scene, fill);
+        root = ui.gameObject;
         return ui;
     }
 
     CResultUI Result()
     {
-        return Scene<CResultUI>(scene =>
+        return Scene<CResultUI>(CDefine.sceneResult, scene =>
         {
             foreach (string name in new[] { "txt_Lv", "txt_exp_num", "txt_Lv_count", "number_kill", "number_reward_exp", "number_reward_gold",
                 "number_pvp_victory", "number_pvp_base", "number_honor_point", "number_pvp_win" })
@@ -200,7 +188,7 @@ public class ResultTests : IDisposable
             var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound);
             if (prefab.GetComponent<AudioSource>() == null) prefab.AddComponent<AudioSource>();
         }
-        return Scene<CRewardUI>(scene =>
+        return Scene<CRewardUI>(CDefine.est, scene =>
         {
             for (int i = 1; i <= 3; i++)
                 Widget<UIGrid>(Widget<UIPanel>(scene, "itempack0" + i).gameObject, "itempack" + i + "_grid").cellHeight = 235;

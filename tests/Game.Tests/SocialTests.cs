@@ -19,15 +19,9 @@ public class SocialTests : IDisposable
     // The art is not here: the widgets the popups look up are put on the blank prefabs.
     static void Widgets<T>(string prefab, params string[] names) where T : Component
     {
-        GameObject root = (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + prefab);
         foreach (string name in names)
-        {
-            GameObject go = TestHost.Child(root, name);
-            if (go.GetComponent<T>() != null) continue;
-            T widget = go.AddComponent<T>();
-            if (widget is UILabel label) label.font = TestHost.Font;
-            if (widget is UIButton) go.AddComponent<UIButtonMessage>();
-        }
+            if (TestHost.Widget<T>(TestHost.Prefab(prefab), name) is UIButton button)
+                TestHost.Widget<UIButtonMessage>(button.gameObject, null);
     }
 
     public SocialTests()
@@ -36,7 +30,7 @@ public class SocialTests : IDisposable
         Widgets<UILabel>("popup_kakao_friend", "popup_kakao_friend_count");
         Widgets<UIGrid>("popup_kakao_friend", "kakao_friend_list_grid");
         foreach (string tab in new[] { "Btt_tab_0", "Btt_tab_1" })   // the prefab names the tabs' handler
-            TestHost.Child((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_kakao_friend"), tab).GetComponent<UIButtonMessage>().functionName = "EH_btn_FriendSection";
+            TestHost.Child(TestHost.Prefab("popup_kakao_friend"), tab).GetComponent<UIButtonMessage>().functionName = "EH_btn_FriendSection";
         Widgets<UIButton>("kakao_friend_item", "Btt_invite", "Btt_present");
         Widgets<UILabel>("kakao_friend_item", "txt_friend_name", "txt_friend_explain", "txt_present");
         Widgets<UITexture>("kakao_friend_item", "image_friend_pic");

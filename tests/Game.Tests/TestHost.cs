@@ -20,8 +20,6 @@ public class TestHost : IDisposable
     public readonly CGameClient client = CSingleton<CNetClient>.Instance.m_ClientGame;
     public readonly List<string> loaded = new List<string>();
 
-    public static UIFont Font { get { return s_font; } }
-
     public TestHost()
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -76,15 +74,44 @@ public class TestHost : IDisposable
         return go;
     }
 
+    /// <summary>The component on the named child (on the object itself for no name), added once; a label gets the font.</summary>
+    public static T Widget<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject go = name == null ? parent : Child(parent, name);
+        T widget = go.GetComponent<T>() ?? go.AddComponent<T>();
+        if (widget is UILabel label) label.font = s_font;
+        return widget;
+    }
+
+    /// <summary>The blank prefab the resources hand out for a popup.</summary>
+    public static GameObject Prefab(string path)
+    {
+        return (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + path);
+    }
+
     /// <summary>Puts a label and buttons on the blank prefab the resources hand out for a popup.</summary>
     public static GameObject Prefab(string path, string label, params string[] buttons)
     {
-        var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + path);
-        GameObject text = Child(prefab, label);
-        if (text.GetComponent<UILabel>() == null) text.AddComponent<UILabel>().font = s_font;
+        GameObject prefab = Prefab(path);
+        Widget<UILabel>(prefab, label);
         foreach (string button in buttons)
-            if (Child(prefab, button).GetComponent<UIButtonMessage>() == null) Child(prefab, button).AddComponent<UIButtonMessage>();
+            Widget<UIButtonMessage>(prefab, button);
         return prefab;
+    }
+
+    /// <summary>A scene as the example fills it: the screen over the anchor popups hang on and the widgets fill puts
+    /// there, set before the screen wakes.</summary>
+    public static CUI Scene(Type screen, string scene, Action<GameObject> fill)
+    {
+        GameObject root = new GameObject(scene);
+        root.SetActive(false);
+        Child(root, "Anchor");
+        fill(root);
+        CUI ui = (CUI)root.AddComponent(screen);
+        ui.m_goUIRoot = root;
+        ui.sceneName = scene;
+        root.SetActive(true);
+        return ui;
     }
 
     public static void RunUntil(Func<bool> done)
