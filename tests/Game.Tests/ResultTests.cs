@@ -184,10 +184,7 @@ public class ResultTests : IDisposable
         foreach (string name in new[] { "popup_item", "popup_item_rune", "popup_rarity_num" })
             Widget<UISprite>(buy, name);
         foreach (string sound in new[] { "fx_reel", "fx_roulette" })
-        {
-            var prefab = (GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound);
-            if (prefab.GetComponent<AudioSource>() == null) prefab.AddComponent<AudioSource>();
-        }
+            Widget<AudioSource>((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound), null);
         return Scene<CRewardUI>(CDefine.est, scene =>
         {
             for (int i = 1; i <= 3; i++)
