@@ -51,21 +51,21 @@ public class LobbyTests : IDisposable
 		Button(Prefab("popup_daily"), "Btt_daily_close");
 		Button(Prefab("popup_mail"), "Btt_mail_item_all");
 		Button(Prefab("popup_mail"), "Btt_tab_coin", "EH_btn_SelectTab_Coin");
-		Child(Prefab("popup_mail"), "mail_grid");
+		TestHost.Child(Prefab("popup_mail"), "mail_grid");
 		Button(Prefab("mail_item"), "Btt_mail_item");
-		Child(Prefab("popup_shop"), "shop_grid");
-		Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
+		TestHost.Child(Prefab("popup_shop"), "shop_grid");
+		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
 		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
 		Widget<UILabel>(Prefab("popup_event_item_Panel"), "popup_time");
 		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
 			Widget<UISprite>(Prefab("inven_armor"), sprite);
 		Button(Prefab("inven_armor"), "Btt_inven");
-		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
+		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
 		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
-		Widget<UIGrid>(Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
+		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
 		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
-		Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
-		Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
+		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
+		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
 	}
 
 	public void Dispose()
@@ -93,7 +93,7 @@ public class LobbyTests : IDisposable
 			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
 				Widget<UILabel>(root, label);
 			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
-				Child(root, plain);
+				TestHost.Child(root, plain);
 			foreach (string button in new[] { "Btt_gacha", "Btt_event" })
 				Button(root, button);
 			Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
@@ -103,7 +103,7 @@ public class LobbyTests : IDisposable
 			Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
 			Button(root, "Btt_girl", "EH_btn_TouchGirl");
 		});
-		RunUntil(() => Global.isStoreValid);
+		TestHost.RunUntil(() => Global.isStoreValid);
 	}
 
 	void Click(string button) { TestHost.Click(ui, button); }
