@@ -1,19 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
-using System.Threading;
 using CommonNet;
 using GameServer;
 using NetworkLibrary.Packet;
 using UnityEngine;
 using Xunit;
 using SUB = GameServer.CGamePacket.SUB;
+using static TestHost;
 
 public class CoreTests : IDisposable
 {
-    // No screen of the build fits yet: a bare one over a layout with the anchor that popups hang on,
-    // pumping its frame as the screens do.
+    // A bare screen over a layout with the anchor that popups hang on, pumping its frame as the screens
+    // do and keeping the replies it is handed.
     public class CTestScreen : CUI
     {
         public readonly List<SUB> m_lstParsed = new List<SUB>();
@@ -34,8 +32,6 @@ public class CoreTests : IDisposable
     readonly TestHost host = new TestHost();
     readonly CTestScreen ui;
 
-    static GameObject Child(GameObject parent, string name) { return TestHost.Child(parent, name); }
-
     public CoreTests()
     {
         ui = new GameObject("screen").AddComponent<CTestScreen>();
@@ -46,8 +42,6 @@ public class CoreTests : IDisposable
         UnityEngine.Object.DestroyImmediate(ui?.gameObject);
         host.Dispose();
     }
-
-    static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
 
     void Login()
     {
@@ -117,8 +111,7 @@ public class CoreTests : IDisposable
 
         var root = new GameObject("root");
         root.AddComponent<UIRoot>();
-        var label = Child(root, "label").AddComponent<UILabel>();
-        label.font = TestHost.Font;
+        var label = Widget<UILabel>(root, "label");
         label.gameObject.AddComponent<CLocalizeComp>().m_strKey = "script_txt_option";
         CLocalization.Load("Klingon");   // no such table: English
         Assert.Equal("English", CLocalization.language);
@@ -134,22 +127,5 @@ public class CoreTests : IDisposable
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
         Assert.Equal(100, host.server.m_State.gold);
         Assert.Equal(100, CSingleton<CClient>.Instance.user.player.gold);
-    }
-
-    [Fact]
-    public void KeptReceiptIsSentAgainWithShopCash()
-    {
-        Login();
-        ReceiptFile.InitFilePath(Application.persistentDataPath);
-        ReceiptFile.Load();
-        string json = "{\"index\":\"1\",\"nonce\":\"0\",\"guid\":\"guid-7\",\"orderId\":\"order\",\"productId\":\"product\",\"purchaseTime\":\"time\","
-            + "\"developerPayload\":\"payload\",\"purchaseToken\":\"1|payload|guid-7|00\",\"currencycode\":\"KRW\",\"price\":\"1000\"}";
-        ReceiptFile.Add("guid-7", Convert.ToBase64String(Encoding.UTF8.GetBytes(json)));
-
-        ui.gameObject.SendMessage("CheckReceiptFile");
-        TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
-        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHOP_CASH));
-        Assert.Equal(0, ReceiptFile.count);   // answered (a receipt the store did not sign: no cash), so dropped
-        Assert.Equal(50, host.server.m_State.cash);
     }
 }

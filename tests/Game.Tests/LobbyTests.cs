@@ -6,6 +6,7 @@ using NetworkLibrary.Packet;
 using UnityEngine;
 using Xunit;
 using static GameServer.CGamePacket;
+using static TestHost;
 
 /// <summary>
 /// The lobby (CMainUI) and the event shop as the game reaches them: the lobby scene on the server stand-in, replies
@@ -55,7 +56,7 @@ public class LobbyTests : IDisposable
 		TestHost.Child(Prefab("popup_shop"), "shop_grid");
 		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
 		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
-		Label(Prefab("popup_event_item_Panel"), "popup_time");
+		Widget<UILabel>(Prefab("popup_event_item_Panel"), "popup_time");
 		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
 			Widget<UISprite>(Prefab("inven_armor"), sprite);
 		Button(Prefab("inven_armor"), "Btt_inven");
@@ -76,22 +77,6 @@ public class LobbyTests : IDisposable
 		host.Dispose();
 	}
 
-	static GameObject Prefab(string name) { return (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + name); }
-
-	// The component on the named child (the object itself for no name), added once.
-	static T Widget<T>(GameObject parent, string name) where T : Component
-	{
-		GameObject go = name == null ? parent : TestHost.Child(parent, name);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static UILabel Label(GameObject parent, string name)
-	{
-		UILabel label = Widget<UILabel>(parent, name);
-		label.font = TestHost.Font;
-		return label;
-	}
-
 	// A button; with a handler, wired to it as the scene or prefab wires it.
 	static void Button(GameObject parent, string name, string handler = null)
 	{
@@ -103,31 +88,25 @@ public class LobbyTests : IDisposable
 	// until the request chain has run to its end.
 	void Enter()
 	{
-		var root = new GameObject("lobby");
-		root.SetActive(false);
-		TestHost.Child(root, "Anchor");
-		foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
-			Label(root, label);
-		foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
-			TestHost.Child(root, plain);
-		foreach (string button in new[] { "Btt_gacha", "Btt_event" })
-			Button(root, button);
-		Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
-		Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
-		Button(root, "Btt_shop_gold", "EH_btn_GoShopGold");
-		Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
-		Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
-		Button(root, "Btt_girl", "EH_btn_TouchGirl");
-		ui = root.AddComponent<CMainUI>();
-		ui.m_goUIRoot = root;
-		ui.sceneName = CDefine.LOBBY_SCENE_NAME;
-		root.SetActive(true);
+		ui = (CMainUI)Scene(typeof(CMainUI), CDefine.LOBBY_SCENE_NAME, root =>
+		{
+			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
+				Widget<UILabel>(root, label);
+			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
+				TestHost.Child(root, plain);
+			foreach (string button in new[] { "Btt_gacha", "Btt_event" })
+				Button(root, button);
+			Button(root, "Btt_rookie_package", "EH_btn_RookiePackage");
+			Button(root, "Btt_monthly_package", "EH_btn_MonthlyPackage");
+			Button(root, "Btt_shop_gold", "EH_btn_GoShopGold");
+			Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
+			Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
+			Button(root, "Btt_girl", "EH_btn_TouchGirl");
+		});
 		TestHost.RunUntil(() => Global.isStoreValid);
 	}
 
 	void Click(string button) { TestHost.Click(ui, button); }
-
-	static void RunUntil(Func<bool> done) { TestHost.RunUntil(done); }
 
 	string OkText { get { return ui.GetUILabelText("txt_popup_set_ok_contents9999"); } }
 
