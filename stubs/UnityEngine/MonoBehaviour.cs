@@ -192,9 +192,7 @@ namespace UnityEngine
             if (m_wait is WaitForEndOfFrame) return endOfFrame && m_endOfFrame < s_endOfFrame;
             if (endOfFrame || Time.frameCount <= m_frame) return false;
             if (m_wait is WaitForSeconds) return Time.time >= m_until;
-            if (m_wait is Coroutine c) return c.m_done;
-            if (m_wait is AsyncOperation op) return op.isDone;
-            return !(m_wait is WWW www) || www.isDone;
+            return !(m_wait is Coroutine c) || c.m_done;
         }
 
         internal static void RunReady(bool endOfFrame)
