@@ -6,17 +6,11 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
-        Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean,
-        Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian,
-        Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English }
 
-    public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+    public enum AndroidActivityIndicatorStyle { Small }
 
     /// <summary>A scene load; the scene is put in place at the start of the first frame that allows it.</summary>
     public class AsyncOperation : YieldInstruction
@@ -86,18 +80,15 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 
         /// <summary>Host: the key goes down during the next frame.</summary>
         public static void PressKey(KeyCode key) { s_keysDown.Add(key); }
-        /// <summary>Host: an axis value (such as a drag's "Mouse X") until it is set again.</summary>
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
+        public static float GetAxis(string axisName) { return 0f; }
     }
 
     /// <summary>No platform sign-in here: the local user is not authenticated, and every report or sign-in fails.</summary>
@@ -117,10 +108,10 @@ namespace UnityEngine
         public static void ShowAchievementsUI() { }
     }
 
+    /// <summary>No activity indicator is shown here.</summary>
     public static class Handheld
     {
-        internal static AndroidActivityIndicatorStyle s_style = AndroidActivityIndicatorStyle.DontShow;
-        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { s_style = style; }
+        public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
     }
 }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_active = true, m_asset, m_keepOnLoad;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) { this.name = name; transform = (Transform)Attach(new Transform()); }
 
         public Transform transform { get; private set; }

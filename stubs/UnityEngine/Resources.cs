@@ -11,12 +11,10 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        byte[] m_bytes = new byte[0];
+        readonly byte[] m_bytes;
 
-        public TextAsset() { }
         internal TextAsset(byte[] bytes) { m_bytes = bytes; }
 
-        public byte[] bytes { get { return m_bytes; } }
         public string text { get { using (var r = new StreamReader(new MemoryStream(m_bytes), Encoding.UTF8, true)) return r.ReadToEnd(); } }
     }
 
@@ -26,7 +24,6 @@ namespace UnityEngine
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -34,20 +31,6 @@ namespace UnityEngine
             if (!s_loaded.TryGetValue(key, out Object asset) || asset == null)
                 s_loaded[key] = asset = TextFile(path, systemTypeInstance) ?? (systemTypeInstance == typeof(TextAsset) ? null : Placeholder(path, systemTypeInstance));
             return asset;
-        }
-
-        /// <summary>The text assets in the folder at path (other asset types have no files here).</summary>
-        public static Object[] LoadAll(string path, Type systemTypeInstance = null)
-        {
-            var found = new List<Object>();
-            string dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-                foreach (string file in Directory.GetFiles(dir))
-                {
-                    string asset = path.TrimEnd('/') + "/" + Path.GetFileNameWithoutExtension(file);
-                    if (TextFile(asset, systemTypeInstance ?? typeof(Object)) != null) found.Add(Load(asset, typeof(TextAsset)));
-                }
-            return found.ToArray();
         }
 
         static TextAsset TextFile(string path, Type type)
