@@ -108,9 +108,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, Vector2> m_offsets = new Dictionary<string, Vector2>();
         internal Material() { }
-        public void SetTextureOffset(string name, Vector2 offset) { m_offsets[name] = offset; }
+        /// <summary>Nothing is drawn here, and nothing reads an offset back.</summary>
+        public void SetTextureOffset(string name, Vector2 offset) { }
         readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
         public Color GetColor(string name) { return m_colors.TryGetValue(name, out Color c) ? c : Color.white; }
         public void SetColor(string name, Color color) { m_colors[name] = color; }
@@ -145,7 +145,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float orthographicSize { get; set; } = 5f;
-        /// <summary>A ray straight into the screen from the point.</summary>
-        public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, 0f), new Vector3(0f, 0f, 1f)); }
+        public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
     }
 }

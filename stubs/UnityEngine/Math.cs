@@ -140,11 +140,8 @@ namespace UnityEngine
         public static int Range(int min, int max) { return min < max ? s_random.Next(min, max) : min; }
     }
 
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
-    }
+    /// <summary>Nothing reads a ray's origin or direction: Physics hits nothing.</summary>
+    public struct Ray { }
 
     public struct RaycastHit
     {
