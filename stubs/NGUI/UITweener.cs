@@ -1,5 +1,6 @@
-// Stand-in for NGUI (the UI library is not here): tweens and the spring that scrolls a panel. They move their value
-// over the engine's frames on real time, as NGUI's IgnoreTimeScale does, and finish on their own.
+// Stand-in for NGUI (the UI library is not here): tweens and the spring that scrolls a panel. They run over the
+// engine's frames on real time, as NGUI's IgnoreTimeScale does, and finish on their own. Only TweenColor has values to
+// move (its Begin sets them): no file sets another tween's from or to, so the others only keep time.
 using System;
 using UnityEngine;
 
@@ -28,11 +29,9 @@ public abstract class UITweener : IgnoreTimeScale
 
     public Style tweenStyle = Style.Once;
     public float delay, duration = 1f;
-    /// <summary>The screen whose UI this tween belongs to (the game's own member); it gets callWhenFinished when no
-    /// eventReceiver is set.</summary>
+    /// <summary>The screen whose UI this tween belongs to (the game's own member); it gets callWhenFinished(this tween)
+    /// when a one-shot tween ends.</summary>
     public GameObject tweenGroup;
-    /// <summary>Gets callWhenFinished(this tween) when a one-shot tween ends.</summary>
-    public GameObject eventReceiver;
     public string callWhenFinished;
     float mFactor, mDirection = 1f, mStartTime;
     bool mStarted;
@@ -56,9 +55,8 @@ public abstract class UITweener : IgnoreTimeScale
         {
             mFactor = mFactor > 1f ? 1f : 0f;
             OnUpdate(mFactor);
-            GameObject receiver = eventReceiver != null ? eventReceiver : tweenGroup;
-            if (receiver != null && !string.IsNullOrEmpty(callWhenFinished))
-                receiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+            if (tweenGroup != null && !string.IsNullOrEmpty(callWhenFinished))
+                tweenGroup.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
             // The receiver may have played the tween again.
             if (mFactor == 1f && mDirection > 0f || mFactor == 0f && mDirection < 0f) enabled = false;
         }
@@ -87,18 +85,14 @@ public abstract class UITweener : IgnoreTimeScale
     internal static Vector3 Lerp(Vector3 a, Vector3 b, float f) { return new Vector3(Lerp(a.x, b.x, f), Lerp(a.y, b.y, f), Lerp(a.z, b.z, f)); }
 }
 
-public class TweenAlpha : UITweener
-{
-    public float from = 1f, to = 1f;
-
-    protected override void OnUpdate(float factor)
-    {
-        UIWidget w = GetComponent<UIWidget>();
-        UIPanel p = GetComponent<UIPanel>();
-        if (w != null) { Color c = w.color; c.a = Lerp(from, to, factor); w.color = c; }
-        else if (p != null) p.alpha = Lerp(from, to, factor);
-    }
-}
+public class TweenAlpha : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenFOV : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenOrthoSize : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenPosition : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenRotation : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenScale : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenTransform : UITweener { protected override void OnUpdate(float factor) { } }
+public class TweenVolume : UITweener { protected override void OnUpdate(float factor) { } }
 
 public class TweenColor : UITweener
 {
@@ -124,40 +118,6 @@ public class TweenColor : UITweener
         tc.Play(true);
         if (duration <= 0f) { tc.OnUpdate(1f); tc.enabled = false; }
         return tc;
-    }
-}
-
-public class TweenPosition : UITweener
-{
-    public Vector3 from, to;
-
-    protected override void OnUpdate(float factor) { transform.localPosition = Lerp(from, to, factor); }
-}
-
-public class TweenRotation : UITweener
-{
-    public Vector3 from, to;
-
-    protected override void OnUpdate(float factor) { transform.localEulerAngles = Lerp(from, to, factor); }
-}
-
-public class TweenScale : UITweener
-{
-    public Vector3 from = Vector3.one, to = Vector3.one;
-
-    protected override void OnUpdate(float factor) { transform.localScale = Lerp(from, to, factor); }
-}
-
-public class TweenTransform : UITweener
-{
-    public Transform from, to;
-
-    protected override void OnUpdate(float factor)
-    {
-        if (from == null || to == null) return;
-        transform.position = Lerp(from.position, to.position, factor);
-        transform.eulerAngles = Lerp(from.eulerAngles, to.eulerAngles, factor);
-        transform.localScale = Lerp(from.localScale, to.localScale, factor);
     }
 }
 

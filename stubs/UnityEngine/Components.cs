@@ -15,7 +15,6 @@ namespace UnityEngine
         float m_started = float.MinValue;
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying { get { return clip != null && Time.realtimeSinceStartup - m_started < clip.length; } }
         public void Play() { m_started = Time.realtimeSinceStartup; }
         public bool loop { get; set; }
@@ -143,8 +142,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public float fieldOfView { get; set; } = 60f;
-        public float orthographicSize { get; set; } = 5f;
         public Ray ScreenPointToRay(Vector3 position) { return new Ray(); }
     }
 }
