@@ -34,7 +34,7 @@ public class UIButton : MonoBehaviour
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick, OnLongPress }
+    public enum Trigger { OnClick, OnLongPress }
 
     public GameObject target;
     public string functionName;
@@ -42,10 +42,7 @@ public class UIButtonMessage : MonoBehaviour
     /// <summary>What the game stores on the button for its handler to read back.</summary>
     public object data;
 
-    void OnHover(bool isOver) { if (enabled && (isOver ? trigger == Trigger.OnMouseOver : trigger == Trigger.OnMouseOut)) Send(); }
-    void OnPress(bool isPressed) { if (enabled && (isPressed ? trigger == Trigger.OnPress : trigger == Trigger.OnRelease)) Send(); }
     void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-    void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
     void OnLongPress() { if (enabled && trigger == Trigger.OnLongPress) Send(); }
 
     /// <summary>Calls functionName on the target with this button's GameObject.</summary>
@@ -124,12 +121,8 @@ public class UIJoystick : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    /// <summary>Rows or a column (the lottery reels are columns laid out by cellHeight).</summary>
-    public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f, cellHeight = 200f;
-    /// <summary>Set to lay the children out on the next frame.</summary>
+    /// <summary>Set to lay the active children out in a row, cellWidth apart, on the next frame.</summary>
     public bool repositionNow;
 
     void Update()
@@ -141,7 +134,7 @@ public class UIGrid : MonoBehaviour
         {
             if (t.parent != transform || !t.gameObject.activeSelf) continue;
             float z = t.localPosition.z;
-            t.localPosition = arrangement == Arrangement.Horizontal ? new Vector3(cellWidth * i, 0f, z) : new Vector3(0f, -cellHeight * i, z);
+            t.localPosition = new Vector3(cellWidth * i, 0f, z);
             ++i;
         }
     }

@@ -31,8 +31,8 @@ public class UILabel : UIWidget
 
 public class UISprite : UIWidget
 {
-    public enum Type { Simple, Sliced, Tiled, Filled }
-    public enum FillDirection { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+    public enum Type { Simple }
+    public enum FillDirection { Radial360 }
 
     public string spriteName;
     public Type type = Type.Simple;
