@@ -5,11 +5,10 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-    public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
+    /// <summary>The disabled color (the only spelling the code calls).</summary>
+    public Color bax = new Color(0.5f, 0.5f, 0.5f, 1f);
     bool mEnabled = true, mStarted;
     Color mDefaultColor;
-
-    public Color bax { get { return disabledColor; } set { disabledColor = value; } }
 
     /// <summary>Is the button held down (the game's own member).</summary>
     public bool gac { get; private set; }
@@ -28,7 +27,7 @@ public class UIButton : MonoBehaviour
         UIWidget w = GetComponent<UIWidget>();
         if (w == null) return;
         if (!mStarted) { mStarted = true; mDefaultColor = w.color; }
-        TweenColor.Begin(gameObject, immediate ? 0f : 0.15f, shouldBeEnabled ? mDefaultColor : disabledColor);
+        TweenColor.Begin(gameObject, immediate ? 0f : 0.15f, shouldBeEnabled ? mDefaultColor : bax);
     }
 }
 

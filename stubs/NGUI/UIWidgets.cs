@@ -1,5 +1,6 @@
 // Stand-in for NGUI (the UI library is not here): widgets, atlas, font, panel, root and camera. Nothing is drawn;
-// each widget keeps what is set on it. Scrambled names the game's files use are aliases of the readable members.
+// each widget keeps what is set on it. A scrambled name the game's files use is an alias of the readable member
+// where files call that too, else the member itself.
 using System.Collections.Generic;
 using UnityEngine;
 
