@@ -87,16 +87,11 @@ namespace UnityEngine
 
         static T[] Cast<T>(List<Component> list) { return list.ConvertAll(c => (T)(object)c).ToArray(); }
 
-        /// <summary>An active scene object by name, or by path from a root ("a/b").</summary>
+        /// <summary>An active scene object by name.</summary>
         public static GameObject Find(string name)
         {
-            string[] path = name.TrimStart('/').Split(new[] { '/' }, 2);
             foreach (Object o in SceneObjects())
-                if (o is GameObject go && go.name == path[0] && (path.Length == 1 || go.transform.parent == null))
-                {
-                    Transform t = path.Length == 1 ? go.transform : go.transform.Find(path[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
+                if (o is GameObject go && go.name == name) return go;
             return null;
         }
 
@@ -228,17 +223,8 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulerAngles) { localRotation = localRotation * Quaternion.Euler(eulerAngles); }
 
-        /// <summary>A child by name, or a descendant by path ("a/b"); inactive ones included.</summary>
-        public Transform Find(string name)
-        {
-            Transform t = this;
-            foreach (string part in name.Split('/'))
-            {
-                t = t.m_children.Find(c => c.name == part);
-                if (t == null) return null;
-            }
-            return t;
-        }
+        /// <summary>A child by name, inactive ones included.</summary>
+        public Transform Find(string name) { return m_children.Find(c => c.name == name); }
 
         internal override void DestroyComponent() { }
     }
