@@ -5,16 +5,10 @@ public struct stGachaElement
 {
 	public enum e_GachaRewardType
 	{
-		gold,
-		cash,
-		life,
-		item,
 	}
 }
 
 // The reward of one day of attendance.
 public struct stDailyReward
 {
-	public stGachaElement.e_GachaRewardType type;
-	public int amount;
 }
