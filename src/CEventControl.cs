@@ -13,8 +13,7 @@ public class CEventControl : CControl
 	{
 		m_lstComment.Clear();
 		foreach( Dictionary<string, string> row in LoadTable("Data/Comment") )
-			m_lstComment.Add(new stCommentInfo { m_nIndex = Int(row, "index"),
-				m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]), m_strKey = row["key"] });
+			m_lstComment.Add(new stCommentInfo { m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]) });
 	}
 
 	public void SetEventList(GameServer.CGamePacket.GS_C_EVENT_LIST revMsg)

@@ -18,8 +18,6 @@ public class CMapControl : CControl
 			info.stage = (ushort)Int(row, "stage");
 			info.type = (stMapInfo.e_Type)System.Enum.Parse(typeof(stMapInfo.e_Type), row["type"]);
 			info.needHeartCount = (short)Int(row, "needHeart");
-			info.stageName = row["stageName"];
-			info.nextIndex = Int(row, "nextIndex");
 			mMapInfo.Add(info.index, info);
 		}
 	}

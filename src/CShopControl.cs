@@ -18,7 +18,6 @@ public class CShopControl : CControl
 			stShopPrice price = new stShopPrice();
 			price.index = Int(row, "index");
 			price.price_res = row["price_res"];
-			price.price_gem = Int(row, "price_gem");
 			price.itemquan = Int(row, "itemquan");
 			price.name = row["name"];
 			if( m_dicShopPrice.ContainsKey(row["kind"]) == false )

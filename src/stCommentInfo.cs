@@ -1,5 +1,5 @@
 /// <summary>
-/// One row of the lobby comment table (Data/Comment): a line the character says, and when.
+/// One row of the lobby comment table (Data/Comment): when the character says a line.
 /// </summary>
 public struct stCommentInfo
 {
@@ -15,7 +15,5 @@ public struct stCommentInfo
 		min10,
 	}
 
-	public int m_nIndex;
 	public e_Type m_eType;
-	public string m_strKey;
 }
