@@ -22,7 +22,7 @@ public class CEventControl : CControl
 		if( revMsg.event_list == null || revMsg.event_list.array == null )
 			return;
 		foreach( GameServer.CGamePacket.PackEvent pack in revMsg.event_list.array )
-			m_lstEvent.Add(new CEventProcess { m_nIndex = pack.eventIndex.n, m_eType = (E_EVENT_TYPE)pack.eventType.n, m_nValue = pack.value.n, name = pack.name.str });
+			m_lstEvent.Add(new CEventProcess { m_eType = (E_EVENT_TYPE)pack.eventType.n, m_nValue = pack.value.n, name = pack.name.str });
 	}
 
 	public bool CheckEventEnable(E_EVENT_TYPE eType)

@@ -3,7 +3,6 @@
 /// </summary>
 public class CEventProcess
 {
-	public int m_nIndex;
 	public E_EVENT_TYPE m_eType;
 	// The shop product the event is tied to.
 	public int m_nValue;

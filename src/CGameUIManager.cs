@@ -1,12 +1,9 @@
 /// <summary>
-/// The in-game UI. HideGameUI hides it before a scene change.
+/// The in-game UI, which HideGameUI hides before a scene change. No in-game UI is in this part.
 /// </summary>
 public class CGameUIManager
 {
-	public bool m_bShowGameUI = false;
-
 	public void HideGameUI()
 	{
-		m_bShowGameUI = false;
 	}
 }

@@ -34,7 +34,6 @@ public class CItem
 	public int m_iCost;
 	public int m_dwPrice { get { return m_iCost; } set { m_iCost = value; } }
 	public int ࡋ { get { return m_iCost; } }
-	public bool m_bNew;
 
 	public List<COption> m_dicOption = new List<COption>();
 	public List<COption> cce { get { return m_dicOption; } }
@@ -69,7 +68,6 @@ public class CItem
 			foreach( CItemInfo info in rows.Values )
 				if( info.m_typeShopType == eShopType && info.m_ePartType == ePart && info.m_iAffix == iAffix && info.m_strIconName == strEffectImage )
 					SetInfo(info);
-		m_bNew = bNew;
 		m_iGrowLevel = iGrowLevel;
 	}
 

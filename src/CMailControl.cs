@@ -17,7 +17,6 @@ public class CMailControl : CControl
 	public List<stMailInfo> m_lstMail = new List<stMailInfo>();
 	// The mails of the tab the popup shows.
 	public List<stMailInfo> m_lstShowMail = new List<stMailInfo>();
-	public bool m_bShowNotice;
 
 	// Asked for and not yet answered: one mail's serial, or 0 for all of a tab.
 	long m_nRequestSerial = -1;
@@ -66,9 +65,9 @@ public class CMailControl : CControl
 		}
 	}
 
+	// The event page's notice; no notice page is in this part.
 	public void OpenNoticePopup()
 	{
-		m_bShowNotice = true;
 	}
 
 	// Asks the server for the mail's item, or for all the tab's with 0.

@@ -21,7 +21,6 @@ public class CShopPopupManager
 	public static CShopPopupManager gkx { get { return Instance; } }
 
 	public E_SHOP m_eOpenShop = E_SHOP.NONE;
-	public CUI m_cUI;
 
 	public void BuildLifeShopPopup(CUI ui) { BuildShopPopup(ui, E_SHOP.LIFE, "life"); }
 	public void BuildGoldShopPopup(CUI ui) { BuildShopPopup(ui, E_SHOP.GOLD, "gold"); }
@@ -31,7 +30,6 @@ public class CShopPopupManager
 	void BuildShopPopup(CUI ui, E_SHOP eShop, string strKind)
 	{
 		m_eOpenShop = eShop;
-		m_cUI = ui;
 		ui.RemovePopupUI("popup_shop(Clone)");
 		GameObject popup = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_shop"));
 		ui.AddDynamicUI(popup.transform, "Anchor");

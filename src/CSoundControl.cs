@@ -59,9 +59,4 @@ public class CSoundControl : CControl
 	{
 		Source(bEffect).mute = bMute;
 	}
-
-	public override void OnDestroy()
-	{
-		m_cUI = null;
-	}
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The system messages shown on screen, each for its time, and the server check notice.
+/// The system messages shown on screen, each for its time.
 /// </summary>
 public class CSystemMessageControl : CControl
 {
@@ -14,8 +14,6 @@ public class CSystemMessageControl : CControl
 	}
 
 	public List<CMessage> m_lstMessage = new List<CMessage>();
-	public bool m_bServerCheck;
-	public int m_nServerCheckTime;
 
 	public void Add(E_SYS_MESSAGE eType, float fTime, string strMessage)
 	{
@@ -27,10 +25,9 @@ public class CSystemMessageControl : CControl
 		m_lstMessage.RemoveAll(message => message.m_eType == eType);
 	}
 
+	// The server check notice; nothing in this part shows it.
 	public void SetServerCheckTime(bool bCheck, int nTime)
 	{
-		m_bServerCheck = bCheck;
-		m_nServerCheckTime = nTime;
 	}
 
 	// A message goes once its time is up.

@@ -17,11 +17,8 @@ public partial class Gulim12Text
 		Bottom,
 	}
 
-	// The initial, medial and final jamo indexes of a syllable (5 bits each in the KSSM code).
+	// A syllable in the KSSM code.
 	public struct KSSM
 	{
-		public byte initial;
-		public byte medial;
-		public byte final;
 	}
 }
