@@ -1,10 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The touch state of the frame, read by the screens. CClient.Update refreshes it once a frame;
-/// the touches come from CInput.Touch.cs.
+/// The touch state of the frame, read by the screens. CClient.Update refreshes it once a frame.
 /// </summary>
-public partial class CInput
+public class CInput
 {
 	Vector2 m_vStartPosition;
 	float m_fLastTouchTime = 0.0f;
@@ -14,11 +13,16 @@ public partial class CInput
 	public bool isHelpTouch;
 	public bool isAndroidBackButton;
 
-	partial void UpdateTouch();
-
+	// A touch is the first mouse button: where and when it went down, and whether it came up.
 	public void Update()
 	{
-		UpdateTouch();
+		m_bTouchBegan = Input.GetMouseButtonDown(0);
+		if( m_bTouchBegan )
+		{
+			m_vStartPosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+			m_fLastTouchTime = Time.time;
+		}
+		isHelpTouch = Input.GetMouseButtonUp(0);
 		isAndroidBackButton = Input.GetKeyDown(KeyCode.Escape);
 	}
 

@@ -117,8 +117,7 @@ public class CQuestControl : CControl
 		{
 			if( gameClient != null )
 				gameClient.SendC_GS_QUEST_PROCESS(quest.nStepIndex, nCount);
-			for( int i = 0; i < nCount; i++ )
-				quest.QuestProcess();
+			quest.QuestProcess(nCount);
 			messageControl.Add(E_SYS_MESSAGE.questitem, 5f, quest.stepName);
 		}
 	}

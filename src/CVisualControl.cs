@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// What the scene looks like: the dungeon it plays in and the lobby character's idle motions.
 /// </summary>
-public partial class CVisualControl : CControl
+public class CVisualControl : CControl
 {
 	public class CDungeon
 	{
@@ -19,5 +19,15 @@ public partial class CVisualControl : CControl
 	public void ResetLobbyMotion()
 	{
 		m_fNextLobbyMotion = Time.time + LOBBY_MOTION_TIME;
+	}
+
+	// When an idle motion is due, names it (Idle, with a random one of three sub-states).
+	public void UpdateLobbyMotion(ref CAnimatorController.e_State eAnim, ref float fIdleSubState)
+	{
+		if( Time.time < m_fNextLobbyMotion )
+			return;
+		eAnim = CAnimatorController.e_State.Idle;
+		fIdleSubState = CDefine.random.Next(3);
+		ResetLobbyMotion();
 	}
 }
