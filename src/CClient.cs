@@ -29,7 +29,7 @@ public class CClient
 	public CGameMode gameInfo { get { return mCurrentZone; } }
 	public CGameMode ࡍ { get { return mCurrentZone; } }
 
-	// Told of every buffer the server sends; a scene change clears it.
+	// A listener for the server's buffers (nothing in this part sets or calls one); a scene change clears it.
 	public Action<byte[]> Cb_OnBufferReceivedFromServer;
 	public CClient ࠋ { get { return this; } }
 

@@ -3,7 +3,8 @@
 /// </summary>
 public class CPatchData
 {
-	// Set when the app is to close rather than go on; a server wait then retries instead of warning.
+	// Whether the app is to close rather than go on (nothing in this part sets it); a server wait then
+	// retries instead of warning.
 	public bool m_bCloseApp = false;
 
 	public bool IsCloseApp()

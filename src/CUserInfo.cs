@@ -225,7 +225,7 @@ public class CUserInfo
 	// The match result replaces the map's entry.
 	public void UpdateClearMapInfo(stClearMapInfo cInfo)
 	{
-		mClearMapInfo[cInfo.n32MapIndex] = cInfo;
+		AddClearMapInfo(cInfo);
 	}
 
 	public CUnitControl.e_Rank GetClearMapRank(int nMapIndex)
