@@ -13,8 +13,7 @@ public class CEventControl : CControl
 	{
 		m_lstComment.Clear();
 		foreach( Dictionary<string, string> row in LoadTable("Data/Comment") )
-			m_lstComment.Add(new stCommentInfo { m_nIndex = Int(row, "index"),
-				m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]), m_strKey = row["key"] });
+			m_lstComment.Add(new stCommentInfo { m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]) });
 	}
 
 	public void SetEventList(GameServer.CGamePacket.GS_C_EVENT_LIST revMsg)
@@ -23,7 +22,7 @@ public class CEventControl : CControl
 		if( revMsg.event_list == null || revMsg.event_list.array == null )
 			return;
 		foreach( GameServer.CGamePacket.PackEvent pack in revMsg.event_list.array )
-			m_lstEvent.Add(new CEventProcess { m_nIndex = pack.eventIndex.n, m_eType = (E_EVENT_TYPE)pack.eventType.n, m_nValue = pack.value.n, name = pack.name.str });
+			m_lstEvent.Add(new CEventProcess { m_eType = (E_EVENT_TYPE)pack.eventType.n, m_nValue = pack.value.n, name = pack.name.str });
 	}
 
 	public bool CheckEventEnable(E_EVENT_TYPE eType)
