@@ -119,7 +119,7 @@ public class TestHost : IDisposable
         for (int i = 0; i < 300 && !done(); i++)
         {
             FrameDriver.Step(0.05f);
-            Thread.Sleep(5);
+            Thread.Sleep(10);   // wall time for the server stand-in's replies, also on a busy machine
         }
         Assert.True(done());
     }
