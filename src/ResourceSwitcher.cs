@@ -46,16 +46,7 @@ public class ResourceSwitcher
 	/// </summary>
 	public static void Init()
 	{
-		TextAsset setting = Load("Settings/Server", typeof(TextAsset)) as TextAsset;
-		if( setting != null )
-		{
-			foreach( string line in setting.text.Split('\n') )
-			{
-				string[] pair = line.Split(new char[] { '=' }, 2);
-				if( pair.Length == 2 && pair[0].Trim() == "PatchURL" )
-					m_strPatchURL = pair[1].Trim();
-			}
-		}
+		m_strPatchURL = CNetClient.ReadSetting("Settings/Server", "PatchURL");
 
 		string versionFile = Path.Combine(PatchFolder, "version.txt");
 		m_nCurrentVersion = File.Exists(versionFile) ? int.Parse(File.ReadAllText(versionFile)) : BUILD_VERSION;
