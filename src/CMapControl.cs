@@ -18,6 +18,8 @@ public class CMapControl : CControl
 			info.stage = (ushort)Int(row, "stage");
 			info.type = (stMapInfo.e_Type)System.Enum.Parse(typeof(stMapInfo.e_Type), row["type"]);
 			info.needHeartCount = (short)Int(row, "needHeart");
+			info.roomAlligment = (byte)Int(row, "roomAlligment");
+			info.moneyKind = Int(row, "moneyKind");
 			mMapInfo.Add(info.index, info);
 		}
 	}

@@ -4,7 +4,10 @@
 /// </summary>
 public class CTutorialControl : CControl
 {
+	public int m_nStep = 0;
+
 	public void GoToNextStep(object owner)
 	{
+		m_nStep++;
 	}
 }

@@ -526,6 +526,7 @@ public partial class CUI : MonoBehaviour
         UpdateFadeUI();
         UpdateAnimationUI();
         UpdatePacket();
+        CSingleton<CGlobalUI>.ࢇ.UpdateGetItemMessage();
         UpdateChatText();
         UpdateCheckApp();
         UpdateQuestRewardCheck();

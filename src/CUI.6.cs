@@ -168,7 +168,7 @@ public partial class CUI : MonoBehaviour
 		// listed, the label is cleared.
 		if(GetOptionStringKey(item).Length > 0)
 		{
-			EditUILabelText("popup_item_option" + suffix, null, GetOptionStringKey(item));	
+			EditUILabelText("popup_item_option" + suffix, GetOptionStringKey(item));	
 		}
 		else
 		{

@@ -124,7 +124,7 @@ namespace GameServer
 			public T m_EventStartSoundOnDateTime;
 			public PKS_ARRAY<PackItem> m_PackItemArray;
 		}
-		// ࠓ the current day, ࡢ seconds until it can be claimed, cyy and ࡠ the daily gold and cash, cyz the days left.
+		// ࠓ the current day, ࡢ seconds until it can be claimed, cyy and ࡠ the daily gold and cash, cyz the day shown as today.
 		public class GS_C_MONTHLY_PACKAGE_LIST : PKS_PACKET { public N32 ࠓ, ࡢ, cyy, ࡠ, cyz; }
 		public class GS_C_OPTION_REVIEW : PKS_PACKET { }
 		public class GS_C_OPTION_REVIEW_CONFORM : PKS_PACKET { public N32 player_cash; }

@@ -92,6 +92,10 @@ namespace GameServer
 		// A push (number 0) to every connection in the lobby, as another player's act makes the server send.
 		public void Push(PKS_PACKET packet)
 		{
+			// Accepting an invite joins the inviter's room, on the invite's map.
+			if (packet is GS_C_PVP_REQ_INVITE_FRIEND invite)
+				lock (this)
+					m_State.pvpRoom = invite.HonorIndex.n;
 			byte[] frame = CNetSocket.MakeFrame(packet, 0);
 			lock (m_Sessions)
 				foreach (Session session in m_Sessions)
@@ -166,6 +170,7 @@ namespace GameServer
 						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(p.lotterySeconds),
 						m_bPetDragon = B(p.petDragon), m_bSalesPackge1 = B(p.monthlyPackage), m_bSalesPackge2 = B(p.rookiePackage),
 						m_PackItemArray = new PKS_ARRAY<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index)).ToArray()),
+						m_nLastRankIndex = N(p.pvpClass),
 					});
 				case SUB.C_GS_DAILY_CHECK:
 					return Reply(new GS_C_DAILY_CHECK
@@ -271,7 +276,8 @@ namespace GameServer
 				{
 					int index = Int(a[0]);
 					GS_C_SHOP_PURCHASE reply = new GS_C_SHOP_PURCHASE { shopCashIndex = N(index), uid = new PKS_GUID(Guid.NewGuid()) };
-					if (!p.shopCash.ContainsKey(index.ToString()))
+					// The rookie package is sold once.
+					if (!p.shopCash.ContainsKey(index.ToString()) || (index == 65538 && p.rookiePackage))
 						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
 					string payload = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 					reply.payload = new PKS_ARRAY<PKS_STRING>(new PKS_STRING[] { S(payload.Substring(0, 16)), S(payload.Substring(16)) });
@@ -319,10 +325,16 @@ namespace GameServer
 				}
 				case SUB.C_GS_EVENT_CONTINUE:
 				{
-					JsonElement value;
-					GS_C_EVENT_CONTINUE reply = new GS_C_EVENT_CONTINUE { eventFinish = B(true) };
-					if (a[0].TryGetProperty("m_eType", out value)) reply.parentType = N(Int(value));
-					if (a[0].TryGetProperty("m_nValue", out value)) reply.shopCashIndex = N(Int(value));
+					// The running event of that type and product mails its gift; it finishes with its last gift.
+					int type = Int(a[0].GetProperty("m_eType")), value = Int(a[0].GetProperty("m_nValue"));
+					GS_C_EVENT_CONTINUE reply = new GS_C_EVENT_CONTINUE { parentType = N(type), shopCashIndex = N(value) };
+					CPlayerState.Event evt = p.events.Find(e => e.type == type && e.value == value);
+					if (evt == null)
+						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
+					p.mails.Add(new CPlayerState.Mail { serial = p.nextUid++, index = evt.gift });
+					if (--evt.count <= 0)
+						p.events.Remove(evt);
+					reply.eventFinish = B(evt.count <= 0);
 					return Reply(reply);
 				}
 				case SUB.C_GS_MONTHLY_PACKAGE_LIST:
@@ -343,7 +355,7 @@ namespace GameServer
 					reply.ࡢ = N((int)Math.Max(0, (p.monthlyNext - DateTime.Now).TotalSeconds));
 					reply.cyy = N(p.monthlyGold);
 					reply.ࡠ = N(p.monthlyCash);
-					reply.cyz = N(Math.Max(0, p.monthlyDays - p.monthlyDay + 1));
+					reply.cyz = N(p.monthlyDay);
 					return Reply(reply);
 				}
 				case SUB.C_GS_OPTION_REVIEW:

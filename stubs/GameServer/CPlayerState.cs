@@ -14,7 +14,7 @@ namespace GameServer
 		public class ClearMap { public int map, rank, kill, star, score, reward; public DateTime date; }
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
 		public class Quest { public int index, state, value; }
-		public class Event { public int index, type, value; public string name; }
+		public class Event { public int index, type, value, gift, count; public string name; }
 		public class Slot { public int type, value, gold, cash, item, cost; }
 		public class Friend { public int cash, online; }
 
@@ -22,6 +22,7 @@ namespace GameServer
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
 			totalRanker, lotterySeconds, lotteryCost, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
 			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, shareReward, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
+		public int pvpClass;
 		public long nextUid;
 		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
 		public DateTime monthlyNext;

@@ -172,6 +172,7 @@ public class AnimatorTests : IDisposable
 	[Fact]
 	public void PetLatchesItsStatesResetsAfterARollOrAHitAndBlinksWhileUnbeatable()
 	{
+		CSingleton<CClient>.It.Control(CControl.EControlID.CI_SOUND_CONTROL).Init();   // the sound table, as the start loads it
 		CUnit unit = MakeUnit<CAnimatorPet>(CUnit.e_UnitType.mercenary, new Vector3(1f, 0f, 0f));
 		var pet = (CAnimatorPet)unit.animator;
 		var info = new CPetInfo { visual = unit.visual, animator = pet, m_fMoveSpeed = 1.5f };
@@ -182,6 +183,7 @@ public class AnimatorTests : IDisposable
 		Steps(1, 0.5f);
 		Assert.True(info.isAutoRespawn);
 		Assert.Equal(e_State.Max, State(unit));   // crying is taken up once
+		Assert.Contains(Resources.FindObjectsOfTypeAll(typeof(AudioSource)), s => ((AudioSource)s).clip?.name == "fx_mon_giant_ent_cry");
 
 		pet.SetAnimState(e_State.Roll);
 		Steps(4, 0.5f);

@@ -59,10 +59,13 @@ public class LobbyTests : IDisposable
 		Widget<UILabel>(Prefab("popup_event_item_Panel"), "popup_time");
 		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
 			Widget<UISprite>(Prefab("inven_armor"), sprite);
+		foreach (string label in new[] { "txt_item_option", "txt_item_stat" })
+			Widget<UILabel>(Prefab("inven_armor"), label);
 		Button(Prefab("inven_armor"), "Btt_inven");
 		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
 		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
 		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
+		Widget<UILabel>(Prefab("popup_monthly_package"), "popup_monthly_package_text");
 		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
 		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
 		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
@@ -90,7 +93,7 @@ public class LobbyTests : IDisposable
 	{
 		ui = (CMainUI)Scene(typeof(CMainUI), CDefine.LOBBY_SCENE_NAME, root =>
 		{
-			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
+			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate", "txt_pvp_grade" })
 				Widget<UILabel>(root, label);
 			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
 				TestHost.Child(root, plain);
@@ -102,6 +105,7 @@ public class LobbyTests : IDisposable
 			Button(root, "Btt_shop_cash", "EH_btn_GoShopCash");
 			Button(root, "Btt_mail", "EH_btn_SelectTab_Item");
 			Button(root, "Btt_girl", "EH_btn_TouchGirl");
+			Widget<UIButtonMessage>(root, "button_item0").trigger = UIButtonMessage.Trigger.OnLongPress;   // an item slot
 		});
 		TestHost.RunUntil(() => Global.isStoreValid);
 	}
@@ -347,6 +351,7 @@ public class LobbyTests : IDisposable
 
 		Click("Btt_monthly_package");
 		RunUntil(() => ui.GetActiveUI("Btt_receive1"));
+		Assert.Equal("Today : Day 1", ui.GetUILabelText("popup_monthly_package_text"));
 		Click("Btt_receive1");
 		RunUntil(() => ui.GetUILabelText("package_item_remain_time2").StartsWith("23:59:"));   // the next day's claim counts down
 		Assert.Equal((14000, 360), (host.server.m_State.gold, host.server.m_State.cash));
@@ -363,11 +368,16 @@ public class LobbyTests : IDisposable
 		FrameDriver.Step(0.05f);
 		Assert.StartsWith("Time left : 23:59:", ui.GetUILabelText("popup_time_event"));
 
+		RunUntil(() => ui.GetActiveUI("txt_item_stat_event2"));   // the bow's option and stat take turns each second
+		Assert.False(ui.GetActiveUI("txt_item_option_event2"));
+		RunUntil(() => ui.GetActiveUI("txt_item_option_event2"));
+
 		Click("Btt_inven_event1");
 		Assert.Equal("50", ui.GetUILabelText("popup_txt_cost_num"));
 		Click("Btt_shop_buy_item");
 		RunUntil(() => Player.ItemListTemp.Count == 3);
 		Assert.Equal((0, 4002), (Player.cash, Player.ItemListTemp[2].m_sItemInfo.m_iItemIndex));
+		Assert.Equal("You bought Great Ent.", OkText);
 	}
 
 	[Fact]
@@ -385,6 +395,7 @@ public class LobbyTests : IDisposable
 		Click("Btt_popup_set_ok9999");
 		RunUntil(() => Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).m_lstEvent.Count == 0);
 		Assert.StartsWith("[event_cash_buy]", OkText);
+		Assert.Equal(6101, host.server.m_State.mails[2].index);   // the event's gift, in the mailbox
 	}
 
 	[Fact]
@@ -453,5 +464,59 @@ public class LobbyTests : IDisposable
 		Enter();
 		FrameDriver.Step(0.05f);
 		Assert.False(ui.GetActiveUI("Btt_event"));
+	}
+
+	[Fact]
+	public void LobbyShowsThePvPClassTheServerKeeps()
+	{
+		Enter();
+		Assert.Equal((1, "Silver 1"), (Player.m_nLastRankIndex, ui.GetUILabelText("txt_pvp_grade")));
+	}
+
+	[Fact]
+	public void AnotherPlayersItemDropShowsInTheFeedAfterItsDelay()
+	{
+		Enter();
+		host.server.Push(new GS_C_GET_ITEM_MESSAGE { name = new PKS_STRING("Mira"), itemIndex = new PKS_VALUE<int>(1002) });
+		var feed = Control<CSystemMessageControl>(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL).m_lstMessage;
+		RunUntil(() => feed.Exists(m => m.m_eType == E_SYS_MESSAGE.getItem));
+		Assert.StartsWith("#yMira#w", feed.Find(m => m.m_eType == E_SYS_MESSAGE.getItem).m_strMessage);
+	}
+
+	[Fact]
+	public void LongPressOnAnItemShowsItsNameDescriptionAndOption()
+	{
+		foreach (string label in new[] { "popup_item_name", "popup_item_etc", "popup_item_option" })
+			Widget<UILabel>(Prefab("popup_item_detail02_Panel"), label);
+		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 1002 });
+		Enter();
+		ui.SetItemSet("0", Player.GetItem(3), false);
+		ui.GetUI("button_item0").gameObject.SendMessage("OnLongPress");
+		Assert.Equal(("Long Bow", "A tall bow that shoots far.", "Aim speed"), (ui.GetUILabelText("popup_item_nameSetItemInfomation"),
+			ui.GetUILabelText("popup_item_etcSetItemInfomation"), ui.GetUILabelText("popup_item_optionSetItemInfomation")));
+	}
+
+	[Fact]
+	public void TutorialNextSteps()
+	{
+		Enter();
+		ui.gameObject.SendMessage("EH_btn_Tutorial_Next");
+		Assert.Equal(1, Control<CTutorialControl>(CControl.EControlID.CI_TUTORIAL_CONTROL).m_nStep);
+	}
+
+	[Fact]
+	public void RookiePackageIsNotSoldAgainToItsOwner()
+	{
+		AccountManager.Instance.RookiePackageImgDownloaded = AccountManager.Instance.MonthlyPackageImgDownloaded = true;
+		BillingManager.instance.SetPaying(true);
+		Enter();
+		host.server.m_State.rookiePackage = true;   // bought meanwhile on another device
+		Click("Btt_rookie_package");
+		FrameDriver.Step(0.05f);
+		Click("Btt_purchase");
+		RunUntil(() => host.client.ExistLastPacket());
+		for (int i = 0; i < 3; i++)
+			FrameDriver.Step(0.05f);
+		Assert.Equal((0, 50), (ReceiptFile.count, host.server.m_State.cash));
 	}
 }

@@ -64,8 +64,8 @@ public class PvpTests : IDisposable
         Assert.True(ui.IsExistPopUIName("popup_set_empty"));
         TestHost.RunUntil(() => host.loaded.Contains(CDefine.sceneGame));
         Assert.False(ui.IsExistPopUIName("popup_set_empty"));
-        Assert.Equal(host.server.m_State.pvpRoom, Client.roomInfo.roomIndex);
-        Assert.False(Client.roomInfo.GetBotGame());
+        Assert.Equal(951, Client.roomInfo.roomIndex);   // the invite's raid map
+        Assert.Equal((false, true, true, 1), (Client.roomInfo.GetBotGame(), Client.roomInfo.IsMultiRaidGame(), Client.roomInfo.NeedPVPNetWork(), CDefine.moneyKind));
     }
 
     [Fact]
