@@ -18,6 +18,7 @@ public static class Program
 	// inventory) stays empty.
 	static readonly Dictionary<string, Type> s_screens = new Dictionary<string, Type>
 	{
+		{ CDefine.INIT_SCENE_NAME, typeof(CInitUI) },
 		{ CDefine.PATCH_SCENE_NAME, typeof(CPatchUI) },
 		{ CDefine.APP_TITLESCENE, typeof(CTitleUI) },
 		{ CDefine.LOBBY_SCENE_NAME, typeof(CMainUI) },

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using GooglePlayGames;
 using UnityEngine;
 
 /// <summary>
@@ -40,10 +41,20 @@ public class AccountManager : MonoBehaviour
 	public Texture2D gkg;
 	public Texture2D gkh;
 
-	// Nothing is asked of the player here, so the answer comes at once.
+	// Nothing is asked of the player here, so the answer comes at once; the start then signs in to Play Games.
 	public void CheckPermission(MonoBehaviour target)
 	{
 		target.gameObject.SendMessage("onCheckPermissionResult");
+		GPGSSignin();
+	}
+
+	// The Play Games sign-in; the options take its answer, as AuthAccount's.
+	public void GPGSSignin()
+	{
+		PlayGamesLocalUser user = PlayGamesPlatform.Instance.localUser;
+		user.Authenticate(success => OptionManager.Instance.AuthAccountCallback(success
+			? user.id + accountSeparator[0] + user.userName
+			: "failed" + accountSeparator[0]));
 	}
 
 	// Answers "<id><separator><name>", or "failed<separator>" when the sign-in fails.

@@ -15,6 +15,10 @@ public class CSystemMessageControl : CControl
 
 	public List<CMessage> m_lstMessage = new List<CMessage>();
 
+	// The server check to come: whether one is set and its start (Unix time, in seconds).
+	public bool m_bServerCheck;
+	public int m_nServerCheckTime;
+
 	public void Add(E_SYS_MESSAGE eType, float fTime, string strMessage)
 	{
 		m_lstMessage.Add(new CMessage { m_eType = eType, m_strMessage = strMessage, m_fEndTime = Time.time + fTime });
@@ -25,15 +29,18 @@ public class CSystemMessageControl : CControl
 		m_lstMessage.RemoveAll(message => message.m_eType == eType);
 	}
 
-	// The server check notice; nothing in this part shows it.
 	public void SetServerCheckTime(bool bCheck, int nTime)
 	{
+		m_bServerCheck = bCheck;
+		m_nServerCheckTime = nTime;
 	}
 
-	// A message goes once its time is up.
+	// A message goes once its time is up; once the server check starts, the game is told the server is down.
 	public override void Update()
 	{
 		m_lstMessage.RemoveAll(message => message.m_fEndTime <= Time.time);
+		if (m_bServerCheck && System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= m_nServerCheckTime)
+			CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eServerChecking);
 	}
 
 	public override void OnDestroy()

@@ -15,8 +15,8 @@ namespace GameServer
 	/// </summary>
 	public class CHttpServer
 	{
-		// A blank 1x1 picture.
-		static readonly byte[] s_BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAQAAAC1HAwCAAAAC0lEQVR42mP8/x8AAwMCAO+ip1sAAAAASUVORK5CYII=");
+		// A blank 1x1 picture, white, in the PNG form the engine's textures read and write (8-bit RGBA).
+		static readonly byte[] s_BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR42mP4DwQACfsD/Wj6HMwAAAAASUVORK5CYII=");
 		readonly HttpListener m_Listener = new HttpListener();
 		readonly Dictionary<string, byte[]> m_Uploads = new Dictionary<string, byte[]>();
 		readonly CGameServer m_Server;

@@ -1,8 +1,11 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity), under the names CSoomlaManager calls.
-// Init and login answer through their callbacks; the login dialog signs in nobody unless a test has
-// named the user who signs in (FB.SetLoginUser), as no one uses it on this host.
+// Init and login answer through their callbacks; the login dialog signs in the user named in the text asset
+// Facebook/Account (src/Resources/Facebook/Account.json), unless a test makes it fail (FB.loginFails). The share
+// dialog sends the app to the background and back; with no network it does not open and answers nothing.
 using System;
 using System.Collections.Generic;
+using System.Text.Json;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -26,14 +29,13 @@ namespace Facebook.Unity
             public string ࢄ { get; set; }
         }
 
-        private static string s_strLoginUser;
         private static int s_nPostCount;
 
         public static bool fop { get; private set; }
         public static bool foo { get { return AccessToken.fny != null; } }
 
-        // Tests only: the user who accepts the next login dialogs (null: the dialog is cancelled).
-        public static void SetLoginUser(string userId) { s_strLoginUser = userId; }
+        // Tests only: whether the next login dialogs are cancelled.
+        public static bool loginFails;
 
         public static void Init(Action onInitComplete, Action<bool> onHideUnity, string authResponse)
         {
@@ -45,7 +47,8 @@ namespace Facebook.Unity
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
         {
-            if (s_strLoginUser != null) AccessToken.fny = new AccessToken { foa = s_strLoginUser };
+            if (!loginFails)
+                AccessToken.fny = new AccessToken { foa = JsonDocument.Parse(((TextAsset)Resources.Load("Facebook/Account")).text).RootElement.GetProperty("id").GetString() };
             callback(new Result());
         }
 
@@ -55,6 +58,8 @@ namespace Facebook.Unity
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription,
             Uri picture, string mediaSource, Action<IShareResult> callback)
         {
+            if (Application.internetReachability == NetworkReachability.NotReachable) return;
+            Application.PauseAndResume();
             callback(new Result { ࢄ = foo ? AccessToken.fny.foa + "_" + ++s_nPostCount : null });
         }
     }

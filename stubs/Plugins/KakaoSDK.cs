@@ -1,8 +1,10 @@
 // Stand-in for the Kakao SDK for Unity: every request goes, as a KakaoParamBase, to the project's own
 // KakaoPluginEditor, which answers through KakaoResponseHandler. The local user and the friends it
-// answers with are read from the text asset Kakao/Account (src/Resources/Kakao/Account.json).
+// answers with are read from the text asset Kakao/Account (src/Resources/Kakao/Account.json). The token is kept
+// on the device, in a file under the save folder, so a later start finds it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
@@ -16,15 +18,16 @@ public class KakaoNativeExtension
 
     public static KakaoNativeExtension Instance { get; } = new KakaoNativeExtension();
 
-    // The token cache lives for the process, as the SDK's does for a session.
-    private static string s_strAccessToken;
+    // The token cache is kept on the device (under the save folder), as the SDK keeps it between starts.
+    private static string TokenPath { get { return Path.Combine(Application.persistentDataPath, "kakao_token"); } }
     private readonly KakaoPluginBase m_plugin = new KakaoPluginEditor();
 
-    public static bool hasValidTokenCache() { return !string.IsNullOrEmpty(s_strAccessToken); }
+    public static bool hasValidTokenCache() { return File.Exists(TokenPath); }
 
     public static void updateTokenCache(string accessToken, string refreshToken)
     {
-        s_strAccessToken = accessToken;
+        if (string.IsNullOrEmpty(accessToken)) File.Delete(TokenPath);
+        else File.WriteAllText(TokenPath, accessToken);
     }
 
     public void Init(KakaoResponseHandler.CompleteDelegate onInitComplete, KakaoResponseHandler.CompleteDelegate onTokens)

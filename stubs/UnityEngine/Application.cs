@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.Application (with scene loading), Screen, Input, Social and Handheld. The host sets
-// persistentDataPath, internetReachability and sceneLoader, presses keys; OpenURL and Quit are recorded, not performed.
+// Stand-in for UnityEngine.Application (with scene loading and the app's pause), Screen, Input, Social and Handheld.
+// The host sets persistentDataPath, internetReachability and sceneLoader, presses keys; OpenURL and Quit are recorded,
+// not performed.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -38,6 +40,20 @@ namespace UnityEngine
         public static bool quitRequested { get; set; }
         public static void OpenURL(string url) { openedURLs.Add(url); }
         public static void Quit() { quitRequested = true; }
+
+        static bool s_pausing;
+
+        /// <summary>The app goes to the background and comes back (a system dialog over it): at the start of the next
+        /// frame the behaviours get OnApplicationPause(true), then OnApplicationPause(false).</summary>
+        public static void PauseAndResume() { s_pausing = true; }
+
+        internal static void SendPause()
+        {
+            if (!s_pausing) return;
+            s_pausing = false;
+            MonoBehaviour.SendToAll("OnApplicationPause", true);
+            MonoBehaviour.SendToAll("OnApplicationPause", false);
+        }
 
         public static void LoadLevel(string name) { LoadLevelAsync(name); }
 
@@ -91,16 +107,31 @@ namespace UnityEngine
         public static float GetAxis(string axisName) { return 0f; }
     }
 
-    /// <summary>No platform sign-in here: the local user is not authenticated, and every report or sign-in fails.</summary>
+    /// <summary>The platform's sign-in (Game Center): it signs in the user named in the text asset Social/Account
+    /// (src/Resources/Social/Account.json), unless a test makes it fail; every report fails.</summary>
     public static class Social
     {
         public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
+
+        /// <summary>Tests: whether the next sign-ins fail (no one signs in).</summary>
+        public static bool loginFails { get; set; }
+
         class LocalUser : SocialPlatforms.ILocalUser
         {
-            public bool authenticated { get { return false; } }
-            public string id { get { return "0"; } }
-            public string userName { get { return string.Empty; } }
-            public void Authenticate(Action<bool> callback) { callback(false); }
+            public bool authenticated { get; private set; }
+            public string id { get; private set; } = "0";
+            public string userName { get; private set; } = string.Empty;
+            public void Authenticate(Action<bool> callback)
+            {
+                authenticated = !loginFails;
+                if (authenticated)
+                {
+                    JsonElement user = JsonDocument.Parse(((TextAsset)Resources.Load("Social/Account")).text).RootElement;
+                    id = user.GetProperty("id").GetString();
+                    userName = user.GetProperty("userName").GetString();
+                }
+                callback(authenticated);
+            }
         }
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
         public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }

@@ -102,6 +102,13 @@ namespace UnityEngine
             return received;
         }
 
+        /// <summary>An application message (OnApplicationPause) to every active behaviour that has it.</summary>
+        internal static void SendToAll(string message, object value)
+        {
+            foreach (MonoBehaviour b in s_live.ToArray())
+                if (b.m_isActive) b.CallMethod(Find(b.GetType(), message, value.GetType()), value);
+        }
+
         /// <summary>One frame for the behaviours: Start, FixedUpdate, Update, coroutines, LateUpdate, destroys, end-of-frame coroutines.</summary>
         internal static void RunFrame()
         {

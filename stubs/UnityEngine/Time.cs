@@ -13,7 +13,7 @@ namespace UnityEngine
     /// <summary>The host's frame driver: advances the engine by one frame of the given length.</summary>
     public static class FrameDriver
     {
-        /// <summary>Time, then a pending scene load, then the behaviours' frame (Start, Update, coroutines, LateUpdate,
+        /// <summary>Time, then a pending scene load, the app's pause and resume, then the behaviours' frame (Start, Update, coroutines, LateUpdate,
         /// destroys, end-of-frame coroutines) and the navigation agents' steps; keys pressed for this frame are
         /// released after it.</summary>
         public static void Step(float delta)
@@ -23,6 +23,7 @@ namespace UnityEngine
             Time.deltaTime = delta * Time.timeScale;
             Time.time += Time.deltaTime;
             Application.ActivatePendingScene();
+            Application.SendPause();
             MonoBehaviour.RunFrame();
             NavMeshAgent.MoveAgents(Time.deltaTime);
             Input.s_keysDown.Clear();

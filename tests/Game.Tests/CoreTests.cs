@@ -90,6 +90,39 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
+    public void RestartWaitsInTheInitSceneUntilTheServerAnswersThenGoesOnToThePatchScene()
+    {
+        int port = host.server.GamePort;
+        host.server.Stop();
+        ui.ReStartGame(ui.GetUI("Btt_restart").gameObject);   // no data: the init scene
+        RunUntil(() => host.loaded.Contains(CDefine.INIT_SCENE_NAME));
+        CUI init = ((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL))._ui;
+        RunUntil(() => init.GetUILabelText("txt_popup_set_ok_contents9999") == "Cannot connect to the server.");
+
+        host.server.Start(port, 0);
+        RunUntil(() => host.loaded.Contains(CDefine.PATCH_SCENE_NAME));
+    }
+
+    [Fact]
+    public void MaintenanceNoticeOpensTheServerDownPopupAtItsTime()
+    {
+        Login();
+        int start = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
+        host.server.Push(new CGamePacket.GS_C_SERVER_CHECK_INFO { server_check_stime = new PKS_VALUE<int>(start), message = new PKS_STRING("Back at noon.") });
+        RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SERVER_CHECK_INFO));
+        Assert.Equal("Back at noon.", CSingleton<CGlobalUI>.Instance.GetServerCheckNotice());
+        CSingleton<CClient>.Instance.Update();   // the lobby pumps the client each frame
+        FrameDriver.Step(0.05f);
+        Assert.False(ui.IsExistPopUIName("popup_set_ok(Clone)"));   // not yet
+
+        RunUntil(() => { CSingleton<CClient>.Instance.Update(); return ui.IsExistPopUIName("popup_set_ok(Clone)"); });
+        Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= start);
+        Assert.Equal("The server is under maintenance. Please try again later.", ui.GetUILabelText("txt_popup_set_ok_contents9999"));
+        ((CSystemMessageControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)).SetServerCheckTime(false, 0);
+        CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);   // the check over, for the tests after
+    }
+
+    [Fact]
     public void RestartFromThePatchSceneButtonResetsThePatchState()
     {
         CSingleton<CState>.Instance._nextState = CState.E_PATCH_STATE.patchingOver;

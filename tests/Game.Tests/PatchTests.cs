@@ -138,13 +138,41 @@ public class PatchTests : IDisposable
 		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
 	}
 
+	// A new start of the app, on the device whose save folder is given, up to the Kakao login.
+	void Restart(string folder)
+	{
+		UnityEngine.Object.DestroyImmediate(ui?.gameObject);
+		CDefine.is_KakaoInit = false;
+		Application.persistentDataPath = Directory.CreateDirectory(folder).FullName;
+		Start(CState.E_PATCH_STATE.termsCheck);
+		TestHost.RunUntil(() => State.PatchState_Next != CState.E_PATCH_STATE.termsCheck);
+	}
+
 	[Fact]
-	public void GameCenterSignInThatFailsGoesOnAsAGuest()
+	public void NextStartOnTheSameDeviceLogsInToKakaoByItself()
+	{
+		string device = Application.persistentDataPath;
+		Restart(device);
+		Send("EH_btn_LoginKakao");
+		Restart(Path.Combine(device, "other"));
+		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);   // another device waits for the login button
+		Restart(device);
+		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+	}
+
+	[Fact]
+	public void GameCenterSignInSetsTheAccountAndOneThatFailsGoesOnAsAGuest()
 	{
 		Start(CState.E_PATCH_STATE.termsCheck);
 		TestHost.RunUntil(() => State.PatchState_Next == CState.E_PATCH_STATE.max);
-
 		Send("EH_btn_IOS_Gamecenter_Login");
+		Assert.Equal("G:1300000001", Net.strSessionID);
+		Assert.Equal("Haneul", Net.strAccountID);
+		Assert.True(Option.bLogin);
+
+		Social.loginFails = true;
+		Send("EH_btn_IOS_Gamecenter_Login");
+		Social.loginFails = false;
 		Assert.Equal("Guest", Net.strAccountID);
 		Assert.False(Option.bLogin);
 		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Facebook.Unity;
+using GooglePlayGames;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -53,7 +54,7 @@ public class SocialTests : IDisposable
         Options.m_strLanguage = string.Empty;
         Options.bGoogleSignin = Options.bFacebookLogin = false;
         FB.LogOut();
-        FB.SetLoginUser(null);
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         http.Stop();
         host.Dispose();
     }
@@ -283,7 +284,7 @@ public class SocialTests : IDisposable
     public void KakaoLogoutRestartsAtThePatchScene()
     {
         KakaoLogin();
-        Options.bGoogleSignin = true;
+        AccountManager.Instance.GPGSSignin();   // as the start signs in to Play Games
         OpenOptions();
         Click("Btt_google_signin");
         Assert.True(ui.GetActiveUI("popup_option_panel_kakao"));
@@ -298,7 +299,7 @@ public class SocialTests : IDisposable
     {
         Login();
         CPlayerState played = host.server.m_State;
-        Options.bGoogleSignin = true;
+        AccountManager.Instance.GPGSSignin();
         OpenOptions();
         Click("Btt_google_signin");
         Click("Btt_kakao_secession");
@@ -314,9 +315,15 @@ public class SocialTests : IDisposable
     }
 
     [Fact]
-    public void GoogleSignInCallbackSendsTheIdToTheServer()
+    public void FailedPlayGamesSignInMakesAGuestAndAnIdAnsweredWithoutItGoesToTheServer()
     {
         Login();
+        PlayGamesLocalUser.loginFails = true;
+        AccountManager.Instance.GPGSSignin();
+        PlayGamesLocalUser.loginFails = false;
+        Assert.Equal("Guest", CSingleton<CNetClient>.Instance.Nickname);
+        Assert.False(Options.bGoogleSignin);
+
         OptionManager.Instance.AuthAccountCallback("g-77__RESULT_SEP__Sky");
         TestHost.RunUntil(() => host.server.m_State.googleID == "g-77");
         Assert.Equal("Sky", host.server.m_State.googleName);
@@ -328,7 +335,6 @@ public class SocialTests : IDisposable
     {
         CSoomlaManager.Instance.FacebookInit();
         Assert.True(FB.fop);
-        FB.SetLoginUser("fb-1");
         CSoomlaManager.Instance.SoomlaLoginFacebook();
         Assert.True(Options.bFacebookLogin);
         Assert.Contains("facebookLogin=True", Saved);
@@ -351,7 +357,6 @@ public class SocialTests : IDisposable
     void LoginWithFacebook()
     {
         Login();
-        FB.SetLoginUser("fb-1");
         CSoomlaManager.Instance.SoomlaLoginFacebook();
     }
 
@@ -365,11 +370,11 @@ public class SocialTests : IDisposable
         Assert.False(ui.GetActiveUI("Btt_facebook_connect"));
     }
 
-    // The dialog never sends the game to the background here, so the manager asks whether to retry.
+    // Offline the dialog does not open, so it never sends the game to the background and the manager asks whether to retry.
     void ShareWithoutReturn()
     {
+        Application.internetReachability = NetworkReachability.NotReachable;
         ShareFromPopup();
-        TestHost.RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_SHARE_REWARD));
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
         Assert.Equal("Please check your internet connection.", PopupText("popup_set_ok_no"));
     }
@@ -387,6 +392,9 @@ public class SocialTests : IDisposable
         Assert.Equal(1200, image.width);
         Assert.Equal(shot, new WWW(CSoomlaManager.Instance.m_strImageURL).bytes);   // kept by the upload host
         Assert.Equal(60, Cash);
+        for (int i = 0; i < 220; i++)   // past the 10 s the manager waits for the dialog to send the game to the background
+            FrameDriver.Step(0.05f);
+        Assert.False(ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
     }
 
     [Fact]

@@ -24,7 +24,7 @@ public class TestHost : IDisposable
     {
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
-        Application.sceneLoader = loaded.Add;
+        Application.sceneLoader = scene => { loaded.Add(scene); if (scene == CDefine.INIT_SCENE_NAME) Scene(typeof(CInitUI), scene, root => { }); };
         Application.quitRequested = false;   // each test is a run of its own
         if (s_font == null)
         {
@@ -47,6 +47,7 @@ public class TestHost : IDisposable
 
     public void Dispose()
     {
+        UnityEngine.Object.DestroyImmediate(GameObject.Find(CDefine.INIT_SCENE_NAME));
         client.Disconnect();
         server.Stop();
     }
