@@ -18,6 +18,9 @@ public class CItemControl : CControl
 	public override void Init()
 	{
 		gameItemDB.Clear();
+		// A table for each part, also for a part no row names: the event shop's tween reads every part's.
+		foreach( CItemInfo.e_Part ePart in System.Enum.GetValues(typeof(CItemInfo.e_Part)) )
+			gameItemDB.Add(ePart, new Dictionary<int, CItemInfo>());
 		foreach( Dictionary<string, string> row in LoadTable("Data/Item") )
 		{
 			CItemInfo.e_Part ePart = (CItemInfo.e_Part)System.Enum.Parse(typeof(CItemInfo.e_Part), row["part"]);
@@ -42,8 +45,6 @@ public class CItemControl : CControl
 			info.m_iDefence = Int(row, "defence");
 			info.m_iRune = Int(row, "rune");
 
-			if( gameItemDB.ContainsKey(ePart) == false )
-				gameItemDB.Add(ePart, new Dictionary<int, CItemInfo>());
 			gameItemDB[ePart].Add(info.m_iItemIndex, info);
 		}
 

@@ -38,34 +38,11 @@ public class LobbyTests : IDisposable
 		Global.isUseHelpPage = Global.isUseHelpPageSide = true;
 		Global.m_dicEventPopup["event_1"] = Global.m_dicEventPopup["event_2"] = Today;
 
-		// The prefabs' parts the jobs use (their art is not here).
+		// The player model's and the pet's parts the jobs use (their art is not here).
 		GameObject model = (GameObject)ResourceSwitcher.Load("Prefabs/Player/cr_woman", typeof(GameObject));
 		Widget<CAnimatorUser>(model, null);
 		Widget<CharacterController>(model, null);
 		Widget<CAnimatorPet>((GameObject)ResourceSwitcher.Load("Prefabs/Pet/pet_01", typeof(GameObject)), null);
-		Widget<UIButtonMessage>(Prefab("egg_touch"), null);
-		Button(Prefab("popup_egg_ok"), "Btt_popup_set_ok");
-		Widget<UICheckbox>(Prefab("popup_notice_list"), "notice_Checkbox").isChecked = false;
-		Button(Prefab("popup_notice_list"), "Btt_notice_list_close");
-		Button(Prefab("popup_notice"), "Btt_notice_close");
-		Button(Prefab("popup_daily"), "Btt_daily_close");
-		Button(Prefab("popup_mail"), "Btt_mail_item_all");
-		Button(Prefab("popup_mail"), "Btt_tab_coin", "EH_btn_SelectTab_Coin");
-		TestHost.Child(Prefab("popup_mail"), "mail_grid");
-		Button(Prefab("mail_item"), "Btt_mail_item");
-		TestHost.Child(Prefab("popup_shop"), "shop_grid");
-		TestHost.Prefab("shop_item", "txt_shop_item_name", "Btt_shop_item_buy");
-		Widget<UIGrid>(Prefab("popup_event_item_Panel"), "select_shop_grid");
-		Widget<UILabel>(Prefab("popup_event_item_Panel"), "popup_time");
-		foreach (string sprite in new[] { "image_grade", "image_item", "Background" })
-			Widget<UISprite>(Prefab("inven_armor"), sprite);
-		Button(Prefab("inven_armor"), "Btt_inven");
-		Widget<UISprite>(TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item"), "popup_item");
-		Widget<UISprite>(Prefab("popup_buy_equip_item_Panel"), "popup_item_rune");
-		Widget<UIGrid>(TestHost.Prefab("popup_monthly_package", "popup_monthly_package_price"), "monthly_package_list_grid");
-		Button(Prefab("popup_monthly_package"), "Btt_purchase", "EH_btn_purchase_package");
-		TestHost.Prefab("monthly_package_item", "package_item_remain_time", "Btt_receive");
-		TestHost.Prefab("popup_set_review", "txt_popup_set_ok_no_contents", "Btt_popup_set_review_ok", "Btt_popup_set_review_no", "Btt_popup_set_review_later");
 	}
 
 	public void Dispose()

@@ -21,9 +21,6 @@ public class PvpTests : IDisposable
 
     public PvpTests()
     {
-        TestHost.Prefab("popup_invite_call", "txt_invite_call_name", "Btt_invite_call_ok");
-        TestHost.Prefab("popup_PvE_join", "txt_PvE_join_name", "Btt_PvE_join_accept", "Btt_PvE_join_cancel");
-        TestHost.Widget<UICheckbox>(TestHost.Prefab("popup_PvE_join", "txt_PvE_join_timer"), "consume_set_item_Checkbox_pvp6101");
         Client.Init();   // the tables, as the lobby loads them
         ui = new GameObject("screen").AddComponent<CPvpScreen>();
         Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
@@ -117,9 +114,7 @@ public class PvpTests : IDisposable
         Assert.Equal(new[] { false, true, false, false, true, false }, new[] { "honnor_mark_1", "honnor_mark_2", "honnor_mark_3",
             "honnor_mark_BG_1", "honnor_mark_BG_2", "honnor_mark_BG_3" }.Select(ui.GetActiveUI));
 
-        GameObject popup = TestHost.Prefab("popup_PVP_Rank_Mark_info", "txt_help");
-        foreach (string label in new[] { "popup_title", "popup_txt_message", "txt_Lv_count_current" })
-            TestHost.Prefab("popup_PVP_Rank_Mark_info", label);
+        GameObject popup = TestHost.Prefab("popup_PVP_Rank_Mark_info");
         TestHost.Child(popup, "PVP_RANK_4").transform.localPosition = new Vector3(40, 5, 0);
         TestHost.Child(popup, "PVP_my_position").transform.localPosition = new Vector3(0, -20, 0);
         Client.user.player.nClass = 2;   // honour 20: the third class, grade 211

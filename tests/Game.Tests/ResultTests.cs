@@ -135,7 +135,6 @@ public class ResultTests : IDisposable
     [Fact]
     public void ChapterClearOpensTheSharePopupWhoseContinueGoesToTheLobby()
     {
-        TestHost.Prefab("popup_share_result", "txt_facebook_request", "Btt_touch", "Btt_facebook_connect", "popup_Btt_continue");
         EnterLobby(1200);
         EndMatch(host.server, stMapInfo.e_Type.normal, 103, CUnitControl.e_Rank.B, 4);   // the chapter's last stage
         CResultUI ui = Result();
@@ -168,21 +167,10 @@ public class ResultTests : IDisposable
     }
 
     /// <summary>The reward scene: the reels' panels and grids, the board's arrows and booms, the pick and reset
-    /// buttons; the card's and the popups' prefabs with what the board reads from them.</summary>
+    /// buttons; the reel and roulette sounds.</summary>
     CRewardUI Reward(CGlobalUI.E_REWARD_TYPE type)
     {
         CSingleton<CGlobalUI>.Instance.m_RewardType = type;
-        GameObject card = TestHost.Prefab("inven_armor", "txt_item_title", "Btt_inven");
-        foreach (string name in new[] { "image_item", "image_rune", "image_grade", "Background" })
-            Widget<UISprite>(card, name);
-        TestHost.Child(card, "Panel_disable");
-        TestHost.Child(card, "item_rare");
-        Widget<UISprite>(TestHost.Prefab("popup_set_empty", "txt_popup_set_empty_contents"), "black_bg");
-        Widget<UILabel>(TestHost.Prefab("popup_lotto_result", "txt_popup_set_ok_no_name", "Btt_close", "Btt_popup_set_ok_no_no",
-            "Btt_popup_share_reward", "Btt_popup_share_continue"), "txt_Cancel_popup_x");
-        GameObject buy = TestHost.Prefab("popup_buy_equip_item_Panel", "popup_txt_cost_num", "Btt_shop_buy_item", "Btt_close");
-        foreach (string name in new[] { "popup_item", "popup_item_rune", "popup_rarity_num" })
-            Widget<UISprite>(buy, name);
         foreach (string sound in new[] { "fx_reel", "fx_roulette" })
             Widget<AudioSource>((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound), null);
         return Scene<CRewardUI>(CDefine.est, scene =>

@@ -16,30 +16,8 @@ public class SocialTests : IDisposable
     // Reads where CFriendKakao keeps the downloaded pictures.
     class CCachePath : CFriendKakao { public static string Folder { get { return m_strKakaoPath; } } }
 
-    // The art is not here: the widgets the popups look up are put on the blank prefabs.
-    static void Widgets<T>(string prefab, params string[] names) where T : Component
-    {
-        foreach (string name in names)
-            if (TestHost.Widget<T>(TestHost.Prefab(prefab), name) is UIButton button)
-                TestHost.Widget<UIButtonMessage>(button.gameObject, null);
-    }
-
     public SocialTests()
     {
-        Widgets<UIButton>("popup_kakao_friend", "Btt_tab_0", "Btt_tab_1", "Btt_kakao_friend_close");
-        Widgets<UILabel>("popup_kakao_friend", "popup_kakao_friend_count");
-        Widgets<UIGrid>("popup_kakao_friend", "kakao_friend_list_grid");
-        foreach (string tab in new[] { "Btt_tab_0", "Btt_tab_1" })   // the prefab names the tabs' handler
-            TestHost.Child(TestHost.Prefab("popup_kakao_friend"), tab).GetComponent<UIButtonMessage>().functionName = "EH_btn_FriendSection";
-        Widgets<UIButton>("kakao_friend_item", "Btt_invite", "Btt_present");
-        Widgets<UILabel>("kakao_friend_item", "txt_friend_name", "txt_friend_explain", "txt_present");
-        Widgets<UITexture>("kakao_friend_item", "image_friend_pic");
-        Widgets<UIButton>("popup_option", "Btt_music", "Btt_SFX", "Btt_vibration", "Btt_Help", "Btt_Language", "Btt_facebook", "Btt_coupon_ok",
-            "Btt_google_signin", "Btt_kakao_logout", "Btt_kakao_secession");
-        Widgets<UILabel>("popup_option", "txt_kakao_accountid", "txt_music", "UILabel_Coupon");
-        Widgets<UIPopupList>("popup_option", "Language_list");
-        Widgets<Transform>("popup_option", "popup_option_panel_coupon", "popup_option_panel_kakao");
-
         http = TestHost.StartHttp(host.server, "images.example", "upload.example");
         ui = new GameObject("screen").AddComponent<CoreTests.CTestScreen>();
     }

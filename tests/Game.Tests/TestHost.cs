@@ -10,8 +10,8 @@ using Xunit;
 
 /// <summary>
 /// The host's part for a test, as the example plays it: a fresh save folder, the server stand-in on free loopback
-/// ports with the game client pointed at it, the scenes the game loads recorded, the labels' fonts and the widgets of
-/// the popups' blank prefabs (their art is not here), and frames run until something holds.
+/// ports with the game client pointed at it, the scenes the game loads recorded, the labels' fonts, and frames run until
+/// something holds.
 /// </summary>
 public class TestHost : IDisposable
 {
@@ -26,19 +26,9 @@ public class TestHost : IDisposable
         Directory.CreateDirectory(Application.persistentDataPath);
         Application.sceneLoader = loaded.Add;
         Application.quitRequested = false;   // each test is a run of its own
-        if (s_font == null)
-        {
-            // The labels' two fonts; labels here use SAF_B, the one English keeps.
-            foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
-            {
-                s_font = new GameObject(name).AddComponent<UIFont>();
-                UnityEngine.Object.DontDestroyOnLoad(s_font);
-            }
-            Prefab("popup_set_ok", "txt_popup_set_ok_contents", "Btt_popup_set_ok");
-            Prefab("popup_set_ok_no", "txt_popup_set_ok_no_contents", "Btt_popup_set_ok_no_ok", "Btt_popup_set_ok_no_no");
-            Prefab("popup_set_empty", "txt_popup_set_empty_contents");
-            Child(Prefab("ChatWindow", "ChatTextListUILabel"), "ChatTextList");
-        }
+        // The labels' two fonts, as the scenes' labels load them; labels here use SAF_B, the one English keeps.
+        foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
+            s_font = (UIFont)Resources.Load("Fonts/" + name, typeof(UIFont));
         CLocalization.Initialize();
         server.Start(0, 0);
         client.pConnectInfo.iPort = server.GamePort;
@@ -83,20 +73,10 @@ public class TestHost : IDisposable
         return widget;
     }
 
-    /// <summary>The blank prefab the resources hand out for a popup.</summary>
+    /// <summary>The prefab the resources hand out for a popup, built from its view.</summary>
     public static GameObject Prefab(string path)
     {
         return (GameObject)ResourceSwitcher.Load("Prefabs/UI/" + path);
-    }
-
-    /// <summary>Puts a label and buttons on the blank prefab the resources hand out for a popup.</summary>
-    public static GameObject Prefab(string path, string label, params string[] buttons)
-    {
-        GameObject prefab = Prefab(path);
-        Widget<UILabel>(prefab, label);
-        foreach (string button in buttons)
-            Widget<UIButtonMessage>(prefab, button);
-        return prefab;
     }
 
     /// <summary>A scene as the example fills it: the screen over the anchor popups hang on and the widgets fill puts
