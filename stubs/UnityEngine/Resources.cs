@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources and TextAsset: a text asset is read from the output's Resources/<path>.*
 // (Game.csproj copies src/Resources there), none when no such file exists; any other asset is a blank placeholder
 // of the asked type named after the path's last part (a prefab is an empty game object outside the scene until it
-// is instantiated, holding the widgets its view Resources/Prefabs/<path>.txt lists, when there is one).
+// is instantiated, holding the widgets its view Resources/<path>.txt lists, when there is one).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
