@@ -1,7 +1,8 @@
 // The host's part, which Unity plays for the game: sets the save folder, fills each scene the game loads with the
 // screen that scene starts, loads the first scene and runs frames on the engine stand-in's frame driver, printing what
-// the game logs, each scene load, each popup opened and each request sent. The scenes' art is not here: a scene is its
-// screen over the few widgets the code looks up without a check.
+// the game logs, each scene load, each popup opened with what its labels say, each request sent and, at the end, the
+// player's counters. It taps, presses keys and cuts the network at the frames it is told. The scenes' art is not here:
+// a scene is its screen over the few widgets the code looks up without a check.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +11,8 @@ using UnityEngine;
 
 public static class Program
 {
-	const string USAGE = "options: --scene <name> --frames <n> | --seconds <s> --click <frame>:<handler>[:<button>] --data <folder>";
+	const string USAGE = "options: --scene <name> --frames <n> | --seconds <s> --click <frame>:<handler>[:<button>] --tap <frame>:<name>[=<item>] " +
+		"--key <frame>:<KeyCode> --offline <frame>:<frame> --match <map>:<win 0|1>:<rank>:<kills> --data <folder>";
 	// Game time of one frame.
 	const float FRAME = 0.05f;
 
@@ -45,7 +47,8 @@ public static class Program
 	{
 		string scene = CDefine.PATCH_SCENE_NAME, data = Path.Combine(Path.GetTempPath(), "game-example");
 		int frames = 400;
-		List<string[]> clicks = new List<string[]>();
+		List<string[]> clicks = new List<string[]>(), taps = new List<string[]>(), keys = new List<string[]>();
+		string[] offline = { "0", "0" }, match = null;
 		for (int i = 0; i < args.Length; i += 2)
 		{
 			string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -56,6 +59,10 @@ public static class Program
 				case "--frames": frames = int.Parse(value); break;
 				case "--seconds": frames = (int)(float.Parse(value) / FRAME); break;
 				case "--click": clicks.Add(value.Split(':')); break;
+				case "--tap": taps.Add(value.Split(':')); break;
+				case "--key": keys.Add(value.Split(':')); break;
+				case "--offline": offline = value.Split(':'); break;
+				case "--match": match = value.Split(':'); break;
 				case "--data": data = value; break;
 				default: Console.Error.WriteLine(USAGE); return 1;
 			}
@@ -76,11 +83,28 @@ public static class Program
 		}
 		if (scene == CDefine.est)
 			LeaveLobbyForTheGacha();
+		if (scene == CDefine.sceneResult && match != null)
+			LeaveTheMatch(match);
 		Application.LoadLevel(scene);
 
-		int popups = 0;
+		HashSet<GameObject> shown = new HashSet<GameObject>();
 		for (s_frame = 1; s_frame <= frames && !Application.quitRequested; s_frame++)
 		{
+			// Between the two frames of --offline, the device has no network.
+			if (s_frame == int.Parse(offline[0]) || s_frame == int.Parse(offline[1]))
+			{
+				Application.internetReachability = s_frame == int.Parse(offline[0]) ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+				Print("network " + Application.internetReachability);
+			}
+			foreach (string[] key in keys)
+				if (int.Parse(key[0]) == s_frame)
+				{
+					Print("key " + key[1]);
+					Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key[1]));
+				}
+			foreach (string[] tap in taps)
+				if (int.Parse(tap[0]) == s_frame)
+					Tap(tap[1]);
 			foreach (string[] click in clicks)
 				if (int.Parse(click[0]) == s_frame && s_screen)
 				{
@@ -90,17 +114,52 @@ public static class Program
 					s_screen.gameObject.SendMessage(click[1], button ? button.gameObject : null);
 				}
 			FrameDriver.Step(FRAME);
-			int count = s_screen ? s_screen.PopupUICount() : 0;
-			if (count > popups)
-				Print("popup " + s_screen.GetLastPopupUIName());
-			if (count > popups && s_screen.GetLastPopupUIName().StartsWith("popup_lotto_result"))
-				PrintCard();
-			popups = count;
+			// Each popup the frame hung on the anchor, with what its labels say once the frame filled it.
+			Component anchor = s_screen ? s_screen.GetUI("Anchor") : null;
+			foreach (Transform popup in anchor ? anchor.GetComponentsInChildren<Transform>() : new Transform[0])
+				if (popup.parent == anchor.transform && shown.Add(popup.gameObject))
+				{
+					PrintPopup(popup);
+					if (popup.name.StartsWith("popup_lotto_result"))
+						PrintCard();
+				}
 			Thread.Sleep(10);
 		}
 		s_frame--;
 		Print(Application.quitRequested ? "quit" : "end of the frames, in scene " + Application.loadedLevelName);
+		CUserInfo player = CSingleton<CClient>.Instance.m_Player.m_Info;
+		CUnitControl units = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		Print("player level " + units.ExpToLevel(player.exp) + ", exp " + player.exp + ", life " + player.life + ", gold " + player.gold +
+			", cash " + player.cash + ", honour " + player.honor + ", items " + player.ItemListTemp.Count);
 		return 0;
+	}
+
+	// As NGUI's input on a tap: OnClick to the active object of that name (its button message calls its target, a
+	// checkbox toggles); "<list>=<item>" picks the item of a popup list, as a tap on the opened list's item does.
+	static void Tap(string name)
+	{
+		Print("tap " + name);
+		string[] choice = name.Split('=');
+		GameObject go = GameObject.Find(choice[0]);
+		UIPopupList list = go ? go.GetComponent<UIPopupList>() : null;
+		if (!go)
+			Print("no active " + choice[0]);
+		else if (choice.Length == 1)
+			go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+		else if (list && list.items.Contains(choice[1]))
+			list.value = choice[1];
+		else
+			Print("no item " + choice[1] + " in " + choice[0]);
+	}
+
+	// The popup's name, then each of its shown labels with its text.
+	static void PrintPopup(Transform popup)
+	{
+		string line = "popup " + popup.name;
+		foreach (UILabel label in popup.GetComponentsInChildren<UILabel>())
+			if (label.text != string.Empty)
+				line += "; " + label.name + " = " + label.text.Replace("\n", "\\n");
+		Print(line);
 	}
 
 	// A scene: its screen over its root's widgets; the screen wakes once the scene's content is in place.
@@ -115,6 +174,7 @@ public static class Program
 		}
 		GameObject root = new GameObject(type.Name);
 		root.SetActive(false);
+		root.AddComponent<UIRoot>();   // a language change re-labels the scene
 		foreach (KeyValuePair<string, Type> widget in s_widgets)
 		{
 			GameObject go = new GameObject(widget.Key);
@@ -124,6 +184,10 @@ public static class Program
 		}
 		if (scene == CDefine.est)
 			FillReward(root);
+		// The terms the patch scene asks the player to accept: unticked until tapped.
+		if (scene == CDefine.PATCH_SCENE_NAME)
+			foreach (string name in new[] { "terms_Checkbox", "users_Checkbox" })
+				Widget<UICheckbox>(root, name).isChecked = false;
 		s_screen = (CUI)root.AddComponent(type);
 		s_screen.m_goUIRoot = root;
 		s_screen.sceneName = scene;
@@ -143,6 +207,21 @@ public static class Program
 	{
 		CSingleton<CNetClient>.Instance.m_ClientGame.SendC_GS_MAIN_ENTER(false);
 		CSingleton<CGlobalUI>.Instance.m_RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
+	}
+
+	// Started at the result scene, the host also does what the lobby and the game scene would have: the session entered,
+	// the map played (as the lobby's room sets it) and the match's outcome.
+	static void LeaveTheMatch(string[] match)
+	{
+		CSingleton<CNetClient>.Instance.m_ClientGame.SendC_GS_MAIN_ENTER(false);
+		CClient client = CSingleton<CClient>.Instance;
+		client.Init();
+		stMapInfo map = ((CMapControl)client.Control(CControl.EControlID.CI_MAP_CONTROL)).GetMapInfo(int.Parse(match[0]));
+		client.mCurrentZone.roomIndex = map.mapIndex;
+		client.mCurrentZone.SetMapType(map.type, map.roomAlligment, false);
+		client.mCurrentZone.mWin = match[1] == "1";
+		client.mCurrentZone.mRating = int.Parse(match[2]);
+		client.m_Player.m_Info.GetMainPlayer().nKill = int.Parse(match[3]);
 	}
 
 	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button; on the prefabs

@@ -30,13 +30,13 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public static implicit operator bool(Object o) { return o != null; }
 
-        /// <summary>Scene objects (not assets, not destroyed) whose game object is active, for the Find family.</summary>
+        /// <summary>Scene objects (not assets nor parts of one, not destroyed) whose game object is active, for the Find family.</summary>
         internal static IEnumerable<Object> SceneObjects()
         {
             foreach (Object o in live.ToArray())
             {
                 GameObject go = o is GameObject g ? g : o is Component c ? c.gameObject : null;
-                if (!o.m_destroyed && (go == null || (!go.m_asset && go.activeInHierarchy))) yield return o;
+                if (!o.m_destroyed && (go == null || (!go.transform.root.gameObject.m_asset && go.activeInHierarchy))) yield return o;
             }
         }
 
