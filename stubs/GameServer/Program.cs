@@ -8,7 +8,7 @@ using NetworkLibrary.Packet;
 namespace GameServer
 {
 	// Starts the stand-ins on the ports of Resources/Settings/Server.txt and runs until stopped. Each line on standard
-	// input is a packet pushed to the players in the lobby: its SUB name, then its fields as JSON.
+	// input (a pipe or a file) is a packet pushed to the players in the lobby: its SUB name, then its fields as JSON.
 	public static class Program
 	{
 		public static void Main(string[] args)
@@ -19,8 +19,9 @@ namespace GameServer
 			server.Start(int.Parse(game[1]), int.Parse(CNetClient.ReadSetting("Settings/Server", "PvpPort")));
 			new CHttpServer(server, int.Parse(http)).Start();
 			Console.WriteLine("game server on 127.0.0.1:" + server.GamePort + ", PvP on " + server.PVPPort + ", HTTP on " + http);
+			// A terminal is not read: a server started in the background would be stopped by reading it.
 			string line;
-			while ((line = Console.ReadLine()) != null)
+			while (Console.IsInputRedirected && (line = Console.ReadLine()) != null)
 				Push(server, line.Trim());
 			Thread.Sleep(Timeout.Infinite);
 		}
