@@ -72,6 +72,9 @@ public static class Program
 		Application.persistentDataPath = Path.GetFullPath(data);
 		Directory.CreateDirectory(Application.persistentDataPath);
 		Application.sceneLoader = Fill;
+		// The labels' two fonts, which the scenes' labels hold and the localization looks up among the loaded assets.
+		foreach (string font in new[] { "NotoSans_Font", "SAF_B" })
+			Resources.Load("Fonts/" + font, typeof(UIFont));
 		NetworkLibrary.CNetSocket.onSend = sub => Print("request " + sub);
 		if (scene != CDefine.PATCH_SCENE_NAME)
 		{
@@ -235,11 +238,6 @@ public static class Program
 			foreach (string name in names)
 				Widget<Transform>(root, name);
 		Widget<BoxCollider>(root, "Btt_reset_now_00");
-		GameObject card = (GameObject)ResourceSwitcher.Load("Prefabs/UI/inven_armor");
-		foreach (string name in new[] { "image_item", "image_rune", "image_grade" })
-			Widget<UISprite>(card, name);
-		Widget<Transform>(card, "Background-sel");
-		Widget<UISprite>((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_set_empty"), "black_bg");
 		foreach (string sound in new[] { "fx_reel", "fx_roulette" })
 			((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound)).AddComponent<AudioSource>();
 	}
