@@ -72,6 +72,7 @@ public static class Program
 			ReceiptFile.InitFilePath(Application.persistentDataPath);
 			ReceiptFile.Load();
 			CLocalization.Initialize();
+			CSingleton<CNetClient>.Instance.strNickname = CLocalization.Get("script_name_guest", false);   // signed in as a guest
 			CSingleton<CNetClient>.Instance.ConnectGameServer();
 		}
 		if (scene == CDefine.est)
@@ -124,6 +125,8 @@ public static class Program
 		}
 		if (scene == CDefine.est)
 			FillReward(root);
+		if (scene == CDefine.LOBBY_SCENE_NAME)
+			FillLobby();
 		s_screen = (CUI)root.AddComponent(type);
 		s_screen.m_goUIRoot = root;
 		s_screen.sceneName = scene;
@@ -143,6 +146,25 @@ public static class Program
 	{
 		CSingleton<CNetClient>.Instance.m_ClientGame.SendC_GS_MAIN_ENTER(false);
 		CSingleton<CGlobalUI>.Instance.m_RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
+	}
+
+	// The lobby: on the prefabs it clones, the player models' animator and controller and the pets' animator.
+	static void FillLobby()
+	{
+		foreach (string path in new[] { "Prefabs/Player/cr_woman", "Prefabs/Player/cr" })
+		{
+			GameObject model = (GameObject)ResourceSwitcher.Load(path, typeof(GameObject));
+			if (!model.GetComponent<CAnimatorUser>())
+				model.AddComponent<CAnimatorUser>();
+			if (!model.GetComponent<CharacterController>())
+				model.AddComponent<CharacterController>();
+		}
+		foreach (string path in new[] { "Prefabs/Pet/pet_01", "Prefabs/Pet/pet_02" })
+		{
+			GameObject pet = (GameObject)ResourceSwitcher.Load(path, typeof(GameObject));
+			if (!pet.GetComponent<CAnimatorPet>())
+				pet.AddComponent<CAnimatorPet>();
+		}
 	}
 
 	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button; on the prefabs

@@ -1,13 +1,14 @@
 using System;
 
 /// <summary>
-/// The game's clock: the time now in whole seconds, and the time stamp written before chat lines.
+/// The game's clock: whole seconds since start-up (few enough for a float to keep each one), and the
+/// time stamp written before chat lines.
 /// </summary>
 public class CClock
 {
 	public long ProcessTime()
 	{
-		return DateTime.Now.Ticks / TimeSpan.TicksPerSecond;
+		return (long)UnityEngine.Time.realtimeSinceStartup;
 	}
 
 	public string GetTimeString()

@@ -8,12 +8,14 @@ public class CEventControl : CControl
 	public List<CEventProcess> m_lstEvent = new List<CEventProcess>();
 	List<stCommentInfo> m_lstComment = new List<stCommentInfo>();
 	public int m_nCurrentCommentIndex = -1;
+	// When the comment being said ends (Time.time).
+	float m_fCommentEndTime;
 
 	public override void Init()
 	{
 		m_lstComment.Clear();
 		foreach( Dictionary<string, string> row in LoadTable("Data/Comment") )
-			m_lstComment.Add(new stCommentInfo { m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]) });
+			m_lstComment.Add(new stCommentInfo { m_eType = (stCommentInfo.e_Type)System.Enum.Parse(typeof(stCommentInfo.e_Type), row["type"]), m_fTime = float.Parse(row["time"]) });
 	}
 
 	public void SetEventList(GameServer.CGamePacket.GS_C_EVENT_LIST revMsg)
@@ -63,11 +65,12 @@ public class CEventControl : CControl
 	public void SetSelectComment(int nIndex)
 	{
 		m_nCurrentCommentIndex = nIndex;
+		m_fCommentEndTime = UnityEngine.Time.time + GetCommentInfo(nIndex).m_fTime;
 	}
 
-	// A comment is being said.
+	// A comment is being said: one was chosen and its time has not run out.
 	public bool IsProgresComment()
 	{
-		return m_nCurrentCommentIndex >= 0;
+		return m_nCurrentCommentIndex >= 0 && UnityEngine.Time.time < m_fCommentEndTime;
 	}
 }

@@ -49,6 +49,9 @@ public class CFileControl : CControl
 		// The web events hidden for a day: "eventPopup.<id>=<yyMMdd>".
 		foreach( KeyValuePair<string, string> hidden in CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup )
 			lines.Add("eventPopup." + hidden.Key + "=" + hidden.Value);
+		// The new-item marks: "newItem.<key>=<server item id>".
+		foreach( KeyValuePair<int, string> mark in CSingleton<CGlobalUI>.ࢇ.m_dicNewItem )
+			lines.Add("newItem." + mark.Key + "=" + mark.Value);
 		File.WriteAllLines(SavePath, lines);
 	}
 
@@ -79,6 +82,8 @@ public class CFileControl : CControl
 			foreach( KeyValuePair<string, string> value in values )
 				if( value.Key.StartsWith("eventPopup.") )
 					CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup[value.Key.Substring("eventPopup.".Length)] = value.Value;
+				else if( value.Key.StartsWith("newItem.") )
+					CSingleton<CGlobalUI>.ࢇ.m_dicNewItem[int.Parse(value.Key.Substring("newItem.".Length))] = value.Value;
 		}
 		m_bLoadComplete = true;
 	}

@@ -65,9 +65,10 @@ public class CMailControl : CControl
 		}
 	}
 
-	// The event page's notice; no notice page is in this part.
+	// The event page's notice.
 	public void OpenNoticePopup()
 	{
+		((CNoticeControl)m_cClient.Control(EControlID.CI_NOTICE_CONTROL)).ActiveInWebNotice();
 	}
 
 	// Asks the server for the mail's item, or for all the tab's with 0.
@@ -76,12 +77,14 @@ public class CMailControl : CControl
 		m_nRequestSerial = nMailSerial;
 		m_eRequestTab = eTab;
 		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
-		gameClient.SendC_GS_MAIL_ITEM(nMailSerial);
+		gameClient.SendC_GS_MAIL_ITEM(nMailSerial, (int)eTab);
 	}
 
-	// The server gave what was asked for: those mails leave the box.
+	// The server gave what was asked for: those mails leave the box, their items join the player's.
 	public void SetMailItem(GameServer.CGamePacket.GS_C_MAIL_ITEM revMsg)
 	{
+		foreach( GameServer.CGamePacket.PackItem pack in revMsg.m_PackItemArray.array )
+			m_cClient.m_Player.m_Info.AddItem(new CItem(pack));
 		if( m_nRequestSerial == 0 )
 			m_lstMail.RemoveAll(mail => TabOf(mail) == m_eRequestTab);
 		else

@@ -144,6 +144,7 @@ public class CMainUI : CUI
 	{
 		CSingleton<CClient>.It.Update();
 		UpdateUI();
+		CSingleton<CGlobalUI>.It.SetMainLifeTime(this);
 
 		System.TimeSpan tsLeft;
 		// A zero-tick timer means no lottery time has been received yet, so the label and gacha
@@ -425,10 +426,13 @@ public class CMainUI : CUI
 		}
 
 		CSingleton<CClient>.It.m_Player.m_Info.m_strPersonalNumber = value.m_SZPersonalNumber.str;
+		CSingleton<CClient>.It.m_Player.m_Index = long.Parse(value.m_SZPersonalNumber.str);
+		CSingleton<CClient>.It.m_Player.name = CSingleton<CNetClient>.It.m_strPlayerName;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nExp = value.m_nExp.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_Equip = value.m_nEquip.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nDiamond = value.m_nCash.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nGold = value.m_nGold.n;
+		CSingleton<CClient>.It.m_Player.m_Info.nHonor = value.m_nHonor.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nLife = value.m_nLife.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nPresentPoint = value.m_nArrow.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_Rank = value.m_nArena.n;
@@ -492,6 +496,8 @@ public class CMainUI : CUI
 				}
 			}
 		}
+		for (int i = 0; value.equip_list.array != null && i < value.equip_list.array.Length; i++)
+			CSingleton<CClient>.It.m_Player.m_Info.equipItemList.Add(value.equip_list.array[i].n);
 
 		EditUILabelText("txt_player_name", CSingleton<CNetClient>.It.m_strPlayerName);
 		ResetProfileImage("img_player_profile");

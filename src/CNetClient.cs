@@ -19,7 +19,7 @@ public class CNetClient
 	public string Nickname;
 	public string GoogleID;
 	public string GoogleName;
-	public long UserIndex;
+	public long UserIndex { get { return CSingleton<CClient>.ࢇ.m_Player.m_Index; } set { CSingleton<CClient>.ࢇ.m_Player.m_Index = value; } }
 	public bool m_bSkeepTutorial;
 	public bool m_bReconnect;
 	public bool m_bClearDataReconnect;

@@ -36,6 +36,13 @@ public class CNoticeControl : CControl
 			ShowEventPopup(nFirst);
 			iActiveIndex = nFirst + 1;
 		}
+		else
+		{
+			// Every event is hidden today: the list is used up, and the web notice opens as after the last one.
+			iActiveIndex = m_lstWebEvent.Count;
+			bCurrentActiveNotice = true;
+			ActiveInWebNotice();
+		}
 	}
 
 	// The event's page in the event popup, closed by the lobby's EH_btn_Event_close.

@@ -16,6 +16,7 @@ public class CUserInfo
 	public int m_I_LIFE_TIME { get { return player_life_time; } set { player_life_time = value; } }
 	// When the life count was last refreshed (CClock seconds).
 	public long cur_energy_time;
+	public long m_nLastRefreshTime { get { return cur_energy_time; } set { cur_energy_time = value; } }
 	public int gold;
 	public int m_nGold { get { return gold; } set { gold = value; } }
 	public int m_I_GOLD { get { return gold; } set { gold = value; } }
@@ -78,7 +79,6 @@ public class CUserInfo
 	public int m_nChapterCap;
 	public int m_nMaxStage;
 	public int m_nTotalMailCnt;
-	public long m_nLastRefreshTime;
 	public int m_WarningItemLV;
 	public int m_nSoundVolume;
 	public bool m_bIsSoundOn;
@@ -164,7 +164,8 @@ public class CUserInfo
 	}
 
 	/// <summary>
-	/// The player's fighting figures: the level's base values plus the power of the equipped items.
+	/// The player's fighting figures: the level's base values plus the power of the equipped items, their
+	/// defence, and their aim speed and critical rate options.
 	/// </summary>
 	public CPlayerInfo GetMainPlayer()
 	{
@@ -172,7 +173,7 @@ public class CUserInfo
 		CItemControl itemControl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
 		int level = unitControl.ExpToLevel(m_nExp);
 
-		float fAddATK = 0.0f, fAddHP = 0.0f;
+		float fAddATK = 0.0f, fAddHP = 0.0f, fPDEF = 0.0f, fACC = 0.0f, fCRI = 0.0f;
 		foreach( CItem item in ItemListTemp )
 		{
 			if( IsEquipItem(item.serverId) == false )
@@ -181,6 +182,14 @@ public class CUserInfo
 				fAddHP += itemControl.CalcItemPower(item, -1, -1, -1);
 			else
 				fAddATK += itemControl.CalcItemPower(item, -1, -1, -1);
+			fPDEF += item.Deffence();
+			foreach( CItem.COption option in item.m_dicOption )
+			{
+				if( option.m_opType == eItemOption.aim_speed )
+					fACC += option.m_opValue;
+				else if( option.m_opType == eItemOption.critical_rate )
+					fCRI += option.m_opValue;
+			}
 		}
 
 		m_cMainPlayer.m_fAddATK = fAddATK;
@@ -188,6 +197,9 @@ public class CUserInfo
 		m_cMainPlayer.m_fAddHP = fAddHP;
 		m_cMainPlayer.m_fHP = unitControl.LevelStat(level, "hp") + fAddHP;
 		m_cMainPlayer.m_fDEF = unitControl.LevelStat(level, "def");
+		m_cMainPlayer.m_fPDEF = fPDEF;
+		m_cMainPlayer.m_fACC = fACC;
+		m_cMainPlayer.m_fCRI = fCRI;
 		return m_cMainPlayer;
 	}
 

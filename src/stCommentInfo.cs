@@ -16,4 +16,6 @@ public struct stCommentInfo
 	}
 
 	public e_Type m_eType;
+	// How long the comment is said, in seconds.
+	public float m_fTime;
 }

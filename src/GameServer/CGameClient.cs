@@ -19,8 +19,8 @@ namespace GameServer
 		public void SendC_GS_EVENT_SHOP() { Send(SUB.C_GS_EVENT_SHOP); }
 		public void SendC_GS_EVENT_LIST() { Send(SUB.C_GS_EVENT_LIST); }
 		public void SendC_GS_MAIL_LIST() { Send(SUB.C_GS_MAIL_LIST); }
-		// Takes the mail of that serial, or every mail for 0.
-		public void SendC_GS_MAIL_ITEM(long lMailSerial) { Send(SUB.C_GS_MAIL_ITEM, lMailSerial); }
+		// Takes the mail of that serial, or every mail of the tab for 0.
+		public void SendC_GS_MAIL_ITEM(long lMailSerial, int nTab) { Send(SUB.C_GS_MAIL_ITEM, lMailSerial, nTab); }
 		public void SendC_GS_QUEST_LIST() { Send(SUB.C_GS_QUEST_LIST); }
 		public void SendC_GS_QUEST_PROCESS(int nStepIndex, int nCount) { Send(SUB.C_GS_QUEST_PROCESS, nStepIndex, nCount); }
 		public void SendC_GS_CLEAR_MAP_LIST() { Send(SUB.C_GS_CLEAR_MAP_LIST); }

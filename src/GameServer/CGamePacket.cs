@@ -110,19 +110,20 @@ namespace GameServer
 		public class GS_C_KAKAO_GIFT_COUPON : PKS_PACKET { public N32 ps_result, ps_cash; }
 		public class GS_C_KAKAO_INVITE : PKS_PACKET { public N32 ps_cash; }
 		public class GS_C_KAKAO_INVITE_LIST : PKS_PACKET { public N32 iCount; public PKS_ARRAY<S> invitefriendlist; }
-		public class GS_C_MAIL_ITEM : PKS_PACKET { }
+		public class GS_C_MAIL_ITEM : PKS_PACKET { public PKS_ARRAY<PackItem> m_PackItemArray; }
 		public class GS_C_MAIL_LIST : PKS_PACKET { public PKS_ARRAY<PackMailInfo> m_PackMailInfoArray; }
 		public class GS_C_MAIN_ENTER : PKS_PACKET
 		{
 			public S m_SZPersonalNumber, m_sRankName, m_strMapEvent;
 			public N32 m_nExp, m_nEquip, m_nCash, m_nGold, m_nLife, m_nArrow, m_nArena, m_nRank, m_nTotalMailCnt, m_nBuyArrowCount,
 				m_nEventStartPackItemRewardArrow, m_nChapterCap, m_nLastRankIndex, m_nLottoPoint, m_nPVPWinCount, m_nPVPLoseCount,
-				m_nMaxStage, m_nEventCash;
+				m_nMaxStage, m_nEventCash, m_nHonor;
 			public N64 m_nEventCashRemainTime;
 			public F64 m_nLotteryTimer;
 			public B m_bIsSoundON, m_bPetDragon, m_bSalesPackge1, m_bSalesPackge2, m_bSalesPackge3, m_bRevengeBattleInvite, m_bNoticeUpdate;
 			public T m_EventStartSoundOnDateTime;
 			public PKS_ARRAY<PackItem> m_PackItemArray;
+			public PKS_ARRAY<N32> equip_list;
 		}
 		// ࠓ the current day, ࡢ seconds until it can be claimed, cyy and ࡠ the daily gold and cash, cyz the days left.
 		public class GS_C_MONTHLY_PACKAGE_LIST : PKS_PACKET { public N32 ࠓ, ࡢ, cyy, ࡠ, cyz; }

@@ -140,6 +140,22 @@ namespace GameServer
 		static PackItem Pack(long uid, int index) { return new PackItem { m_nUniqueID = N(uid), m_nIndex = N(index) }; }
 		static int Int(JsonElement e) { return e.ValueKind == JsonValueKind.True ? 1 : e.ValueKind == JsonValueKind.False ? 0 : e.GetInt32(); }
 
+		// The lobby entry's reply, then once a start-pack or arrow reward the player has waiting.
+		static List<PKS_PACKET> Entered(CPlayerState p, GS_C_MAIN_ENTER enter)
+		{
+			List<PKS_PACKET> replies = Reply(enter);
+			if (p.startPackCount > 0 || p.startPackArrow > 0)
+			{
+				replies.Add(new GS_C_EVENT_REWARD
+				{
+					m_nEventStartPackItemType = new PKS_VALUE<byte>((byte)p.startPackType), m_nEventStartPackCount = N(p.startPackCount),
+					m_nEventStartPackItemRewardArrow = N(p.startPackArrow), m_bOptionReview = B(!p.reviewed),
+				});
+				p.startPackCount = p.startPackArrow = 0;
+			}
+			return replies;
+		}
+
 		List<PKS_PACKET> PVP(int sub, JsonElement a, Session s)
 		{
 			if ((PVPServer.CPVPPacket.SUB)sub != PVPServer.CPVPPacket.SUB.C_PVP_REQ_LOGIN)
@@ -156,7 +172,7 @@ namespace GameServer
 			{
 				case SUB.C_GS_MAIN_ENTER:
 					s.entered = true;
-					return Reply(new GS_C_MAIN_ENTER
+					return Entered(p, new GS_C_MAIN_ENTER
 					{
 						m_SZPersonalNumber = S(p.personalNumber), m_sRankName = S(p.rankName), m_strMapEvent = S(string.Empty),
 						m_nExp = N(p.exp), m_nEquip = N(p.equip), m_nCash = N(p.cash), m_nGold = N(p.gold), m_nLife = N(p.life),
@@ -166,6 +182,8 @@ namespace GameServer
 						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(p.lotterySeconds),
 						m_bPetDragon = B(p.petDragon), m_bSalesPackge1 = B(p.monthlyPackage), m_bSalesPackge2 = B(p.rookiePackage),
 						m_PackItemArray = new PKS_ARRAY<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index)).ToArray()),
+						m_nHonor = N(p.honor),
+						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(p.items.FindAll(i => i.index == p.equip).ConvertAll(i => N((int)i.uid)).ToArray()),
 					});
 				case SUB.C_GS_DAILY_CHECK:
 					return Reply(new GS_C_DAILY_CHECK
@@ -188,16 +206,20 @@ namespace GameServer
 					return Reply(new GS_C_MAIL_LIST { m_PackMailInfoArray = new PKS_ARRAY<PackMailInfo>(p.mails.ConvertAll(m => new PackMailInfo { m_nSerial = N(m.serial), m_PackItem = Pack(0, m.index) }).ToArray()) });
 				case SUB.C_GS_MAIL_ITEM:
 				{
+					// One mail by its serial, or with 0 every mail of the tab.
 					long serial = a[0].GetInt64();
-					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 || m.serial == serial);
+					int tab = Int(a[1]);
+					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 ? m.tab == tab : m.serial == serial);
 					if (taken.Count == 0)
 						return Reply(Fail(new GS_C_MAIL_ITEM(), ErrorNum.FAIL_NOT_FOUND));
+					List<PackItem> granted = new List<PackItem>();
 					foreach (CPlayerState.Mail mail in taken)
 					{
 						p.mails.Remove(mail);
-						p.AddItem(mail.index);
+						CPlayerState.Item item = p.AddItem(mail.index);
+						granted.Add(Pack(item.uid, item.index));
 					}
-					return Reply(new GS_C_MAIL_ITEM());
+					return Reply(new GS_C_MAIL_ITEM { m_PackItemArray = new PKS_ARRAY<PackItem>(granted.ToArray()) });
 				}
 				case SUB.C_GS_CLEAR_MAP_LIST:
 					return Reply(new GS_C_CLEAR_MAP_LIST

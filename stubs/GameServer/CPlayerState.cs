@@ -10,7 +10,7 @@ namespace GameServer
 	public class CPlayerState
 	{
 		public class Item { public long uid; public int index; }
-		public class Mail { public long serial; public int index; }
+		public class Mail { public long serial; public int index, tab; }
 		public class ClearMap { public int map, rank, kill, star, score, reward; public DateTime date; }
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
 		public class Quest { public int index, state, value; }
@@ -22,6 +22,8 @@ namespace GameServer
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
 			totalRanker, lotterySeconds, lotteryCost, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
 			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, shareReward, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
+		// A start-pack (its content type and count) or arrow reward waiting for the next lobby entry.
+		public int startPackType, startPackCount, startPackArrow;
 		public long nextUid;
 		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
 		public DateTime monthlyNext;

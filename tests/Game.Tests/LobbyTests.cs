@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using GameServer;
@@ -32,7 +33,7 @@ public class LobbyTests : IDisposable
 		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
 		ReceiptFile.InitFilePath(Application.persistentDataPath);
 		ReceiptFile.Load();
-		Client.m_Player.name = CSingleton<CNetClient>.Instance.m_strPlayerName = "tester";
+		CSingleton<CNetClient>.Instance.m_strPlayerName = "tester";
 		Assert.True(CSingleton<CNetClient>.Instance.ConnectGameServer());
 		// Seen before: the help pages and today's web events.
 		Global.isUseHelpPage = Global.isUseHelpPageSide = true;
@@ -90,7 +91,8 @@ public class LobbyTests : IDisposable
 	{
 		ui = (CMainUI)Scene(typeof(CMainUI), CDefine.LOBBY_SCENE_NAME, root =>
 		{
-			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "playResult", "playPVP_Rate" })
+			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "honor_count", "time_count", "playResult", "playPVP_Rate",
+				"txt_character_info_defence", "playAim", "playCri" })
 				Widget<UILabel>(root, label);
 			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
 				TestHost.Child(root, plain);
@@ -104,6 +106,8 @@ public class LobbyTests : IDisposable
 			Button(root, "Btt_girl", "EH_btn_TouchGirl");
 		});
 		TestHost.RunUntil(() => Global.isStoreValid);
+		if (ui.GetLastPopupUIName().StartsWith("popup_notice(Clone)"))
+			Click("Btt_notice_close");   // today's events all seen, the lobby opened the notice
 	}
 
 	void Click(string button) { TestHost.Click(ui, button); }
@@ -162,28 +166,29 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
-	public void MailboxTakesOneMailThenAllOfATab()
+	public void MailboxTakesOneMailThenAllOfATabAndTheItemsArrive()
 	{
+		host.server.m_State.mails.Add(new CPlayerState.Mail { serial = 13, tab = (int)CMailControl.e_Tab.coin });   // gold, listed in the coin tab
 		Enter();
+		CMailControl mails = Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL);
 		Click("Btt_mail");
 		Assert.Equal(11L, ui.GetUIData("Btt_mail_item0"));
 		Click("Btt_mail_item0");
-		RunUntil(() => host.server.m_State.mails.Count == 1 && Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 1);
+		RunUntil(() => host.server.m_State.mails.Count == 2 && mails.m_lstMail.Count == 2);
+		Assert.Equal(3, Player.ItemListTemp.Count);
 
-		Click("Btt_tab_coin");
-		Assert.Equal(12L, ui.GetUIData("Btt_mail_item0"));
-		Click("Btt_mail_item_all");
-		RunUntil(() => Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count == 0);
-		Assert.Empty(host.server.m_State.mails);
-		Assert.Equal(4, host.server.m_State.items.Count);
+		Click("Btt_mail_item_all");   // the rest of the item tab; the coin mail stays on both sides
+		RunUntil(() => mails.m_lstMail.Count == 1);
+		Assert.Equal((13L, 13L), (mails.m_lstMail[0].mail_serial, host.server.m_State.mails.Single().serial));
+		Assert.Equal((4, 4), (Player.ItemListTemp.Count, host.server.m_State.items.Count));
 	}
 
 	[Fact]
 	public void EventRewardShowsTheArrowsThenThePackThenAsksForAReview()
 	{
+		// Waiting on the server: 3 arrows and a start-pack of 20 cash, sent after the lobby entry.
+		(host.server.m_State.startPackArrow, host.server.m_State.startPackType, host.server.m_State.startPackCount) = (3, (int)eContentType.cash, 20);
 		Enter();
-		host.server.Push(new GS_C_EVENT_REWARD { m_nEventStartPackItemRewardArrow = new PKS_VALUE<int>(3), m_nEventStartPackItemType = new PKS_VALUE<byte>((byte)eContentType.cash),
-			m_nEventStartPackCount = new PKS_VALUE<int>(20), m_bOptionReview = new PKS_BOOL(true) });
 		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
 		Assert.Equal("You received 3 arrows. (3)", OkText);
 
@@ -195,8 +200,10 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
-	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouched()
+	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouchedThenItsRotationLine()
 	{
+		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 5101 });
+		host.server.m_State.equip = 5101;   // costume armour: defence 10, critical rate option 3
 		Enter();
 		CEventControl events = Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
 		RunUntil(() => events.m_nCurrentCommentIndex == events.CommentTypeToIndex(stCommentInfo.e_Type.loginWeek));
@@ -205,9 +212,32 @@ public class LobbyTests : IDisposable
 		Assert.Equal(events.CommentTypeToIndex(stCommentInfo.e_Type.touch), events.m_nCurrentCommentIndex);
 		Assert.True(ui.GetActiveUI("character_info"));
 		Assert.Equal(("3 wins 2 losses", "60%"), (ui.GetUILabelText("playResult"), ui.GetUILabelText("playPVP_Rate")));
+		Assert.Equal(("Defense : 10", "Critical rate + 3%"), (ui.GetUILabelText("txt_character_info_defence"), ui.GetUILabelText("playCri")));
 		FrameDriver.Step(10.5f);
 		FrameDriver.Step(0.05f);
 		Assert.False(ui.GetActiveUI("character_info"));
+		FrameDriver.Step(30f);   // the touch line has ended: 30 s on, the rotation line
+		FrameDriver.Step(0.05f);
+		Assert.Equal(events.CommentTypeToIndex(stCommentInfo.e_Type.rotation), events.m_nCurrentCommentIndex);
+	}
+
+	[Fact]
+	public void HeaderShowsTheHonourAndTheLifeRefillCountsDownFromTheEntry()
+	{
+		Enter();
+		Assert.Equal("10", ui.GetUILabelText("honor_count"));
+		RunUntil(() => ui.GetUILabelText("time_count") == "09:55");
+		Assert.Equal(5, Player.life);
+	}
+
+	[Fact]
+	public void WithEveryEventHiddenTheNoticeOpensThenAttendanceAndTheEventPageOpensTheNotice()
+	{
+		Enter();   // closes the notice
+		RunUntil(() => ui.IsExistPopUIName("popup_daily(Clone)"));
+		Click("Btt_daily_close");
+		ui.gameObject.SendMessage("EH_btn_OpenEventPage");
+		Assert.True(ui.IsExistPopUIName("popup_notice(Clone)"));
 	}
 
 	[Fact]
@@ -217,6 +247,7 @@ public class LobbyTests : IDisposable
 		GameObject model = GameObject.Find("testerc0");
 		Assert.Equal((8, new Vector3(0f, -0.9f, 0.7f), new Vector3(0.9f, 0.9f, 0.9f)), (model.layer, model.transform.localPosition, model.transform.localScale));
 		Assert.False(model.GetComponent<Collider>().enabled);
+		Assert.Equal(1310230000000001, CSingleton<CNetClient>.Instance.UserIndex);   // the lobby entry's personal number
 		RunUntil(() => model.GetComponent<Animator>().GetInteger("iAnimState") == (int)CAnimatorController.e_State.Idle);
 	}
 
@@ -224,8 +255,8 @@ public class LobbyTests : IDisposable
 	public void EggBelowLevelFiveOnlyExplainsAndFromFiveBecomesThePet()
 	{
 		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 4001 });
+		host.server.m_State.equip = 4001;   // the pet the player equipped
 		Enter();
-		Player.equipItemList.Add(3);   // the pet the player equipped
 
 		Click("egg_touch(Clone)");
 		Assert.True(ui.IsExistPopUIName("popup_egg_ok(Clone)egg"));
@@ -239,7 +270,7 @@ public class LobbyTests : IDisposable
 		RunUntil(() => host.server.m_State.petDragon);
 
 		Click("Btt_popup_set_ok9999");
-		GameObject pet = GameObject.Find("main_pet0");
+		GameObject pet = GameObject.Find("main_pet1310230000000001");
 		Assert.Equal(new Vector3(0.9f, -0.65f, 3f), pet.transform.localPosition);
 		Assert.True(ui.GetActiveUI("shadow_big"));
 	}
@@ -271,7 +302,7 @@ public class LobbyTests : IDisposable
 		Input.PressKey(KeyCode.Escape);
 		FrameDriver.Step(0.05f);
 		FrameDriver.Step(0.05f);
-		Assert.Equal(0, ui.PopupUICount());
+		Assert.Equal("popup_notice(Clone)", ui.GetLastPopupUIName());   // the notice opened below them is left
 	}
 
 	[Fact]
@@ -407,6 +438,9 @@ public class LobbyTests : IDisposable
 			player_honor = new PKS_VALUE<int>(11), item_list = new PKS_ARRAY<PackItem>(new[] { new PackItem { m_nUniqueID = new PKS_VALUE<long>(50), m_nIndex = new PKS_VALUE<int>(1002) } }) });
 		RunUntil(() => Player.gold == 3100);
 		Assert.Equal((55, 6, 11, 3), (Player.cash, Player.life, Player.honor, Player.ItemListTemp.Count));
+		Assert.Contains("50", Global.m_dicNewItem.Values);
+		Global.m_dicNewItem.Clear();   // the next start reads the mark back from the save file
+		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
 		Assert.Contains("50", Global.m_dicNewItem.Values);
 
 		host.server.Push(new GS_C_EVENT_ADC_REWARD { add_seller_cash_reward = new PKS_VALUE<int>(5) });
