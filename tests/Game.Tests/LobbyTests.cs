@@ -92,7 +92,7 @@ public class LobbyTests : IDisposable
 		ui = (CMainUI)Scene(typeof(CMainUI), CDefine.LOBBY_SCENE_NAME, root =>
 		{
 			foreach (string label in new[] { "txt_player_name", "Label_date", "Label_event_item", "cash_count", "honor_count", "time_count", "playResult", "playPVP_Rate",
-				"txt_character_info_defence", "playAim", "playCri" })
+				"txt_character_info_defence", "playCri" })
 				Widget<UILabel>(root, label);
 			foreach (string plain in new[] { "on_time", "character_info", "shadow_small", "shadow_big" })
 				TestHost.Child(root, plain);
@@ -200,7 +200,7 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
-	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouchedThenItsRotationLine()
+	public void LobbyCharacterSaysItsLoginLineAndShowsItsStatsForTenSecondsWhenTouched()
 	{
 		host.server.m_State.items.Add(new CPlayerState.Item { uid = 3, index = 5101 });
 		host.server.m_State.equip = 5101;   // costume armour: defence 10, critical rate option 3
@@ -216,8 +216,16 @@ public class LobbyTests : IDisposable
 		FrameDriver.Step(10.5f);
 		FrameDriver.Step(0.05f);
 		Assert.False(ui.GetActiveUI("character_info"));
-		FrameDriver.Step(30f);   // the touch line has ended: 30 s on, the rotation line
-		FrameDriver.Step(0.05f);
+	}
+
+	[Fact]
+	public void IdleCharacterSaysItsTenMinuteLineWhichEndsAndThirtySecondsOnItsRotationLine()
+	{
+		FrameDriver.Step(600f);   // ten minutes and more since the last touch
+		Enter();
+		CEventControl events = Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL);
+		RunUntil(() => events.m_nCurrentCommentIndex == events.CommentTypeToIndex(stCommentInfo.e_Type.min10));
+		FrameDriver.Step(30f);
 		Assert.Equal(events.CommentTypeToIndex(stCommentInfo.e_Type.rotation), events.m_nCurrentCommentIndex);
 	}
 
