@@ -83,6 +83,7 @@ public static class Program
 			ReceiptFile.InitFilePath(Application.persistentDataPath);
 			ReceiptFile.Load();
 			CLocalization.Initialize();
+			CSingleton<CNetClient>.Instance.strNickname = CLocalization.Get("script_name_guest", false);   // signed in as a guest
 			CSingleton<CNetClient>.Instance.ConnectGameServer();
 		}
 		if (scene == CDefine.est)
