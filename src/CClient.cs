@@ -64,10 +64,13 @@ public class CClient
 	}
 
 	/// <summary>
-	/// Loads every control's tables.
+	/// Loads every control's tables, once: each screen's Awake calls it, and what the controls hold
+	/// (the quests' progress) lives across the screens.
 	/// </summary>
 	public void Init()
 	{
+		if( m_bControlLoad )
+			return;
 		Control(CControl.EControlID.CI_FILE_CONTROL);
 		foreach( CControl control in m_dicControl.Values )
 			control.Init();

@@ -744,6 +744,7 @@ public class CMainUI : CUI
 				cTempInfo.m_nClearScore_Star = value.m_PackClearMapArray.array[i].m_nClearScore_Star.n;
 				cTempInfo.m_dtClearDate = value.m_PackClearMapArray.array[i].m_ClearDate.time;
 				cTempInfo.m_nMaxScore = value.m_PackClearMapArray.array[i].m_nMaxScore.n;
+				cTempInfo.m_iRewardCount = value.m_PackClearMapArray.array[i].m_nRewardCount.n;
 
 				if((int)cTempInfo.m_nClearRank >= 4)
 				{

@@ -9,6 +9,7 @@ public class CQuestControl : CControl
 	{
 		progress,
 		clear,
+		reward,		// the reward is taken
 	}
 
 	public Dictionary<int, CQuestProcess> m_Quest = new Dictionary<int, CQuestProcess>();
@@ -28,6 +29,8 @@ public class CQuestControl : CControl
 			quest.nValue1 = Int(row, "value1");
 			quest.nValue2_Max = Int(row, "max");
 			quest.nValue3 = Int(row, "value3");
+			quest.m_Reward.rewardtype = (E_QUEST_REWARD)System.Enum.Parse(typeof(E_QUEST_REWARD), row["reward"]);
+			quest.m_Reward.quan = Int(row, "quan");
 			m_Quest.Add(quest.nStepIndex, quest);
 		}
 	}

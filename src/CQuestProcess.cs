@@ -16,6 +16,8 @@ public class CQuestProcess
 	public int nValue2_Now;
 	public int nValue3;
 	public int m_nState = (int)CQuestControl.e_State.progress;
+	// What taking the reward of the clear quest pays.
+	public stQuestReward m_Reward;
 
 	// nCount more toward the goal (one by default); reaching it clears the quest.
 	public void QuestProcess(int nCount = 1)

@@ -385,6 +385,7 @@ public class CResultUI : CUI
 		stClearMapInfo.nDropExp = packet.stPlayResult.n32DropExp.n;
 		stClearMapInfo.eClearRank = (CUnitControl.e_Rank)packet.stPlayResult.eRank.n;
 		stClearMapInfo.tClearTime = packet.stPlayResult.stClearTime.time;
+		stClearMapInfo.m_iRewardCount = packet.stPlayResult.n32RewardCount.n;
 		// A clear rank of C or better marks this clear as eligible for the share reward.
 		if (stClearMapInfo.eClearRank >= CUnitControl.e_Rank.C)
 		{

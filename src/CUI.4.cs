@@ -1252,6 +1252,11 @@ public partial class CUI : MonoBehaviour
 		CQuestPopup.gkw.Init(this);
 	}
 
+	protected void EH_btn_QuestReward(System.Object data)
+	{
+		CQuestPopup.gkw.SendQuestReward((int)GetUIData(((GameObject)data).name));
+	}
+
 	protected void EH_btn_ShowLeaderBoard()
 	{
 		AccountManager.ࢬ.ShowLeaderboardUI();

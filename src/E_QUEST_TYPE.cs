@@ -19,9 +19,12 @@ public enum E_QUEST_SECTION
 	quest_basic,
 }
 
-// What a quest's reward is.
+// What a quest's reward is (odin is the cash).
 public enum E_QUEST_REWARD
 {
+	gold,
+	odin,
+	life,
 }
 
 // What a purchase event is tied to.

@@ -23,6 +23,8 @@ namespace GameServer
 		public void SendC_GS_MAIL_ITEM(long lMailSerial) { Send(SUB.C_GS_MAIL_ITEM, lMailSerial); }
 		public void SendC_GS_QUEST_LIST() { Send(SUB.C_GS_QUEST_LIST); }
 		public void SendC_GS_QUEST_PROCESS(int nStepIndex, int nCount) { Send(SUB.C_GS_QUEST_PROCESS, nStepIndex, nCount); }
+		// Takes the reward of a clear quest.
+		public void SendC_GS_QUEST_REWARD(int nQuestIndex) { Send(SUB.C_GS_QUEST_REWARD, nQuestIndex); }
 		public void SendC_GS_CLEAR_MAP_LIST() { Send(SUB.C_GS_CLEAR_MAP_LIST); }
 		public void SendC_GS_GET_PAID_PACKAGE_INFO() { Send(SUB.C_GS_GET_PAID_PACKAGE_INFO); }
 		public void SendC_GS_KAKAO_FRIEND_LIST(List<string> lstKakaoFriend) { Send(SUB.C_GS_KAKAO_FRIEND_LIST, lstKakaoFriend); }
@@ -50,7 +52,8 @@ namespace GameServer
 		public void SendC_GS_PVP_RES_INVITE_FRIEND(List<int> itemIndexes, long SerialNo, short sKind) { Send(SUB.C_GS_PVP_RES_INVITE_FRIEND, itemIndexes, SerialNo, sKind); }
 		public void SendC_GS_GAME_RESULT(bool mWin, int mRating, int nKill, int btModeType, int btUseRevKit, long dwUsingRevID, long dwDScore, int nDeath, int mContinueCount)
 		{
-			Send(SUB.C_GS_GAME_RESULT, mWin, mRating, nKill, btModeType, btUseRevKit, dwUsingRevID, dwDScore, nDeath, mContinueCount);
+			// The map played goes with it, as the game scene's start would have told the server.
+			Send(SUB.C_GS_GAME_RESULT, mWin, mRating, nKill, btModeType, btUseRevKit, dwUsingRevID, dwDScore, nDeath, mContinueCount, CSingleton<CClient>.ࢇ.mCurrentZone.nStageIndex);
 		}
 		public void SendC_GS_PVP_GAME_RESULT(bool mWin, int mRating, int mReviveCount, int nHandDeviceType) { Send(SUB.C_GS_PVP_GAME_RESULT, mWin, mRating, mReviveCount, nHandDeviceType); }
 		public void SendC_GS_SELECT_REWARD(int gameStage, int nPick, int nBuy) { Send(SUB.C_GS_SELECT_REWARD, gameStage, nPick, nBuy); }

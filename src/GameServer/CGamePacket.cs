@@ -26,6 +26,7 @@ namespace GameServer
 			C_GS_PVP_RES_INVITE_FRIEND, C_GS_GAME_RESULT, C_GS_PVP_GAME_RESULT, C_GS_SELECT_REWARD, C_GS_GET_LOTTERYBOARD,
 			C_GS_PICK_LOTTERY, C_GS_ADMIN_LEVEL, C_GS_ADMIN_ITEM, C_GS_ADMIN_LIFE, C_GS_ADMIN_GOLD, C_GS_ADMIN_CASH,
 			C_GS_ADMIN_RESET, C_GS_ADMIN_RESETALL,
+			C_GS_QUEST_REWARD,
 
 			GS_C_ADMIN_CASH = 1001, GS_C_ADMIN_GOLD, GS_C_ADMIN_LEVEL, GS_C_ADMIN_LIFE, GS_C_ADMIN_RESET, GS_C_ADMIN_RESETALL,
 			GS_C_CLEAR_MAP_LIST, GS_C_DAILY_CHECK, GS_C_EVENT_ADC_REWARD, GS_C_EVENT_CONTINUE, GS_C_EVENT_LIST, GS_C_EVENT_REWARD,
@@ -44,8 +45,8 @@ namespace GameServer
 		public class PackMailInfo { public N64 m_nSerial; public PackItem m_PackItem; }
 		public class PackQuest { public N32 questIndex, state, value; }
 		public class PackEvent { public N32 eventIndex, eventType, value; public S name; }
-		public class PackClearMap { public N32 m_nUnitIndex, m_nClearRank, m_nClearScore_Kill, m_nClearScore_Star, m_nMaxScore; public T m_ClearDate; }
-		public class PackPlayResult { public N32 eRank, n32DropCapCash, n32DropExp, n32LimitTime, n32MapIndex; public T stClearTime; }
+		public class PackClearMap { public N32 m_nUnitIndex, m_nClearRank, m_nClearScore_Kill, m_nClearScore_Star, m_nMaxScore, m_nRewardCount; public T m_ClearDate; }
+		public class PackPlayResult { public N32 eRank, n32DropCapCash, n32DropExp, n32LimitTime, n32MapIndex, n32RewardCount; public T stClearTime; }
 		public class PackFriend { public S id; public N32 lv, iOnline; public N64 cash; public T atime; }
 		public class PackPVPUser
 		{

@@ -171,9 +171,7 @@ namespace NetworkLibrary
 						int seq = BitConverter.ToInt32(frame, 4);
 						if (m_Pending.TryGetValue(seq, out request))
 							m_Pending.Remove(seq);
-						if (sub == 0 && packet.sError == 0)
-							continue;
-						if (sub == 0)
+						if (sub == 0 && packet.sError != 0)
 							m_ErrorPacket = request;
 						m_Received.Enqueue(packet);
 					}

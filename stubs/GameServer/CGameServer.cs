@@ -32,6 +32,18 @@ namespace GameServer
 		readonly List<Session> m_Sessions = new List<Session>();
 		TcpListener m_Game, m_PVP;
 		public CPlayerState m_State;
+		// The game's tables, read as the client reads them: the quests' goals and rewards, the levels, the share
+		// rewards, the maps' chapters and the lottery's prices.
+		static readonly CQuestControl s_Quests = Table(new CQuestControl());
+		static readonly CUnitControl s_Units = Table(new CUnitControl());
+		static readonly CMapControl s_Maps = Table(new CMapControl());
+		static readonly CItemControl s_Items = Table(new CItemControl());
+		// The share types the screens send (1 PvP, 2 chapter clear, 3 lottery, 6 level-up) and what each pays.
+		static readonly Dictionary<int, CUnitControl.E_SHARE_REWARD_TYPE> s_ShareTypes = new Dictionary<int, CUnitControl.E_SHARE_REWARD_TYPE>
+		{
+			{ 1, CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_PVP }, { 2, CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_CHAPTERCLEAR },
+			{ 3, CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_LOTTERY }, { 6, CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_LEVELUP },
+		};
 
 		public int GamePort { get { return ((IPEndPoint)m_Game.LocalEndpoint).Port; } }
 		public int PVPPort { get { return ((IPEndPoint)m_PVP.LocalEndpoint).Port; } }
@@ -163,7 +175,7 @@ namespace GameServer
 						m_nArrow = N(p.arrow), m_nArena = N(p.arena), m_nRank = N(p.rank), m_nTotalMailCnt = N(p.mails.Count),
 						m_nChapterCap = N(p.chapterCap), m_nLottoPoint = N(p.lottoPoint), m_nPVPWinCount = N(p.pvpWin),
 						m_nPVPLoseCount = N(p.pvpLose), m_nMaxStage = N(p.maxStage), m_nEventCash = N(p.eventProduct),
-						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(p.lotterySeconds),
+						m_nEventCashRemainTime = N((long)p.eventSeconds), m_nLotteryTimer = new PKS_VALUE<double>(LotteryRemain(p)),
 						m_bPetDragon = B(p.petDragon), m_bSalesPackge1 = B(p.monthlyPackage), m_bSalesPackge2 = B(p.rookiePackage),
 						m_PackItemArray = new PKS_ARRAY<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index)).ToArray()),
 					});
@@ -205,7 +217,7 @@ namespace GameServer
 						m_PackClearMapArray = new PKS_ARRAY<PackClearMap>(p.clearMaps.ConvertAll(c => new PackClearMap
 						{
 							m_nUnitIndex = N(c.map), m_nClearRank = N(c.rank), m_nClearScore_Kill = N(c.kill), m_nClearScore_Star = N(c.star),
-							m_nMaxScore = N(c.score), m_ClearDate = new PKS_TIME(c.date),
+							m_nMaxScore = N(c.score), m_nRewardCount = N(c.reward), m_ClearDate = new PKS_TIME(c.date),
 						}).ToArray()),
 					});
 				case SUB.C_GS_GET_PAID_PACKAGE_INFO:
@@ -265,7 +277,31 @@ namespace GameServer
 					if (quest == null)
 						p.quests.Add(quest = new CPlayerState.Quest { index = Int(a[0]) });
 					quest.value += Int(a[1]);
+					// At the quest's goal (Data/Quest) it is clear: its reward can be taken.
+					CQuestProcess goal;
+					if (quest.state == (int)CQuestControl.e_State.progress && s_Quests.m_Quest.TryGetValue(quest.index, out goal) && quest.value >= goal.nValue2_Max)
+						quest.state = (int)CQuestControl.e_State.clear;
 					return Reply(new PKS_PACKET());
+				}
+				case SUB.C_GS_QUEST_REWARD:
+				{
+					// A clear quest pays its reward (Data/Quest) once and is taken.
+					CPlayerState.Quest quest = p.quests.Find(q => q.index == Int(a[0]));
+					CQuestProcess row;
+					if (quest == null || quest.state != (int)CQuestControl.e_State.clear || !s_Quests.m_Quest.TryGetValue(quest.index, out row))
+						return Error(ErrorNum.FAIL_NOT_FOUND);
+					quest.state = (int)CQuestControl.e_State.reward;
+					switch (row.m_Reward.rewardtype)
+					{
+						case E_QUEST_REWARD.gold: p.gold += row.m_Reward.quan; break;
+						case E_QUEST_REWARD.odin: p.cash += row.m_Reward.quan; break;
+						case E_QUEST_REWARD.life: p.life += row.m_Reward.quan; break;
+					}
+					return Reply(new GS_C_QUEST_REWARD
+					{
+						questIndex = N(quest.index), questKind = N((int)row.m_eType), questValue = N(quest.value), select_imgIndex = N(0), is_era = B(false),
+						player_cash = N(p.cash), player_gold = N(p.gold), player_life = N(p.life),
+					});
 				}
 				case SUB.C_GS_SHOP_PURCHASE:
 				{
@@ -354,8 +390,12 @@ namespace GameServer
 					}
 					return Reply(new GS_C_OPTION_REVIEW_CONFORM { player_cash = N(p.cash) });
 				case SUB.C_GS_SHARE_REWARD:
-					p.cash += p.shareReward;
+				{
+					CUnitControl.E_SHARE_REWARD_TYPE type;
+					if (s_ShareTypes.TryGetValue(Int(a[0]), out type))
+						p.cash += s_Units.GetShareRewardValue(type);
 					return Reply(new GS_C_SHARE_REWARD { cash = N(p.cash) });
+				}
 				case SUB.C_GS_PVP_RES_INVITE_FRIEND:
 					// Accepting an invitation opens a room on the PvP server stand-in.
 					return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, new GS_C_PVP_CREATE_ROOM
@@ -367,15 +407,27 @@ namespace GameServer
 				case SUB.C_GS_GAME_RESULT:
 				{
 					bool win = a[0].GetBoolean();
-					int rating = Int(a[1]), kill = Int(a[2]);
+					int rating = Int(a[1]), kill = Int(a[2]), map = Int(a[9]);
 					int addGold = kill * p.killGold + (win ? p.winGold : 0), addExp = kill * p.killExp + (win ? p.winExp : 0);
 					p.gold += addGold;
-					p.exp += addExp;
+					p.exp = Math.Min(p.exp + addExp, LevelExp(int.MaxValue));
+					// A won match clears the map played: its rank, kills and date, and a draw of its reward board for each
+					// rank from C up (the board shows rank - 3 points).
+					CPlayerState.ClearMap clear = p.clearMaps.Find(c => c.map == map);
+					if (win && clear == null)
+						p.clearMaps.Add(clear = new CPlayerState.ClearMap { map = map });
+					if (win)
+					{
+						clear.rank = rating;
+						clear.kill = kill;
+						clear.date = DateTime.Now;
+						clear.reward = Math.Max(0, rating - (int)CUnitControl.e_Rank.D);
+					}
 					return Reply(new GS_C_GAME_RESULT
 					{
 						bApplyReward = B(true), n32AddGold = N(addGold), n32AddExp = N(addExp), n32KillCount = N(kill),
 						n32TotalGold = N(p.gold), n32TotalExp = N(p.exp), n32TotalHonor = N(p.honor), n32TotalRank = N(rating),
-						stPlayResult = new PackPlayResult { eRank = N(rating), n32MapIndex = N(p.maxStage), n32DropExp = N(addExp), stClearTime = new PKS_TIME(DateTime.Now) },
+						stPlayResult = new PackPlayResult { eRank = N(rating), n32MapIndex = N(map), n32DropExp = N(addExp), n32RewardCount = N(win ? clear.reward : 0), stClearTime = new PKS_TIME(DateTime.Now) },
 					});
 				}
 				case SUB.C_GS_PVP_GAME_RESULT:
@@ -385,7 +437,7 @@ namespace GameServer
 					if (win) p.pvpWin++; else p.pvpLose++;
 					p.pvpPoint += win ? p.pvpWinPoint : 0;
 					p.gold += addGold;
-					p.exp += addExp;
+					p.exp = Math.Min(p.exp + addExp, LevelExp(int.MaxValue));
 					return Reply(new GS_C_PVP_GAME_RESULT
 					{
 						bApplyReward = B(true), bPVPClassWin = B(win), bPVPClassLose = B(!win), n32RewardGold = N(addGold), n32RewardExp = N(addExp),
@@ -407,12 +459,21 @@ namespace GameServer
 						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.value), lottery_win_item = BoardItems(p),
 						GameConst_ClearStageId = N(Int(a[0])), GameConst_PointRemain = N(clear.reward), Pickup = new PKS_VALUE<short>((short)slot), eContentType = N(p.lottery[slot].type),
 						eContentValue = N(p.lottery[slot].value), nDBItemUniqueID = N(uid), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
-						m_I_LIFE = N(p.life), m_I_EXP = N(p.exp), m_I_LEVEL = N(Level(p)),
+						m_I_LIFE = N(p.life), m_I_EXP = N(p.exp), m_I_LEVEL = N(s_Units.ExpToLevel(p.exp)),
 					});
 				}
 				case SUB.C_GS_GET_LOTTERYBOARD:
 					if (a[0].GetBoolean())
 					{
+						// A reset costs the chapter's reset price (Data/LotteryPrice) until the free time comes; a free one
+						// sets the next free time.
+						bool free = LotteryRemain(p) == 0;
+						int cost = free ? 0 : LotteryPrice(p).m_iResetPrice;
+						if (p.cash < cost)
+							return Reply(Fail(new GS_C_GET_LOTTERYBOARD(), ErrorNum.FAIL_NOT_ENOUGH_CASH));
+						p.cash -= cost;
+						if (free)
+							p.lotteryFree = DateTime.Now.AddSeconds(p.lotterySeconds);
 						p.picked = new bool[p.lottery.Count];
 						p.pickCount = 0;
 					}
@@ -420,14 +481,16 @@ namespace GameServer
 					{
 						Lottery_Box = Board(p, s2 => s2.type), GameConst_BonusCost = Board(p, s2 => s2.value), lottery_win_item = BoardItems(p),
 						Lottery_Pick = new PKS_ARRAY<PKS_VALUE<int>>(Array.ConvertAll(p.picked, b => N(b ? 1 : 0))), PickCount = N(p.pickCount),
-						Lottery_RefreshTime = new PKS_VALUE<double>(p.lotterySeconds), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
+						Lottery_RefreshTime = new PKS_VALUE<double>(LotteryRemain(p)), m_I_CASH = N(p.cash), m_I_GOLD = N(p.gold),
 					});
 				case SUB.C_GS_PICK_LOTTERY:
 				{
-					// 0 draws: it is charged, then takes one of the slots not picked yet (the board starts over when all
-					// are). 1..3 buys that slot at its cost.
+					// 0 draws: it is charged the price the board shows (Data/LotteryPrice: the free limit and a coupon a
+					// draw made), then takes one of the slots not picked yet (the board starts over when all are). 1..3 buys
+					// that slot at its price.
 					GS_C_PICK_LOTTERY reply = new GS_C_PICK_LOTTERY();
-					int buy = Int(a[0]), cost = buy > 0 ? p.lottery[buy - 1].cost : p.lotteryCost;
+					CLotteryPrice price = LotteryPrice(p);
+					int buy = Int(a[0]), cost = buy > 0 ? BuyCost(p, p.lottery[buy - 1]) : price.m_iFreeLimitCount + price.m_iDailyFreeCouponCnt * p.pickCount;
 					if (buy > 0 && p.picked[buy - 1])
 						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
 					if (p.cash < cost)
@@ -450,7 +513,7 @@ namespace GameServer
 					return Reply(reply);
 				}
 				case SUB.C_GS_ADMIN_LEVEL:
-					p.exp = p.levelExp[Math.Clamp(Int(a[0]) - 1, 0, p.levelExp.Length - 1)];
+					p.exp = LevelExp(Int(a[0]));
 					return Reply(new GS_C_ADMIN_LEVEL { m_nExp = N(p.exp) });
 				case SUB.C_GS_ADMIN_ITEM:
 					p.AddItem(Int(a[0]));
@@ -537,12 +600,46 @@ namespace GameServer
 			return new PKS_ARRAY<PackItem>(p.lottery.FindAll(slot => slot.item != 0).ConvertAll(slot => Pack(0, slot.item)).ToArray());
 		}
 
-		static int Level(CPlayerState p)
+		static T Table<T>(T control) where T : CControl
 		{
-			int level = 0;
-			while (level < p.levelExp.Length && p.levelExp[level] <= p.exp)
-				level++;
-			return level;
+			control.Init();
+			return control;
+		}
+
+		// The experience that reaches the level (Data/Level), the table's last level at most: the player's stops there.
+		static int LevelExp(int nLevel)
+		{
+			int exp = 0;
+			for (int level = 1; level < Math.Min(nLevel, s_Units.ExpToLevel(int.MaxValue)); level++)
+				exp += s_Units.LevelNeedExp(level);
+			return exp;
+		}
+
+		// The player's chapter: that of the furthest map cleared, as the client reckons it.
+		static int Chapter(CPlayerState p)
+		{
+			int last = 0;
+			foreach (CPlayerState.ClearMap clear in p.clearMaps)
+				last = Math.Max(last, clear.map);
+			return last == 0 ? 1 : Math.Max(1, (int)s_Maps.GetMapInfo(last).level);
+		}
+
+		static CLotteryPrice LotteryPrice(CPlayerState p) { return s_Items.GetLotteryPrice(Chapter(p)); }
+
+		// Buying a slot outright costs what the board shows: an item its grade's lottery cash (Data/ItemPrice), another
+		// slot its type's rate (Data/LotteryTypeRate).
+		static int BuyCost(CPlayerState p, CPlayerState.Slot slot)
+		{
+			if (slot.item == 0)
+				return s_Items.GetLotteryTypeRate(Chapter(p))[slot.type].m_type_weight;
+			CItemInfo info = s_Items.GetItemInfo(slot.item);
+			return s_Items.GetItemPrice(info.m_iGrade, 0, 0).GetLotteryCash(info.m_ePartType);
+		}
+
+		// Seconds until the free reset; 0 once it has come.
+		static double LotteryRemain(CPlayerState p)
+		{
+			return Math.Max(0, (p.lotteryFree - DateTime.Now).TotalSeconds);
 		}
 	}
 }

@@ -15,16 +15,16 @@ namespace GameServer
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
 		public class Quest { public int index, state, value; }
 		public class Event { public int index, type, value; public string name; }
-		public class Slot { public int type, value, gold, cash, item, cost; }
+		public class Slot { public int type, value, gold, cash, item; }
 		public class Friend { public int cash, online; }
 
 		public string personalNumber, rankName, googleID, googleName;
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
-			totalRanker, lotterySeconds, lotteryCost, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
-			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, shareReward, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
+			totalRanker, lotterySeconds, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
+			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
 		public long nextUid;
 		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
-		public DateTime monthlyNext;
+		public DateTime monthlyNext, lotteryFree;
 		public List<Item> items;
 		public List<Mail> mails;
 		public List<ClearMap> clearMaps;
@@ -36,7 +36,6 @@ namespace GameServer
 		public List<Slot> lottery;
 		public List<Quest> quests;
 		public List<Event> events;
-		public int[] levelExp;
 		public bool[] picked;
 		public HashSet<string> usedCoupons = new HashSet<string>(), invited = new HashSet<string>(), receipts = new HashSet<string>();
 		public Dictionary<string, DateTime> gifts = new Dictionary<string, DateTime>();
@@ -45,6 +44,7 @@ namespace GameServer
 		{
 			CPlayerState state = JsonSerializer.Deserialize<CPlayerState>(File.ReadAllText(strSeedFile), new JsonSerializerOptions { IncludeFields = true });
 			state.picked = new bool[state.lottery.Count];
+			state.lotteryFree = DateTime.Now.AddSeconds(state.lotterySeconds);
 			return state;
 		}
 

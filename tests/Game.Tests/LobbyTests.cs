@@ -245,13 +245,30 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
+	public void QuestPopupListsTheQuestsAndAClaimPaysItsReward()
+	{
+		Button(Prefab("popup_quest"), "Btt_quest_close");
+		TestHost.Child(Prefab("popup_quest"), "quest_grid");
+		Widget<UILabel>(TestHost.Prefab("quest_item", "txt_quest_name", "Btt_quest_reward"), "txt_quest_count");
+		Enter();   // the level 3 quest clear, the hunt 4 of 10
+		ui.gameObject.SendMessage("EH_btn_GoQuestBasic");
+		Assert.Equal(("4/10", false, true), (ui.GetUILabelText("txt_quest_count3"), ui.GetActiveUI("Btt_quest_reward3"), ui.GetActiveUI("Btt_quest_reward1")));
+
+		Click("Btt_quest_reward1");
+		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+		Assert.Equal("You received Gold +500.", OkText);
+		Assert.Equal((3500, "Rewarded", false), (Player.gold, ui.GetUILabelText("txt_quest_count1"), ui.GetActiveUI("Btt_quest_reward1")));
+		Assert.Equal((int)CQuestControl.e_State.reward, host.server.m_State.quests[0].state);
+	}
+
+	[Fact]
 	public void LotteryCountsDownAndTurnsFreeWhenItsTimeHasCome()
 	{
 		Enter();
 		Assert.StartsWith("Next free draw\n00:59:", ui.GetUILabelText("Label_date"));
 		Assert.False(ui.GetActiveUI("on_time"));
 
-		host.server.m_State.lotterySeconds = 0;
+		host.server.m_State.lotteryFree = DateTime.Now;
 		host.client.SendC_GS_MAIN_ENTER(false);
 		RunUntil(() => ui.GetUILabelText("Label_date") == "Free");
 		Assert.True(ui.GetActiveUI("on_time"));

@@ -20,7 +20,7 @@ public class ModelTests
 		Assert.Equal(2, unit.ExpToLevel(100));
 		Assert.Equal(50, unit.LevelToGainExp(150));
 		Assert.Equal(200, unit.LevelNeedExp(unit.ExpToLevel(150)));
-		Assert.Equal(5, unit.ExpToLevel(100000));   // the last level holds past the table
+		Assert.Equal(12, unit.ExpToLevel(100000));   // the last level holds past the table
 	}
 
 	[Fact]

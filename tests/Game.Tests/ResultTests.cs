@@ -6,7 +6,7 @@ using static TestHost;
 
 /// <summary>
 /// The result and reward screens. The game scene and the lobby are not in this part: a test sets what they leave
-/// (the match's outcome on CClient, the player's figures, the map the server knows is played) as they would.
+/// (the match's outcome and the map played on CClient, the player's figures) as they would.
 /// </summary>
 public class ResultTests : IDisposable
 {
@@ -34,6 +34,7 @@ public class ResultTests : IDisposable
     /// <summary>The session the lobby entered, and the player's experience as the lobby left it.</summary>
     void EnterLobby(int exp)
     {
+        CClient.Instance.Init();   // the lobby's Awake loads the tables
         host.client.Connect();
         host.client.SendC_GS_MAIN_ENTER(false);
         NetworkLibrary.Packet.PKS_PACKET entered = null;
@@ -43,10 +44,10 @@ public class ResultTests : IDisposable
         CClient.Instance.userData.userInfo.ResetClearMapInfo();
     }
 
-    /// <summary>The game scene's end: the map the server knows is played, the outcome and the kills.</summary>
-    static void EndMatch(GameServer.CGameServer server, stMapInfo.e_Type type, int map, CUnitControl.e_Rank rank, int kills)
+    /// <summary>The game scene's end: the map played, the outcome and the kills.</summary>
+    static void EndMatch(stMapInfo.e_Type type, int map, CUnitControl.e_Rank rank, int kills)
     {
-        server.m_State.maxStage = map;
+        CClient.Instance.gameInfo.m_gameStage = map;
         CClient.Instance.mCurrentZone.SetMapType(type, 0, false);
         CClient.Instance.mCurrentZone.mWin = true;
         CClient.Instance.mCurrentZone.mRating = (int)rank;
@@ -75,6 +76,7 @@ public class ResultTests : IDisposable
             Tween(scene, "reward_honor_set", "FinishRankAni", false);   // by a PvP one
             Tween(scene, "reward_gold", "FinishGoldAni", false);
             TestHost.Child(scene, "txt_help").SetActive(false);
+            TestHost.Child(scene, "new_quest").SetActive(false);
         });
     }
 
@@ -82,7 +84,7 @@ public class ResultTests : IDisposable
     public void PvEResultShowsTheRewardsRunsTheExpBarAndEscapeGoesToTheLobby()
     {
         EnterLobby(1200);   // level 4, 500 of 800
-        EndMatch(host.server, stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.B, 4);
+        EndMatch(stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.B, 4);
         CResultUI ui = Result();
 
         TestHost.RunUntil(() => ui.GetUILabelText("number_kill") != "");
@@ -107,7 +109,7 @@ public class ResultTests : IDisposable
         CUserInfo me = CClient.Instance.userData.userInfo;
         me.nClass = 1;
         me.AddClearMapInfo(new stClearMapInfo { n32MapIndex = 201, eClearRank = CUnitControl.e_Rank.C });   // chapter 2
-        EndMatch(host.server, stMapInfo.e_Type.pvp, 901, CUnitControl.e_Rank.C, 0);
+        EndMatch(stMapInfo.e_Type.pvp, 901, CUnitControl.e_Rank.C, 0);
         CResultUI ui = Result();
 
         TestHost.RunUntil(() => ui.GetUILabelText("number_pvp_win") != "");
@@ -119,17 +121,54 @@ public class ResultTests : IDisposable
     }
 
     [Fact]
-    public void PvEClearSendsTheQuestProgress()
+    public void PvEClearMovesTheQuestsOnFromTheServersValuesClearsThemAndNoWaitingPopupComesBack()
     {
         EnterLobby(250);   // level 2
-        EndMatch(host.server, stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 4);   // to 320: level 3
+        host.server.m_State.quests[0].state = (int)CQuestControl.e_State.reward;   // the level 3 quest's reward taken
+        host.server.m_State.quests[1].value = 6;   // the hunt: 6 of 10
+        host.client.SendC_GS_QUEST_LIST();   // the lobby's list
+        NetworkLibrary.Packet.PKS_PACKET list = null;
+        TestHost.RunUntil(() => (list = list ?? host.client.GetPostProcessPacket()) != null);
+        ((CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL)).SetQuestProcess((GameServer.CGamePacket.GS_C_QUEST_LIST)list);
+        EndMatch(stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 4);   // to 320: level 3
         CSingleton<CGlobalUI>.Instance.mQuestMonsterProgress[7] = 4;   // the game scene's hunt count
         CResultUI ui = Result();
 
-        TestHost.RunUntil(() => host.server.m_State.quests.Count == 3);
-        // the level 3 quest, the hunt (4 more) and the clear of map 101
-        Assert.Equal(new[] { (1, 2), (3, 8), (2, 1) }, host.server.m_State.quests.ConvertAll(q => (q.index, q.value)));
+        TestHost.RunUntil(() => host.server.m_State.quests.Count == 3 && ui.GetActiveUI("new_quest"));
+        // the hunt 4 more to its goal and the clear of map 101, both clear on the server
+        Assert.Equal(new[] { (1, 1, 2), (3, 10, 1), (2, 1, 1) }, host.server.m_State.quests.ConvertAll(q => (q.index, q.value, q.state)));
         Assert.Empty(CSingleton<CGlobalUI>.Instance.mQuestMonsterProgress);
+        TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));
+        FrameDriver.Step(10.5f);   // the replies' wait is over
+        FrameDriver.Step(0.05f);
+        Assert.False(ui.IsExistPopUIName("popup_set_empty(Clone)"));
+    }
+
+    [Fact]
+    public void PassingTheLastLevelEndsTheBarThereAndEscapeLeaves()
+    {
+        EnterLobby(23000);   // level 11, 100 short of the last
+        EndMatch(stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 50);   // +300: the experience stops at the last level
+        CResultUI ui = Result();
+
+        TestHost.RunUntil(() => ui.GetActiveUI("txt_help"));
+        Assert.Equal(("Lv. 12", 23100), (ui.GetUILabelText("txt_Lv"), CClient.Instance.userData.userInfo.nExp));
+        Input.PressKey(KeyCode.Escape);
+        TestHost.RunUntil(() => host.loaded.Contains(CDefine.sceneMainMenu));
+    }
+
+    [Fact]
+    public void ClearAtBLeavesTheMapTwoDrawsAndTheRewardButtonOpensTheMissionBoard()
+    {
+        EnterLobby(1200);
+        EndMatch(stMapInfo.e_Type.normal, 102, CUnitControl.e_Rank.B, 4);
+        CResultUI ui = Result();
+
+        TestHost.RunUntil(() => CClient.Instance.userData.userInfo.GetClearMapReward(102) == 2);
+        Assert.Equal((2, (int)CUnitControl.e_Rank.B), (host.server.m_State.clearMaps.Find(c => c.map == 102).reward, host.server.m_State.clearMaps.Find(c => c.map == 102).rank));
+        ui.gameObject.SendMessage("EH_btn_GoReward");   // the lobby's reward button, for the map played
+        TestHost.RunUntil(() => host.loaded.Contains(CDefine.est));
+        Assert.Equal(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION, CSingleton<CGlobalUI>.Instance.m_RewardType);
     }
 
     [Fact]
@@ -137,7 +176,7 @@ public class ResultTests : IDisposable
     {
         TestHost.Prefab("popup_share_result", "txt_facebook_request", "Btt_touch", "Btt_facebook_connect", "popup_Btt_continue");
         EnterLobby(1200);
-        EndMatch(host.server, stMapInfo.e_Type.normal, 103, CUnitControl.e_Rank.B, 4);   // the chapter's last stage
+        EndMatch(stMapInfo.e_Type.normal, 103, CUnitControl.e_Rank.B, 4);   // the chapter's last stage
         CResultUI ui = Result();
 
         TestHost.RunUntil(() => ui.GetActiveUI("popup_Btt_continue_chapter"));
@@ -155,7 +194,7 @@ public class ResultTests : IDisposable
     public void ExpBarCrossesTwoLevelsRaisingTheLevelLabelAtEach()
     {
         EnterLobby(50);   // level 1
-        EndMatch(host.server, stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 50);   // +300: level 3
+        EndMatch(stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 50);   // +300: level 3
         CResultUI ui = Result();
 
         var shown = new List<string>();
@@ -207,7 +246,7 @@ public class ResultTests : IDisposable
         EnterLobby(1200);
         host.server.m_State.cash = cash;
         CClient.Instance.userData.userInfo.cash = cash;
-        CClient.Instance.userData.userInfo.m_LotteryDate = freeShuffle;
+        host.server.m_State.lotteryFree = CClient.Instance.userData.userInfo.m_LotteryDate = freeShuffle;
         CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_GACHA);
         TestHost.RunUntil(() => ui.GetUILabelText("price_reset_00") != "");
         FrameDriver.Step(0.05f);   // the board comes up a frame after it arrives
@@ -225,7 +264,7 @@ public class ResultTests : IDisposable
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_lotto_result(Clone)Winning"));
         Assert.Equal("Win!!", ui.GetUILabelText("Label_Boom_TL"));
         int won = Array.IndexOf(host.server.m_State.picked, true);
-        Assert.Equal(40 + host.server.m_State.lottery[won].cash, CClient.Instance.userData.userInfo.cash);
+        Assert.Equal(49 + host.server.m_State.lottery[won].cash, CClient.Instance.userData.userInfo.cash);   // the draw cost 1
     }
 
     [Fact]
@@ -264,11 +303,12 @@ public class ResultTests : IDisposable
         TestHost.Click(ui, "Btt_reset_now_00");
         Assert.True(ui.IsExistPopUIName("popup_set_ok_no(Clone)"));   // the need-cash popup, nothing sent
         TestHost.Click(ui, "Btt_popup_set_ok_no_no9999");
-        CClient.Instance.userData.userInfo.cash = 5;
+        host.server.m_State.cash = CClient.Instance.userData.userInfo.cash = 5;
         TestHost.Click(ui, "Btt_reset_now_00");
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)Reward"));   // the new board shuffles
         Assert.False(ui.GetActiveUI("Panel_disable301"));
         Assert.DoesNotContain(true, host.server.m_State.picked);
+        Assert.Equal(0, CClient.Instance.userData.userInfo.cash);
     }
 
     [Fact]
@@ -276,7 +316,7 @@ public class ResultTests : IDisposable
     {
         host.server.m_State.picked[1] = true;
         CRewardUI ui = Gacha(0, DateTime.Now.AddHours(1));
-        CClient.Instance.userData.userInfo.m_LotteryDate = DateTime.Now.AddSeconds(-1);   // the hour has passed
+        host.server.m_State.lotteryFree = CClient.Instance.userData.userInfo.m_LotteryDate = DateTime.Now.AddSeconds(-1);   // the hour has passed
 
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
         TestHost.Click(ui, "Btt_popup_set_ok9999");
@@ -300,12 +340,21 @@ public class ResultTests : IDisposable
     }
 
     [Fact]
+    public void AGradeThreeCardHasItsPrice()
+    {
+        host.server.m_State.lottery[2].item = host.server.m_State.lottery[2].value = 1003;
+        CRewardUI ui = Gacha(50, DateTime.Now.AddHours(1));
+        TestHost.Click(ui, "Btt_inven401");
+        Assert.Equal("30", ui.GetUILabelText("popup_txt_cost_num_buypopup"));
+    }
+
+    [Fact]
     public void DrawWithoutEnoughCashIsRefusedAndLeavesTheBoard()
     {
-        CRewardUI ui = Gacha(5, DateTime.Now.AddHours(1));   // a draw costs 10
+        CRewardUI ui = Gacha(0, DateTime.Now.AddHours(1));   // a draw costs 1
         TestHost.Click(ui, "Btt_pick");
         TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));   // answered
-        Assert.Equal(5, CClient.Instance.userData.userInfo.cash);
+        Assert.Equal(0, CClient.Instance.userData.userInfo.cash);
         Assert.DoesNotContain(true, host.server.m_State.picked);
         Assert.False(ui.IsExistPopUIName("popup_lotto_result(Clone)"));
     }

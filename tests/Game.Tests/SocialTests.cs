@@ -386,7 +386,7 @@ public class SocialTests : IDisposable
         image.LoadImage(shot);
         Assert.Equal(1200, image.width);
         Assert.Equal(shot, new WWW(CSoomlaManager.Instance.m_strImageURL).bytes);   // kept by the upload host
-        Assert.Equal(60, Cash);
+        Assert.Equal(55, Cash);   // the chapter clear's x5
     }
 
     [Fact]

@@ -26,6 +26,7 @@ public class TestHost : IDisposable
         Directory.CreateDirectory(Application.persistentDataPath);
         Application.sceneLoader = loaded.Add;
         Application.quitRequested = false;   // each test is a run of its own
+        ((CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL)).ResetQuest();   // no quest moved yet
         if (s_font == null)
         {
             // The labels' two fonts; labels here use SAF_B, the one English keeps.
