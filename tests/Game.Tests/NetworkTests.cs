@@ -47,6 +47,17 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
+    public void AnAcknowledgementIsHandedOutSoTheScreensWaitForItEnds()
+    {
+        client.Connect();
+        client.SendC_GS_MAIN_ENTER(false);
+        Next(client);
+        client.SendC_GS_FLAG_EGG();   // answered with its result only
+        PKS_PACKET ack = Next(client);
+        Assert.Equal((0, 0, true, false), (ack.GetSUB(), (int)ack.sError, client.ExistLastPacket(), client.ExistsErrorPacket()));
+    }
+
+    [Fact]
     public void ReconnectAfterDisconnectWorksAndLostRequestsBecomeErrorPackets()
     {
         client.Connect();

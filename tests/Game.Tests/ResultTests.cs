@@ -138,7 +138,9 @@ public class ResultTests : IDisposable
         // the hunt 4 more to its goal and the clear of map 101, both clear on the server
         Assert.Equal(new[] { (1, 1, 2), (3, 10, 1), (2, 1, 1) }, host.server.m_State.quests.ConvertAll(q => (q.index, q.value, q.state)));
         Assert.Empty(CSingleton<CGlobalUI>.Instance.mQuestMonsterProgress);
-        TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));
+        TestHost.RunUntil(() => host.client.ExistLastPacket());   // every reply in, their acknowledgements too
+        for (int i = 0; i < 5; i++)
+            FrameDriver.Step(0.05f);
         FrameDriver.Step(10.5f);   // the replies' wait is over
         FrameDriver.Step(0.05f);
         Assert.False(ui.IsExistPopUIName("popup_set_empty(Clone)"));
@@ -155,6 +157,18 @@ public class ResultTests : IDisposable
         Assert.Equal(("Lv. 12", 23100), (ui.GetUILabelText("txt_Lv"), CClient.Instance.userData.userInfo.nExp));
         Input.PressKey(KeyCode.Escape);
         TestHost.RunUntil(() => host.loaded.Contains(CDefine.sceneMainMenu));
+    }
+
+    [Fact]
+    public void ReachingLevelFiveEndsTheBarAndOpensTheLevelUpSharePopup()
+    {
+        TestHost.Prefab("popup_share_result", "txt_facebook_request", "Btt_touch", "Btt_facebook_connect", "popup_Btt_continue");
+        EnterLobby(1400);   // level 4
+        EndMatch(stMapInfo.e_Type.normal, 101, CUnitControl.e_Rank.C, 50);   // +300: level 5, a share level
+        CResultUI ui = Result();
+
+        TestHost.RunUntil(() => ui.GetActiveUI("popup_Btt_continue_levelup"));
+        Assert.Equal((6, "x5"), (ui.GetUIData("Btt_facebook_connect_levelup"), ui.GetUILabelText("txt_facebook_request_levelup")));
     }
 
     [Fact]
