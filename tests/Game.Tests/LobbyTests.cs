@@ -252,7 +252,8 @@ public class LobbyTests : IDisposable
 		Widget<UILabel>(TestHost.Prefab("quest_item", "txt_quest_name", "Btt_quest_reward"), "txt_quest_count");
 		Enter();   // the level 3 quest clear, the hunt 4 of 10
 		ui.gameObject.SendMessage("EH_btn_GoQuestBasic");
-		Assert.Equal(("4/10", false, true), (ui.GetUILabelText("txt_quest_count3"), ui.GetActiveUI("Btt_quest_reward3"), ui.GetActiveUI("Btt_quest_reward1")));
+		Assert.Equal(("Hunt 10 monsters on stage 1-1", "4/10", false, true), (ui.GetUILabelText("txt_quest_name3"), ui.GetUILabelText("txt_quest_count3"),
+			ui.GetActiveUI("Btt_quest_reward3"), ui.GetActiveUI("Btt_quest_reward1")));
 
 		Click("Btt_quest_reward1");
 		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
