@@ -369,7 +369,7 @@ public class SocialTests : IDisposable
         image.LoadImage(shot);
         Assert.Equal(1200, image.width);
         Assert.Equal(shot, new WWW(CSoomlaManager.Instance.m_strImageURL).bytes);   // kept by the upload host
-        Assert.Equal(60, Cash);
+        Assert.Equal(55, Cash);   // the chapter clear's x5
         for (int i = 0; i < 220; i++)   // past the 10 s the manager waits for the dialog to send the game to the background
             FrameDriver.Step(0.05f);
         Assert.False(ui.IsExistPopUIName("popup_set_ok_no(Clone)"));

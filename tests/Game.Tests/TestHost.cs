@@ -26,6 +26,7 @@ public class TestHost : IDisposable
         Directory.CreateDirectory(Application.persistentDataPath);
         Application.sceneLoader = scene => { loaded.Add(scene); if (scene == CDefine.INIT_SCENE_NAME) Scene(typeof(CInitUI), scene, root => { }); };
         Application.quitRequested = false;   // each test is a run of its own
+        ((CQuestControl)CClient.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL)).ResetQuest();   // no quest moved yet
         // The labels' two fonts, as the scenes' labels load them; labels here use SAF_B, the one English keeps.
         foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
             s_font = (UIFont)Resources.Load("Fonts/" + name, typeof(UIFont));
