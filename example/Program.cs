@@ -36,7 +36,7 @@ public static class Program
 	};
 
 	static CUI s_screen;
-	static int s_frame;
+	static int s_frame, s_lastRequest;
 
 	// The host's own lines carry the frame they come in; the game's log lines are printed as the game writes them.
 	static void Print(string line)
@@ -75,7 +75,7 @@ public static class Program
 		// The labels' two fonts, which the scenes' labels hold and the localization looks up among the loaded assets.
 		foreach (string font in new[] { "NotoSans_Font", "SAF_B" })
 			Resources.Load("Fonts/" + font, typeof(UIFont));
-		NetworkLibrary.CNetSocket.onSend = sub => Print("request " + sub);
+		NetworkLibrary.CNetSocket.onSend = sub => { s_lastRequest = s_frame; Print("request " + sub); };
 		if (scene != CDefine.PATCH_SCENE_NAME)
 		{
 			// Started past the patch and title scenes: the host does what they would have done (the boot's loads, the connect).
@@ -89,7 +89,7 @@ public static class Program
 		if (scene == CDefine.est)
 			LeaveLobbyForTheGacha();
 		if (scene == CDefine.sceneResult && match != null)
-			LeaveTheMatch(match);
+			scene = CDefine.LOBBY_SCENE_NAME;   // the match is played from the lobby; its end loads the result scene
 		Application.LoadLevel(scene);
 
 		HashSet<GameObject> shown = new HashSet<GameObject>();
@@ -118,6 +118,13 @@ public static class Program
 					Component button = click.Length > 2 ? s_screen.GetUI(click[2]) : null;
 					s_screen.gameObject.SendMessage(click[1], button ? button.gameObject : null);
 				}
+			// Once the lobby's requests are answered, the match: what the game scene leaves, then the result scene.
+			if (match != null && Application.loadedLevelName == CDefine.LOBBY_SCENE_NAME && s_frame - s_lastRequest > 20)
+			{
+				LeaveTheMatch(match);
+				match = null;
+				Application.LoadLevel(CDefine.sceneResult);
+			}
 			FrameDriver.Step(FRAME);
 			// Each popup the frame hung on the anchor, with what its labels say once the frame filled it.
 			Component anchor = s_screen ? s_screen.GetUI("Anchor") : null;
@@ -140,19 +147,23 @@ public static class Program
 	}
 
 	// As NGUI's input on a tap: OnClick to the active object of that name (its button message calls its target, a
-	// checkbox toggles); "<list>=<item>" picks the item of a popup list, as a tap on the opened list's item does.
+	// checkbox toggles); "<list>=<item>" picks the item of a popup list, as a tap on the opened list's item does, and
+	// "<label>=<text>" types the text into the input field that shows on the label.
 	static void Tap(string name)
 	{
 		Print("tap " + name);
 		string[] choice = name.Split('=');
 		GameObject go = GameObject.Find(choice[0]);
 		UIPopupList list = go ? go.GetComponent<UIPopupList>() : null;
+		UILabel input = go ? go.GetComponent<UILabel>() : null;
 		if (!go)
 			Print("no active " + choice[0]);
 		else if (choice.Length == 1)
 			go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		else if (list && list.items.Contains(choice[1]))
 			list.value = choice[1];
+		else if (!list && input)
+			input.text = choice[1];
 		else
 			Print("no item " + choice[1] + " in " + choice[0]);
 	}
@@ -189,6 +200,8 @@ public static class Program
 		}
 		if (scene == CDefine.est)
 			FillReward(root);
+		if (scene == CDefine.sceneResult)
+			FillResult(root);
 		// The terms the patch scene asks the player to accept: unticked until tapped.
 		if (scene == CDefine.PATCH_SCENE_NAME)
 			foreach (string name in new[] { "terms_Checkbox", "users_Checkbox" })
@@ -204,7 +217,10 @@ public static class Program
 		Transform found = parent.transform.Find(name);
 		GameObject go = found != null ? found.gameObject : new GameObject(name);
 		go.transform.parent = parent.transform;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
+		T widget = go.GetComponent<T>() ?? go.AddComponent<T>();
+		if (widget is UILabel label)
+			label.font = (UIFont)Resources.Load("Fonts/SAF_B", typeof(UIFont));   // the font English keeps
+		return widget;
 	}
 
 	// Started at the reward scene, the host also does what the lobby would have: the session entered, the gacha chosen.
@@ -214,19 +230,33 @@ public static class Program
 		CSingleton<CGlobalUI>.Instance.m_RewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
 	}
 
-	// Started at the result scene, the host also does what the lobby and the game scene would have: the session entered,
-	// the map played (as the lobby's room sets it) and the match's outcome.
+	// What the game scene leaves for the result scene: the map played (as the lobby's room sets it), the match's outcome
+	// and the monsters hunted.
 	static void LeaveTheMatch(string[] match)
 	{
-		CSingleton<CNetClient>.Instance.m_ClientGame.SendC_GS_MAIN_ENTER(false);
 		CClient client = CSingleton<CClient>.Instance;
-		client.Init();
 		stMapInfo map = ((CMapControl)client.Control(CControl.EControlID.CI_MAP_CONTROL)).GetMapInfo(int.Parse(match[0]));
 		client.mCurrentZone.roomIndex = map.mapIndex;
 		client.mCurrentZone.SetMapType(map.type, map.roomAlligment, false);
 		client.mCurrentZone.mWin = match[1] == "1";
 		client.mCurrentZone.mRating = int.Parse(match[2]);
 		client.m_Player.m_Info.GetMainPlayer().nKill = int.Parse(match[3]);
+		CSingleton<CGlobalUI>.Instance.mQuestMonsterProgress[0] = int.Parse(match[3]);
+	}
+
+	// The result scene: the rewards' and the bar's labels, the bar, the rank and rewards that tween in (the rank's or the
+	// honour's tween tells when it ends), the help line and the new quest mark shown at the end.
+	static void FillResult(GameObject root)
+	{
+		foreach (string name in new[] { "txt_Lv", "txt_exp_num", "txt_Lv_count", "number_kill", "number_reward_exp", "number_reward_gold",
+			"number_pvp_victory", "number_pvp_base", "number_honor_point", "number_pvp_win" })
+			Widget<UILabel>(root, name);
+		Widget<UISprite>(root, "uisprite_exp_bar");
+		Widget<UISprite>(root, "result_rank");
+		foreach (string[] tween in new[] { new[] { "result_rank", "FinishRankAni" }, new[] { "reward_honor_set", "FinishRankAni" }, new[] { "reward_gold", "FinishGoldAni" } })
+			Widget<TweenScale>(root, tween[0]).callWhenFinished = tween[1];
+		foreach (string name in new[] { "reward_honor_set", "reward_gold", "txt_help", "new_quest" })
+			Widget<Transform>(root, name).gameObject.SetActive(false);
 	}
 
 	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button; on the prefabs

@@ -31,6 +31,7 @@ public class TestHost : IDisposable
         foreach (string name in new[] { "NotoSans_Font", "SAF_B" })
             s_font = (UIFont)Resources.Load("Fonts/" + name, typeof(UIFont));
         CLocalization.Initialize();
+        server.m_State.startPackArrow = server.m_State.startPackCount = 0;   // no event reward waiting unless a test puts one there
         server.Start(0, 0);
         client.pConnectInfo.iPort = server.GamePort;
         client.ResetErrorPacket();
