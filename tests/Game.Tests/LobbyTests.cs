@@ -29,6 +29,8 @@ public class LobbyTests : IDisposable
 		// A fresh start: the client model and the screens' shared state as the app builds them.
 		foreach (Type type in new[] { typeof(CSingleton<CClient>), typeof(CSingleton<CGlobalUI>) })
 			type.GetField("m_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		// The app's start is the last touch (its clock starts then; here it goes on from the tests before).
+		typeof(CInput).GetField("m_fLastTouchTime", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(CSingleton<CInput>.Instance, Time.time);
 		// What the patch and title scenes leave: the save and receipt files read, the player signed in and connected.
 		Control<CFileControl>(CControl.EControlID.CI_FILE_CONTROL).LoadFile();
 		ReceiptFile.InitFilePath(Application.persistentDataPath);
