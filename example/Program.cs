@@ -259,8 +259,7 @@ public static class Program
 			Widget<Transform>(root, name).gameObject.SetActive(false);
 	}
 
-	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button; on the prefabs
-	// it clones, the card's images and highlight, the shuffle cover's backdrop, and the reel and roulette sounds.
+	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button.
 	static void FillReward(GameObject root)
 	{
 		for (int i = 1; i <= 3; i++)
@@ -269,8 +268,6 @@ public static class Program
 			foreach (string name in names)
 				Widget<Transform>(root, name);
 		Widget<BoxCollider>(root, "Btt_reset_now_00");
-		foreach (string sound in new[] { "fx_reel", "fx_roulette" })
-			((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound)).AddComponent<AudioSource>();
 	}
 
 	// The card the roulette stopped on, as the board shows it.

@@ -219,12 +219,10 @@ public class ResultTests : IDisposable
     }
 
     /// <summary>The reward scene: the reels' panels and grids, the board's arrows and booms, the pick and reset
-    /// buttons; the reel and roulette sounds.</summary>
+    /// buttons.</summary>
     CRewardUI Reward(CGlobalUI.E_REWARD_TYPE type)
     {
         CSingleton<CGlobalUI>.Instance.m_RewardType = type;
-        foreach (string sound in new[] { "fx_reel", "fx_roulette" })
-            Widget<AudioSource>((GameObject)ResourceSwitcher.Load("Prefabs/zSound/" + sound), null);
         return Scene<CRewardUI>(CDefine.est, scene =>
         {
             for (int i = 1; i <= 3; i++)
