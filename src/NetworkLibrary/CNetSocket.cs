@@ -179,6 +179,7 @@ namespace NetworkLibrary
 			}
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
+			catch (InvalidOperationException) { }   // closed by a disconnect between two reads
 			lock (m_Received)
 			{
 				if (m_Stream != stream)

@@ -141,6 +141,7 @@ namespace GameServer
 			}
 			catch (IOException) { }
 			catch (ObjectDisposedException) { }
+			catch (InvalidOperationException) { }   // closed by Stop between two reads
 			lock (m_Sessions)
 				m_Sessions.Remove(session);
 			client.Close();
