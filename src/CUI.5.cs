@@ -69,7 +69,13 @@ public partial class CUI : MonoBehaviour {
     /// ==============================================================
     /// </summary>
     protected System.Collections.IEnumerator InitConsumeItemScroll(float delay, string suffix = "") {
-        yield break;
+        yield return new WaitForSeconds(delay);
+        // A row a consumable of the item table; its checkbox is named as CalcMoney and CheckMoney read it.
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+        foreach (int iteminfo_key in itemctl.ࢥ[CItemInfo.e_Part.consume].Keys) {
+            GameObject row = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/consume_set_item"));
+            AddDynamicUI(row.transform, "consume_item_grid", suffix + iteminfo_key);
+        }
     }
 
     /// <summary>

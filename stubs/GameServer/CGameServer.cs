@@ -30,6 +30,8 @@ namespace GameServer
 		readonly Random m_Random = new Random();
 		readonly List<TcpClient> m_Clients = new List<TcpClient>();
 		readonly List<Session> m_Sessions = new List<Session>();
+		// The invites pushed and not yet answered, by their serial.
+		readonly Dictionary<long, GS_C_PVP_REQ_INVITE_FRIEND> m_Invites = new Dictionary<long, GS_C_PVP_REQ_INVITE_FRIEND>();
 		TcpListener m_Game, m_PVP;
 		public CPlayerState m_State;
 		// The game's tables, read as the client reads them: the quests' goals and rewards, the levels, the share
@@ -104,10 +106,10 @@ namespace GameServer
 		// A push (number 0) to every connection in the lobby, as another player's act makes the server send.
 		public void Push(PKS_PACKET packet)
 		{
-			// Accepting an invite joins the inviter's room, on the invite's map.
+			// An invite is kept by its serial until it is answered.
 			if (packet is GS_C_PVP_REQ_INVITE_FRIEND invite)
 				lock (this)
-					m_State.pvpRoom = invite.HonorIndex.n;
+					m_Invites[invite.SerialNo.n] = invite;
 			byte[] frame = CNetSocket.MakeFrame(packet, 0);
 			lock (m_Sessions)
 				foreach (Session session in m_Sessions)
@@ -418,11 +420,11 @@ namespace GameServer
 					return Reply(reply);
 				}
 				case SUB.C_GS_OPTION_REVIEW:
-					if (a[0].GetBoolean() && !p.reviewed)
-					{
-						p.reviewed = true;
-						p.cash += p.reviewReward;
-					}
+					// A decline, or a player paid before, is granted nothing: answered as a refusal.
+					if (!a[0].GetBoolean() || p.reviewed)
+						return Reply(Fail(new GS_C_OPTION_REVIEW_CONFORM { player_cash = N(p.cash) }, ErrorNum.FAIL_NOT_FOUND));
+					p.reviewed = true;
+					p.cash += p.reviewReward;
 					return Reply(new GS_C_OPTION_REVIEW_CONFORM { player_cash = N(p.cash) });
 				case SUB.C_GS_SHARE_REWARD:
 				{
@@ -432,13 +434,28 @@ namespace GameServer
 					return Reply(new GS_C_SHARE_REWARD { cash = N(p.cash) });
 				}
 				case SUB.C_GS_PVP_RES_INVITE_FRIEND:
-					// Accepting an invitation opens a room on the PvP server stand-in.
+				{
+					// Accepting an invite pushed joins the inviter's room, on the invite's map, on the PvP server stand-in; an
+					// invite not pushed (or already answered) is refused as cancelled (3). The consumables chosen are paid as
+					// the client sums them: each its first cost of gold, cash, life (Data/Item).
+					GS_C_PVP_REQ_INVITE_FRIEND invite;
+					if (!m_Invites.Remove(a[1].GetInt64(), out invite))
+						return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(3) });
+					p.pvpRoom = invite.HonorIndex.n;
+					foreach (JsonElement index in a[0].EnumerateArray())
+					{
+						CItemInfo info = s_Items.GetItemInfo(Int(index));
+						if (info == null || info.m_ePartType != CItemInfo.e_Part.consume)
+							continue;
+						if (info.cbp != 0) p.gold -= info.cbp; else if (info.cbq != 0) p.cash -= info.cbq; else p.life -= info.cbo;
+					}
 					return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, new GS_C_PVP_CREATE_ROOM
 					{
 						pvp_point = N(p.pvpPoint), life = N(p.life), cash = N(p.cash), gold = N(p.gold), room_title_name = S("PvP"),
 						pvp_ip_name = S("pvp"), pvp_ip_address = S(IPAddress.Loopback.ToString()), pvp_port = N(PVPPort),
 						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(new PKS_VALUE<int>[] { N(p.equip) }),
 					});
+				}
 				case SUB.C_GS_GAME_RESULT:
 				{
 					bool win = a[0].GetBoolean();

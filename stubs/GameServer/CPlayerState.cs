@@ -21,13 +21,15 @@ namespace GameServer
 		public string personalNumber, rankName, googleID, googleName;
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
 			totalRanker, lotterySeconds, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
-			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
+			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, reviewReward, inviteReward, pvpRoom, eventProduct, pickCount;
 		public int pvpClass;
 		// A start-pack (its content type and count) or arrow reward waiting for the next lobby entry.
 		public int startPackType, startPackCount, startPackArrow;
 		public long nextUid;
 		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
-		public DateTime monthlyNext, lotteryFree;
+		public DateTime monthlyNext, lotteryFree, eventEnd;
+		// The event shop's seconds left: the seed's count sets its end.
+		public int eventSeconds { get { return (int)Math.Max(0, (eventEnd - DateTime.Now).TotalSeconds); } set { eventEnd = DateTime.Now.AddSeconds(value); } }
 		public List<Item> items;
 		public List<Mail> mails;
 		public List<ClearMap> clearMaps;

@@ -407,7 +407,6 @@ public class LobbyTests : IDisposable
 	[Fact]
 	public void CashPurchaseUnderACashEventSendsTheEventGift()
 	{
-		host.server.m_State.events[0].value = 1;   // the event of product 1
 		BillingManager.instance.SetPaying(true);
 		Enter();
 		Click("Btt_shop_cash");
@@ -426,6 +425,13 @@ public class LobbyTests : IDisposable
 	public void ReviewPromptOkOpensTheStoreAndTheRewardArrives()
 	{
 		Enter();
+		host.server.Push(new GS_C_OPTION_REVIEW());
+		RunUntil(() => ui.IsExistPopUIName("popup_set_review(Clone)"));
+		Click("Btt_popup_set_review_no");
+		RunUntil(() => host.client.ExistLastPacket());
+		FrameDriver.Step(0.05f);
+		Assert.False(ui.IsExistPopUIName("popup_set_ok"));   // declined: no reward shown
+
 		host.server.Push(new GS_C_OPTION_REVIEW());
 		RunUntil(() => ui.IsExistPopUIName("popup_set_review(Clone)"));
 		Click("Btt_popup_set_review_ok");
@@ -467,6 +473,7 @@ public class LobbyTests : IDisposable
 		Assert.True(ui.IsExistPopUIName("popup_shop(Clone)"));
 
 		Click("Btt_shop_gold");
+		Assert.Equal("10", ui.GetUILabelText("txt_shop_item_price0"));   // the row's Odin price
 		Click("Btt_shop_item_buy0");
 		RunUntil(() => !ui.IsExistPopUIName("popup_shop(Clone)"));
 		Assert.Equal((5, 3000, 3000), (Player.cash, Player.gold, host.server.m_State.gold));

@@ -36,11 +36,11 @@ public class PvpTests : IDisposable
         host.Dispose();
     }
 
-    void Invite(int mapIndex)
+    void Invite(int mapIndex, long serial = 77)
     {
         host.server.Push(new GS_C_PVP_REQ_INVITE_FRIEND
         {
-            SerialNo = new PKS_VALUE<long>(77), sKind = new PKS_VALUE<short>(1), RoomName = new PKS_STRING("raid"),
+            SerialNo = new PKS_VALUE<long>(serial), sKind = new PKS_VALUE<short>(1), RoomName = new PKS_STRING("raid"),
             UserName = new PKS_STRING(" Mira "), HonorIndex = new PKS_VALUE<int>(mapIndex),
         });
         TestHost.RunUntil(() => ui.GetUI("popup_invite_call(Clone)"));
@@ -50,18 +50,22 @@ public class PvpTests : IDisposable
     public void FriendInviteAcceptedJoinsThePvPRoomTheServerOpens()
     {
         Invite(951);
+        Invite(901, 78);   // a second invite, not shown while the first is open
         Assert.StartsWith("Mira", ui.GetUILabelText("txt_invite_call_name"));
 
         TestHost.Click(ui, "Btt_invite_call_ok");
         Assert.True(ui.IsExistPopUIName("popup_PvE_join"));
         Assert.StartsWith("Mira", ui.GetUILabelText("txt_PvE_join_name"));
-        ((UICheckbox)ui.GetUI("consume_set_item_Checkbox_pvp6101")).isChecked = true;
+        TestHost.RunUntil(() => ui.GetUI("consume_set_item_Checkbox_pvp6102"));   // a row a consumable
+        TestHost.Click(ui, "consume_set_item_Checkbox_pvp6101");
+        TestHost.Click(ui, "consume_set_item_Checkbox_pvp6102");
 
         TestHost.Click(ui, "Btt_PvE_join_accept");
         Assert.True(ui.IsExistPopUIName("popup_set_empty"));
         TestHost.RunUntil(() => host.loaded.Contains(CDefine.sceneGame));
         Assert.False(ui.IsExistPopUIName("popup_set_empty"));
-        Assert.Equal(951, Client.roomInfo.roomIndex);   // the invite's raid map
+        Assert.Equal(951, Client.roomInfo.roomIndex);   // the accepted invite's raid map
+        Assert.Equal((2700, 2700), (Client.user.player.gold, host.server.m_State.gold));   // the two consumables, 100 + 200 gold
         Assert.Equal((false, true, true, 1), (Client.roomInfo.GetBotGame(), Client.roomInfo.IsMultiRaidGame(), Client.roomInfo.NeedPVPNetWork(), CDefine.moneyKind));
     }
 
