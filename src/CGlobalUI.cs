@@ -219,7 +219,7 @@ public partial class CGlobalUI
                 itemInfo = i_ctl.GetItemInfo(listGetItem[i].itemIndex);
                 if ( itemInfo != null )
                 {
-                    string message = "#y" + listGetItem[i].name + "#w님이 " + itemInfo.name + "(#r" + itemInfo.Tier + "성급#w) 을(를) 획득했습니다!!";
+                    string message = "#y" + listGetItem[i].name + "#w님이 " + CLocalization.Get(itemInfo.name) + "(#r" + itemInfo.Tier + "성급#w) 을(를) 획득했습니다!!";
                     // The message stays on screen for 5 seconds, the same length as the hold-back
                     // delay above.
                     s_ctl.Add(E_SYS_MESSAGE.getItem,5f,message);

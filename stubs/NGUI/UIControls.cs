@@ -102,6 +102,16 @@ public class UIInput : MonoBehaviour
         get { return mValue; }
         set { mValue = value; if (label != null) label.text = value; }
     }
+
+    // A line typed on the label (its own child label when none is set) is submitted as NGUI's Enter does: OnSubmit
+    // with the line to the input's object.
+    void Update()
+    {
+        if (label == null) label = gameObject.GetComponentInChildren<UILabel>();
+        if (label == null || label.text == mValue) return;
+        mValue = label.text;
+        gameObject.SendMessage("OnSubmit", mValue, SendMessageOptions.DontRequireReceiver);
+    }
 }
 
 public class UIPopupList : MonoBehaviour

@@ -108,10 +108,14 @@ namespace UnityEngine
     }
 
     /// <summary>The platform's sign-in (Game Center): it signs in the user named in the text asset Social/Account
-    /// (src/Resources/Social/Account.json), unless a test makes it fail; every report fails.</summary>
+    /// (src/Resources/Social/Account.json), unless a test makes it fail; a report is kept for the signed-in user
+    /// (and logged), and fails when no one is signed in.</summary>
     public static class Social
     {
         public static SocialPlatforms.ILocalUser localUser { get; } = new LocalUser();
+
+        /// <summary>What was reported, by "user id/leaderboard or achievement id": the last score or progress.</summary>
+        public static readonly Dictionary<string, double> reported = new Dictionary<string, double>();
 
         /// <summary>Tests: whether the next sign-ins fail (no one signs in).</summary>
         public static bool loginFails { get; set; }
@@ -133,8 +137,16 @@ namespace UnityEngine
                 callback(authenticated);
             }
         }
-        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(false); }
-        public static void ReportScore(long score, string board, Action<bool> callback) { callback(false); }
+        public static void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback(Report(achievementID, progress)); }
+        public static void ReportScore(long score, string board, Action<bool> callback) { callback(Report(board, score)); }
+
+        static bool Report(string id, double value)
+        {
+            if (!localUser.authenticated) return false;
+            reported[localUser.id + "/" + id] = value;
+            Debug.Log("Social: " + id + " = " + value + " kept for " + localUser.id);
+            return true;
+        }
         public static void ShowLeaderboardUI() { }
         public static void ShowAchievementsUI() { }
     }

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.WWW and WWWForm: real HTTP, to this machine only. A host the code names is sent to the
 // loopback address WWW.hostMap gives it (filled from the text asset Settings/Hosts, "host = 127.0.0.1:port" lines);
-// any other address that is not loopback fails as it would offline. The request completes in the constructor.
+// any other address that is not loopback fails as it would offline, and so does every request while
+// Application.internetReachability is NotReachable. The request completes in the constructor.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,6 +39,7 @@ namespace UnityEngine
             try
             {
                 var uri = new Uri(url);
+                if (Application.internetReachability == NetworkReachability.NotReachable) { error = "Couldn't resolve host name"; return; }
                 if (hostMap.TryGetValue(uri.Host, out string target)) uri = new Uri(uri.Scheme + "://" + target + uri.PathAndQuery);
                 else if (!uri.IsLoopback) { error = "Couldn't resolve host name"; return; }
                 var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, uri) { Content = form?.m_content };

@@ -156,7 +156,8 @@ public class CoreTests : IDisposable
     public void ChatGoldCommandSendsItAndTheReplySetsTheGold()
     {
         Login();
-        ui.EditUILabelText("ChatTextListUILabel", CSingleton<CClock>.Instance.GetTimeString() + "/gold 100");
+        Click(ui, "Btt_chat");   // the chat input shows
+        ui.EditUILabelText("ChatInputUILabel", "/gold 100");   // typed and submitted
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
         Assert.Equal(100, host.server.m_State.gold);
         Assert.Equal(100, CSingleton<CClient>.Instance.user.player.gold);

@@ -507,7 +507,7 @@ public class LobbyTests : IDisposable
 		host.server.Push(new GS_C_GET_ITEM_MESSAGE { name = new PKS_STRING("Mira"), itemIndex = new PKS_VALUE<int>(1002) });
 		var feed = Control<CSystemMessageControl>(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL).m_lstMessage;
 		RunUntil(() => feed.Exists(m => m.m_eType == E_SYS_MESSAGE.getItem));
-		Assert.StartsWith("#yMira#w", feed.Find(m => m.m_eType == E_SYS_MESSAGE.getItem).m_strMessage);
+		Assert.StartsWith("#yMira#w님이 Long Bow(", feed.Find(m => m.m_eType == E_SYS_MESSAGE.getItem).m_strMessage);
 	}
 
 	[Fact]

@@ -109,6 +109,8 @@ public class ResultTests : IDisposable
         CUserInfo me = CClient.Instance.userData.userInfo;
         me.nClass = 1;
         me.AddClearMapInfo(new stClearMapInfo { n32MapIndex = 201, eClearRank = CUnitControl.e_Rank.C });   // chapter 2
+        AccountManager.Instance.AuthAccount(account => { });   // signed in to the platform
+        Social.reported.Clear();
         EndMatch(stMapInfo.e_Type.pvp, 901, CUnitControl.e_Rank.C, 0);
         CResultUI ui = Result();
 
@@ -118,6 +120,7 @@ public class ResultTests : IDisposable
             ui.GetUILabelText("number_honor_point"), ui.GetUILabelText("number_pvp_win")));
         TestHost.RunUntil(() => me.nClass == 2);
         Assert.Equal("III", ui.GetUILabelText("txt_Lv_count"));
+        Assert.True(Social.reported.ContainsKey("G:1300000001/leaderboard_score"));   // the win's score, kept for the user
     }
 
     [Fact]

@@ -171,7 +171,7 @@ public class SocialTests : IDisposable
         KakaoLogin();
         Options.eSound = COptionControl.E_SOUND.SOUND_OFF;
         OpenOptions();
-        Assert.Equal(new[] { "English" }, Languages.items);
+        Assert.Equal(new[] { "English", "Korean" }, Languages.items);
         Assert.Equal("English", Languages.value);
         Assert.Equal("ID: 88100000001", ui.GetUILabelText("txt_kakao_accountid"));
         Assert.Equal("OFF", ui.GetUILabelText("txt_music"));
@@ -202,9 +202,15 @@ public class SocialTests : IDisposable
     public void LanguageButtonLoadsThePickedLanguageAndSavesIt()
     {
         Options.m_strLanguage = string.Empty;   // the system language
+        ui.gameObject.AddComponent<UIRoot>();   // the scene's root: a language change re-labels it
         OpenOptions();
+        Languages.value = "Korean";
+        Click("Btt_Language");
+        Assert.Equal(("옵션", "NotoSans_Font"), (ui.GetUILabelText("txt_option"), ((UILabel)ui.GetUI("txt_option")).font.name));
+        Assert.Contains("language=Korean", Saved);
         Languages.value = "English";
         Click("Btt_Language");
+        Assert.Equal(("Options", "SAF_B"), (ui.GetUILabelText("txt_option"), ((UILabel)ui.GetUI("txt_option")).font.name));
         Assert.Equal("English", Options.m_strLanguage);
         Assert.Contains("language=English", Saved);
     }
@@ -348,13 +354,14 @@ public class SocialTests : IDisposable
         Assert.False(ui.GetActiveUI("Btt_facebook_connect"));
     }
 
-    // Offline the dialog does not open, so it never sends the game to the background and the manager asks whether to retry.
+    // Offline once the image is up, the dialog does not open, so it never sends the game to the background and the manager asks whether to retry.
     void ShareWithoutReturn()
     {
-        Application.internetReachability = NetworkReachability.NotReachable;
         ShareFromPopup();
+        Application.internetReachability = NetworkReachability.NotReachable;
         TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)"));
         Assert.Equal("Please check your internet connection.", PopupText("popup_set_ok_no"));
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
     }
 
     [Fact]
@@ -393,7 +400,7 @@ public class SocialTests : IDisposable
     public void UploadFailureOffersTheShareAgainWithoutAReward()
     {
         LoginWithFacebook();
-        http.Stop();
+        Application.internetReachability = NetworkReachability.NotReachable;   // the upload host is not reached
         ShareFromPopup();
         TestHost.RunUntil(() => PopupText() == "The image could not be uploaded. Please check your network.");
         Click("Btt_popup_set_ok9999");
