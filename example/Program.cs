@@ -1,8 +1,9 @@
 // The host's part, which Unity plays for the game: sets the save folder, fills each scene the game loads with the
 // screen that scene starts, loads the first scene and runs frames on the engine stand-in's frame driver, printing what
-// the game logs, each scene load, each popup opened with what its labels say, each request sent and, at the end, the
-// player's counters. It taps, presses keys and cuts the network at the frames it is told. The scenes' art is not here:
-// a scene is its screen over the few widgets the code looks up without a check.
+// the game logs, each scene load, each popup opened with what its labels say, each request sent, each page opened and,
+// before a scene change and at the end, what the screen's own labels say; at the end, the player's counters. It taps,
+// presses keys and cuts the network at the frames it is told. The scenes' art is not here: a scene is its screen over
+// the few widgets the code looks up without a check.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,6 +38,8 @@ public static class Program
 
 	static CUI s_screen;
 	static int s_frame, s_lastRequest;
+	// The screen's own line as the last frame left it, printed when the scene changes.
+	static string s_screenLine;
 
 	// The host's own lines carry the frame they come in; the game's log lines are printed as the game writes them.
 	static void Print(string line)
@@ -88,11 +91,15 @@ public static class Program
 		}
 		if (scene == CDefine.est)
 			LeaveLobbyForTheGacha();
+		// As the lobby, the host sends its scene's first request once its entry (the login) is answered.
+		while (!CSingleton<CNetClient>.Instance.m_ClientGame.ExistLastPacket())
+			Thread.Sleep(10);
 		if (scene == CDefine.sceneResult && match != null)
 			scene = CDefine.LOBBY_SCENE_NAME;   // the match is played from the lobby; its end loads the result scene
 		Application.LoadLevel(scene);
 
 		HashSet<GameObject> shown = new HashSet<GameObject>();
+		int pages = 0, quiet = 0;
 		for (s_frame = 1; s_frame <= frames && !Application.quitRequested; s_frame++)
 		{
 			// Between the two frames of --offline, the device has no network.
@@ -118,23 +125,29 @@ public static class Program
 					Component button = click.Length > 2 ? s_screen.GetUI(click[2]) : null;
 					s_screen.gameObject.SendMessage(click[1], button ? button.gameObject : null);
 				}
-			// Once the lobby's requests are answered, the match: what the game scene leaves, then the result scene.
-			if (match != null && Application.loadedLevelName == CDefine.LOBBY_SCENE_NAME && s_frame - s_lastRequest > 20)
+			// Once the lobby's requests are answered (none outstanding, and for two frames no reply handed out and no
+			// request sent), the match: what the game scene leaves, then the result scene.
+			NetworkLibrary.CNetSocket game = CSingleton<CNetClient>.Instance.m_ClientGame;
+			quiet = Application.loadedLevelName == CDefine.LOBBY_SCENE_NAME && game.ExistLastPacket() && game._fMoveTime < Time.time && s_lastRequest < s_frame - 1 ? quiet + 1 : 0;
+			if (match != null && quiet >= 2)
 			{
 				LeaveTheMatch(match);
 				match = null;
 				Application.LoadLevel(CDefine.sceneResult);
 			}
 			FrameDriver.Step(FRAME);
+			for (; pages < Application.openedURLs.Count; pages++)
+				Print("open " + Application.openedURLs[pages]);
 			// Each popup the frame hung on the anchor, with what its labels say once the frame filled it.
 			Component anchor = s_screen ? s_screen.GetUI("Anchor") : null;
 			foreach (Transform popup in anchor ? anchor.GetComponentsInChildren<Transform>() : new Transform[0])
 				if (popup.parent == anchor.transform && shown.Add(popup.gameObject))
 				{
-					PrintPopup(popup);
+					Print("popup " + popup.name + Labels(popup, null));
 					if (popup.name.StartsWith("popup_lotto_result"))
 						PrintCard();
 				}
+			s_screenLine = s_screen ? "screen " + s_screen.name + Labels(s_screen.transform, anchor ? anchor.transform : null) : null;
 			Thread.Sleep(10);
 		}
 		s_frame--;
@@ -143,6 +156,8 @@ public static class Program
 		CUnitControl units = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		Print("player level " + units.ExpToLevel(player.exp) + ", exp " + player.exp + ", life " + player.life + ", gold " + player.gold +
 			", cash " + player.cash + ", honour " + player.honor + ", items " + player.ItemListTemp.Count);
+		if (s_screenLine != null)
+			Print(s_screenLine);
 		return 0;
 	}
 
@@ -168,19 +183,27 @@ public static class Program
 			Print("no item " + choice[1] + " in " + choice[0]);
 	}
 
-	// The popup's name, then each of its shown labels with its text.
-	static void PrintPopup(Transform popup)
+	// Each shown label under the object and not under the anchor (a popup's, for a screen), with its text.
+	static string Labels(Transform t, Transform anchor)
 	{
-		string line = "popup " + popup.name;
-		foreach (UILabel label in popup.GetComponentsInChildren<UILabel>())
-			if (label.text != string.Empty)
+		string line = string.Empty;
+		foreach (UILabel label in t.GetComponentsInChildren<UILabel>())
+		{
+			Transform p = label.transform;
+			while (p != null && p != anchor)
+				p = p.parent;
+			if (p == null && label.text != string.Empty)
 				line += "; " + label.name + " = " + label.text.Replace("\n", "\\n");
-		Print(line);
+		}
+		return line;
 	}
 
 	// A scene: its screen over its root's widgets; the screen wakes once the scene's content is in place.
 	static void Fill(string scene)
 	{
+		if (s_screenLine != null)
+			Print(s_screenLine);
+		s_screenLine = null;
 		Print("scene " + scene);
 		Type type;
 		if (!s_screens.TryGetValue(scene, out type))
@@ -202,6 +225,8 @@ public static class Program
 			FillReward(root);
 		if (scene == CDefine.sceneResult)
 			FillResult(root);
+		if (scene == CDefine.LOBBY_SCENE_NAME)
+			FillLobby(root);
 		// The terms the patch scene asks the player to accept: unticked until tapped.
 		if (scene == CDefine.PATCH_SCENE_NAME)
 			foreach (string name in new[] { "terms_Checkbox", "users_Checkbox" })
@@ -256,6 +281,27 @@ public static class Program
 		foreach (string[] tween in new[] { new[] { "result_rank", "FinishRankAni" }, new[] { "reward_honor_set", "FinishRankAni" }, new[] { "reward_gold", "FinishGoldAni" } })
 			Widget<TweenScale>(root, tween[0]).callWhenFinished = tween[1];
 		foreach (string name in new[] { "reward_honor_set", "reward_gold", "txt_help", "new_quest" })
+			Widget<Transform>(root, name).gameObject.SetActive(false);
+	}
+
+	// The lobby scene: the player's name, the header's counters and life countdown, the lottery's countdown and buttons,
+	// the character's stats a touch shows and the new quest mark (both hidden until shown).
+	static void FillLobby(GameObject root)
+	{
+		foreach (string name in new[] { "txt_player_name", "life_count", "gold_count", "cash_count", "honor_count", "txt_player_ATT_num",
+			"txt_player_DEF_num", "time_count", "Label_date" })
+			Widget<UILabel>(root, name);
+		Widget<UIButton>(root, "Btt_gacha");
+		foreach (string name in new[] { "Btt_gacha", "Btt_inventory" })
+			Widget<UIButtonMessage>(root, name);
+		GameObject info = Widget<Transform>(root, "character_info").gameObject;
+		foreach (string name in new[] { "playHP", "txt_character_info_attack", "txt_character_info_defence", "playAim", "playCri", "playCriDamage",
+			"playDamageReduce", "playResult", "playPVP_Rate", "txt_honor", "playNextHonor", "playNowHonor", "txt_skill_info_fire", "txt_skill_info_holy",
+			"txt_skill_info_light", "txt_skill_info_fire_value", "txt_skill_info_holy_value", "txt_skill_info_light_value" })
+			Widget<UILabel>(info, name);
+		foreach (string name in new[] { "skill_info_earring", "skill_info_amulet", "skill_info_rings" })
+			Widget<UISprite>(info, name);
+		foreach (string name in new[] { "character_info", "on_time", "new_quest" })
 			Widget<Transform>(root, name).gameObject.SetActive(false);
 	}
 

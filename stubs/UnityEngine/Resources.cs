@@ -64,7 +64,7 @@ namespace UnityEngine
         /// <summary>A view, one widget a line: "<name> <type> [<parent>] [<member>=<value>]..." puts the type's
         /// component on the object of that name (made once, under the parent's object, the root when none is named; a
         /// type alone, or the prefab's own name, is the root) and sets the member to the value (an asset: the one at
-        /// that path), as the prefab keeps it.</summary>
+        /// that path), as the prefab keeps it; "active=false" makes the object start hidden.</summary>
         static void Build(GameObject root, string view)
         {
             var objects = new Dictionary<string, GameObject> { { root.name, root } };
@@ -85,6 +85,7 @@ namespace UnityEngine
                 foreach (string field in fields)
                 {
                     string member = field.Remove(field.IndexOf('=')), value = field.Substring(field.IndexOf('=') + 1);
+                    if (member == "active") { go.SetActive(bool.Parse(value)); continue; }
                     FieldInfo f = type.GetField(member);
                     PropertyInfo p = f == null ? type.GetProperty(member) : null;
                     Type t = f?.FieldType ?? p.PropertyType;
