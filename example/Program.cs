@@ -135,6 +135,9 @@ public static class Program
 					if (popup.name.StartsWith("popup_lotto_result"))
 						PrintCard();
 				}
+			foreach (string url in Application.openedURLs)
+				Print("open " + url);   // a page the game opened (the store's)
+			Application.openedURLs.Clear();
 			Thread.Sleep(10);
 		}
 		s_frame--;

@@ -6,8 +6,10 @@ using UnityEngine;
 /// </summary>
 public class CDailyControl : CControl
 {
+	// None (0): no attendance to show, as the lobby holds it until a check that is not blocked.
 	public enum eDailyEventType
 	{
+		eDailyEventNone,
 		eDailyEventDaily,
 		eDailyEventWeek,
 	}
@@ -25,7 +27,10 @@ public class CDailyControl : CControl
 	{
 		yield return new WaitForSeconds(fDelay);
 		m_nOpenEvent = bEventType;
-		OpenPopup("popup_daily", "Btt_daily_close", "EH_btn_daily_close");
+		// The popup shows the reward's kind and, for a weekend's attendance, its mark.
+		CUI ui = OpenPopup("popup_daily", "Btt_daily_close", "EH_btn_daily_close");
+		ui.EditUILabelText("txt_daily_reward", CMailControl.CurrencyName((eContentType)bEventRewardType));
+		ui.ActiveUI("daily_weekend", bIsWeekendATT);
 	}
 
 	public void CloseDailyPopup()

@@ -75,7 +75,7 @@ public class CDefine
 	// The agreement version the player has to accept, and the one accepted; empty asks for none.
 	public static string CollectedAgreementVersion = string.Empty;
 	public static string AgreedAgreementVersion = string.Empty;
-	// The changed agreement's text is hidden in the shipped build; none ships here.
+	// The changed agreement's text, Base64; both are set from the version file.
 	public static string ChangedAgreementMessage = string.Empty;
 
 	public static bool VersionIsCollected()

@@ -46,6 +46,7 @@ public class CFileControl : CControl
 		lines.Add("facebookLogin=" + option.bFacebookLogin);
 		lines.Add("feverPopup=" + option.IsFeverPopup);
 		lines.Add("splashLogoNext=" + m_bSplashLogoNext);
+		lines.Add("agreedAgreement=" + CDefine.AgreedAgreementVersion);
 		// The web events hidden for a day: "eventPopup.<id>=<yyMMdd>".
 		foreach( KeyValuePair<string, string> hidden in CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup )
 			lines.Add("eventPopup." + hidden.Key + "=" + hidden.Value);
@@ -79,6 +80,7 @@ public class CFileControl : CControl
 			option.bFacebookLogin = bool.Parse(values["facebookLogin"]);
 			option.IsFeverPopup = bool.Parse(values["feverPopup"]);
 			m_bSplashLogoNext = bool.Parse(values["splashLogoNext"]);
+			CDefine.AgreedAgreementVersion = values.GetValueOrDefault("agreedAgreement", string.Empty);
 			foreach( KeyValuePair<string, string> value in values )
 				if( value.Key.StartsWith("eventPopup.") )
 					CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup[value.Key.Substring("eventPopup.".Length)] = value.Value;

@@ -427,7 +427,7 @@ public class CMainUI : CUI
 
 		CSingleton<CClient>.It.m_Player.m_Info.m_strPersonalNumber = value.m_SZPersonalNumber.str;
 		CSingleton<CClient>.It.m_Player.m_Index = long.Parse(value.m_SZPersonalNumber.str);
-		CSingleton<CClient>.It.m_Player.name = CSingleton<CNetClient>.It.m_strPlayerName;
+		CSingleton<CClient>.It.m_Player.name = value.m_SZPersonalNumber.str;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nExp = value.m_nExp.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_Equip = value.m_nEquip.n;
 		CSingleton<CClient>.It.m_Player.m_Info.m_nDiamond = value.m_nCash.n;
@@ -1348,13 +1348,13 @@ public class CMainUI : CUI
 
 	private void ReceiveArrowFinished()
 	{
-		RemovePopupUI();
+		RemovePopupUI("popup_set_ok(Clone)");
 		ProcessEventReward(bEventStartPack, nEventStartPackArrow, bOptionReview);
 	}
 
 	private void OptionReview()
 	{
-		RemovePopupUI();
+		RemovePopupUI("popup_set_ok(Clone)");
 		CSingleton<CGlobalUI>.It.NGUIPopupSetReview (this);
 	}
 

@@ -35,12 +35,15 @@ public class CSystemMessageControl : CControl
 		m_nServerCheckTime = nTime;
 	}
 
-	// A message goes once its time is up; once the server check starts, the game is told the server is down.
+	// A message goes once its time is up; once the server check starts, the game is told the server is down, and once
+	// the check is lifted, that it is up again.
 	public override void Update()
 	{
 		m_lstMessage.RemoveAll(message => message.m_fEndTime <= Time.time);
 		if (m_bServerCheck && System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= m_nServerCheckTime)
 			CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eServerChecking);
+		else if (!m_bServerCheck && CSingleton<CGlobalUI>.ࢇ.GetVersionAgreement() == CommonData.eCheckVersion.eServerChecking)
+			CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
 	}
 
 	public override void OnDestroy()

@@ -1,14 +1,14 @@
 /// <summary>
-/// The title screen's menu. ManageOnTitleBtn turns its buttons on once the version and the
-/// agreement are checked; StartGame carries the game on from the title to the lobby.
+/// The title screen's menu. ManageOnTitleBtn gives the way on once the version and the agreement
+/// are checked; StartGame carries the game on from the title to the lobby.
 /// </summary>
 public class CTitleMenu
 {
-	public bool m_bTitleBtnOn = false;
-
+	// The build is older than the host's (the check calls this only then): the way on is the
+	// store's page for the new build.
 	public void ManageOnTitleBtn()
 	{
-		m_bTitleBtnOn = true;
+		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).CurrentUI.gameObject.SendMessage("GoGooglePlayStore");
 	}
 
 	// Connects the game client and goes on to the lobby, whose screen enters it (MAIN_ENTER). A

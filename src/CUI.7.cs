@@ -258,6 +258,9 @@ public partial class CUI : MonoBehaviour
 	{
 		RemovePopupUI();
 		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
+		// The version agreed to is kept: the next start asks no more.
+		CDefine.AgreedAgreementVersion = CDefine.CollectedAgreementVersion;
+		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
 		CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
 	}
 

@@ -86,7 +86,7 @@ public class ResourceSwitcher
 	}
 
 	/// <summary>
-	/// Reads the version file: the version number and the patch files with their sizes. A failed
+	/// Reads the version file: the version number, the agreement, and the patch files with their sizes. A failed
 	/// read asks the patch screen to start over (is_reVersion).
 	/// </summary>
 	public static IEnumerator DownLoadVersionPathXML()
@@ -107,6 +107,9 @@ public class ResourceSwitcher
 
 		XElement root = XDocument.Parse(www.text).Root;
 		newVersionNumber = int.Parse(root.Attribute("number").Value);
+		// The agreement the player has to accept, and its text (Base64, as the agreement popup decodes it).
+		CDefine.CollectedAgreementVersion = (string)root.Attribute("agreement") ?? string.Empty;
+		CDefine.ChangedAgreementMessage = (string)root.Attribute("agreementText") ?? string.Empty;
 		m_lstPatchFile.Clear();
 		foreach( XElement file in root.Elements("file") )
 			m_lstPatchFile.Add(new KeyValuePair<string, long>(file.Attribute("name").Value, long.Parse(file.Attribute("size").Value)));

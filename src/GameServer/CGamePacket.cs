@@ -42,7 +42,7 @@ namespace GameServer
 		public enum E_PAID_PACKAGE_TYPE { MONTHLY, ROOKIE }
 
 		public class PackItem { public N64 m_nUniqueID; public N32 m_nIndex; }
-		public class PackMailInfo { public N64 m_nSerial; public PackItem m_PackItem; }
+		public class PackMailInfo { public N64 m_nSerial; public PackItem m_PackItem; public N32 eContentType, eContentValue; }
 		public class PackQuest { public N32 questIndex, state, value; }
 		public class PackEvent { public N32 eventIndex, eventType, value; public S name; }
 		public class PackClearMap { public N32 m_nUnitIndex, m_nClearRank, m_nClearScore_Kill, m_nClearScore_Star, m_nMaxScore, m_nRewardCount; public T m_ClearDate; }

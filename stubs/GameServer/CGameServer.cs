@@ -168,6 +168,13 @@ namespace GameServer
 					m_nEventStartPackItemType = new PKS_VALUE<byte>((byte)p.startPackType), m_nEventStartPackCount = N(p.startPackCount),
 					m_nEventStartPackItemRewardArrow = N(p.startPackArrow), m_bOptionReview = B(!p.reviewed),
 				});
+				// The pack's count is added to its counter, as the client adds it.
+				switch ((eContentType)p.startPackType)
+				{
+					case eContentType.cash: p.cash += p.startPackCount; break;
+					case eContentType.gold: p.gold += p.startPackCount; break;
+					case eContentType.life: p.life += p.startPackCount; break;
+				}
 				p.startPackCount = p.startPackArrow = 0;
 			}
 			return replies;
@@ -204,11 +211,17 @@ namespace GameServer
 						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(p.items.FindAll(i => i.index == p.equip).ConvertAll(i => N((int)i.uid)).ToArray()),
 					});
 				case SUB.C_GS_DAILY_CHECK:
+				{
+					// A day's attendance counts once: its first check; the later ones that day are blocked.
+					bool blocked = p.dailyChecked == DateTime.Today;
+					p.dailyChecked = DateTime.Today;
 					return Reply(new GS_C_DAILY_CHECK
 					{
 						m_nTotalRanker = N(p.totalRanker), m_bEventID = new PKS_VALUE<byte>((byte)p.dailyEvent),
 						m_nRewardType = new PKS_VALUE<byte>((byte)p.dailyReward), m_nEventType = new PKS_VALUE<byte>((byte)p.dailyType),
+						m_bBlocked = B(blocked), m_bIsWeekendATT = B(p.dailyWeekend),
 					});
+				}
 				case SUB.C_GS_EVENT_SHOP:
 					return Reply(new GS_C_EVENT_SHOP
 					{
@@ -221,19 +234,27 @@ namespace GameServer
 				case SUB.C_GS_QUEST_LIST:
 					return Reply(new GS_C_QUEST_LIST { quest_list = new PKS_ARRAY<PackQuest>(p.quests.ConvertAll(q => new PackQuest { questIndex = N(q.index), state = N(q.state), value = N(q.value) }).ToArray()) });
 				case SUB.C_GS_MAIL_LIST:
-					return Reply(new GS_C_MAIL_LIST { m_PackMailInfoArray = new PKS_ARRAY<PackMailInfo>(p.mails.ConvertAll(m => new PackMailInfo { m_nSerial = N(m.serial), m_PackItem = Pack(0, m.index) }).ToArray()) });
+					return Reply(new GS_C_MAIL_LIST { m_PackMailInfoArray = new PKS_ARRAY<PackMailInfo>(p.mails.ConvertAll(m => new PackMailInfo { m_nSerial = N(m.serial), m_PackItem = Pack(0, m.index), eContentType = N(m.type), eContentValue = N(m.value) }).ToArray()) });
 				case SUB.C_GS_MAIL_ITEM:
 				{
 					// One mail by its serial, or with 0 every mail of the tab.
 					long serial = a[0].GetInt64();
 					int tab = Int(a[1]);
-					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 ? m.tab == tab : m.serial == serial);
+					// A mail's tab is reckoned as the client reckons it, from what it gives.
+					List<CPlayerState.Mail> taken = p.mails.FindAll(m => serial == 0 ? (int)CMailControl.TabOf(new stMailInfo { type = (eContentType)m.type }) == tab : m.serial == serial);
 					if (taken.Count == 0)
 						return Reply(Fail(new GS_C_MAIL_ITEM(), ErrorNum.FAIL_NOT_FOUND));
 					List<PackItem> granted = new List<PackItem>();
 					foreach (CPlayerState.Mail mail in taken)
 					{
 						p.mails.Remove(mail);
+						// Gold, cash or life adds its value to that counter; any other content is the item.
+						switch ((eContentType)mail.type)
+						{
+							case eContentType.gold: p.gold += mail.value; continue;
+							case eContentType.cash: p.cash += mail.value; continue;
+							case eContentType.life: p.life += mail.value; continue;
+						}
 						CPlayerState.Item item = p.AddItem(mail.index);
 						granted.Add(Pack(item.uid, item.index));
 					}

@@ -56,7 +56,8 @@ namespace GameServer
 			CPlayerState p = m_Server.m_State;
 			if (path == "/patch/version.xml")
 			{
-				StringBuilder xml = new StringBuilder("<version number=\"" + p.patchVersion + "\">");
+				// The version, the agreement the player has to accept and its text (Base64), then the patch files.
+				StringBuilder xml = new StringBuilder("<version number=\"" + p.patchVersion + "\" agreement=\"" + p.agreementVersion + "\" agreementText=\"" + p.agreementText + "\">");
 				foreach (KeyValuePair<string, string> file in p.patchFiles)
 					xml.Append("<file name=\"" + file.Key + "\" size=\"" + Encoding.UTF8.GetByteCount(file.Value) + "\"/>");
 				body = Encoding.UTF8.GetBytes(xml.Append("</version>").ToString());

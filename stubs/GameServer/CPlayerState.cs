@@ -10,7 +10,7 @@ namespace GameServer
 	public class CPlayerState
 	{
 		public class Item { public long uid; public int index; }
-		public class Mail { public long serial; public int index, tab; }
+		public class Mail { public long serial; public int index, type, value; }
 		public class ClearMap { public int map, rank, kill, star, score, reward; public DateTime date; }
 		public class Product { public int cash, gold, cost, amount, index; public int[] items; }
 		public class Quest { public int index, state, value; }
@@ -18,7 +18,7 @@ namespace GameServer
 		public class Slot { public int type, value, gold, cash, item; }
 		public class Friend { public int cash, online; }
 
-		public string personalNumber, rankName, googleID, googleName;
+		public string personalNumber, rankName, googleID, googleName, agreementVersion, agreementText;
 		public int exp, equip, cash, gold, life, honor, arrow, arena, rank, chapterCap, maxStage, lottoPoint, pvpWin, pvpLose, pvpPoint,
 			totalRanker, lotterySeconds, killGold, winGold, killExp, winExp, pvpWinPoint, monthlyGold, monthlyCash,
 			monthlyDays, monthlyDay, dailyEvent, dailyReward, dailyType, patchVersion, reviewReward, inviteReward, pvpRoom, eventProduct, eventSeconds, pickCount;
@@ -26,8 +26,8 @@ namespace GameServer
 		// A start-pack (its content type and count) or arrow reward waiting for the next lobby entry.
 		public int startPackType, startPackCount, startPackArrow;
 		public long nextUid;
-		public bool petDragon, reviewed, monthlyPackage, rookiePackage;
-		public DateTime monthlyNext, lotteryFree;
+		public bool petDragon, reviewed, monthlyPackage, rookiePackage, dailyWeekend;
+		public DateTime monthlyNext, lotteryFree, dailyChecked;
 		public List<Item> items;
 		public List<Mail> mails;
 		public List<ClearMap> clearMaps;

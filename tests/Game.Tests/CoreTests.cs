@@ -104,7 +104,7 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
-    public void MaintenanceNoticeOpensTheServerDownPopupAtItsTime()
+    public void MaintenanceNoticeOpensTheServerDownPopupAtItsTimeUntilItIsLifted()
     {
         Login();
         int start = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 2;
@@ -118,8 +118,9 @@ public class CoreTests : IDisposable
         RunUntil(() => { CSingleton<CClient>.Instance.Update(); return ui.IsExistPopUIName("popup_set_ok(Clone)"); });
         Assert.True(DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= start);
         Assert.Equal("The server is under maintenance. Please try again later.", ui.GetUILabelText("txt_popup_set_ok_contents9999"));
-        ((CSystemMessageControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)).SetServerCheckTime(false, 0);
-        CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);   // the check over, for the tests after
+        // The check lifted: the server is up again, so no restart shows the popup.
+        host.server.Push(new CGamePacket.GS_C_SERVER_CHECK_INFO { server_check_stime = new PKS_VALUE<int>(0), message = new PKS_STRING(string.Empty) });
+        RunUntil(() => { CSingleton<CClient>.Instance.Update(); return CSingleton<CGlobalUI>.Instance.GetVersionAgreement() == CommonData.eCheckVersion.eAgreement; });
     }
 
     [Fact]

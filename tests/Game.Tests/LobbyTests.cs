@@ -105,7 +105,7 @@ public class LobbyTests : IDisposable
 	{
 		Enter();
 		Assert.Equal((50, 3000, "tester"), (Player.cash, Player.gold, ui.GetUILabelText("txt_player_name")));
-		Assert.Equal(2, Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count);
+		Assert.Equal(4, Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL).m_lstMail.Count);
 		Assert.Equal(1, Control<CQuestControl>(CControl.EControlID.CI_QUEST_CONTROL).QuestClearCount());
 		Assert.True(Player.m_bSetClearMapInfo);
 		Assert.Equal("50", ui.GetUILabelText("cash_count"));
@@ -131,6 +131,7 @@ public class LobbyTests : IDisposable
 		Click("Btt_notice_close");
 		RunUntil(() => ui.IsExistPopUIName("popup_daily(Clone)"));
 		Assert.Equal(1, Control<CDailyControl>(CControl.EControlID.CI_DAILY_CONTROL).m_nOpenEvent);
+		Assert.Equal(("Gold", false), (ui.GetUILabelText("txt_daily_reward"), ui.GetActiveUI("daily_weekend")));   // no weekend's mark
 		Click("Btt_daily_close");
 		Assert.Equal(0, ui.PopupUICount());
 
@@ -140,35 +141,37 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
-	public void MailboxTakesOneMailThenAllOfATabAndTheItemsArrive()
+	public void MailboxTakesAllOfATabThenOneGoldMailAndWhatTheyGiveArrives()
 	{
-		host.server.m_State.mails.Add(new CPlayerState.Mail { serial = 13, tab = (int)CMailControl.e_Tab.coin });   // gold, listed in the coin tab
 		Enter();
 		CMailControl mails = Control<CMailControl>(CControl.EControlID.CI_MAIL_CONTROL);
 		Click("Btt_mail");
-		Assert.Equal(11L, ui.GetUIData("Btt_mail_item0"));
-		Click("Btt_mail_item0");
-		RunUntil(() => host.server.m_State.mails.Count == 2 && mails.m_lstMail.Count == 2);
-		Assert.Equal(3, Player.ItemListTemp.Count);
+		Assert.Equal("Red Rune Necklace", ui.GetUILabelText("txt_mail_item0"));
+		Click("Btt_mail_item_all");   // the item tab's two; the life and gold mails stay on both sides
+		RunUntil(() => mails.m_lstMail.Count == 2);
+		Assert.Equal((4, 4, 2), (Player.ItemListTemp.Count, host.server.m_State.items.Count, host.server.m_State.mails.Count));
 
-		Click("Btt_mail_item_all");   // the rest of the item tab; the coin mail stays on both sides
+		ui.gameObject.SendMessage("EH_btn_SelectTab_Coin");
+		Assert.Equal("Gold +500", ui.GetUILabelText("txt_mail_item0"));
+		Click("Btt_mail_item0");
 		RunUntil(() => mails.m_lstMail.Count == 1);
-		Assert.Equal((13L, 13L), (mails.m_lstMail[0].mail_serial, host.server.m_State.mails.Single().serial));
-		Assert.Equal((4, 4), (Player.ItemListTemp.Count, host.server.m_State.items.Count));
+		Assert.Equal((3500, 3500, 1), (Player.gold, host.server.m_State.gold, host.server.m_State.mails.Count));
 	}
 
 	[Fact]
 	public void EventRewardShowsTheArrowsThenThePackThenAsksForAReview()
 	{
-		// Waiting on the server: 3 arrows and a start-pack of 20 cash, sent after the lobby entry.
+		// Waiting on the server: 3 arrows and a start-pack of 20 cash, sent after the lobby entry; the first visit's help
+		// page opens over them.
 		(host.server.m_State.startPackArrow, host.server.m_State.startPackType, host.server.m_State.startPackCount) = (3, (int)eContentType.cash, 20);
+		Global.isUseHelpPage = false;
 		Enter();
-		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
+		RunUntil(() => ui.IsExistPopUIName("popup_main_top_help_panel(Clone)"));
 		Assert.Equal("You received 3 arrows. (3)", OkText);
 
 		Click("Btt_popup_set_ok9999");
 		Assert.Equal("You received Odin +20.", OkText);
-		Assert.Equal(70, Player.cash);
+		Assert.Equal((70, 70), (Player.cash, host.server.m_State.cash));
 		Click("Btt_popup_set_ok9999");
 		Assert.True(ui.IsExistPopUIName("popup_set_review(Clone)"));
 	}
@@ -226,7 +229,7 @@ public class LobbyTests : IDisposable
 	public void LobbyMakesThePlayerModelWhichGoesIdle()
 	{
 		Enter();
-		GameObject model = GameObject.Find("testerc0");
+		GameObject model = GameObject.Find("1310230000000001c0");   // the player's number and gender, not the nickname
 		Assert.Equal((8, new Vector3(0f, -0.9f, 0.7f), new Vector3(0.9f, 0.9f, 0.9f)), (model.layer, model.transform.localPosition, model.transform.localScale));
 		Assert.False(model.GetComponent<Collider>().enabled);
 		Assert.Equal(1310230000000001, CSingleton<CNetClient>.Instance.UserIndex);   // the lobby entry's personal number
@@ -419,7 +422,7 @@ public class LobbyTests : IDisposable
 		Click("Btt_popup_set_ok9999");
 		RunUntil(() => Control<CEventControl>(CControl.EControlID.CI_EVENT_CONTROL).m_lstEvent.Count == 0);
 		Assert.StartsWith("[event_cash_buy]", OkText);
-		Assert.Equal(6101, host.server.m_State.mails[2].index);   // the event's gift, in the mailbox
+		Assert.Equal(6101, host.server.m_State.mails[^1].index);   // the event's gift, in the mailbox
 	}
 
 	[Fact]

@@ -42,7 +42,7 @@ public class NetworkTests : IDisposable
         Assert.True(client.SendC_GS_ErrorPacket());
         Assert.False(client.ExistsErrorPacket());
         GS_C_MAIL_LIST mails = Assert.IsType<GS_C_MAIL_LIST>(Next(client));
-        Assert.Equal(new long[] { 11, 12 }, Array.ConvertAll(mails.m_PackMailInfoArray.array, m => m.m_nSerial.n));
+        Assert.Equal(new long[] { 11, 12, 13, 14 }, Array.ConvertAll(mails.m_PackMailInfoArray.array, m => m.m_nSerial.n));
         Assert.False(client.SendC_GS_ErrorPacket());
     }
 

@@ -195,14 +195,18 @@ public class PatchTests : IDisposable
 	}
 
 	[Fact]
-	public void VersionAboveTheBuildTurnsOnTheTitleButtonsAndStaysInTheCheck()
+	public void VersionAboveTheBuildAsksForTheHostsAgreementKeepsItAndOpensTheStore()
 	{
-		CSingleton<CTitleMenu>.Instance.m_bTitleBtnOn = false;
 		host.server.m_State.patchVersion = ResourceSwitcher.GetBuildVersion() + 1;
 
 		Start(CState.E_PATCH_STATE.versionCheck);
-		TestHost.RunUntil(() => CSingleton<CTitleMenu>.Instance.m_bTitleBtnOn);
-		Assert.Equal(CState.E_PATCH_STATE.versionCheck, State.PatchState_Next);
+		TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_ok_no(Clone)9999"));
+		Assert.StartsWith("Our terms of service have changed.", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
+		TestHost.Click(ui, "Btt_popup_set_ok_no_ok9999");
+		Assert.Equal(("http://store.example/google", true), (Application.openedURLs[^1], Application.quitRequested));
+		CDefine.AgreedAgreementVersion = string.Empty;   // the next start reads it from the save file
+		((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).LoadFile();
+		Assert.True(CDefine.VersionIsCollected());
 	}
 
 	[Fact]
