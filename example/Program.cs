@@ -99,7 +99,9 @@ public static class Program
 		Application.LoadLevel(scene);
 
 		HashSet<GameObject> shown = new HashSet<GameObject>();
-		int pages = 0, quiet = 0;
+		HashSet<CSystemMessageControl.CMessage> messages = new HashSet<CSystemMessageControl.CMessage>();
+		int pages = 0, quiet = 0, clicked = 0;
+		Transform tapped = null;
 		for (s_frame = 1; s_frame <= frames && !Application.quitRequested; s_frame++)
 		{
 			// Between the two frames of --offline, the device has no network.
@@ -116,12 +118,13 @@ public static class Program
 				}
 			foreach (string[] tap in taps)
 				if (int.Parse(tap[0]) == s_frame)
-					Tap(tap[1]);
+					tapped = Tap(tap[1]);
 			foreach (string[] click in clicks)
 				if (int.Parse(click[0]) == s_frame && s_screen)
 				{
 					// As NGUI's button message: the handler on the screen, with the button's object.
 					Print("click " + click[1]);
+					clicked = s_frame;
 					Component button = click.Length > 2 ? s_screen.GetUI(click[2]) : null;
 					s_screen.gameObject.SendMessage(click[1], button ? button.gameObject : null);
 				}
@@ -138,8 +141,17 @@ public static class Program
 			FrameDriver.Step(FRAME);
 			for (; pages < Application.openedURLs.Count; pages++)
 				Print("open " + Application.openedURLs[pages]);
+			// Each system message the frame put on screen (the item feed's among them).
+			foreach (CSystemMessageControl.CMessage message in ((CSystemMessageControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)).m_lstMessage)
+				if (messages.Add(message))
+					Print("message " + message.m_strMessage);
 			// Each popup the frame hung on the anchor, with what its labels say once the frame filled it.
 			Component anchor = s_screen ? s_screen.GetUI("Anchor") : null;
+			// What a tap left on the popup it was on, while that stays.
+			for (Transform t = tapped; t && anchor; t = t.parent)
+				if (t.parent == anchor.transform && shown.Contains(t.gameObject))
+					Print("popup " + t.name + Labels(t, null));
+			tapped = null;
 			foreach (Transform popup in anchor ? anchor.GetComponentsInChildren<Transform>() : new Transform[0])
 				if (popup.parent == anchor.transform && shown.Add(popup.gameObject))
 				{
@@ -148,6 +160,9 @@ public static class Program
 						PrintCard();
 				}
 			s_screenLine = s_screen ? "screen " + s_screen.name + Labels(s_screen.transform, anchor ? anchor.transform : null) : null;
+			// What a click on the screen showed there.
+			if (clicked == s_frame && s_screenLine != null)
+				Print(s_screenLine);
 			Thread.Sleep(10);
 		}
 		s_frame--;
@@ -164,7 +179,7 @@ public static class Program
 	// As NGUI's input on a tap: OnClick to the active object of that name (its button message calls its target, a
 	// checkbox toggles); "<list>=<item>" picks the item of a popup list, as a tap on the opened list's item does, and
 	// "<label>=<text>" types the text into the input field that shows on the label.
-	static void Tap(string name)
+	static Transform Tap(string name)
 	{
 		Print("tap " + name);
 		string[] choice = name.Split('=');
@@ -181,6 +196,7 @@ public static class Program
 			input.text = choice[1];
 		else
 			Print("no item " + choice[1] + " in " + choice[0]);
+		return go ? go.transform : null;
 	}
 
 	// Each shown label under the object and not under the anchor (a popup's, for a screen), with its text.
@@ -208,7 +224,7 @@ public static class Program
 		Type type;
 		if (!s_screens.TryGetValue(scene, out type))
 		{
-			Print("no screen for " + scene + " in this code");
+			Print("no screen for " + scene + " in this code" + (scene == CDefine.sceneGame ? "; its map " + CSingleton<CClient>.Instance.roomInfo.roomIndex : ""));
 			return;
 		}
 		GameObject root = new GameObject(type.Name);

@@ -413,7 +413,8 @@ namespace GameServer
 					CPlayerState.Event evt = p.events.Find(e => e.type == type && e.value == value);
 					if (evt == null)
 						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
-					p.mails.Add(new CPlayerState.Mail { serial = p.nextUid++, index = evt.gift });
+					CItemInfo gift = s_Items.GetItemInfo(evt.gift);
+					p.mails.Add(new CPlayerState.Mail { serial = p.nextUid++, index = evt.gift, type = gift.ContentTypeFromPartType(gift.m_ePartType) });
 					if (--evt.count <= 0)
 						p.events.Remove(evt);
 					reply.eventFinish = B(evt.count <= 0);
