@@ -171,12 +171,7 @@ namespace GameServer
 					m_nEventStartPackItemRewardArrow = N(p.startPackArrow), m_bOptionReview = B(!p.reviewed),
 				});
 				// The pack's count is added to its counter, as the client adds it.
-				switch ((eContentType)p.startPackType)
-				{
-					case eContentType.cash: p.cash += p.startPackCount; break;
-					case eContentType.gold: p.gold += p.startPackCount; break;
-					case eContentType.life: p.life += p.startPackCount; break;
-				}
+				p.AddCounter((eContentType)p.startPackType, p.startPackCount);
 				p.startPackCount = p.startPackArrow = 0;
 			}
 			return replies;
@@ -251,12 +246,8 @@ namespace GameServer
 					{
 						p.mails.Remove(mail);
 						// Gold, cash or life adds its value to that counter; any other content is the item.
-						switch ((eContentType)mail.type)
-						{
-							case eContentType.gold: p.gold += mail.value; continue;
-							case eContentType.cash: p.cash += mail.value; continue;
-							case eContentType.life: p.life += mail.value; continue;
-						}
+						if (p.AddCounter((eContentType)mail.type, mail.value))
+							continue;
 						CPlayerState.Item item = p.AddItem(mail.index);
 						granted.Add(Pack(item.uid, item.index));
 					}

@@ -59,5 +59,17 @@ namespace GameServer
 			items.Add(item);
 			return item;
 		}
+
+		// Gold, cash or life adds its value to that counter; false for any other content (an item).
+		public bool AddCounter(eContentType type, int value)
+		{
+			switch (type)
+			{
+				case eContentType.gold: gold += value; return true;
+				case eContentType.cash: cash += value; return true;
+				case eContentType.life: life += value; return true;
+			}
+			return false;
+		}
 	}
 }
