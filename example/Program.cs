@@ -37,6 +37,8 @@ public static class Program
 	};
 
 	static CUI s_screen;
+	// The objects the scene starts hidden, which the screen line names while they are shown.
+	static readonly List<GameObject> s_hidden = new List<GameObject>();
 	static int s_frame, s_lastRequest;
 	// The screen's own line as the last frame left it, printed when the scene changes.
 	static string s_screenLine;
@@ -86,7 +88,8 @@ public static class Program
 			ReceiptFile.InitFilePath(Application.persistentDataPath);
 			ReceiptFile.Load();
 			CLocalization.Initialize();
-			CSingleton<CNetClient>.Instance.strNickname = CLocalization.Get("script_name_guest", false);   // signed in as a guest
+			// signed in as the patch scene's guest login does
+			CSingleton<CNetClient>.Instance.strNickname = CSingleton<CNetClient>.Instance.strAccountID = CLocalization.Get("script_name_guest", false);
 			CSingleton<CNetClient>.Instance.ConnectGameServer();
 		}
 		if (scene == CDefine.est)
@@ -101,6 +104,7 @@ public static class Program
 		HashSet<GameObject> shown = new HashSet<GameObject>();
 		HashSet<CSystemMessageControl.CMessage> messages = new HashSet<CSystemMessageControl.CMessage>();
 		int pages = 0, quiet = 0, clicked = 0;
+		string webView = string.Empty;
 		Transform tapped = null;
 		for (s_frame = 1; s_frame <= frames && !Application.quitRequested; s_frame++)
 		{
@@ -141,6 +145,10 @@ public static class Program
 			FrameDriver.Step(FRAME);
 			for (; pages < Application.openedURLs.Count; pages++)
 				Print("open " + Application.openedURLs[pages]);
+			// The page the web view is given (an event's, the notice's), each time it changes.
+			CNoticeControl notice = (CNoticeControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_NOTICE_CONTROL);
+			if (notice.m_strWebViewURL != webView)
+				Print("web view " + ((webView = notice.m_strWebViewURL) == string.Empty ? "closed" : webView));
 			// Each system message the frame put on screen (the item feed's among them).
 			foreach (CSystemMessageControl.CMessage message in ((CSystemMessageControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)).m_lstMessage)
 				if (messages.Add(message))
@@ -160,6 +168,9 @@ public static class Program
 						PrintCard();
 				}
 			s_screenLine = s_screen ? "screen " + s_screen.name + Labels(s_screen.transform, anchor ? anchor.transform : null) : null;
+			foreach (GameObject go in s_hidden)
+				if (s_screenLine != null && go && go.activeInHierarchy)
+					s_screenLine += "; " + go.name + " shown";
 			// What a click on the screen showed there.
 			if (clicked == s_frame && s_screenLine != null)
 				Print(s_screenLine);
@@ -220,6 +231,7 @@ public static class Program
 		if (s_screenLine != null)
 			Print(s_screenLine);
 		s_screenLine = null;
+		s_hidden.Clear();
 		Print("scene " + scene);
 		Type type;
 		if (!s_screens.TryGetValue(scene, out type))
@@ -297,7 +309,7 @@ public static class Program
 		foreach (string[] tween in new[] { new[] { "result_rank", "FinishRankAni" }, new[] { "reward_honor_set", "FinishRankAni" }, new[] { "reward_gold", "FinishGoldAni" } })
 			Widget<TweenScale>(root, tween[0]).callWhenFinished = tween[1];
 		foreach (string name in new[] { "reward_honor_set", "reward_gold", "txt_help", "new_quest" })
-			Widget<Transform>(root, name).gameObject.SetActive(false);
+			Hide(root, name);
 	}
 
 	// The lobby scene: the player's name, the header's counters and life countdown, the lottery's countdown and buttons,
@@ -318,7 +330,15 @@ public static class Program
 		foreach (string name in new[] { "skill_info_earring", "skill_info_amulet", "skill_info_rings" })
 			Widget<UISprite>(info, name);
 		foreach (string name in new[] { "character_info", "on_time", "new_quest" })
-			Widget<Transform>(root, name).gameObject.SetActive(false);
+			Hide(root, name);
+	}
+
+	// An object the scene starts hidden.
+	static void Hide(GameObject root, string name)
+	{
+		GameObject go = Widget<Transform>(root, name).gameObject;
+		go.SetActive(false);
+		s_hidden.Add(go);
 	}
 
 	// The reward scene: the reels' panels and grids, the board's arrows and booms, the reset button.

@@ -95,7 +95,7 @@ public class CDefine
 	{
 		if( need <= 0 )
 			return 1.0f;
-		return gain / need;
+		return Mathf.Clamp01(gain / need);
 	}
 
 	// Cuts the value down to the given number of decimals.

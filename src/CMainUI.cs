@@ -679,6 +679,7 @@ public class CMainUI : CUI
 		CMailControl MailControl = CSingleton<CClient>.It.Control (CControl.EControlID.CI_MAIL_CONTROL) as CMailControl;
 		MailControl.SetMailItem(value);
 
+		CSingleton<CGlobalUI>.It.SetMainUI(this);
 		SetCharacterUI();
 	}
 

@@ -24,7 +24,7 @@ public class CQuestControl : CControl
 			quest.m_eType = (E_QUEST_TYPE)System.Enum.Parse(typeof(E_QUEST_TYPE), row["type"]);
 			quest.m_SectionType = (E_QUEST_SECTION)System.Enum.Parse(typeof(E_QUEST_SECTION), row["section"]);
 			quest.m_szUniqueName = row["uniqueName"];
-			quest.stepName = row["stepName"];
+			quest.m_szStepKey = row["stepName"];
 			quest.nQuestNpc = Int(row, "npc");
 			quest.nValue1 = Int(row, "value1");
 			quest.nValue2_Max = Int(row, "max");

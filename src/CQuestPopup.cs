@@ -31,7 +31,7 @@ public class CQuestPopup
 			string strPostfix = quest.nStepIndex.ToString();
 			GameObject row = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/quest_item"));
 			ui.AddDynamicUI(row.transform, "quest_grid", strPostfix);
-			ui.EditUILabelText("txt_quest_name" + strPostfix, null, quest.stepName);
+			ui.EditUILabelText("txt_quest_name" + strPostfix, null, quest.m_szStepKey);
 			ui.SetUIData("Btt_quest_reward" + strPostfix, quest.nStepIndex);
 			ui.EditButtonLinkScript("Btt_quest_reward" + strPostfix, ui);
 			ui.EditButtonLinkFunction("Btt_quest_reward" + strPostfix, "EH_btn_QuestReward");

@@ -7,7 +7,9 @@ public class CQuestProcess
 	public E_QUEST_TYPE m_eType;
 	public E_QUEST_SECTION m_SectionType;
 	public string m_szUniqueName;
-	public string stepName;
+	// The step's name: its language key (Data/Quest), and its text in the language applied.
+	public string m_szStepKey;
+	public string stepName { get { return CLocalization.Get(m_szStepKey, false); } }
 	public int nQuestNpc;
 	// What the quest is about (a map or a level), the count to reach and the count so far, and a
 	// further condition (a rank or an item).

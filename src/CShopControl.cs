@@ -18,6 +18,7 @@ public class CShopControl : CControl
 			stShopPrice price = new stShopPrice();
 			price.index = Int(row, "index");
 			price.price_res = row["price_res"];
+			int.TryParse(price.price_res, out price.price_gem);   // a gold or life row's price in Odin
 			price.itemquan = Int(row, "itemquan");
 			price.name = row["name"];
 			if( m_dicShopPrice.ContainsKey(row["kind"]) == false )

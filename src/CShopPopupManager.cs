@@ -56,10 +56,17 @@ public class CShopPopupManager
 	}
 
 	// Buys the product whose buy button was pressed (its data, a stShopPrice of the open shop); cash goes
-	// through the store first.
+	// through the store first. As the event shop, a gold or life row above the player's cash opens the need-cash popup
+	// and sends nothing.
 	public void SendPacketByType(CUI ui, object data)
 	{
-		int nIndex = ((stShopPrice)ui.GetUIData(((GameObject)data).name)).index;
+		stShopPrice price = (stShopPrice)ui.GetUIData(((GameObject)data).name);
+		int nIndex = price.index;
+		if( m_eOpenShop != E_SHOP.CASH && price.price_gem > CSingleton<CClient>.ࢇ.user.player.cash )
+		{
+			ui.OpenNeedCashPopup();
+			return;
+		}
 		switch( m_eOpenShop )
 		{
 			case E_SHOP.LIFE: GameClient().SendC_GS_SHOP_LIFE(nIndex); break;

@@ -157,6 +157,8 @@ namespace GameServer
 		static PKS_BOOL B(bool b) { return new PKS_BOOL(b); }
 		static PKS_STRING S(string str) { return new PKS_STRING(str); }
 		static PackItem Pack(long uid, int index) { return new PackItem { m_nUniqueID = N(uid), m_nIndex = N(index) }; }
+		// The uids of the player's items of the equipped index, as the client reads its equipment.
+		static PKS_ARRAY<PKS_VALUE<int>> EquipList(CPlayerState p) { return new PKS_ARRAY<PKS_VALUE<int>>(p.items.FindAll(i => i.index == p.equip).ConvertAll(i => N((int)i.uid)).ToArray()); }
 		static int Int(JsonElement e) { return e.ValueKind == JsonValueKind.True ? 1 : e.ValueKind == JsonValueKind.False ? 0 : e.GetInt32(); }
 
 		// The lobby entry's reply, then once a start-pack or arrow reward the player has waiting.
@@ -205,7 +207,7 @@ namespace GameServer
 						m_PackItemArray = new PKS_ARRAY<PackItem>(p.items.ConvertAll(i => Pack(i.uid, i.index)).ToArray()),
 						m_nLastRankIndex = N(p.pvpClass),
 						m_nHonor = N(p.honor),
-						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(p.items.FindAll(i => i.index == p.equip).ConvertAll(i => N((int)i.uid)).ToArray()),
+						equip_list = EquipList(p),
 					});
 				case SUB.C_GS_DAILY_CHECK:
 				{
@@ -450,23 +452,31 @@ namespace GameServer
 				{
 					// Accepting an invite pushed joins the inviter's room, on the invite's map, on the PvP server stand-in; an
 					// invite not pushed (or already answered) is refused as cancelled (3). The consumables chosen are paid as
-					// the client sums them: each its first cost of gold, cash, life (Data/Item).
+					// the client sums them: each its first cost of gold, cash, life (Data/Item); more than the player holds
+					// is refused, and nothing is charged.
 					GS_C_PVP_REQ_INVITE_FRIEND invite;
-					if (!m_Invites.Remove(a[1].GetInt64(), out invite))
+					if (!m_Invites.TryGetValue(a[1].GetInt64(), out invite))
 						return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(3) });
-					p.pvpRoom = invite.HonorIndex.n;
+					int gold = 0, cash = 0, life = 0;
 					foreach (JsonElement index in a[0].EnumerateArray())
 					{
 						CItemInfo info = s_Items.GetItemInfo(Int(index));
 						if (info == null || info.m_ePartType != CItemInfo.e_Part.consume)
 							continue;
-						if (info.cbp != 0) p.gold -= info.cbp; else if (info.cbq != 0) p.cash -= info.cbq; else p.life -= info.cbo;
+						if (info.cbp != 0) gold += info.cbp; else if (info.cbq != 0) cash += info.cbq; else life += info.cbo;
 					}
+					if (gold > p.gold || cash > p.cash || life > p.life)
+						return Reply(Fail(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, ErrorNum.FAIL_NOT_ENOUGH_CASH));
+					m_Invites.Remove(a[1].GetInt64());
+					p.pvpRoom = invite.HonorIndex.n;
+					p.gold -= gold;
+					p.cash -= cash;
+					p.life -= life;
 					return Reply(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, new GS_C_PVP_CREATE_ROOM
 					{
 						pvp_point = N(p.pvpPoint), life = N(p.life), cash = N(p.cash), gold = N(p.gold), room_title_name = S("PvP"),
 						pvp_ip_name = S("pvp"), pvp_ip_address = S(IPAddress.Loopback.ToString()), pvp_port = N(PVPPort),
-						equip_list = new PKS_ARRAY<PKS_VALUE<int>>(new PKS_VALUE<int>[] { N(p.equip) }),
+						equip_list = EquipList(p),
 					});
 				}
 				case SUB.C_GS_GAME_RESULT:

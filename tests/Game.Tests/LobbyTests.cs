@@ -464,7 +464,7 @@ public class LobbyTests : IDisposable
 	// Rules and error paths the jobs rest on.
 
 	[Fact]
-	public void TooLittleCashOffersTheCashShopAndTheServerRefusesABuy()
+	public void TooLittleCashOffersTheCashShopForAnEventItemAndAGoldRow()
 	{
 		host.server.m_State.cash = 5;
 		Enter();
@@ -474,11 +474,16 @@ public class LobbyTests : IDisposable
 		Assert.Equal("Not enough Odin. Go to the shop?", ui.GetUILabelText("txt_popup_set_ok_no_contents9999"));
 		Click("Btt_popup_set_ok_no_ok9999");
 		Assert.True(ui.IsExistPopUIName("popup_shop(Clone)"));
+		Click("Btt_shop_close");
+		Click("Btt_popup_set_ok_no_no9999");   // the prompt left below the shop
 
 		Click("Btt_shop_gold");
 		Assert.Equal("10", ui.GetUILabelText("txt_shop_item_price0"));   // the row's Odin price
 		Click("Btt_shop_item_buy0");
-		RunUntil(() => !ui.IsExistPopUIName("popup_shop(Clone)"));
+		Assert.Equal("popup_set_ok_no(Clone)9999", ui.GetLastPopupUIName());
+		for (int i = 0; i < 5; i++)
+			FrameDriver.Step(0.05f);
+		Assert.True(ui.IsExistPopUIName("popup_shop(Clone)"));   // no buy sent, so no reply closed it
 		Assert.Equal((5, 3000, 3000), (Player.cash, Player.gold, host.server.m_State.gold));
 	}
 

@@ -97,6 +97,7 @@ public class ResultTests : IDisposable
         CUserInfo me = CClient.Instance.userData.userInfo;
         Assert.Equal((1270, 3140), (me.nExp, me.gold));
         Assert.Equal(CUnitControl.e_Rank.B, me.GetClearMapRank(101));
+        Assert.Equal("71.2%", ui.GetUILabelText("txt_exp_num"));   // the bar ends at the player's 570 of 800
 
         Input.PressKey(KeyCode.Escape);
         TestHost.RunUntil(() => host.loaded.Contains(CDefine.sceneMainMenu));
@@ -141,6 +142,8 @@ public class ResultTests : IDisposable
         // the hunt 4 more to its goal and the clear of map 101, both clear on the server
         Assert.Equal(new[] { (1, 1, 2), (3, 10, 1), (2, 1, 1) }, host.server.m_State.quests.ConvertAll(q => (q.index, q.value, q.state)));
         Assert.Empty(CSingleton<CGlobalUI>.Instance.mQuestMonsterProgress);
+        Assert.Contains(((CSystemMessageControl)CClient.Instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL)).m_lstMessage,
+            message => message.m_strMessage == "Hunt 10 monsters on stage 1-1");   // the quest's name, not its key
         TestHost.RunUntil(() => host.client.ExistLastPacket());   // every reply in, their acknowledgements too
         for (int i = 0; i < 5; i++)
             FrameDriver.Step(0.05f);
