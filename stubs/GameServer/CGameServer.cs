@@ -466,7 +466,7 @@ namespace GameServer
 						if (info.cbp != 0) gold += info.cbp; else if (info.cbq != 0) cash += info.cbq; else life += info.cbo;
 					}
 					if (gold > p.gold || cash > p.cash || life > p.life)
-						return Reply(Fail(new GS_C_PVP_RES_INVITE_FRIEND { sResult = N(0) }, ErrorNum.FAIL_NOT_ENOUGH_CASH));
+						return Reply(Fail(new GS_C_PVP_RES_INVITE_FRIEND(), ErrorNum.FAIL_NOT_ENOUGH_CASH));
 					m_Invites.Remove(a[1].GetInt64());
 					p.pvpRoom = invite.HonorIndex.n;
 					p.gold -= gold;
