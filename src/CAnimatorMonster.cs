@@ -66,9 +66,12 @@ public class CAnimatorMonster : CAnimatorController
 			WarpToSpawnPosition();
 			
 			// Setting the destination to the current model position leaves the agent standing at
-			// the new spot instead of resuming the old route.
-			_nmaAgent.ResetPath();
-			_nmaAgent.destination = _unit.model.modelParent.transform.position;
+			// the new spot instead of resuming the old route. A unit without an agent has no route.
+			if( _nmaAgent != null )
+			{
+				_nmaAgent.ResetPath();
+				_nmaAgent.destination = _unit.model.modelParent.transform.position;
+			}
 		}
 
 		//----------------------------------------------------------------------

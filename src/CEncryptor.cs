@@ -33,8 +33,8 @@ public static class CEncryptor
     }
 
     /// <summary>
-    /// The source is read fully and closed before the target opens, so both paths may name the same
-    /// file.
+    /// The source is read fully, closed and decrypted before the target opens, so both paths may name
+    /// the same file, and a failed decryption leaves the target untouched.
     /// </summary>
     public static void DecryptToFile(string strSourcePath, string strTargetPath, string key)
     {
@@ -48,8 +48,8 @@ public static class CEncryptor
 
             reader.Close();
 
-            FileStream fs = new FileStream(strTargetPath, FileMode.Create);
             byte[] target = DecryptByteToByte(read, key);
+            FileStream fs = new FileStream(strTargetPath, FileMode.Create);
             fs.Write(target, 0, target.Length);
             fs.Close();
         }

@@ -27,9 +27,9 @@ public class CFPS  {
 			frames += 1;
 			accuFrames += 1;
 			if (updateUseTime > UpdataFpsInterv) {
-				// Frames counted in the window are scaled by one over the interval, e.g. 30 frames
-				// with a 0.5 interval gives 60.
-				fps = frames * (1.0f / UpdataFpsInterv);
+				// Frames counted in the window are divided by the window's real length, e.g. 30
+				// frames in 0.5 s give 60.
+				fps = frames / updateUseTime;
 				// Time past the interval is dropped, so each window starts from zero.
 				updateUseTime = 0;
 				frames = 0;

@@ -144,12 +144,12 @@ public class CFriendKakao : MonoBehaviour
     }
 
     /// <summary>
-    /// A packet without a list is ignored. Friends in the packet that are not in lstKakaoFriendInfo
-    /// are skipped by UpdateFriend.
+    /// A packet without a list, or with an empty one, is ignored. Friends in the packet that are not
+    /// in lstKakaoFriendInfo are skipped by UpdateFriend.
     /// </summary>
     public void KakaoFriendList(CGamePacket.GS_C_KAKAO_FRIEND_LIST iKakaoFriend)
     {
-        if (iKakaoFriend.friendlist == null)
+        if (iKakaoFriend.friendlist == null || iKakaoFriend.friendlist.array == null)
         {
             return;
         }
@@ -781,17 +781,18 @@ public class CFriendKakao : MonoBehaviour
             www.LoadImageIntoTexture(imageReadFromURL);
 
             // Several rows or redraws can start downloads of the same URL. Only the first finished
-            // texture goes into the cache, but each caller's row still gets its own texture.
-            if (!dicProfileTexture.ContainsKey(strURL))
+            // texture goes into the cache, but each caller's row still gets its own texture. A failed
+            // download is neither cached nor kept on disk, so the next redraw asks again.
+            if (string.IsNullOrEmpty(www.error) && !dicProfileTexture.ContainsKey(strURL))
             {
                 dicProfileTexture.Add(strURL, imageReadFromURL);
             }
 
-            if (www.responseHeaders.ContainsKey("DISPOSITION"))
+            if (string.IsNullOrEmpty(www.error) && www.responseHeaders.ContainsKey("CONTENT-DISPOSITION"))
             {
                 // The file name comes from a header value of the form filename="name". Splitting
                 // on filename=" and cutting the last character removes the closing quote.
-                string[] disposition = www.responseHeaders["DISPOSITION"].Split(new string[] { "filename=\"" }, System.StringSplitOptions.RemoveEmptyEntries);
+                string[] disposition = www.responseHeaders["CONTENT-DISPOSITION"].Split(new string[] { "filename=\"" }, System.StringSplitOptions.RemoveEmptyEntries);
 
                 if (disposition.Length >= 2)
                 {

@@ -96,8 +96,8 @@ public class CPeriodUpdate
     public float fUpdatePeriod
     {
         get { return m_fUpdatePeriod; }
-        // Changes only the period. The catch-up limit keeps the value computed in the constructor.
-        set { m_fUpdatePeriod = value; }
+        // The catch-up limit follows the new period.
+        set { UpdatePeriod(value); }
     }
 
     public int nUpdate_Count

@@ -121,9 +121,6 @@ public class CSoomlaManager : MonoBehaviour
 		{
 			Debug.Log("Failed to Initialize the Facebook SDK");
 		}
-		
-		// Called on both branches, so ActivateApp runs even when the check above fails.
-		FB.ActivateApp();
 	}
 	
 	public void OnFBInitFail(bool game)
@@ -377,9 +374,16 @@ public class CSoomlaManager : MonoBehaviour
 			
 			_strLink				= m_strLinkAndroid;
 				
-			// Only the Android link is posted. An empty or relative link or image URL makes the
-			// Uri constructor throw inside this callback.
-			FBUpdateStory(_strMessage, _strTitle, "[4Story M]", new System.Uri(_strLink), new System.Uri( m_strImageURL ));
+			// Only the Android link is posted. An empty or relative link or image URL fails the
+			// upload as an error reply does.
+			System.Uri link, image;
+			if( !System.Uri.TryCreate(_strLink, System.UriKind.Absolute, out link) || !System.Uri.TryCreate(m_strImageURL, System.UriKind.Absolute, out image) )
+			{
+				CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
+				NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager.ࢍ );
+				return;
+			}
+			FBUpdateStory(_strMessage, _strTitle, "[4Story M]", link, image);
 		} , (error) => 
 		{
 			CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );

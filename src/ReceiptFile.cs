@@ -82,11 +82,12 @@ public static class ReceiptFile
         if (File.Exists(filePath))
             File.Delete(filePath);
 
-        Stream output = new FileStream(filePath, FileMode.Create);
-        CEncryptor.EncryptToStream(stream, output,  "ENCRYPTION_KEY_PLACEHOLDER"+keyName);
+        using (Stream output = new FileStream(filePath, FileMode.Create))
+        {
+            CEncryptor.EncryptToStream(stream, output,  "ENCRYPTION_KEY_PLACEHOLDER"+keyName);
         
-        output.Flush();
-        output.Close();
+            output.Flush();
+        }
     }
 
     public static void Add(string key, string data) {

@@ -67,7 +67,7 @@ namespace GameServer
 			else if (path.StartsWith("/images/shop/"))
 			{
 				// The file name a downloaded picture is kept under, in the header CFriendKakao reads.
-				context.Response.AddHeader("Disposition", "attachment; filename=\"" + Path.GetFileName(path) + "\"");
+				context.Response.AddHeader("Content-Disposition", "attachment; filename=\"" + Path.GetFileName(path) + "\"");
 				body = s_BlankImage;
 			}
 			else if (path == "/api/fileup/upload.php")

@@ -150,6 +150,14 @@ public class AnimatorTests : IDisposable
 	[Fact]
 	public void RunningIsIdleAtMoveSpeedOneAndAResetWarpsToTheSpawnPosition()
 	{
+		CUnit objectUnit = MakeUnit<CAnimatorMonster>(CUnit.e_UnitType.Object, new Vector3(3f, 0f, 0f));
+		Object.DestroyImmediate(objectUnit.navMeshAgent);   // an object unit has no agent: a reset leaves it where it is
+		Steps(1);
+		objectUnit.monsterInfo.resetPosition = true;
+		objectUnit.SetAnimState(e_State.mon_groggy, false, false);
+		Steps(1);
+		Assert.Equal(e_State.Max, State(objectUnit));   // the frame goes on past the reset
+
 		CUnit unit = MakeUnit<CAnimatorMonster>(CUnit.e_UnitType.mercenary, new Vector3(1f, 0f, 0f));
 		var monster = (CAnimatorMonster)unit.animator;
 		Steps(1);

@@ -33,7 +33,7 @@ public class FrameHelpersTests
             FrameDriver.Step(0.25f);
             fps.Update();
         }
-        Assert.Equal(5f, fps.Fps);   // the window closes on the fifth frame, past one second
+        Assert.Equal(4f, fps.Fps);   // the window closes on the fifth frame, past one second: five frames in 1.25 s
         Assert.Equal(7, fps.AccumulateFrames);
     }
 

@@ -27,6 +27,10 @@ public class SaveFileTests
         Assert.Equal(data, File.ReadAllBytes(back));
         Assert.Equal(data, CEncryptor.DecryptToByte(secret, "key"));
         Assert.Null(CEncryptor.DecryptToByte(Path.Combine(dir, "none.bin"), "key"));
+
+        // Decrypted in place with the wrong key: the decryption fails and the file stays as it was.
+        Assert.ThrowsAny<System.Security.Cryptography.CryptographicException>(() => CEncryptor.DecryptToFile(secret, secret, "wrong"));
+        Assert.Equal(data, CEncryptor.DecryptToByte(secret, "key"));
     }
 
     [Fact]

@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using NetworkLibrary.Packet;
 using Facebook.Unity;
 using GooglePlayGames;
 using GameServer;
@@ -99,6 +103,11 @@ public class SocialTests : IDisposable
 
         Click("Btt_kakao_friend_close");
         Assert.Equal(0, ui.PopupUICount());
+
+        // A friend list that comes with no entries is taken as nothing to update.
+        ui.m_lstParsed.Clear();
+        host.server.Push(new CGamePacket.GS_C_KAKAO_FRIEND_LIST { friendlist = new PKS_ARRAY<CGamePacket.PackFriend>() });
+        TestHost.RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_KAKAO_FRIEND_LIST));
     }
 
     [Fact]
@@ -407,5 +416,29 @@ public class SocialTests : IDisposable
         Assert.True(ui.GetActiveUI("Btt_facebook_connect"));
         Assert.Equal(0, ui.PopupUICount());
         Assert.Equal(50, host.server.m_State.cash);
+
+        // An upload host whose reply has the image's address but no links: the same failure.
+        Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        HttpListener upload = new HttpListener();
+        upload.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        upload.Start();
+        upload.BeginGetContext(r =>
+        {
+            HttpListenerContext context = upload.EndGetContext(r);
+            context.Request.InputStream.CopyTo(Stream.Null);
+            byte[] body = Encoding.UTF8.GetBytes("http://127.0.0.1/files/shot.png");
+            context.Response.OutputStream.Write(body, 0, body.Length);
+            context.Response.Close();
+        }, null);
+        WWW.hostMap["upload.example"] = "127.0.0.1:" + port;
+        ShareFromPopup();
+        TestHost.RunUntil(() => PopupText() == "The image could not be uploaded. Please check your network.");
+        upload.Close();
+        Click("Btt_popup_set_ok9999");
+        Assert.True(ui.GetActiveUI("Btt_facebook_connect"));
     }
 }
