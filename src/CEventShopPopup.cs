@@ -599,8 +599,8 @@ public class CEventShopPopup : MonoBehaviour
 				
         FileControl.NGUI.EditButtonLinkFunction("Btt_shop_buy_item", "EH_btn_shop_item_buy_ok", UIButtonMessage.Trigger.OnClick);
 		FileControl.NGUI.EditButtonLinkScript("Btt_shop_buy_item", this, UIButtonMessage.Trigger.OnClick);
-		// The data carried to EH_btn_shop_item_buy_ok is the list index _iIndex.
-		FileControl.NGUI.SetUIData("Btt_shop_buy_item", _iIndex, UIButtonMessage.Trigger.OnClick);
+		// The data carried to EH_btn_shop_item_buy_ok is the item index of the list's entry _iIndex.
+		FileControl.NGUI.SetUIData("Btt_shop_buy_item", lstEventItem[_iIndex].m_sItemInfo.m_iItemIndex, UIButtonMessage.Trigger.OnClick);
 		
         FileControl.NGUI.EditButtonLinkFunction("Btt_close", "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 		FileControl.NGUI.EditButtonLinkScript("Btt_close", this, UIButtonMessage.Trigger.OnClick);

@@ -1019,6 +1019,9 @@ public partial class CGlobalUI
 
         p_ctl.CurrentUI.EH_btn_popup_empty();
 
+        if ( revMsg.sError != 0 )
+            return;
+
         CQuestControl q_ctl = (CQuestControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
         // The quest is marked clear before the currencies and the list refresh.
         q_ctl.SetQuestClear(revMsg.questIndex.n, revMsg.questKind.n, revMsg.questValue.n, revMsg.is_era.b, revMsg.select_imgIndex.n);
@@ -1669,13 +1672,15 @@ public partial class CGlobalUI
             // elapsed, 160 is left, shown as 02:40.
             int nowTime = CDefine.lifeChargeTime - defaultStartTime - (int)(affterTime - oldTime);
 
-            // One point is added when the countdown hits zero, and the timer restarts. Only one
-            // point is added per call, however far below zero it went.
+            // One point is added when the countdown hits zero, and the timer restarts, so the label
+            // shows the full charge time. Only one point is added per call, however far below zero
+            // it went.
             if ( nowTime <= 0 )
             {
                 CSingleton<CClient>.instance.user.player.player_life_time = 0;
                 CSingleton<CClient>.instance.user.player.life++;
                 CSingleton<CClient>.instance.user.player.cur_energy_time = CSingleton<CClock>.instance.ProcessTime();
+                nowTime = CDefine.lifeChargeTime;
 
                 p_ui.EditUILabelText("life_count", "x " + CSingleton<CClient>.instance.user.player.life + "/" + maxLife, null);
             }

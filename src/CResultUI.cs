@@ -15,8 +15,8 @@ using UnityEngine;
 public class CResultUI : CUI
 {
 	/// <summary>
-	/// Clone of the "txt_Lv_up" label made on each level or rank crossing. DestroyCopytxtLvUp
-	/// destroys whatever this field holds when its delay runs out.
+	/// Clone of the "txt_Lv_up" label made on each level or rank crossing. Each clone gets its own
+	/// DestroyCopytxtLvUp, so every one is destroyed when its delay runs out.
 	/// </summary>
 	private GameObject mGOLvUpEventCopy;
 
@@ -764,6 +764,7 @@ public class CResultUI : CUI
 					mGOLvUpEventCopy.transform.localRotation = uI.gameObject.transform.localRotation;
 					mGOLvUpEventCopy.transform.localScale = uI.gameObject.transform.localScale;
 					mGOLvUpEventCopy.SetActive(true);
+					StartCoroutine(DestroyCopytxtLvUp(2f, mGOLvUpEventCopy));
 				}
 			}
 			// After the last crossing, the bar fills from empty to the new fill.
@@ -878,6 +879,7 @@ public class CResultUI : CUI
 					mGOLvUpEventCopy.transform.localRotation = uI.gameObject.transform.localRotation;
 					mGOLvUpEventCopy.transform.localScale = uI.gameObject.transform.localScale;
 					mGOLvUpEventCopy.SetActive(true);
+					StartCoroutine(DestroyCopytxtLvUp(2f, mGOLvUpEventCopy));
 				}
 			}
 			// All levels are crossed, so the bar fills up to the final level's fill and the
@@ -925,7 +927,6 @@ public class CResultUI : CUI
 	private IEnumerator DestroyCopytxtLvUp(float time, GameObject go)
 	{
 		yield return new WaitForSeconds(time);
-		UnityEngine.Object.Destroy(mGOLvUpEventCopy);
 		UnityEngine.Object.Destroy(go);
 	}
 

@@ -2361,8 +2361,7 @@ public class CRewardUI : CUI
 		}
 		else
 		{
-			// With no card won, the goal is an odd (boom) entry. Draws 2 and 3 both give 7, so
-			// entry 7 is twice as likely as the others in this branch.
+			// With no card won, the goal is an odd (boom) entry, each of the six as likely.
 			System.Random randomNum = new System.Random();
 			int iRandom = randomNum.Next(0, 6);
 			if (iRandom == 0)
@@ -2379,7 +2378,7 @@ public class CRewardUI : CUI
 			}
 			if (iRandom == 3)
 			{
-				m_iRouletteGoalIndex = 7;
+				m_iRouletteGoalIndex = 5;
 			}
 			if (iRandom == 4)
 			{
@@ -2390,7 +2389,7 @@ public class CRewardUI : CUI
 				m_iRouletteGoalIndex = 11;
 			}
 
-			// Converts an odd board entry to its boom cell number 1..6. For example 1→2, 3→3, 7→5,
+			// Converts an odd board entry to its boom cell number 1..6. For example 1→2, 3→3, 5→4, 7→5,
 			// 9→6, and 11 gives 7, which wraps to 1. This matches the "Boom_select_N" names at
 			// those positions in cfBoardSelectInfos.
 			int indexValue = m_iRouletteGoalIndex / 2 + 2;
@@ -2571,6 +2570,8 @@ public class CRewardUI : CUI
 				if (m_iRouletteGoalIndex == m_iRouletteIndex_Outer)
 				{
 					m_fTimerRoulette3 = 0;
+					// The spin is over, so Escape no longer skips it while the popup waits.
+					m_bLockRoulette = false;
 
 					StartCoroutine(RewardResultPopup(1.0f));
 

@@ -276,11 +276,12 @@ public partial class CUI : MonoBehaviour
       }
       else
       {
-        // Before the start time the element is shown or hidden once, according to bActive.
-        // Ancestors are only switched on when showing, and hiding never switches them off.
+        // Before the start time the element is shown or hidden, according to bActive.
+        // Ancestors are only switched on when showing, and hiding never switches them off. Only a
+        // shown element counts as launched, so a hidden one is still switched on at its start.
         if( cMovingUI._bActiveLaunch == false )
         {
-          cMovingUI._bActiveLaunch = true ;
+          cMovingUI._bActiveLaunch = cMovingUI._bActive ;
 
           cMovingUI._compTarget.gameObject.SetActive( cMovingUI._bActive ) ;
 
@@ -530,9 +531,10 @@ public partial class CUI : MonoBehaviour
       }
       else
       {
+        // Only a shown element counts as launched, so a hidden one is still switched on at its start.
         if( cImapct._bActiveLaunch == false )
         {
-          cImapct._bActiveLaunch = true ;
+          cImapct._bActiveLaunch = cImapct._bState ;
 
           cImapct._compTarget.gameObject.SetActive( cImapct._bState ) ;
 
@@ -839,6 +841,12 @@ public partial class CUI : MonoBehaviour
       {
         if( cFade._bFadeIn == true )
         {
+          // A fade that ends before it launched has not read the stored color yet.
+          if( cFade._bActiveLaunch == false )
+          {
+            cFade._colorOriginal = GetOriginalUIColor( cFade._compTarget.name ) ;
+          }
+
           if( IsNGUIPanel( cFade._compTarget ) == true )
           {
             ( cFade._compTarget as UIPanel ).alpha = cFade._colorOriginal.a ;

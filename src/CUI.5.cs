@@ -188,8 +188,9 @@ public partial class CUI : MonoBehaviour {
             this.EditButtonLinkScript("Btt_PvE_join_cancel", this, UIButtonMessage.Trigger.OnClick);
             this.EditButtonLinkFunction("Btt_PvE_join_cancel", "RemovePopupUI", UIButtonMessage.Trigger.OnClick);
 
-            // Starts 22 named timer coroutines, passing indexes 0 to 21. Because they are started
-            // by name, they can be stopped by the same name.
+            // Starts 22 named timer coroutines, passing indexes 0 to 21; each fires its index in
+            // seconds after the popup opens. Because they are started by name, they can be stopped
+            // by the same name.
             for (int ii = 0; ii < 22; ii++) {
                 StartCoroutine("popup_PvE_join_Time", ii);
             }
@@ -238,7 +239,7 @@ public partial class CUI : MonoBehaviour {
         StartCoroutine("WaitForCloseEmpty", 10);
     }
     private System.Collections.IEnumerator popup_PvE_join_Time(float index) {
-        yield return new WaitForSeconds(1.0f);
+        yield return new WaitForSeconds(1.0f * index);
 
         // Worked example of the integer countdown: index 0 gives 21*30/21 = 30, index 10 gives
         // 11*30/21 = 15, and index 21 gives 0.

@@ -399,14 +399,16 @@ public partial class CUI : MonoBehaviour
 			ShowMonthlyPackagePurchasePopup();
 		}
 		
-		// When the stored unlock time has passed, the current day's receive button is turned on.
-		// Until then the countdown label is refreshed with the time left. Hours wrap at 24, so a
-		// wait of a day or more shows only the part left over.
-		if(fbj.Ticks < DateTime.Now.Ticks)
+		// When the stored unlock time has passed, the current day's receive button is turned on
+		// once, and the unlock time is cleared so a click can keep it off. Until then the countdown
+		// label is refreshed with the time left. Hours wrap at 24, so a wait of a day or more shows
+		// only the part left over.
+		if(fbj != DateTime.MinValue && fbj.Ticks < DateTime.Now.Ticks)
 		{
 			ActiveUI("Btt_receive" + fbk.ToString(), true, false);
+			fbj = DateTime.MinValue;
 		}
-		else
+		else if(fbj != DateTime.MinValue)
 		{
 			TimeSpan remaining = fbj.Subtract(DateTime.Now);
 			string remainTime = string.Format("{0:00}:{1:00}:{2:00}", remaining.Hours, remaining.Minutes, remaining.Seconds);

@@ -102,6 +102,7 @@ public partial class CUI : MonoBehaviour
 
     protected virtual void OnDestroy()
     {
+        NIAPUnityPlugin.Instance.onCheckAppEvent -= onCheckApp;
         // Clear the list
         ClearUI();
         _components = null;
@@ -244,7 +245,7 @@ public partial class CUI : MonoBehaviour
 
         CSingleton<CGlobalUI>.Instance.popup_invite_call();
 
-        // The handler is added on every InitUI call. It is not removed in OnDestroy.
+        // The handler is added on every InitUI call and removed in OnDestroy.
         NIAPUnityPlugin.Instance.onCheckAppEvent += onCheckApp;
     }
 
@@ -667,11 +668,13 @@ public partial class CUI : MonoBehaviour
 			string level = keyCL;
 			// The argument begins one character after the command, which skips the separating
 			// space. Example: "/cl 30" gives 3 + 1 < 6, so "30" is parsed. A command with no
-			// argument sends nothing. A non-numeric argument makes int.Parse throw.
+			// argument, or with a non-numeric one, sends nothing.
 			if(level.Length +  1 < chatstring.Length)
 			{
 				// The level is sent as a short, so values outside the short range wrap.
-				int clevel = int.Parse(chatstring.Substring(level.Length + 1, chatstring.Length - (level.Length + 1)));	
+				int clevel;
+				if (int.TryParse(chatstring.Substring(level.Length + 1, chatstring.Length - (level.Length + 1)), out clevel) == false)
+					return;
 				_ClientGame.SendC_GS_ADMIN_LEVEL((short)clevel);
 			}
 		}
@@ -680,7 +683,9 @@ public partial class CUI : MonoBehaviour
             string dataitem = keygi;
             if (dataitem.Length + 1 < chatstring.Length)
             {
-                int itemcode = int.Parse(chatstring.Substring(dataitem.Length + 1, chatstring.Length - (dataitem.Length + 1)));
+                int itemcode;
+                if (int.TryParse(chatstring.Substring(dataitem.Length + 1, chatstring.Length - (dataitem.Length + 1)), out itemcode) == false)
+                    return;
 
                 CItemControl itemcontrol = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
                 CItemInfo itemInfo = itemcontrol.GetItemInfo(itemcode);
@@ -699,7 +704,9 @@ public partial class CUI : MonoBehaviour
 			string itemname = keysp;
 			if(itemname.Length + 1 < chatstring.Length)
 			{
-				int life = int.Parse(chatstring.Substring(itemname.Length + 1, chatstring.Length - (itemname.Length + 1)));
+				int life;
+				if (int.TryParse(chatstring.Substring(itemname.Length + 1, chatstring.Length - (itemname.Length + 1)), out life) == false)
+					return;
 				_ClientGame.SendC_GS_ADMIN_LIFE(life);
 			}			
 		}
@@ -708,7 +715,9 @@ public partial class CUI : MonoBehaviour
 			string gold = keygold;
 			if(gold.Length + 1 < chatstring.Length)
 			{
-				int cgold = int.Parse(chatstring.Substring(gold.Length + 1, chatstring.Length - (gold.Length + 1)));
+				int cgold;
+				if (int.TryParse(chatstring.Substring(gold.Length + 1, chatstring.Length - (gold.Length + 1)), out cgold) == false)
+					return;
 				_ClientGame.SendC_GS_ADMIN_GOLD(cgold);
 			}
 		}
@@ -717,7 +726,9 @@ public partial class CUI : MonoBehaviour
 			string cash = keycash;
 			if(cash.Length + 1 < chatstring.Length)
 			{
-				int ccash = int.Parse(chatstring.Substring(cash.Length + 1, chatstring.Length - (cash.Length + 1)));
+				int ccash;
+				if (int.TryParse(chatstring.Substring(cash.Length + 1, chatstring.Length - (cash.Length + 1)), out ccash) == false)
+					return;
 				_ClientGame.SendC_GS_ADMIN_CASH(ccash);
 			}
         }
@@ -994,11 +1005,11 @@ public partial class CUI : MonoBehaviour
         }
 
         CFileControl controlFile = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
-        // controlFile is never fetched again inside this loop, so if it is null here the loop
-        // never ends.
+        // Waits until the file control is registered, fetching it again each frame.
         while (controlFile == null)
         {
             yield return 0;
+            controlFile = (CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL);
         }
 
         // 바로 화면을 이동하지 않고, 인게임 씬 였던 경우

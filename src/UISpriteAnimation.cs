@@ -118,6 +118,8 @@ public class UISpriteAnimation : MonoBehaviour
 			// before frame10.
 			_spriteNames.Sort();
 		}
+		// A shorter list starts again from its first frame.
+		if (_index >= _spriteNames.Count) _index = 0;
 	}
 
 	/// <summary>

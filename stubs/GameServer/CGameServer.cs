@@ -329,11 +329,15 @@ namespace GameServer
 				}
 				case SUB.C_GS_QUEST_REWARD:
 				{
-					// A clear quest pays its reward (Data/Quest) once and is taken.
+					// A clear quest pays its reward (Data/Quest) once and is taken; a refusal carries its fields zero.
 					CPlayerState.Quest quest = p.quests.Find(q => q.index == Int(a[0]));
 					CQuestProcess row;
 					if (quest == null || quest.state != (int)CQuestControl.e_State.clear || !s_Quests.m_Quest.TryGetValue(quest.index, out row))
-						return Error(ErrorNum.FAIL_NOT_FOUND);
+						return Reply(Fail(new GS_C_QUEST_REWARD
+						{
+							questIndex = N(0), questKind = N(0), questValue = N(0), select_imgIndex = N(0), is_era = B(false),
+							player_cash = N(0), player_gold = N(0), player_life = N(0),
+						}, ErrorNum.FAIL_NOT_FOUND));
 					quest.state = (int)CQuestControl.e_State.reward;
 					switch (row.m_Reward.rewardtype)
 					{
@@ -379,10 +383,10 @@ namespace GameServer
 				}
 				case SUB.C_GS_SHOP_ITEM:
 				{
-					// The item is chosen by its place in the event shop list.
-					int index = Int(a[0]), count = Int(a[1]);
+					// The item is chosen by its item index among the event shop's items.
+					int index = p.eventItems.FindIndex(e => e.index == Int(a[0])), count = Int(a[1]);
 					GS_C_SHOP_ITEM reply = new GS_C_SHOP_ITEM();
-					if (index < 0 || index >= p.eventItems.Count)
+					if (index < 0)
 						return Reply(Fail(reply, ErrorNum.FAIL_NOT_FOUND));
 					CPlayerState.Product product = p.eventItems[index];
 					if (p.cash < product.cost * count)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using CommonNet;
 using GameServer;
 using NetworkLibrary.Packet;
@@ -154,10 +155,43 @@ public class CoreTests : IDisposable
     }
 
     [Fact]
+    public void DelayedMoveAndImpactShowTheirHiddenElementAtTheStartAndAFadeInPastItsEndKeepsItsColor()
+    {
+        UISprite moved = Child(ui.gameObject, "moved").AddComponent<UISprite>();
+        UISprite impact = Child(ui.gameObject, "impact").AddComponent<UISprite>();
+        UISprite faded = Child(ui.gameObject, "faded").AddComponent<UISprite>();
+        Color red = new Color(1f, 0f, 0f, 1f);
+        faded.color = red;
+        foreach (UISprite sprite in new[] { moved, impact, faded })
+            ui.AddDynamicUI(sprite.transform, "Anchor");
+
+        ui.AddMovingUI("moved", 0.1f, 1f, CUI.E_MOVING_UI_POSITION.E_MID_LEFT, 10f, false, false, false, Vector3.zero);
+        ui.AddImpactUI("impact", 0.1f, 1f, 0.5f, 1, false);
+        ui.AddFadeUI("faded", 0.1f, 0f, true);
+        FrameDriver.Step(0.05f);
+        Assert.False(moved.gameObject.activeSelf || impact.gameObject.activeSelf);   // hidden until they start
+        FrameDriver.Step(0.1f);
+        Assert.True(moved.gameObject.activeSelf && impact.gameObject.activeSelf);
+        Assert.Equal(red, faded.color);   // ended before it launched: its stored color, not transparent black
+    }
+
+    [Fact]
     public void ChatGoldCommandSendsItAndTheReplySetsTheGold()
     {
         Login();
         Click(ui, "Btt_chat");   // the chat input shows
+        TextWriter console = Console.Error;
+        StringWriter errors = new StringWriter();
+        Console.SetError(errors);
+        try
+        {
+            ui.EditUILabelText("ChatInputUILabel", "/gold lots");   // not a number: nothing is sent
+            RunUntil(() => ui.GetUILabelText("ChatTextListUILabel").EndsWith("/gold lots"));
+            FrameDriver.Step(0.05f);   // the screen reads the new line
+        }
+        finally { Console.SetError(console); }
+        Assert.Equal("", errors.ToString());
+        Assert.True(host.client.ExistLastPacket());
         ui.EditUILabelText("ChatInputUILabel", "/gold 100");   // typed and submitted
         RunUntil(() => ui.m_lstParsed.Contains(SUB.GS_C_ADMIN_GOLD));
         Assert.Equal(100, host.server.m_State.gold);

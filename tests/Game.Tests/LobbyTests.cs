@@ -269,6 +269,7 @@ public class LobbyTests : IDisposable
 			ui.GetActiveUI("Btt_quest_reward3"), ui.GetActiveUI("Btt_quest_reward1")));
 
 		Click("Btt_quest_reward1");
+		Click("Btt_quest_reward1");   // tapped twice before the reply: the second claim is refused
 		RunUntil(() => ui.IsExistPopUIName("popup_set_ok(Clone)"));
 		Assert.Equal("You received Gold +500.", OkText);
 		Assert.Equal((3500, "Rewarded", false), (Player.gold, ui.GetUILabelText("txt_quest_count1"), ui.GetActiveUI("Btt_quest_reward1")));
@@ -379,7 +380,12 @@ public class LobbyTests : IDisposable
 		Click("Btt_monthly_package");
 		RunUntil(() => ui.GetActiveUI("Btt_receive1"));
 		Assert.Equal("Today : Day 1", ui.GetUILabelText("popup_monthly_package_text"));
-		Click("Btt_receive1");
+		lock (host.server)   // the claim's reply held back
+		{
+			Click("Btt_receive1");
+			FrameDriver.Step(0.05f);
+			Assert.False(ui.GetActiveUI("Btt_receive1"));   // stays off until the claim is answered
+		}
 		RunUntil(() => ui.GetUILabelText("package_item_remain_time2").StartsWith("23:59:"));   // the next day's claim counts down
 		Assert.Equal((14000, 360), (host.server.m_State.gold, host.server.m_State.cash));
 		Assert.False(ui.GetActiveUI("Btt_receive2"));

@@ -9,7 +9,7 @@ public class NguiComponentTests
     {
         Time.timeScale = 1f;
         var atlas = new GameObject("atlas").AddComponent<UIAtlas>();
-        foreach (string name in new[] { "run03", "idle01", "run01", "run02" })
+        foreach (string name in new[] { "run03", "idle01", "run01", "run02", "idle02" })
             atlas.ࢯ.Add(new UIAtlas.Sprite { name = name });
         var go = new GameObject("anim");
         var sprite = go.AddComponent<UISprite>();
@@ -27,6 +27,14 @@ public class NguiComponentTests
         }
         Assert.Equal(new[] { null, "run01", "run02", "run02", "run03", "run03", "run03" }, shown);
         Assert.False(anim.isPlaying);   // not looping: stops after its last frame
+
+        anim.Reset();
+        anim.loop = true;
+        FrameDriver.Step(0.11f);
+        FrameDriver.Step(0.11f);
+        anim.namePrefix = "idle";   // two frames, while the third of "run" is next
+        FrameDriver.Step(0.11f);
+        Assert.Equal("idle01", sprite.spriteName);
         Object.DestroyImmediate(go);
         Object.DestroyImmediate(atlas.gameObject);
     }

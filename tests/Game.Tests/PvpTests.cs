@@ -56,6 +56,9 @@ public class PvpTests : IDisposable
         TestHost.Click(ui, "Btt_invite_call_ok");
         Assert.True(ui.IsExistPopUIName("popup_PvE_join"));
         Assert.StartsWith("Mira", ui.GetUILabelText("txt_PvE_join_name"));
+        TestHost.RunUntil(() => ui.GetUILabelText("txt_PvE_join_timer") == "(30)");
+        FrameDriver.Step(5.5f);
+        Assert.Equal("(22)", ui.GetUILabelText("txt_PvE_join_timer"));   // counts down a step a second
         TestHost.RunUntil(() => ui.GetUI("consume_set_item_Checkbox_pvp6102"));   // a row a consumable
         TestHost.Click(ui, "consume_set_item_Checkbox_pvp6101");
         TestHost.Click(ui, "consume_set_item_Checkbox_pvp6102");
