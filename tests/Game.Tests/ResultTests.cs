@@ -371,7 +371,8 @@ public class ResultTests : IDisposable
         CClient.Instance.gameInfo.m_gameStage = 102;   // no clear left draws there
         CRewardUI ui = Reward(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION);
 
-        TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)"));
+        lock (host.server)   // the reply held back, so it cannot close the popup within the frame that opens it
+            TestHost.RunUntil(() => ui.IsExistPopUIName("popup_set_empty(Clone)"));
         TestHost.RunUntil(() => !ui.IsExistPopUIName("popup_set_empty(Clone)"));
         Assert.Null(ui.GetUI("inven_armor(Clone)201"));
         Assert.Equal(0, ui.PopupUICount());
