@@ -102,7 +102,7 @@ public class CSoomlaManager : MonoBehaviour
 	//CreateFacebook
 	public void FacebookInit()
 	{
-		if (!FB.fop)
+		if (!FB.IsInitialized)
 		{
 			FB.Init(this.OnFBInitComplete, this.OnFBInitFail, null);
 		}
@@ -113,7 +113,7 @@ public class CSoomlaManager : MonoBehaviour
 
 	public void OnFBInitComplete()
 	{
-		if (FB.fop)
+		if (FB.IsInitialized)
 		{
 			FB.ActivateApp();
 		}
@@ -140,9 +140,9 @@ public class CSoomlaManager : MonoBehaviour
 		// The reward button is switched on whatever the login result.
 		FileManager.ࢍ.ActiveShareRewardButton(true);
 		
-		if (FB.foo) {
-			AccessToken aToken = AccessToken.fny;
-			Debug.Log(aToken.foa);
+		if (FB.IsLoggedIn) {
+			AccessToken aToken = AccessToken.CurrentAccessToken;
+			Debug.Log(aToken.UserId);
 			OptionManager.ࡢ.EnableFacebookLoginButton(true);
 		} else {
 			OptionManager.ࡢ.EnableFacebookLoginButton(false);
@@ -338,7 +338,7 @@ public class CSoomlaManager : MonoBehaviour
 
 		// When not signed in, this starts a login and returns without uploading; the share has to
 		// be started again after login.
-		if( !FB.foo) 
+		if( !FB.IsLoggedIn) 
 		{
 			Resources.UnloadUnusedAssets();
 			System.GC.Collect();
@@ -464,7 +464,7 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		// A share counts as done only when the result has a non-empty value in this field; a null
 		// result counts as cancelled.
-		if ( result != null && !string.IsNullOrEmpty(result.ࢄ) )
+		if ( result != null && !string.IsNullOrEmpty(result.PostId) )
 		{
 			onSocialActionFinished();
 		}else{

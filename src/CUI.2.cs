@@ -55,7 +55,7 @@ public partial class CUI : MonoBehaviour
             AddUIButtonMessage(ngChilds[k]);
             if (IsUITweenerType(ngChilds[k]))
             {
-                (ngChilds[k] as UITweener).bic = this.gameObject;
+                (ngChilds[k] as UITweener).tweenGroup = this.gameObject;
             }
             if (IsUIType(ngChilds[k]))
             {

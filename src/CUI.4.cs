@@ -656,7 +656,7 @@ public partial class CUI : MonoBehaviour
 				type == typeof(EZUIPanelTab) ||
 				type == typeof(UIListButton))
 			{
-				(this.fan as AutoSpriteControlBase).ࡦ = data;
+				(this.fan as AutoSpriteControlBase).Data = data;
 			}
 		}
 	}
@@ -686,7 +686,7 @@ public partial class CUI : MonoBehaviour
 				type == typeof(EZUIPanelTab) ||
 				type == typeof(UIListButton))
 			{
-				return (this.fan as AutoSpriteControlBase).ࡦ;
+				return (this.fan as AutoSpriteControlBase).Data;
 			}
 		}
 

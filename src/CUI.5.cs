@@ -426,7 +426,7 @@ public partial class CUI : MonoBehaviour {
         CMessageProcess process = new CMessageProcess();
         process.SetFontInterval(Screen.width, 20.0f, 1);
         process.ggt = (UILabel)GetUI(labelName);
-        process.ggt.ࡵ = string.Empty;
+        process.ggt.text = string.Empty;
         process.ggu = process.ggt.transform.parent;
         process.ggq = message;
         process.ࢄ = 0;
@@ -466,61 +466,61 @@ public partial class CUI : MonoBehaviour {
             }
         }
         if (text != null) {
-            ((UILabel)fan).ࡵ = text;
+            ((UILabel)fan).text = text;
         }
     }
     public string GetUILabelText(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UILabel)fan).ࡵ;
+        return ((UILabel)fan).text;
     }
 
     public void SetUILabelFont(string name, UIFont font) {
         if (!SetUI(name))
             return;
 
-        ((UILabel)fan).gde = font;
+        ((UILabel)fan).font = font;
     }
     public UIFont GetUILabelFont(string name) {
         if (!SetUI(name))
             return null;
 
-        return ((UILabel)fan).gde;
+        return ((UILabel)fan).font;
     }
 
     public string GetLabelText(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UILabel)fan).ࡵ;
+        return ((UILabel)fan).text;
     }
 
     public float GetUILabelWidth(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UILabel)fan).ࢊ;
+        return ((UILabel)fan).lineWidth;
     }
 
     public float GetUILabelHeight(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UILabel)fan).ࡄ;
+        return ((UILabel)fan).lineHeight;
     }
 
     public Color GetUISpriteColor(string name) {
         if (!SetUI(name))
             return Color.white;
 
-        return ((UIWidget)fan).ࢀ;
+        return ((UIWidget)fan).color;
     }
     public void SetUISpriteColor(string name, Color color) {
         if (!SetUI(name))
             return;
 
-        ((UIWidget)fan).ࢀ = color;
+        ((UIWidget)fan).color = color;
     }
 
     /// <summary>
@@ -544,13 +544,13 @@ public partial class CUI : MonoBehaviour {
                 originalInfo.ࡉ = color;
             }
         }
-        comp.gaf = check;
+        comp.isChecked = check;
     }
     public bool GetUICheckbox(string name) {
         if (!SetUI(name))
             return false;
 
-        return ((UICheckbox)fan).gaf;
+        return ((UICheckbox)fan).isChecked;
     }
     public void SetUICheckboxTweenTime(string name, float tweenTime) {
         if (!SetUI(name))
@@ -563,63 +563,63 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).gdu = atlas;
+        ((UISprite)fan).atlas = atlas;
     }
     public void EditUISprite(string name, string spriteName) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).ࡈ = spriteName;
+        ((UISprite)fan).spriteName = spriteName;
     }
     public void EditUISpriteType(string name, UISprite.Type type) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).gdt = type;
+        ((UISprite)fan).type = type;
     }
     public void EditUISpriteFillDirection(string name, UISprite.FillDirection direction) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).gdy = direction;
+        ((UISprite)fan).fillDirection = direction;
     }
     public void EditUISpriteInvert(string name, bool invert) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).ࢤ = invert;
+        ((UISprite)fan).invert = invert;
     }
     public void EditUISpriteFillAmount(string name, float amount) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).gdz = amount;
+        ((UISprite)fan).fillAmount = amount;
     }
 
     public float GetUISpriteWidth(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UISprite)fan).gbp.width;
+        return ((UISprite)fan).mainTexture.width;
     }
     public float GetUISpriteHeight(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UISprite)fan).gbp.height;
+        return ((UISprite)fan).mainTexture.height;
     }
     public string GetUISpriteName(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UISprite)fan).ࡈ;
+        return ((UISprite)fan).spriteName;
     }
 
     public void EditUIPanelAlpha(string name, float alpha) {
         if (!SetUI(name))
             return;
 
-        ((UIPanel)fan).gdo = alpha;
+        ((UIPanel)fan).alpha = alpha;
     }
 
     public void SetUIGridRepositionNow(string name, bool reposition) {
@@ -654,14 +654,14 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
 
-        ((UITexture)fan).gbp = texture;
+        ((UITexture)fan).mainTexture = texture;
     }
     public void EditUITexture(string name, string path) {
         if (!SetUI(name))
             return;
 
         Texture2D tex = (Texture2D)ResourceSwitcher.Load(path, typeof(Texture2D));
-        ((UITexture)fan).gbp = tex;
+        ((UITexture)fan).mainTexture = tex;
     }
 
     public Vector2 GetUIJoystickPosition(string name) {
@@ -682,7 +682,7 @@ public partial class CUI : MonoBehaviour {
         if (!SetUIButton(name))
             return false;
 
-        return fao.gac;
+        return fao.isPressed;
     }
     /// <summary>
     /// Child buttons include inactive ones. Enabling reverts to the original colors, and disabling
@@ -692,13 +692,13 @@ public partial class CUI : MonoBehaviour {
         if (!SetUIButton(name))
             return;
 
-        fao.ࡍ = isEnabled;
+        fao.isEnabled = isEnabled;
         if (includeChildren) {
             Component[] comps = fao.GetComponentsInChildren<Component>(true);
             for (int ii = 0; ii < comps.Length; ++ii) {
                 if (comps[ii].GetType() == typeof(UIButton)) {
                     UIButton uiButton = (UIButton)comps[ii];
-                    uiButton.ࡍ = isEnabled;
+                    uiButton.isEnabled = isEnabled;
                 }
             }
         }
@@ -706,14 +706,14 @@ public partial class CUI : MonoBehaviour {
         if (isEnabled) {
             RevertOriginalColor(name, includeChildren);
         } else {
-            SetColor(name, fao.bax, includeChildren);
+            SetColor(name, fao.disabledColor, includeChildren);
         }
     }
     public void SetUIButtonUpdateColor(string name) {
         if (!SetUIButton(name))
             return;
 
-        fao.ࡍ = false;
+        fao.isEnabled = false;
         fao.UpdateColor(false, true);
     }
     /// <summary>
@@ -734,7 +734,7 @@ public partial class CUI : MonoBehaviour {
         if (!SetUIDraggablePanel(name))
             return Vector3.zero;
 
-        return faq.gah;
+        return faq.lastPosition;
     }
 
     public System.Collections.IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string name, float delay) {
@@ -746,7 +746,7 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
 
-        ((UISlider)fan).gar = value;
+        ((UISlider)fan).sliderValue = value;
     }
     /// <summary>
     /// Does nothing for a null item. The long-press data holds the item's id, and SetItemInfomation

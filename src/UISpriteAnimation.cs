@@ -83,7 +83,7 @@ public class UISpriteAnimation : MonoBehaviour
 
 				if (_active)
 				{
-					_sprite.ࡈ = _spriteNames[_index];
+					_sprite.spriteName = _spriteNames[_index];
 					_sprite.MakePixelPerfect();
 				}
 
@@ -103,9 +103,9 @@ public class UISpriteAnimation : MonoBehaviour
 		// Fetched here because the namePrefix setter can run before Start.
 		if (_sprite == null) _sprite = GetComponent<UISprite>();
 		_spriteNames.Clear();
-		if (_sprite != null && _sprite.gdu != null)
+		if (_sprite != null && _sprite.atlas != null)
 		{
-			List<UIAtlas.Sprite> sprites = _sprite.gdu.ࢯ;
+			List<UIAtlas.Sprite> sprites = _sprite.atlas.spriteList;
 			for (int i = 0, lenght = sprites.Count; i < lenght; i++)
 			{
 				var sprite = sprites[i];
@@ -133,7 +133,7 @@ public class UISpriteAnimation : MonoBehaviour
 
 		if (_sprite != null && _spriteNames.Count > 0)
 		{
-			_sprite.ࡈ = _spriteNames[_index];
+			_sprite.spriteName = _spriteNames[_index];
 			_sprite.MakePixelPerfect();
 		}
 	}

@@ -6,28 +6,28 @@ using UnityEngine;
 public class UIButton : MonoBehaviour
 {
     /// <summary>The disabled color (the only spelling the code calls).</summary>
-    public Color bax = new Color(0.5f, 0.5f, 0.5f, 1f);
+    public Color disabledColor = new Color(0.5f, 0.5f, 0.5f, 1f);
     bool mEnabled = true, mStarted;
     Color mDefaultColor;
 
     /// <summary>Is the button held down (the game's own member).</summary>
-    public bool gac { get; private set; }
+    public bool isPressed { get; private set; }
 
     /// <summary>Is the button enabled; a change fades the widget to its own or the disabled color.</summary>
-    public bool ࡍ
+    public bool isEnabled
     {
         get { return mEnabled; }
         set { if (mEnabled != value) { mEnabled = value; UpdateColor(value, false); } }
     }
 
-    void OnPress(bool isPressed) { gac = isPressed; }
+    void OnPress(bool isPressed) { this.isPressed = isPressed; }
 
     public void UpdateColor(bool shouldBeEnabled, bool immediate)
     {
         UIWidget w = GetComponent<UIWidget>();
         if (w == null) return;
         if (!mStarted) { mStarted = true; mDefaultColor = w.color; }
-        TweenColor.Begin(gameObject, immediate ? 0f : 0.15f, shouldBeEnabled ? mDefaultColor : bax);
+        TweenColor.Begin(gameObject, immediate ? 0f : 0.15f, shouldBeEnabled ? mDefaultColor : disabledColor);
     }
 }
 
@@ -60,8 +60,6 @@ public class UICheckbox : MonoBehaviour
     public float checkSpriteTweenTime = 0.2f;
     bool mChecked = true;
 
-    public bool gaf { get { return isChecked; } set { isChecked = value; } }
-
     /// <summary>A change fades the check mark and sends OnActivate(state) to this object.</summary>
     public bool isChecked
     {
@@ -88,7 +86,7 @@ public class UISlider : MonoBehaviour
     float mValue = 1f;
 
     /// <summary>The slider's value, kept within 0..1.</summary>
-    public float gar { get { return mValue; } set { mValue = value < 0f ? 0f : value > 1f ? 1f : value; } }
+    public float sliderValue { get { return mValue; } set { mValue = value < 0f ? 0f : value > 1f ? 1f : value; } }
 }
 
 public class UIInput : MonoBehaviour
@@ -152,7 +150,7 @@ public class UIGrid : MonoBehaviour
 public class UIDraggablePanel : MonoBehaviour
 {
     /// <summary>Where the panel has been dragged to (the game's own member).</summary>
-    public Vector3 gah { get { return transform.localPosition; } }
+    public Vector3 lastPosition { get { return transform.localPosition; } }
 
     /// <summary>Moves the panel to the position and its clip region the opposite way, so the content scrolls.</summary>
     public void MoveAbsoluteUser(Vector3 pos) { Move(transform, pos); }

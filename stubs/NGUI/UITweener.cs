@@ -36,7 +36,6 @@ public abstract class UITweener : IgnoreTimeScale
     float mFactor, mDirection = 1f, mStartTime;
     bool mStarted;
 
-    public GameObject bic { get { return tweenGroup; } set { tweenGroup = value; } }
     public float fDurationTime { get { return duration; } set { duration = value; } }
 
     void Update()

@@ -1,6 +1,5 @@
 // Stand-in for NGUI (the UI library is not here): widgets, atlas, font, panel, root and camera. Nothing is drawn;
-// each widget keeps what is set on it. A scrambled name the game's files use is an alias of the readable member
-// where files call that too, else the member itself.
+// each widget keeps what is set on it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,9 +7,6 @@ public class UIWidget : MonoBehaviour
 {
     public Color color = Color.white;
     public Texture mainTexture;
-
-    public Color ࢀ { get { return color; } set { color = value; } }
-    public Texture gbp { get { return mainTexture; } set { mainTexture = value; } }
 
     /// <summary>Snaps the widget to whole pixels; nothing is drawn here, so there are no pixels to snap to.</summary>
     public virtual void MakePixelPerfect() { }
@@ -24,10 +20,7 @@ public class UILabel : UIWidget
     public string text = string.Empty;
     public UIFont font;
     // The label's printed width and height.
-    public float ࢊ, ࡄ;
-
-    public string ࡵ { get { return text; } set { text = value; } }
-    public UIFont gde { get { return font; } set { font = value; } }
+    public float lineWidth, lineHeight;
 }
 
 public class UISprite : UIWidget
@@ -38,13 +31,9 @@ public class UISprite : UIWidget
     public string spriteName;
     public Type type = Type.Simple;
     public float fillAmount = 1f;
-    public UIAtlas gdu;
-    public FillDirection gdy = FillDirection.Radial360;
-    public bool ࢤ;
-
-    public string ࡈ { get { return spriteName; } set { spriteName = value; } }
-    public Type gdt { get { return type; } set { type = value; } }
-    public float gdz { get { return fillAmount; } set { fillAmount = value; } }
+    public UIAtlas atlas;
+    public FillDirection fillDirection = FillDirection.Radial360;
+    public bool invert;
 }
 
 public class UISlicedSprite : UISprite { }
@@ -58,7 +47,7 @@ public class UIAtlas : MonoBehaviour
         public string name;
     }
 
-    public List<Sprite> ࢯ = new List<Sprite>();
+    public List<Sprite> spriteList = new List<Sprite>();
 }
 
 public class UIFont : MonoBehaviour { }
@@ -67,8 +56,6 @@ public class UIPanel : MonoBehaviour
 {
     public float alpha = 1f;
     public Vector4 baseClipRegion;
-
-    public float gdo { get { return alpha; } set { alpha = value; } }
 
     /// <summary>Rebuilds the panel's draw calls; nothing is drawn here.</summary>
     public void Refresh() { }

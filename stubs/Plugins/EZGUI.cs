@@ -14,7 +14,7 @@ public class SpriteRoot : MonoBehaviour
 
 public class AutoSpriteControlBase : SpriteRoot
 {
-    public object ࡦ;
+    public object Data;
 }
 
 public class Sprite : SpriteRoot

@@ -13,33 +13,33 @@ namespace Facebook.Unity
 
     public interface IShareResult
     {
-        string ࢄ { get; }
+        string PostId { get; }
     }
 
     public class AccessToken
     {
-        public static AccessToken fny { get; internal set; }
-        public string foa { get; internal set; }
+        public static AccessToken CurrentAccessToken { get; internal set; }
+        public string UserId { get; internal set; }
     }
 
     public static class FB
     {
         private class Result : ILoginResult, IShareResult
         {
-            public string ࢄ { get; set; }
+            public string PostId { get; set; }
         }
 
         private static int s_nPostCount;
 
-        public static bool fop { get; private set; }
-        public static bool foo { get { return AccessToken.fny != null; } }
+        public static bool IsInitialized { get; private set; }
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         // Tests only: whether the next login dialogs are cancelled.
         public static bool loginFails;
 
         public static void Init(Action onInitComplete, Action<bool> onHideUnity, string authResponse)
         {
-            fop = true;
+            IsInitialized = true;
             onInitComplete();
         }
 
@@ -48,11 +48,11 @@ namespace Facebook.Unity
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, Action<ILoginResult> callback)
         {
             if (!loginFails)
-                AccessToken.fny = new AccessToken { foa = JsonDocument.Parse(((TextAsset)Resources.Load("Facebook/Account")).text).RootElement.GetProperty("id").GetString() };
+                AccessToken.CurrentAccessToken = new AccessToken { UserId = JsonDocument.Parse(((TextAsset)Resources.Load("Facebook/Account")).text).RootElement.GetProperty("id").GetString() };
             callback(new Result());
         }
 
-        public static void LogOut() { AccessToken.fny = null; }
+        public static void LogOut() { AccessToken.CurrentAccessToken = null; }
 
         // Posts for the signed-in user; with no one signed in the share is cancelled (no post id).
         public static void FeedShare(string toId, Uri link, string linkName, string linkCaption, string linkDescription,
@@ -60,7 +60,7 @@ namespace Facebook.Unity
         {
             if (Application.internetReachability == NetworkReachability.NotReachable) return;
             Application.PauseAndResume();
-            callback(new Result { ࢄ = foo ? AccessToken.fny.foa + "_" + ++s_nPostCount : null });
+            callback(new Result { PostId = IsLoggedIn ? AccessToken.CurrentAccessToken.UserId + "_" + ++s_nPostCount : null });
         }
     }
 }

@@ -10,10 +10,10 @@ public class NguiComponentTests
         Time.timeScale = 1f;
         var atlas = new GameObject("atlas").AddComponent<UIAtlas>();
         foreach (string name in new[] { "run03", "idle01", "run01", "run02", "idle02" })
-            atlas.ࢯ.Add(new UIAtlas.Sprite { name = name });
+            atlas.spriteList.Add(new UIAtlas.Sprite { name = name });
         var go = new GameObject("anim");
         var sprite = go.AddComponent<UISprite>();
-        sprite.gdu = atlas;
+        sprite.atlas = atlas;
         var anim = go.AddComponent<UISpriteAnimation>();
         anim.namePrefix = "run";
         anim.framesPerSecond = 10;

@@ -327,13 +327,13 @@ public class SocialTests : IDisposable
     public void FacebookInitLoginAndLogoutKeepTheOptionFlag()
     {
         CSoomlaManager.Instance.FacebookInit();
-        Assert.True(FB.fop);
+        Assert.True(FB.IsInitialized);
         CSoomlaManager.Instance.SoomlaLoginFacebook();
         Assert.True(Options.bFacebookLogin);
         Assert.Contains("facebookLogin=True", Saved);
 
         CSoomlaManager.Instance.SoomlaLogoutFacebook();
-        Assert.False(FB.foo);
+        Assert.False(FB.IsLoggedIn);
         Assert.Contains("facebookLogin=False", Saved);
         Assert.Equal("Facebook is disconnected.", PopupText());
     }
