@@ -26,7 +26,7 @@ public static class Program
 		{ CDefine.APP_TITLESCENE, typeof(CTitleUI) },
 		{ CDefine.LOBBY_SCENE_NAME, typeof(CMainUI) },
 		{ CDefine.sceneResult, typeof(CResultUI) },
-		{ CDefine.est, typeof(CRewardUI) },
+		{ CDefine.ksRewardFileName, typeof(CRewardUI) },
 	};
 
 	// The widgets under each screen's root: the anchor popups hang on and the sprite the patch scene fades.
@@ -92,7 +92,7 @@ public static class Program
 			CSingleton<CNetClient>.Instance.strNickname = CSingleton<CNetClient>.Instance.strAccountID = CLocalization.Get("script_name_guest", false);
 			CSingleton<CNetClient>.Instance.ConnectGameServer();
 		}
-		if (scene == CDefine.est)
+		if (scene == CDefine.ksRewardFileName)
 			LeaveLobbyForTheGacha();
 		// As the lobby, the host sends its scene's first request once its entry (the login) is answered.
 		while (!CSingleton<CNetClient>.Instance.m_ClientGame.ExistLastPacket())
@@ -249,7 +249,7 @@ public static class Program
 			if (widget.Value != typeof(Transform))
 				go.AddComponent(widget.Value);
 		}
-		if (scene == CDefine.est)
+		if (scene == CDefine.ksRewardFileName)
 			FillReward(root);
 		if (scene == CDefine.sceneResult)
 			FillResult(root);

@@ -25,7 +25,6 @@ public class AccountManager : MonoBehaviour
 		}
 	}
 	public static AccountManager SharedManager { get { return Instance; } }
-	public static AccountManager ࢬ { get { return Instance; } }
 
 	// Splits a sign-in result: session (or id), then account.
 	public static string[] accountSeparator = { "__RESULT_SEP__" };
@@ -38,8 +37,8 @@ public class AccountManager : MonoBehaviour
 	public bool RookiePackageImgDownloaded = false;
 	public bool MonthlyPackageImgDownloaded = false;
 	// The rookie and the monthly package images.
-	public Texture2D gkg;
-	public Texture2D gkh;
+	public Texture2D RookiePackageImg;
+	public Texture2D MonthlyPackageImg;
 
 	// Nothing is asked of the player here, so the answer comes at once; the start then signs in to Play Games.
 	public void CheckPermission(MonoBehaviour target)
@@ -104,12 +103,12 @@ public class AccountManager : MonoBehaviour
 		bool bDone = string.IsNullOrEmpty(www.error);
 		if( eType == GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE )
 		{
-			gkg = bDone ? www.texture : null;
+			RookiePackageImg = bDone ? www.texture : null;
 			RookiePackageImgDownloaded = bDone;
 		}
 		else
 		{
-			gkh = bDone ? www.texture : null;
+			MonthlyPackageImg = bDone ? www.texture : null;
 			MonthlyPackageImgDownloaded = bDone;
 		}
 	}

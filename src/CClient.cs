@@ -14,7 +14,6 @@ public class CClient
 
 	// The local player.
 	public CUser m_Player = new CUser();
-	public CUser gew { get { return m_Player; } }
 	public CUser user { get { return m_Player; } }
 	public CUser mClient_Data { get { return m_Player; } }
 	public CUser userData { get { return m_Player; } }
@@ -27,14 +26,12 @@ public class CClient
 	public CGameMode roomInfo { get { return mCurrentZone; } }
 	public CGameMode m_Map { get { return mCurrentZone; } }
 	public CGameMode gameInfo { get { return mCurrentZone; } }
-	public CGameMode ࡍ { get { return mCurrentZone; } }
 
 	// A listener for the server's buffers (nothing in this part sets or calls one); a scene change clears it.
 	public Action<byte[]> Cb_OnBufferReceivedFromServer;
-	public CClient ࠋ { get { return this; } }
 
-	public static CClient Instance { get { return CSingleton<CClient>.ࢇ; } }
-	public static CClient instance { get { return CSingleton<CClient>.ࢇ; } }
+	public static CClient Instance { get { return CSingleton<CClient>.Instance; } }
+	public static CClient instance { get { return CSingleton<CClient>.Instance; } }
 
 	public CControl Control(CControl.EControlID eID)
 	{
@@ -89,7 +86,7 @@ public class CClient
 			m_bLoadDefaultSetting = true;
 		}
 
-		CSingleton<CInput>.ࢇ.Update();
+		CSingleton<CInput>.Instance.Update();
 		foreach( CControl control in m_dicControl.Values )
 			control.Update();
 	}

@@ -19,18 +19,13 @@ public class CDefine
 	public static string sceneResult = "Result";
 	public static string sceneLoading = "Loading";
 	public static string sceneTutorial = "Tutorial";
-	public static string ࠋ = "SelectMission";
+	public static string sceneSelectMission = "SelectMission";
 	public static string sceneTitle { get { return APP_TITLESCENE; } }
 	public static string LOBBY_SCENE_NAME { get { return sceneMainMenu; } }
-	public static string esp { get { return sceneMainMenu; } }
-	public static string ࠏ { get { return sceneInven; } }
 	public static string ksInvenFileName { get { return sceneInven; } }
-	public static string est { get { return ksRewardFileName; } }
-	public static string ess { get { return sceneResult; } }
 
 	// The suffix of the name a popup is registered under.
 	public static int popupSerial = 9999;
-	public static int esz { get { return popupSerial; } set { popupSerial = value; } }
 	public static int PopupSuffix { get { return popupSerial; } }
 	public static int FramePopupUI { get { return popupSerial; } }
 	public static int m_nPopupCount2 { get { return popupSerial; } }
@@ -40,7 +35,6 @@ public class CDefine
 	public static Vector2 DEVICE_MIN_SCREEN_SIZE = new Vector2(1280, 720);
 	public static int DEVICE_SCREEN_WIDTH = 1280;
 	public static Vector2 UI_DESIGN_SIZE = new Vector2(1280, 720);
-	public static Vector2 esj { get { return UI_DESIGN_SIZE; } }
 	public static int UITypeChild = 1;
 
 	// An option that is on (COptionControl's ON values are 0).
@@ -55,14 +49,12 @@ public class CDefine
 
 	// The sprite of each item grade.
 	public static string[] cfItemKindNameTable = { "grade_0", "grade_1", "grade_2", "grade_3", "grade_4", "grade_5", "grade_6" };
-	public static string[] ets { get { return cfItemKindNameTable; } }
 
 	// Seconds for one life to charge.
 	public static int lifeChargeTime = 600;
 
 	// The rookie package is offered up to this chapter of the player.
 	public static int ROOKIEPACKAGE_ACTIVE_SEARCH_PLACE = 3;
-	public static int esn { get { return ROOKIEPACKAGE_ACTIVE_SEARCH_PLACE; } }
 
 	public static int SalesPackgeDime;
 	public static int SalesPackgePrice;
@@ -86,7 +78,7 @@ public class CDefine
 	// Whether the app goes on to another scene; not once it is closing.
 	public static bool DV()
 	{
-		return CSingleton<CPatchData>.ࢇ.IsCloseApp() == false;
+		return CSingleton<CPatchData>.Instance.IsCloseApp() == false;
 	}
 
 	// gain as a share of need (0 to 1); 1 when nothing is needed (a bar at the last level is full,

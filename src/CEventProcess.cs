@@ -7,6 +7,5 @@ public class CEventProcess
 	// The shop product the event is tied to.
 	public int m_nValue;
 	public string name = string.Empty;
-	public string bzs { get { return name; } }
 	public bool isError;
 }

@@ -15,7 +15,6 @@ public class CFileControl : CControl
 	public CUI CurrentUI { get { return _ui; } }
 	public CUI NGUI { get { return _ui; } }
 	public CUI m_cUIManager { get { return _ui; } }
-	public CUI ࢍ { get { return _ui; } }
 	public CUI LobbyUI { get { return _ui; } }
 
 	// The scene load waiting to be let in.
@@ -48,10 +47,10 @@ public class CFileControl : CControl
 		lines.Add("splashLogoNext=" + m_bSplashLogoNext);
 		lines.Add("agreedAgreement=" + CDefine.AgreedAgreementVersion);
 		// The web events hidden for a day: "eventPopup.<id>=<yyMMdd>".
-		foreach( KeyValuePair<string, string> hidden in CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup )
+		foreach( KeyValuePair<string, string> hidden in CSingleton<CGlobalUI>.Instance.m_dicEventPopup )
 			lines.Add("eventPopup." + hidden.Key + "=" + hidden.Value);
 		// The new-item marks: "newItem.<key>=<server item id>".
-		foreach( KeyValuePair<int, string> mark in CSingleton<CGlobalUI>.ࢇ.m_dicNewItem )
+		foreach( KeyValuePair<int, string> mark in CSingleton<CGlobalUI>.Instance.m_dicNewItem )
 			lines.Add("newItem." + mark.Key + "=" + mark.Value);
 		File.WriteAllLines(SavePath, lines);
 	}
@@ -83,9 +82,9 @@ public class CFileControl : CControl
 			CDefine.AgreedAgreementVersion = values.GetValueOrDefault("agreedAgreement", string.Empty);
 			foreach( KeyValuePair<string, string> value in values )
 				if( value.Key.StartsWith("eventPopup.") )
-					CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup[value.Key.Substring("eventPopup.".Length)] = value.Value;
+					CSingleton<CGlobalUI>.Instance.m_dicEventPopup[value.Key.Substring("eventPopup.".Length)] = value.Value;
 				else if( value.Key.StartsWith("newItem.") )
-					CSingleton<CGlobalUI>.ࢇ.m_dicNewItem[int.Parse(value.Key.Substring("newItem.".Length))] = value.Value;
+					CSingleton<CGlobalUI>.Instance.m_dicNewItem[int.Parse(value.Key.Substring("newItem.".Length))] = value.Value;
 		}
 		m_bLoadComplete = true;
 	}

@@ -89,7 +89,6 @@ public class CFriendKakao : MonoBehaviour
             return instance;
         }
     }
-    public static CFriendKakao gku { get { return Instance; } }
     public static CFriendKakao Kakao { get { return Instance; } }
 
     void Awake()

@@ -10,7 +10,6 @@ public class CGameMode
     public int nStageIndex;
     public int roomIndex { get { return nStageIndex; } set { nStageIndex = value; } }
     public int m_gameStage { get { return nStageIndex; } set { nStageIndex = value; } }
-    public int ewh { get { return nStageIndex; } set { nStageIndex = value; } }
     public byte byHero_Power = 1; // 네트워크로 받은 유져의 Power
 
     // 인게임에 들어가면 계속 유지해야 할 변수들.

@@ -4,17 +4,14 @@ using UnityEngine;
 
 public partial class CGlobalUI
 {
-    public static CGlobalUI Instance { get { return CSingleton<CGlobalUI>.ࢇ; } }
-    public static CGlobalUI instance { get { return CSingleton<CGlobalUI>.ࢇ; } }
+    public static CGlobalUI Instance { get { return CSingleton<CGlobalUI>.Instance; } }
+    public static CGlobalUI instance { get { return CSingleton<CGlobalUI>.Instance; } }
 
     // 현재 화면의 _langPath (InitUI sets it); the lobby's is Lobby.
     public string _langPath = string.Empty;
     public string Lobby { get { return CDefine.LOBBY_SCENE_NAME; } }
 
     public bool isStoreValid;
-    public bool eeh { get { return isStoreValid; } set { isStoreValid = value; } }
-    public cPVPInviteMsg een { get { return pvp_invite_msg; } }
-    public E_REWARD_TYPE ࢻ { get { return rewardType; } set { rewardType = value; } }
     public E_REWARD_TYPE m_RewardType { get { return rewardType; } set { rewardType = value; } }
     public Dictionary<int, string> m_dicNewItem { get { return NewItemList; } }
 
@@ -45,11 +42,6 @@ public partial class CGlobalUI
 
     public partial class cPVPInviteMsg
     {
-        public long eew { get { return SerialNo; } set { SerialNo = value; } }
-        public short eex { get { return sKind; } set { sKind = value; } }
-        public string eey { get { return UserName; } set { UserName = value; } }
-        public int ࢄ { get { return HonorIndex; } set { HonorIndex = value; } }
-        public float efa { get { return Time; } set { Time = value; } }
     }
 
     /// <summary>

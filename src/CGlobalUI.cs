@@ -1059,7 +1059,7 @@ public partial class CGlobalUI
 
         // The reward type comes from the last share recorded by the Soomla manager, not from the
         // packet.
-        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.gky.m_iShareFacebookType;
+        CUnitControl.E_SHARE_REWARD_TYPE share_type = (CUnitControl.E_SHARE_REWARD_TYPE)CSoomlaManager.Instance.m_iShareFacebookType;
         switch ( share_type )
         {
             case CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_TUTORIALCLEAR:

@@ -19,12 +19,12 @@ public class CInitUI : CUI
 
 	void Update()
 	{
-		CSingleton<CClient>.ࢇ.Update();
+		CSingleton<CClient>.Instance.Update();
 		UpdateUI();
 		if (m_bConnected)
 			return;
 
-		m_bConnected = CSingleton<CNetClient>.ࢇ.ConnectGameServer();
+		m_bConnected = CSingleton<CNetClient>.Instance.ConnectGameServer();
 		if (m_bConnected)
 		{
 			StopCoroutine("WaitForLoginServer");

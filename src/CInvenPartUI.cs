@@ -13,6 +13,6 @@ public class CInvenPartUI : CUI
 
 	public void ExistNewItem()
 	{
-		ActiveUI("new_item", CSingleton<CGlobalUI>.ࢇ.NewItems.Count > 0);
+		ActiveUI("new_item", CSingleton<CGlobalUI>.Instance.NewItems.Count > 0);
 	}
 }

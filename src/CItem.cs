@@ -9,50 +9,40 @@ public class CItem
 	public class COption
 	{
 		public eItemOption m_opType;
-		public eItemOption gfi { get { return m_opType; } }
 		public int m_opValue;
 	}
 
 	public long serverId;
 	public long m_nIndex { get { return serverId; } }
 	public long m_uniqueID { get { return serverId; } set { serverId = value; } }
-	public long ࡅ { get { return serverId; } }
 
 	public CItemInfo m_sItemInfo;
 	public CItemInfo m_itemShopInfo { get { return m_sItemInfo; } }
-	public CItemInfo ccd { get { return m_sItemInfo; } }
 	public CItemInfo Info { get { return m_sItemInfo; } }
 
 	public int m_iGrade;
-	public int ࡘ { get { return m_iGrade; } }
 	public int eItemGrade { get { return m_iGrade; } }
 	public CItem m_sItemAbility { get { return this; } }
 	public int m_iGrowLevel;
-	public int cci { get { return m_iGrowLevel; } }
 	public int m_iItemID { get { return m_iGrowLevel; } }
 	public int m_iEvolution;
 	public int m_iCost;
 	public int m_dwPrice { get { return m_iCost; } set { m_iCost = value; } }
-	public int ࡋ { get { return m_iCost; } }
 
 	public List<COption> m_dicOption = new List<COption>();
-	public List<COption> cce { get { return m_dicOption; } }
 	public List<COption> m_lstOption { get { return m_dicOption; } }
 
 	public CItemInfo.e_Part m_eItemPart { get { return m_sItemInfo.m_ePartType; } }
-	public CItemInfo.e_Part ggo { get { return m_eItemPart; } }
 	public CItemInfo.e_Part m_iSlotID { get { return m_eItemPart; } }
 	public string m_strIconName { get { return m_sItemInfo.m_strIconName; } }
 	public string m_itemIconName { get { return m_strIconName; } }
-	public string ࢯ { get { return m_strIconName; } }
 	public string m_strNameTag { get { return m_sItemInfo.name; } }
 	public string m_strItemName { get { return m_strNameTag; } }
-	public string ࢭ { get { return m_strNameTag; } }
 	public string name { get { return m_strNameTag; } }
 	// The key of the item's description text.
-	public string ggp { get { return m_strNameTag + "_desc"; } }
+	public string m_strDescTag { get { return m_strNameTag + "_desc"; } }
 	// Whether the local player has it equipped.
-	public bool ࠏ { get { return CSingleton<CClient>.ࢇ.m_Player.m_Info.IsEquipItem(serverId); } }
+	public bool m_bEquipped { get { return CSingleton<CClient>.Instance.m_Player.m_Info.IsEquipItem(serverId); } }
 
 	public CItem(GameServer.CGamePacket.PackItem pack)
 	{
@@ -73,7 +63,7 @@ public class CItem
 
 	static CItemControl ItemControl()
 	{
-		return (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+		return (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 	}
 
 	void SetInfo(CItemInfo info)

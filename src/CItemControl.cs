@@ -8,7 +8,6 @@ public class CItemControl : CControl
 {
 	public Dictionary<CItemInfo.e_Part, Dictionary<int, CItemInfo>> gameItemDB = new Dictionary<CItemInfo.e_Part, Dictionary<int, CItemInfo>>();
 	public Dictionary<CItemInfo.e_Part, Dictionary<int, CItemInfo>> m_lstItemInfo { get { return gameItemDB; } }
-	public Dictionary<CItemInfo.e_Part, Dictionary<int, CItemInfo>> ࢥ { get { return gameItemDB; } }
 
 	List<CItemPrice> m_lstItemPrice = new List<CItemPrice>();
 	List<CLotteryPrice> m_lstLotteryPrice = new List<CLotteryPrice>();
@@ -36,9 +35,9 @@ public class CItemControl : CControl
 			info.m_iMaxLevel = Int(row, "maxLevel");
 			info.m_iOption = Int(row, "option");
 			info.m_iOptionValue = Int(row, "optionValue");
-			info.cbo = Int(row, "life");
-			info.cbp = Int(row, "gold");
-			info.cbq = Int(row, "cash");
+			info.m_iLifePrice = Int(row, "life");
+			info.m_iGoldPrice = Int(row, "gold");
+			info.m_iCashPrice = Int(row, "cash");
 			info.m_iPower = Int(row, "power");
 			info.m_iPowerGrow = Int(row, "powerGrow");
 			info.m_iAttack = Int(row, "attack");

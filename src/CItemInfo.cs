@@ -39,30 +39,24 @@ public class CItemInfo
 	public int index { get { return m_iItemIndex; } }
 	public e_Part m_ePartType;
 	public e_Part m_typeShopWeps { get { return m_ePartType; } }
-	public e_Part cbk { get { return m_ePartType; } }
 	public e_ShopType m_typeShopType;
 	public e_ShopType m_eShopType { get { return m_typeShopType; } }
-	public e_ShopType cbe { get { return m_typeShopType; } }
 	public int m_iAffix;
-	public int ࡥ { get { return m_iAffix; } }
 	public string m_strIconName;
 	public string m_lEffectImage { get { return m_strIconName; } }
 	public string m_EffectImage { get { return m_strIconName; } }
-	public string ࠍ { get { return m_strIconName; } }
 	public string m_szImageName { get { return m_strIconName; } }
 	public string name;
 	public string m_strItemEnumType;
 	public int Tier;
 	public int m_iGrade;
 	public int m_iMaxLevel;
-	public int cbl { get { return m_iMaxLevel; } }
 	public int m_iOption;
-	public int cbt { get { return m_iOption; } }
 	public int m_iOptionValue;
 	// Prices in life, gold and cash.
-	public int cbo;
-	public int cbp;
-	public int cbq;
+	public int m_iLifePrice;
+	public int m_iGoldPrice;
+	public int m_iCashPrice;
 	// Power at level 0, and what each level adds.
 	public int m_iPower;
 	public int m_iPowerGrow;

@@ -91,7 +91,7 @@ public class CMailControl : CControl
 	{
 		m_nRequestSerial = nMailSerial;
 		m_eRequestTab = eTab;
-		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
+		GameServer.CGameClient gameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
 		gameClient.SendC_GS_MAIL_ITEM(nMailSerial, (int)eTab);
 	}
 

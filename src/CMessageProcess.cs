@@ -7,19 +7,19 @@ public class CMessageProcess
 {
 	public class CCounter
 	{
-		public int ࡕ;
+		public int m_nCount;
 	}
 
 	// The label, its parent, the message, the letters written each update and the delay before.
-	public UILabel ggt;
-	public Transform ggu;
-	public string ggq = string.Empty;
-	public int ggr = 1;
-	public float ggv;
+	public UILabel m_label;
+	public Transform m_parent;
+	public string m_strMessage = string.Empty;
+	public int m_nLettersPerUpdate = 1;
+	public float m_fDelay;
 	// The next letter to write, the letters on the line so far, and the text before the message.
-	public int ࢄ;
-	public CCounter ggw = new CCounter();
-	public string ࠎ = string.Empty;
+	public int m_nLetterIndex;
+	public CCounter m_lineCounter = new CCounter();
+	public string m_strEmptyText = string.Empty;
 
 	int m_nLineLetters = 0;
 
@@ -32,34 +32,34 @@ public class CMessageProcess
 	public void ResetMessageText(bool bKeep)
 	{
 		if( bKeep == false )
-			ggt.text = string.Empty;
-		ࢄ = 0;
-		ggw.ࡕ = 0;
+			m_label.text = string.Empty;
+		m_nLetterIndex = 0;
+		m_lineCounter.m_nCount = 0;
 	}
 
 	// The text the label starts from: the given text, or the label's own.
 	public string GetEmptyMessageText(string strText)
 	{
-		return strText != null ? strText : ggt.text;
+		return strText != null ? strText : m_label.text;
 	}
 
 	// Writes the next letters; false once the whole message is written.
 	public bool UpdateMessage()
 	{
-		if( ࢄ >= ggq.Length )
+		if( m_nLetterIndex >= m_strMessage.Length )
 			return false;
-		for( int i = 0; i < ggr && ࢄ < ggq.Length; ++i )
+		for( int i = 0; i < m_nLettersPerUpdate && m_nLetterIndex < m_strMessage.Length; ++i )
 		{
-			char letter = ggq[ࢄ++];
-			if( letter == '\n' || ggw.ࡕ >= m_nLineLetters )
+			char letter = m_strMessage[m_nLetterIndex++];
+			if( letter == '\n' || m_lineCounter.m_nCount >= m_nLineLetters )
 			{
-				ggt.text += "\n";
-				ggw.ࡕ = 0;
+				m_label.text += "\n";
+				m_lineCounter.m_nCount = 0;
 				if( letter == '\n' )
 					continue;
 			}
-			ggt.text += letter;
-			ggw.ࡕ++;
+			m_label.text += letter;
+			m_lineCounter.m_nCount++;
 		}
 		return true;
 	}

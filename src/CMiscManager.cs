@@ -4,7 +4,7 @@
 /// </summary>
 public class CMiscManager
 {
-	public static CMiscManager ࢇ { get { return CSingleton<CMiscManager>.ࢇ; } }
+	public static CMiscManager Instance { get { return CSingleton<CMiscManager>.Instance; } }
 
 	// The level last asked for, which the loading scene then loads.
 	public string m_strLoadLevel;

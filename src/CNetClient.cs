@@ -19,14 +19,14 @@ public class CNetClient
 	public string Nickname;
 	public string GoogleID;
 	public string GoogleName;
-	public long UserIndex { get { return CSingleton<CClient>.ࢇ.m_Player.m_Index; } set { CSingleton<CClient>.ࢇ.m_Player.m_Index = value; } }
+	public long UserIndex { get { return CSingleton<CClient>.Instance.m_Player.m_Index; } set { CSingleton<CClient>.Instance.m_Player.m_Index = value; } }
 	public bool m_bSkeepTutorial;
 	public bool m_bReconnect;
 	public bool m_bClearDataReconnect;
 	public bool isActiveMobageAccountSetting;
 
-	public static CNetClient Instance { get { return CSingleton<CNetClient>.ࢇ; } }
-	public static CNetClient instance { get { return CSingleton<CNetClient>.ࢇ; } }
+	public static CNetClient Instance { get { return CSingleton<CNetClient>.Instance; } }
+	public static CNetClient instance { get { return CSingleton<CNetClient>.Instance; } }
 	public string strNickname { get { return Nickname; } set { Nickname = value; } }
 	public string m_strPlayerName { get { return Nickname; } set { Nickname = value; } }
 	public string UserID { get { return strAccountID; } set { strAccountID = value; } }

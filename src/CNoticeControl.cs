@@ -29,7 +29,7 @@ public class CNoticeControl : CControl
 		bCurrentActiveNotice = false;
 		// The first event not hidden today opens at once; the lobby's close handler shows the next.
 		string strToday = DateTime.Now.ToString("yyMMdd");
-		Dictionary<string, string> dicHidden = CSingleton<CGlobalUI>.ࢇ.m_dicEventPopup;
+		Dictionary<string, string> dicHidden = CSingleton<CGlobalUI>.Instance.m_dicEventPopup;
 		int nFirst = m_lstWebEvent.FindIndex(e => !dicHidden.ContainsKey(e.m_strIDEventBoard) || dicHidden[e.m_strIDEventBoard] != strToday);
 		if( nFirst >= 0 )
 		{

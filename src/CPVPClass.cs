@@ -8,13 +8,12 @@ public class CPVPClass
 	public int m_nNeedHonor;
 	// The grade shown: class, step and star as three digits.
 	public int m_nPVP;
-	public int ࠏ { get { return m_nPVP; } }
 	public int m_PVPGrade;
 	public int m_nPVPUpScore;
 	public int m_numberOfStars;
 	public int n32AddPVPClassPoint;
 	// Gold bonus of the class.
-	public int bza;
+	public int m_nGoldBonus;
 	// Honor a match gives, in percent of its total points.
 	public int m_nRewardRate;
 

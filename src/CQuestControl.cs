@@ -114,8 +114,8 @@ public class CQuestControl : CControl
 	// Each quest goes nCount steps on, here and on the server, and says so.
 	void ProcessQuests(List<CQuestProcess> list, int nCount = 1)
 	{
-		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
-		CSystemMessageControl messageControl = (CSystemMessageControl)CSingleton<CClient>.ࢇ.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
+		GameServer.CGameClient gameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
+		CSystemMessageControl messageControl = (CSystemMessageControl)CSingleton<CClient>.Instance.Control(EControlID.CI_SYSTEM_MESSAGE_CONTROL);
 		foreach( CQuestProcess quest in list )
 		{
 			if( gameClient != null )

@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CQuestPopup
 {
-	public static CQuestPopup instance { get { return CSingleton<CQuestPopup>.ࢇ; } }
-	public static CQuestPopup gkw { get { return instance; } }
+	public static CQuestPopup instance { get { return CSingleton<CQuestPopup>.Instance; } }
 
 	// The quest whose reward was just taken; 0 for none.
 	public int m_iQuestRewardIndex = 0;
@@ -42,9 +41,9 @@ public class CQuestPopup
 	// Claims the reward of the clear quest; the server's answer shows it.
 	public void SendQuestReward(int nQuestIndex)
 	{
-		GameServer.CGameClient gameClient = CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
+		GameServer.CGameClient gameClient = CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
 		gameClient.SendC_GS_QUEST_REWARD(nQuestIndex);
-		CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_UI);
 		m_UI.StartCoroutine("WaitForCloseEmpty", 10);
 	}
 
@@ -56,7 +55,7 @@ public class CQuestPopup
 			return;
 		string strReward = CLocalization.Get("script_const_get_reward_item").Replace("%1",
 			CLocalization.Get("script_const_" + quest.m_Reward.rewardtype) + " +" + quest.m_Reward.quan);
-		CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(strReward, null, "EH_btn_popup_set_ok_OK", m_UI);
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(strReward, null, "EH_btn_popup_set_ok_OK", m_UI);
 	}
 
 	// The rows again from the quests' state: the progress, or that the reward is taken, and the
@@ -76,6 +75,6 @@ public class CQuestPopup
 
 	static CQuestControl QuestControl()
 	{
-		return (CQuestControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_QUEST_CONTROL);
+		return (CQuestControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
 	}
 }

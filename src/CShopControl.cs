@@ -44,8 +44,8 @@ public class CShopControl : CControl
 	public stShopPrice GetShopLife(int nIndex) { return Find("life", nIndex); }
 
 	// The rookie and the monthly package.
-	public stShopPrice ggc { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE); } }
-	public stShopPrice ggd { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.MONTHLY); } }
+	public stShopPrice RookiePackage { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.ROOKIE); } }
+	public stShopPrice MonthlyPackage { get { return Find("package", (int)GameServer.CGamePacket.E_PAID_PACKAGE_TYPE.MONTHLY); } }
 
 	public void SetRanker(int nTotalRanker)
 	{

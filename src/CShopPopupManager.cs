@@ -16,9 +16,8 @@ public class CShopPopupManager
 		CASH,
 	}
 
-	public static CShopPopupManager Instance { get { return CSingleton<CShopPopupManager>.ࢇ; } }
+	public static CShopPopupManager Instance { get { return CSingleton<CShopPopupManager>.Instance; } }
 	public static CShopPopupManager instance { get { return Instance; } }
-	public static CShopPopupManager gkx { get { return Instance; } }
 
 	public E_SHOP m_eOpenShop = E_SHOP.NONE;
 
@@ -37,7 +36,7 @@ public class CShopPopupManager
 		ui.EditButtonLinkScript("Btt_shop_close", ui);
 		ui.EditButtonLinkFunction("Btt_shop_close", "RemovePopupUI");
 
-		List<stShopPrice> prices = ((CShopControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_SHOP_CONTROL)).GetShopList(strKind);
+		List<stShopPrice> prices = ((CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL)).GetShopList(strKind);
 		for( int i = 0; i < prices.Count; ++i )
 		{
 			GameObject row = (GameObject)Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/shop_item"));
@@ -52,7 +51,7 @@ public class CShopPopupManager
 
 	static GameServer.CGameClient GameClient()
 	{
-		return CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
+		return CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
 	}
 
 	// Buys the product whose buy button was pressed (its data, a stShopPrice of the open shop); cash goes
@@ -62,7 +61,7 @@ public class CShopPopupManager
 	{
 		stShopPrice price = (stShopPrice)ui.GetUIData(((GameObject)data).name);
 		int nIndex = price.index;
-		if( m_eOpenShop != E_SHOP.CASH && price.price_gem > CSingleton<CClient>.ࢇ.user.player.cash )
+		if( m_eOpenShop != E_SHOP.CASH && price.price_gem > CSingleton<CClient>.Instance.user.player.cash )
 		{
 			ui.OpenNeedCashPopup();
 			return;

@@ -10,7 +10,7 @@ public class CSingleton<T> where T : new()
 	{
 	}
 
-	public static T ࢇ {
+	public static T Instance {
 		get {
 			if( m_instance == null ) {
 				m_instance = new T();
@@ -19,8 +19,7 @@ public class CSingleton<T> where T : new()
 		}
 	}
 
-	public static T Instance { get { return ࢇ; } }
-	public static T instance { get { return ࢇ; } }
-	public static T It { get { return ࢇ; } }
-	public static T GetInstance() { return ࢇ; }
+	public static T instance { get { return Instance; } }
+	public static T It { get { return Instance; } }
+	public static T GetInstance() { return Instance; }
 }

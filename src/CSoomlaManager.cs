@@ -16,10 +16,10 @@ public class CSoomlaManager : MonoBehaviour
 	/// Every capture overwrites this one file, and the upload reads it back, so a capture must
 	/// finish before an upload starts.
 	/// </summary>
-	public static string ࡂ = Application.persistentDataPath + "/SHARE_IMG.png";
+	public static string mPathScreenShot = Application.persistentDataPath + "/SHARE_IMG.png";
 	
 	private static CSoomlaManager instance;
-	public static CSoomlaManager gky {
+	public static CSoomlaManager Instance {
 		get {
 			// Reuses a manager already in the scene before creating one, so only one instance
 			// takes the callbacks.
@@ -32,9 +32,7 @@ public class CSoomlaManager : MonoBehaviour
 			return instance;
 		}
 	}
-	public static CSoomlaManager Instance { get { return gky; } }
-	public static CSoomlaManager sInstance { get { return gky; } }
-	public static string mPathScreenShot { get { return ࡂ; } set { ࡂ = value; } }
+	public static CSoomlaManager sInstance { get { return Instance; } }
 	#endregion
 	
 	public int m_iShareFacebookType;
@@ -66,8 +64,8 @@ public class CSoomlaManager : MonoBehaviour
 		// The share dialog sends the app into the background, so the waiting popup is closed here
 		// once a feed share is pending.
 		if ( m_bFeedShareReq ) {
-			CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			FileManager.ࢍ.EH_btn_popup_empty();
+			CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			FileManager._ui.EH_btn_popup_empty();
 			m_bFeedShareReq		= false;
 		}
 	}
@@ -76,17 +74,17 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		// Fixes the popup suffix at 9999, so a second call finds the open popup and adds no new
 		// one; WaitForNetworkChecking relies on the same suffix.
-		CDefine.esz = 9999;
-		string _popupName		= "popup_set_ok(Clone)" + CDefine.esz;
+		CDefine.popupSerial = 9999;
+		string _popupName		= "popup_set_ok(Clone)" + CDefine.popupSerial;
 
 		if( _target.GetUI( _popupName ) == null )
 		{
 			GameObject _ui				= (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_set_ok"));
-			_target.AddDynamicUI(_ui.transform, "Anchor", CDefine.esz.ToString ());
-			_target.EditUILabelText("txt_popup_set_ok_contents" + CDefine.esz, strContents, null);
-			_target.SetUIData("Btt_popup_set_ok" + CDefine.esz, data, UIButtonMessage.Trigger.OnClick );
-			_target.EditButtonLinkScript("Btt_popup_set_ok" + CDefine.esz, _target, UIButtonMessage.Trigger.OnClick);
-			_target.EditButtonLinkFunction("Btt_popup_set_ok" + CDefine.esz, strFunction, UIButtonMessage.Trigger.OnClick );
+			_target.AddDynamicUI(_ui.transform, "Anchor", CDefine.popupSerial.ToString ());
+			_target.EditUILabelText("txt_popup_set_ok_contents" + CDefine.popupSerial, strContents, null);
+			_target.SetUIData("Btt_popup_set_ok" + CDefine.popupSerial, data, UIButtonMessage.Trigger.OnClick );
+			_target.EditButtonLinkScript("Btt_popup_set_ok" + CDefine.popupSerial, _target, UIButtonMessage.Trigger.OnClick);
+			_target.EditButtonLinkFunction("Btt_popup_set_ok" + CDefine.popupSerial, strFunction, UIButtonMessage.Trigger.OnClick );
 			_target.AddPopupUI( _popupName );
 			_target.ActiveUI(_popupName, true, true);
 			
@@ -136,28 +134,28 @@ public class CSoomlaManager : MonoBehaviour
 	
 	public void FBAuthCallback(ILoginResult result) 
 	{
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 		// The reward button is switched on whatever the login result.
-		FileManager.ࢍ.ActiveShareRewardButton(true);
+		FileManager._ui.ActiveShareRewardButton(true);
 		
 		if (FB.IsLoggedIn) {
 			AccessToken aToken = AccessToken.CurrentAccessToken;
 			Debug.Log(aToken.UserId);
-			OptionManager.ࡢ.EnableFacebookLoginButton(true);
+			OptionManager.Instance.EnableFacebookLoginButton(true);
 		} else {
-			OptionManager.ࡢ.EnableFacebookLoginButton(false);
+			OptionManager.Instance.EnableFacebookLoginButton(false);
 		}
 	}
 
 	public void SoomlaLogoutFacebook() {
 		FB.LogOut();
-		OptionManager.ࡢ.EnableFacebookLoginButton(false);
+		OptionManager.Instance.EnableFacebookLoginButton(false);
 		
-		CFileControl 	FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CFileControl 	FileManager		= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 		string strTmDisconnect 			= CLocalization.Get( "script_disconnect", false );
 		strTmDisconnect					= strTmDisconnect.Replace("%1", CLocalization.Get( "script_txt_facebook_login", false ) );
 		
-		NGUIPopupSetOk(strTmDisconnect, string.Empty, "RemovePopupUI", FileManager.ࢍ);
+		NGUIPopupSetOk(strTmDisconnect, string.Empty, "RemovePopupUI", FileManager._ui);
 	}
 
 	public void SoomlaShareImage(string strTitle, string strMessage, int iFacebookType)
@@ -177,8 +175,8 @@ public class CSoomlaManager : MonoBehaviour
 	protected IEnumerator WaitForCloseEmptyFeed( float delay ) {
 		yield return new WaitForSeconds(delay);
 		
-		CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		FileManager.ࢍ.EH_btn_popup_empty();
+		CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		FileManager._ui.EH_btn_popup_empty();
 	}
 
 	public IEnumerator SoomlaTakeScreenshotDelay(float delay, string pauseUI = null, bool isResize = true)
@@ -195,8 +193,8 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		if( !string.IsNullOrEmpty(pauseUI) )
 		{
-			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			PauseFileManager.ࢍ.ActiveUI(pauseUI, false, false);
+			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			PauseFileManager._ui.ActiveUI(pauseUI, false, false);
 		}
 
 		// Pixels can only be read once rendering of the frame is done, and the hidden UI is
@@ -204,8 +202,8 @@ public class CSoomlaManager : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 
 		int iHeight		= Screen.height;
-		// Crops the centre of the screen to the CDefine.esj aspect at full height.
-		int iWidth		= (int) ((iHeight * CDefine.esj.x) / CDefine.esj.y);
+		// Crops the centre of the screen to the CDefine.UI_DESIGN_SIZE aspect at full height.
+		int iWidth		= (int) ((iHeight * CDefine.UI_DESIGN_SIZE.x) / CDefine.UI_DESIGN_SIZE.y);
 
 		Texture2D tex	= new Texture2D(iWidth, iHeight, TextureFormat.RGB24, false);
 		tex.ReadPixels(new Rect( (Screen.width-iWidth) / 2f , 0, iWidth, iHeight), 0, 0, false);
@@ -214,15 +212,15 @@ public class CSoomlaManager : MonoBehaviour
 		// Stretches the crop to 1050x630 whatever its own aspect.
 		Texture2D scaledTex		= ScaleTexture(tex, 1050, 630);
 
-		File.WriteAllBytes(CSoomlaManager.ࡂ, scaledTex.EncodeToPNG());
+		File.WriteAllBytes(CSoomlaManager.mPathScreenShot, scaledTex.EncodeToPNG());
 
 		DestroyImmediate(scaledTex);
 		DestroyImmediate(tex);
 			
 		if( !string.IsNullOrEmpty(pauseUI) )
 		{
-			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			PauseFileManager.ࢍ.ActiveUI(pauseUI, true, false);		
+			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			PauseFileManager._ui.ActiveUI(pauseUI, true, false);		
 		}
 	}
 
@@ -230,13 +228,13 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		if( !string.IsNullOrEmpty(pauseUI) )
 		{
-			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			PauseFileManager.ࢍ.ActiveUI(pauseUI, false, false);
+			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			PauseFileManager._ui.ActiveUI(pauseUI, false, false);
 		}
         yield return new WaitForEndOfFrame();
 
 		int iHeight		= Screen.height;
-		int iWidth		= (int) ((iHeight * CDefine.esj.x) / CDefine.esj.y);
+		int iWidth		= (int) ((iHeight * CDefine.UI_DESIGN_SIZE.x) / CDefine.UI_DESIGN_SIZE.y);
 		// 1.91 matches the 1200x630 output (1200/630 is about 1.905); e.g. a height of 1080 gives
 		// a width of 2062.
 		int iWidthNew	= (int) ( (float)iHeight * 1.91f );
@@ -251,15 +249,15 @@ public class CSoomlaManager : MonoBehaviour
 
 		Texture2D scaledTex		= ScaleTexture(tex, 1200, 630);
 
-		File.WriteAllBytes(CSoomlaManager.ࡂ, scaledTex.EncodeToPNG());
+		File.WriteAllBytes(CSoomlaManager.mPathScreenShot, scaledTex.EncodeToPNG());
 
 		DestroyImmediate(scaledTex);
 		DestroyImmediate(tex);
 			
 		if( !string.IsNullOrEmpty(pauseUI) )
 		{
-			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			PauseFileManager.ࢍ.ActiveUI(pauseUI, true, false);		
+			CFileControl PauseFileManager = (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			PauseFileManager._ui.ActiveUI(pauseUI, true, false);		
 		}
 		
 		Resources.UnloadUnusedAssets();
@@ -347,11 +345,11 @@ public class CSoomlaManager : MonoBehaviour
 			return;
 		}
 
-		byte[] _bytes 		= File.ReadAllBytes( CSoomlaManager.ࡂ );
+		byte[] _bytes 		= File.ReadAllBytes( CSoomlaManager.mPathScreenShot );
 
 		// The file name is built from the player value minus a constant plus the Unix seconds, so
 		// the same player gets a new name each second.
-		string strGUID 		= (CSingleton<CClient>.ࢇ.gew.ࢎ - 1310230000000000).ToString();
+		string strGUID 		= (CSingleton<CClient>.Instance.m_Player.m_Index - 1310230000000000).ToString();
 		int strDecimal 		= (int)(System.DateTime.Now - new System.DateTime (1970, 01, 01, 0, 0, 0, 0)).TotalSeconds;
 		string strFileName	= strGUID + strDecimal.ToString() + ".png";
 
@@ -379,15 +377,15 @@ public class CSoomlaManager : MonoBehaviour
 			System.Uri link, image;
 			if( !System.Uri.TryCreate(_strLink, System.UriKind.Absolute, out link) || !System.Uri.TryCreate(m_strImageURL, System.UriKind.Absolute, out image) )
 			{
-				CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-				NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager.ࢍ );
+				CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+				NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager._ui );
 				return;
 			}
 			FBUpdateStory(_strMessage, _strTitle, "[4Story M]", link, image);
 		} , (error) => 
 		{
-			CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-			NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager.ࢍ );
+			CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+			NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager._ui );
 		}));
 		
 		_bytes			= null;
@@ -412,8 +410,8 @@ public class CSoomlaManager : MonoBehaviour
 		// whichever runs first.
 		m_bFeedShareReq						= true;
 
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty( "script_const_waitting_for_reply", FileManager.ࢍ );
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty( "script_const_waitting_for_reply", FileManager._ui );
 
 		// Started by name so it could be stopped by name; the 10 here is the timeout in seconds.
 		StartCoroutine("WaitForNetworkChecking", 10 );
@@ -424,38 +422,38 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		yield return new WaitForSeconds(delay);
 
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		FileManager.ࢍ.EH_btn_popup_empty();
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		FileManager._ui.EH_btn_popup_empty();
 		
 		// Still set means no pause came within the timeout, so the player is offered cancel or
 		// retry.
 		if ( m_bFeedShareReq ) 
 		{
 			string strMessage	= CLocalization.Get("script_check_internet", false);
-			CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo( strMessage, null, "FBShareCancel", "FBShareRetry", FileManager.ࢍ );
-			FileManager.ࢍ.EditButtonLinkScript( "Btt_popup_set_ok_no_ok" + CDefine.esz, this, UIButtonMessage.Trigger.OnClick );
-			FileManager.ࢍ.EditButtonLinkScript( "Btt_popup_set_ok_no_no" + CDefine.esz, this, UIButtonMessage.Trigger.OnClick );
-			FileManager.ࢍ.EditUILabelText( "txt_ok_popup_ok" + CDefine.esz, null, "script_check_internet_retry" );
+			CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo( strMessage, null, "FBShareCancel", "FBShareRetry", FileManager._ui );
+			FileManager._ui.EditButtonLinkScript( "Btt_popup_set_ok_no_ok" + CDefine.popupSerial, this, UIButtonMessage.Trigger.OnClick );
+			FileManager._ui.EditButtonLinkScript( "Btt_popup_set_ok_no_no" + CDefine.popupSerial, this, UIButtonMessage.Trigger.OnClick );
+			FileManager._ui.EditUILabelText( "txt_ok_popup_ok" + CDefine.popupSerial, null, "script_check_internet_retry" );
 			m_bFeedShareReq		= false;
 		}
 	}
 
 	private void FBShareCancel()
 	{
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		FileManager.ࢍ.RemovePopupUI("popup_share_result(Clone)");
-		FileManager.ࢍ.RemovePopupUI("popup_share_reward(Clone)");
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		FileManager._ui.RemovePopupUI("popup_share_result(Clone)");
+		FileManager._ui.RemovePopupUI("popup_share_reward(Clone)");
 		// Two unnamed removals follow the two named ones, one for each popup still open at this
 		// point.
-		FileManager.ࢍ.RemovePopupUI();
-		FileManager.ࢍ.RemovePopupUI();
-		FileManager.ࢍ.onProcessGS_C_SHARE_REWARD();
+		FileManager._ui.RemovePopupUI();
+		FileManager._ui.RemovePopupUI();
+		FileManager._ui.onProcessGS_C_SHARE_REWARD();
 	}
 	
 	private void FBShareRetry()
 	{
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		FileManager.ࢍ.RemovePopupUI();
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		FileManager._ui.RemovePopupUI();
 		// A retry reports the share as not done, so the game decides whether to try again.
 		onSocialActionCancelled();
 	}
@@ -475,9 +473,9 @@ public class CSoomlaManager : MonoBehaviour
 	
 	public void onSocialActionFinished()
 	{
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 		
-		FileManager.ࢍ.ShareImageCallback("TRUE", string.Empty, m_iShareFacebookType);
+		FileManager._ui.ShareImageCallback("TRUE", string.Empty, m_iShareFacebookType);
 		
 		Resources.UnloadUnusedAssets();
 		System.GC.Collect();
@@ -485,9 +483,9 @@ public class CSoomlaManager : MonoBehaviour
 
 	public void onSocialActionCancelled()
 	{
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 		
-		FileManager.ࢍ.ShareImageCallback("FALSE", string.Empty, m_iShareFacebookType);
+		FileManager._ui.ShareImageCallback("FALSE", string.Empty, m_iShareFacebookType);
 
 		Resources.UnloadUnusedAssets();
 		System.GC.Collect();
@@ -497,8 +495,8 @@ public class CSoomlaManager : MonoBehaviour
 	{
 		string strTemp		= strErrMsg;
 		
-		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.ࢇ.Control( CControl.EControlID.CI_FILE_CONTROL );
-		FileManager.ࢍ.ShareImageCallback("FALSE", strErrMsg, m_iShareFacebookType );
+		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
+		FileManager._ui.ShareImageCallback("FALSE", strErrMsg, m_iShareFacebookType );
 		
 		Resources.UnloadUnusedAssets();
 		System.GC.Collect();

@@ -41,9 +41,9 @@ public class CSystemMessageControl : CControl
 	{
 		m_lstMessage.RemoveAll(message => message.m_fEndTime <= Time.time);
 		if (m_bServerCheck && System.DateTimeOffset.UtcNow.ToUnixTimeSeconds() >= m_nServerCheckTime)
-			CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eServerChecking);
-		else if (!m_bServerCheck && CSingleton<CGlobalUI>.ࢇ.GetVersionAgreement() == CommonData.eCheckVersion.eServerChecking)
-			CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
+			CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eServerChecking);
+		else if (!m_bServerCheck && CSingleton<CGlobalUI>.Instance.GetVersionAgreement() == CommonData.eCheckVersion.eServerChecking)
+			CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
 	}
 
 	public override void OnDestroy()

@@ -8,14 +8,14 @@ public class CTitleMenu
 	// store's page for the new build.
 	public void ManageOnTitleBtn()
 	{
-		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).CurrentUI.gameObject.SendMessage("GoGooglePlayStore");
+		((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).CurrentUI.gameObject.SendMessage("GoGooglePlayStore");
 	}
 
 	// Connects the game client and goes on to the lobby, whose screen enters it (MAIN_ENTER). A
 	// failed connect is met there: the lobby's first request is answered with a network error.
 	public void StartGame(CUI ui)
 	{
-		CSingleton<CNetClient>.ࢇ.ConnectGameServer();
+		CSingleton<CNetClient>.Instance.ConnectGameServer();
 		ui.StartCoroutine(ui.LoadScene(CDefine.LOBBY_SCENE_NAME));
 	}
 }

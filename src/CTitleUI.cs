@@ -6,6 +6,6 @@ public class CTitleUI : CUI
 {
 	void Start()
 	{
-		CSingleton<CTitleMenu>.ࢇ.StartGame(this);
+		CSingleton<CTitleMenu>.Instance.StartGame(this);
 	}
 }

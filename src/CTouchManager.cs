@@ -1,12 +1,12 @@
 /// <summary>
-/// Touch handling across scenes. ࠄ drops the touch state before a scene change, so a touch begun
-/// in one scene does not act in the next.
+/// Touch handling across scenes. ResetTouch drops the touch state before a scene change, so a
+/// touch begun in one scene does not act in the next.
 /// </summary>
 public class CTouchManager
 {
-	public void ࠄ()
+	public void ResetTouch()
 	{
-		CSingleton<CInput>.ࢇ.isHelpTouch = false;
-		CSingleton<CInput>.ࢇ.isAndroidBackButton = false;
+		CSingleton<CInput>.Instance.isHelpTouch = false;
+		CSingleton<CInput>.Instance.isAndroidBackButton = false;
 	}
 }

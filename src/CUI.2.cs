@@ -227,8 +227,8 @@ public partial class CUI : MonoBehaviour
         // The NOTICE count is reset to 0 before the server-down popup appears. OK on that popup
         // calls ReStartGame.
         OVERLAPPED_UI_CHECK_SET.Instance.SetCount(CHECK_CONTROLLER.CHECK_TYPE.NOTICE, 0);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(CLocalization.Get("script_notice_server_down", false), null, "ReStartGame", this);
-        CSingleton<CGlobalUI>.ࢇ.NGUICheckNoticeUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NOTICE, 0);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_notice_server_down", false), null, "ReStartGame", this);
+        CSingleton<CGlobalUI>.Instance.NGUICheckNoticeUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NOTICE, 0);
     }
 
     protected IEnumerator PopupVersionAgreementOK(float fWaittingTime)
@@ -242,31 +242,31 @@ public partial class CUI : MonoBehaviour
             {
                 // The changed-agreement message is stored as base64 and decoded to text before it
                 // is shown.
-                CSingleton<CGlobalUI>.ࢇ.NGUIPopupTwoSetOkNo(StringExtension.ConvertListBytesToStringByUniEncoding(Base64Codec.FromBase64(CDefine.ChangedAgreementMessage)), null, null, "", "AgreementCancleGoLogin", "AgreementOKGoLogin", this);
+                CSingleton<CGlobalUI>.Instance.NGUIPopupTwoSetOkNo(StringExtension.ConvertListBytesToStringByUniEncoding(Base64Codec.FromBase64(CDefine.ChangedAgreementMessage)), null, null, "", "AgreementCancleGoLogin", "AgreementOKGoLogin", this);
             }
             else
             {
-                CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+                CSingleton<CTitleMenu>.Instance.ManageOnTitleBtn();
             }
         }
         else
         {
-            CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+            CSingleton<CTitleMenu>.Instance.ManageOnTitleBtn();
         }
     }
 
     protected IEnumerator PopupAccountOverLap(float fWaittingTime)
     {
         yield return new WaitForSeconds(fWaittingTime);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk("USER는 해당 USER 아이디가 이중 로그인에 의해 연결 종료되었음을 알려주는 메세지입니다.", null, "OverLapCancleGoTitle", this);
-        CSingleton<CGlobalUI>.ࢇ.NGUICheckAccountOverLapUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.OVERLAP);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk("USER는 해당 USER 아이디가 이중 로그인에 의해 연결 종료되었음을 알려주는 메세지입니다.", null, "OverLapCancleGoTitle", this);
+        CSingleton<CGlobalUI>.Instance.NGUICheckAccountOverLapUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.OVERLAP);
     }
 
     protected IEnumerator PopupDissconnectionApp(float fWaittingTime)
     {
         yield return new WaitForSeconds(fWaittingTime);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(CLocalization.Get("script_disconnection_app", false), null, "Btt_popup_set_app_quit", this);
-        CSingleton<CGlobalUI>.ࢇ.NGUICheckDisconnectUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NETWORK_CHECK);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_disconnection_app", false), null, "Btt_popup_set_app_quit", this);
+        CSingleton<CGlobalUI>.Instance.NGUICheckDisconnectUpdate(null, UIButtonMessage.Trigger.OnClick, CHECK_CONTROLLER.CHECK_TYPE.NETWORK_CHECK);
     }
 
     // 앱 종료
@@ -296,13 +296,13 @@ public partial class CUI : MonoBehaviour
         // ReStartGame.
         EH_btn_popup_empty();
         string strlog = CNetError.GetErrorMessage(csNum);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(strlog, null, "ReStartGame", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(strlog, null, "ReStartGame", this);
     }
 
     protected IEnumerator WaitForCloseEmpty(float fWaittingTime)
     {
         yield return new WaitForSeconds(fWaittingTime);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
     }
 
     protected IEnumerator DelayEH_btn_popup_empty(float fWaittingTime)
@@ -313,29 +313,29 @@ public partial class CUI : MonoBehaviour
 
     public void EH_btn_popup_empty()
     {
-        // The popup's registered name carries CDefine.esz as a suffix, so it is set before the
-        // name is built.
-        CDefine.esz = 9999;
-        this.RemovePopupUI("popup_set_empty(Clone)" + CDefine.esz);
+        // The popup's registered name carries CDefine.popupSerial as a suffix, so it is set before
+        // the name is built.
+        CDefine.popupSerial = 9999;
+        this.RemovePopupUI("popup_set_empty(Clone)" + CDefine.popupSerial);
     }
 
     protected void EH_btn_popup_set_ok_OK()
     {
-        CDefine.esz = 9999;
-        this.RemovePopupUI("popup_set_ok(Clone)" + CDefine.esz);
+        CDefine.popupSerial = 9999;
+        this.RemovePopupUI("popup_set_ok(Clone)" + CDefine.popupSerial);
     }
 
     protected void EH_btn_popup_set_ok_no_OK()
     {
-        CDefine.esz = 9999;
-        CGlobalUI.E_POPUP_SET objectData = (CGlobalUI.E_POPUP_SET)(int)this.GetUIData("Btt_popup_ok_no_ok" + CDefine.esz, UIButtonMessage.Trigger.OnClick);
-        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.esz);
+        CDefine.popupSerial = 9999;
+        CGlobalUI.E_POPUP_SET objectData = (CGlobalUI.E_POPUP_SET)(int)this.GetUIData("Btt_popup_ok_no_ok" + CDefine.popupSerial, UIButtonMessage.Trigger.OnClick);
+        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.popupSerial);
     }
 
     protected void EH_btn_popup_set_ok_no_NO()
     {
-        CDefine.esz = 9999;
-        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.esz);
+        CDefine.popupSerial = 9999;
+        this.RemovePopupUI("popup_set_ok_no(Clone)" + CDefine.popupSerial);
     }
 
     // 버튼선물 이벤트
@@ -349,8 +349,8 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        string str = "[" + data.bzs + "] 이벤트 선물을 편지함으로 가져 옵니다.";
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOk(str, data, "CheckEventContinue", this);
+        string str = "[" + data.name + "] 이벤트 선물을 편지함으로 가져 옵니다.";
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(str, data, "CheckEventContinue", this);
     }
 
     protected void CheckEventContinue(object objData)
@@ -361,9 +361,9 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        GameServer.CGameClient client = (GameServer.CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        GameServer.CGameClient client = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         client.SendC_GS_EVENT_CONTINUE(data);
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         // WaitForCloseEmpty shows the waiting popup again after 10 seconds.
         StartCoroutine("WaitForCloseEmpty", (object)10);
     }
@@ -376,17 +376,17 @@ public partial class CUI : MonoBehaviour
 
     protected void CheckReceiptFile()
     {
-        // When ReceiptFile.glj is below 1, no popup is shown and the finish path runs directly.
+        // When ReceiptFile.count is below 1, no popup is shown and the finish path runs directly.
         // FinishCheckReceiptFile is also the No callback, so subclasses get the same path when the
         // player declines.
-        if (ReceiptFile.glj < 1)
+        if (ReceiptFile.count < 1)
         {
             FinishCheckReceiptFile();
             return;
         }
         RemovePopupUI();
 
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(
             CLocalization.Get("script_receipt_file", false),
             null,
             "CheckReceiptData", "FinishCheckReceiptFile",
@@ -424,7 +424,7 @@ public partial class CUI : MonoBehaviour
     private void SendReceiptData(string strData)
     {
         
-        GameServer.CGameClient csClient = (GameServer.CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        GameServer.CGameClient csClient = (GameServer.CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         bool flag = false;
         // The receipt is stored as base64-encoded JSON. "index" and "nonce" must hold integer
         // text, or int.Parse throws.
@@ -444,7 +444,7 @@ public partial class CUI : MonoBehaviour
         flag = true;
         if (flag)
         {
-            CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+            CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
             StartCoroutine("WaitForCloseEmpty", (object)10);
         }
     }
@@ -526,7 +526,7 @@ public partial class CUI : MonoBehaviour
         UpdateFadeUI();
         UpdateAnimationUI();
         UpdatePacket();
-        CSingleton<CGlobalUI>.ࢇ.UpdateGetItemMessage();
+        CSingleton<CGlobalUI>.Instance.UpdateGetItemMessage();
         UpdateChatText();
         UpdateCheckApp();
         UpdateQuestRewardCheck();

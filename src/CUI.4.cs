@@ -1150,13 +1150,13 @@ public partial class CUI : MonoBehaviour
 
 		if (!CDefine.DV())
 			yield break;
-		CSingleton<CTouchManager>.ࢇ.ࠄ();
-		CSingleton<CGameUIManager>.ࢇ.HideGameUI();
-		CSingleton<CClient>.ࢇ.ࠋ.Cb_OnBufferReceivedFromServer = null;
+		CSingleton<CTouchManager>.Instance.ResetTouch();
+		CSingleton<CGameUIManager>.Instance.HideGameUI();
+		CSingleton<CClient>.Instance.Cb_OnBufferReceivedFromServer = null;
 		bool preAsync = false;
 
 		// 원격레벨 : AddressableAsset없이 레벨로딩
-		preAsync = CMiscManager.ࢇ.addressablePreLoadLevel(levelName);
+		preAsync = CMiscManager.Instance.addressablePreLoadLevel(levelName);
 
 		// Checked again because the preload call may have changed the state that DV reads.
 		if (!CDefine.DV())
@@ -1173,102 +1173,102 @@ public partial class CUI : MonoBehaviour
 
 	protected virtual void EH_btn_GoBack()
 	{
-		this.StartCoroutine(this.LoadScene(CDefine.esp, 0.0f));
+		this.StartCoroutine(this.LoadScene(CDefine.sceneMainMenu, 0.0f));
 	}
 
 	protected void EH_btn_GoMain()
 	{
-		this.StartCoroutine(this.LoadScene(CDefine.esp, 0.0f));
+		this.StartCoroutine(this.LoadScene(CDefine.sceneMainMenu, 0.0f));
 	}
 
 	protected void EH_btn_GoSelectMission()
 	{
 		this.RemovePopupUI("popup_upgrade_rarity_panel(Clone)");
-		this.StartCoroutine(this.LoadScene(CDefine.ࠋ, 0.0f));
+		this.StartCoroutine(this.LoadScene(CDefine.sceneSelectMission, 0.0f));
 	}
 
 	protected void EH_btn_GoOption()
 	{
-		OptionManager.ࡢ.ShowOptionPopup(this);
+		OptionManager.Instance.ShowOptionPopup(this);
 	}
 
 	protected void EH_btn_GoResult()
 	{
 		CDefine.DebugLog("EH_btn_GoResult");
-		this.StartCoroutine(this.LoadScene(CDefine.ess, 0.0f));
+		this.StartCoroutine(this.LoadScene(CDefine.sceneResult, 0.0f));
 	}
 
 	protected void EH_btn_GoReward()
 	{
 		// A pending clear reward goes to the reward scene; with none, the player goes to the scene
-		// at CDefine.ࠏ.
-		if(CSingleton<CClient>.ࢇ.gew.cdu.GetClearMapReward(CSingleton<CClient>.ࢇ.ࡍ.ewh) > 0)
+		// at CDefine.sceneInven.
+		if(CSingleton<CClient>.Instance.m_Player.m_Info.GetClearMapReward(CSingleton<CClient>.Instance.mCurrentZone.nStageIndex) > 0)
 		{
-			CSingleton<CGlobalUI>.ࢇ.ࢻ = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
-			this.StartCoroutine(this.LoadScene(CDefine.est, 0.0f));
+			CSingleton<CGlobalUI>.Instance.rewardType = CGlobalUI.E_REWARD_TYPE.REWARD_MISSION;
+			this.StartCoroutine(this.LoadScene(CDefine.ksRewardFileName, 0.0f));
 		}
 		else
 		{
-			this.StartCoroutine(this.LoadScene(CDefine.ࠏ, 0.0f));
+			this.StartCoroutine(this.LoadScene(CDefine.sceneInven, 0.0f));
 		}
 	}
 
 	protected void EH_btn_GoShopLife()
 	{
 		this.RemovePopupUI("popup_upgrade_rarity_panel(Clone)");
-		CShopPopupManager.gkx.BuildLifeShopPopup(this);
+		CShopPopupManager.Instance.BuildLifeShopPopup(this);
 	}
 
 	protected void EH_btn_GoShopGold()
 	{
 		this.RemovePopupUI("popup_upgrade_rarity_panel(Clone)");
-		CShopPopupManager.gkx.BuildGoldShopPopup(this);
+		CShopPopupManager.Instance.BuildGoldShopPopup(this);
 	}
 
 	protected void EH_btn_GoShopCash()
 	{
 		this.RemovePopupUI("popup_upgrade_rarity_panel(Clone)");
-		CShopPopupManager.gkx.BuildCashShopPopup(this);
+		CShopPopupManager.Instance.BuildCashShopPopup(this);
 	}
 
 	protected void EH_btn_GoShopGacha()
 	{
-		CSingleton<CGlobalUI>.ࢇ.ࢻ = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
-		this.StartCoroutine(this.LoadScene(CDefine.est, 0.0f));
+		CSingleton<CGlobalUI>.Instance.rewardType = CGlobalUI.E_REWARD_TYPE.REWARD_GACHA;
+		this.StartCoroutine(this.LoadScene(CDefine.ksRewardFileName, 0.0f));
 	}
 
 	protected void EH_btn_BuyOK(System.Object data)
 	{
-		CShopPopupManager.gkx.SendPacketByType(this, data);
+		CShopPopupManager.Instance.SendPacketByType(this, data);
 	}
 
 	protected void EH_btn_GoInvenBow()
 	{
-		this.StartCoroutine(this.LoadScene(CDefine.ࠏ, 0.0f));
+		this.StartCoroutine(this.LoadScene(CDefine.sceneInven, 0.0f));
 	}
 
 	protected void EH_btn_GoQuestBasic()
 	{
-		CQuestPopup.gkw.Init(this);
+		CQuestPopup.instance.Init(this);
 	}
 
 	protected void EH_btn_QuestReward(System.Object data)
 	{
-		CQuestPopup.gkw.SendQuestReward((int)GetUIData(((GameObject)data).name));
+		CQuestPopup.instance.SendQuestReward((int)GetUIData(((GameObject)data).name));
 	}
 
 	protected void EH_btn_ShowLeaderBoard()
 	{
-		AccountManager.ࢬ.ShowLeaderboardUI();
+		AccountManager.Instance.ShowLeaderboardUI();
 	}
 
 	protected void EH_btn_ShowAchievements()
 	{
-		AccountManager.ࢬ.ShowAchievementsUI();
+		AccountManager.Instance.ShowAchievementsUI();
 	}
 
 	protected void EH_btn_Kakao_Friend()
 	{
-		CFriendKakao.gku.ShowKakaoFriendsPopup();
+		CFriendKakao.Instance.ShowKakaoFriendsPopup();
 	}
 }

@@ -22,7 +22,7 @@ public partial class CUI : MonoBehaviour {
     }
 
     protected void EH_btn_Tutorial_Next() {
-        CTutorialControl tutorialctrl = (CTutorialControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
+        CTutorialControl tutorialctrl = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
         tutorialctrl.GoToNextStep(this as object);
     }
 
@@ -39,7 +39,7 @@ public partial class CUI : MonoBehaviour {
         AddPopupUI("popup_main_side_help_panel(Clone)" + uiindex);
     }
     protected void EH_btn_GoEventShop() {
-        CGameClient client = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         client.SendC_GS_EVENT_SHOP();
     }
 
@@ -47,19 +47,19 @@ public partial class CUI : MonoBehaviour {
         string msg = CLocalization.Get("script_low_odin", false);
         string name = PopupUICount().ToString();
 
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopCash", "RemovePopupUI", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopCash", "RemovePopupUI", this);
     }
     public void OpenNeedGoldPopup() {
         string msg = CLocalization.Get("script_low_gold", false);
         string name = PopupUICount().ToString();
 
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopGold", "RemovePopupUI", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopGold", "RemovePopupUI", this);
     }
     public void OpenNeedLifePopup() {
         string msg = CLocalization.Get("script_low_life", false);
         string name = PopupUICount().ToString();
 
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopLife", "RemovePopupUI", this);
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetOkNo(msg, name, "EH_btn_GoShopLife", "RemovePopupUI", this);
     }
 
 
@@ -71,8 +71,8 @@ public partial class CUI : MonoBehaviour {
     protected System.Collections.IEnumerator InitConsumeItemScroll(float delay, string suffix = "") {
         yield return new WaitForSeconds(delay);
         // A row a consumable of the item table; its checkbox is named as CalcMoney and CheckMoney read it.
-        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
-        foreach (int iteminfo_key in itemctl.ࢥ[CItemInfo.e_Part.consume].Keys) {
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        foreach (int iteminfo_key in itemctl.gameItemDB[CItemInfo.e_Part.consume].Keys) {
             GameObject row = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/consume_set_item"));
             AddDynamicUI(row.transform, "consume_item_grid", suffix + iteminfo_key);
         }
@@ -83,14 +83,14 @@ public partial class CUI : MonoBehaviour {
     /// send the app to the background.
     /// </summary>
     private void EH_btn_review_ok(object sender) {
-        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         game_clieht.SendC_GS_OPTION_REVIEW(true);
         RemovePopupUI();
         string url_review = CLocalization.Get("script_google_store_url_kakao", false);
         Application.OpenURL(url_review);
     }
     private void EH_btn_review_no(object sender) {
-        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         game_clieht.SendC_GS_OPTION_REVIEW(false);
         RemovePopupUI();
     }
@@ -107,8 +107,8 @@ public partial class CUI : MonoBehaviour {
     /// </summary>
     public System.Collections.IEnumerator CheckMoney(float delay, object suffix) {
         yield return new WaitForSeconds(delay);
-        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
-        Dictionary<int, CItemInfo> itemList_consume = itemctl.ࢥ[CItemInfo.e_Part.consume];
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        Dictionary<int, CItemInfo> itemList_consume = itemctl.gameItemDB[CItemInfo.e_Part.consume];
 
         int totGold = 0;
         int totCash = 0;
@@ -123,12 +123,12 @@ public partial class CUI : MonoBehaviour {
             }
             string checkbox_index = "consume_set_item_Checkbox" + suffix + iteminfo_key;
             if (GetUICheckbox(checkbox_index)) {
-                if (search_iteminfo.cbp != 0) {
-                    totGold += search_iteminfo.cbp;
-                } else if (search_iteminfo.cbq != 0) {
-                    totCash += search_iteminfo.cbq;
-                } else if (search_iteminfo.cbo != 0) {
-                    totLife += search_iteminfo.cbo;
+                if (search_iteminfo.m_iGoldPrice != 0) {
+                    totGold += search_iteminfo.m_iGoldPrice;
+                } else if (search_iteminfo.m_iCashPrice != 0) {
+                    totCash += search_iteminfo.m_iCashPrice;
+                } else if (search_iteminfo.m_iLifePrice != 0) {
+                    totLife += search_iteminfo.m_iLifePrice;
                 }
                 ItemIndex.Add(iteminfo_key);
             }
@@ -138,12 +138,12 @@ public partial class CUI : MonoBehaviour {
     /// <summary>
     /// Adds onto whatever gold, cash and life already hold and appends to itemIndexes, so callers
     /// must pass zeroed totals and an empty list. Each checked item counts toward only one
-    /// currency: the first non-zero of cbp (gold), cbq (cash), cbo (life), in that order. A checked
-    /// item whose three fields are all zero is still added to itemIndexes.
+    /// currency: the first non-zero of m_iGoldPrice, m_iCashPrice and m_iLifePrice, in that order.
+    /// A checked item whose three prices are all zero is still added to itemIndexes.
     /// </summary>
     protected void CalcMoney(ref int gold, ref int cash, ref int life, ref List<int> itemIndexes, string suffix) {
-        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
-        Dictionary<int, CItemInfo> itemList_consume = itemctl.ࢥ[CItemInfo.e_Part.consume];
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
+        Dictionary<int, CItemInfo> itemList_consume = itemctl.gameItemDB[CItemInfo.e_Part.consume];
 
         CItemInfo search_iteminfo = null;
         foreach (int iteminfo_key in itemList_consume.Keys) {
@@ -155,12 +155,12 @@ public partial class CUI : MonoBehaviour {
             // "consume_set_item_Checkbox_pvp1001" for suffix "_pvp" and key 1001.
             string checkbox_index = "consume_set_item_Checkbox" + suffix + iteminfo_key;
             if (GetUICheckbox(checkbox_index)) {
-                if (search_iteminfo.cbp != 0) {
-                    gold += search_iteminfo.cbp;
-                } else if (search_iteminfo.cbq != 0) {
-                    cash += search_iteminfo.cbq;
-                } else if (search_iteminfo.cbo != 0) {
-                    life += search_iteminfo.cbo;
+                if (search_iteminfo.m_iGoldPrice != 0) {
+                    gold += search_iteminfo.m_iGoldPrice;
+                } else if (search_iteminfo.m_iCashPrice != 0) {
+                    cash += search_iteminfo.m_iCashPrice;
+                } else if (search_iteminfo.m_iLifePrice != 0) {
+                    life += search_iteminfo.m_iLifePrice;
                 }
                 itemIndexes.Add(iteminfo_key);
             }
@@ -170,17 +170,17 @@ public partial class CUI : MonoBehaviour {
     public void EH_btn_InvitCallExpand() {
         RemoveDynamicUI("popup_invite_call(Clone)");
 
-        CSingleton<CGlobalUI>.ࢇ.een.efa = 0.0f;
+        CSingleton<CGlobalUI>.Instance.pvp_invite_msg.Time = 0.0f;
         if (!IsExistPopUIName("popup_PvE_join")) {
             GameObject resultSound = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PvE_join"));
             AddDynamicUI(resultSound.transform, "Anchor", string.Empty);
 
             this.AddPopupUI(resultSound.name);
             this.EditUILabelText("txt_PvE_join_name",
-                CSingleton<CGlobalUI>.ࢇ.GetPVPInviteMsg().eey.Trim() + " 님의\n함께하기 초대", null);
+                CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().UserName.Trim() + " 님의\n함께하기 초대", null);
 
-            CMapControl mapctl = (CMapControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_MAP_CONTROL);
-            stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.ࢇ.GetPVPInviteMsg().ࢄ);
+            CMapControl mapctl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+            stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().HonorIndex);
 
             this.EditButtonLinkScript("Btt_PvE_join_accept", this, UIButtonMessage.Trigger.OnClick);
             this.EditButtonLinkFunction("Btt_PvE_join_accept", "EH_btn_InvitCallOK", UIButtonMessage.Trigger.OnClick);
@@ -214,28 +214,28 @@ public partial class CUI : MonoBehaviour {
 
         RemovePopupUI("popup_PvE_join");
 
-        CMapControl mapctl = (CMapControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_MAP_CONTROL);
-        stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.ࢇ.een.ࢄ);
+        CMapControl mapctl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
+        stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.Instance.pvp_invite_msg.HonorIndex);
         // No reply is sent when this map field is zero.
-        if (mapinfo.cjh == 0) {
+        if (mapinfo.index == 0) {
             return;
         }
 
         // Stops with the need-life popup when the player's life is below the map's cost, before
         // any request is sent.
-        if (CSingleton<CClient>.ࢇ.gew.cdu.ceg < mapinfo.cjn) {
+        if (CSingleton<CClient>.Instance.m_Player.m_Info.life < mapinfo.needHeartCount) {
             OpenNeedLifePopup();
             return;
         }
 
-        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+        CGameClient game_clieht = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         game_clieht.SendC_GS_PVP_RES_INVITE_FRIEND(itemIndexes,
-            CSingleton<CGlobalUI>.ࢇ.een.eew, CSingleton<CGlobalUI>.ࢇ.een.eex);
+            CSingleton<CGlobalUI>.Instance.pvp_invite_msg.SerialNo, CSingleton<CGlobalUI>.Instance.pvp_invite_msg.sKind);
 
         // Reset after replying, as when the invite popup opened. The empty waiting popup then gets
         // a 10-second close timer.
-        CSingleton<CGlobalUI>.ࢇ.een.efa = 0.0f;
-        CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+        CSingleton<CGlobalUI>.Instance.pvp_invite_msg.Time = 0.0f;
+        CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         StartCoroutine("WaitForCloseEmpty", 10);
     }
     private System.Collections.IEnumerator popup_PvE_join_Time(float index) {
@@ -425,16 +425,16 @@ public partial class CUI : MonoBehaviour {
     public CMessageProcess EditUILabelTextMessageProcess(string labelName, string message, float delay = 0) {
         CMessageProcess process = new CMessageProcess();
         process.SetFontInterval(Screen.width, 20.0f, 1);
-        process.ggt = (UILabel)GetUI(labelName);
-        process.ggt.text = string.Empty;
-        process.ggu = process.ggt.transform.parent;
-        process.ggq = message;
-        process.ࢄ = 0;
+        process.m_label = (UILabel)GetUI(labelName);
+        process.m_label.text = string.Empty;
+        process.m_parent = process.m_label.transform.parent;
+        process.m_strMessage = message;
+        process.m_nLetterIndex = 0;
         process.ResetMessageText(false);
-        process.ࠎ = process.GetEmptyMessageText(null);
-        process.ggr = 1;
-        process.ggw.ࡕ = 0;
-        process.ggv = delay;
+        process.m_strEmptyText = process.GetEmptyMessageText(null);
+        process.m_nLettersPerUpdate = 1;
+        process.m_lineCounter.m_nCount = 0;
+        process.m_fDelay = delay;
         while (process.UpdateMessage()) {
         }
         return process;
@@ -758,9 +758,9 @@ public partial class CUI : MonoBehaviour {
 
         EditButtonLinkScript("button_item" + index, this, UIButtonMessage.Trigger.OnLongPress);
         EditButtonLinkFunction("button_item" + index, "SetItemInfomation", UIButtonMessage.Trigger.OnLongPress);
-        SetUIData("button_item" + index, item.ࡅ, UIButtonMessage.Trigger.OnLongPress);
+        SetUIData("button_item" + index, item.serverId, UIButtonMessage.Trigger.OnLongPress);
 
-        switch (item.ggo) {
+        switch (item.m_eItemPart) {
             case CItemInfo.e_Part.weapon:
             case CItemInfo.e_Part.costume_weapon: {
                     GameObject atlas_button_weapon = (GameObject)ResourceSwitcher.Load("Atlas/weapon_set",
@@ -799,7 +799,7 @@ public partial class CUI : MonoBehaviour {
                     EditUISpriteAtlas("item_color" + index, atlas_rn_set);
 
                     ActiveUI("item_color" + index, true, true);
-                    switch (item.ggo) {
+                    switch (item.m_eItemPart) {
                         case CItemInfo.e_Part.necklace:
                             EditUISprite("item_color" + index, "rune_color_01");
                             break;
@@ -813,29 +813,29 @@ public partial class CUI : MonoBehaviour {
                 }
                 break;
         }
-        // The aura shows only when the value is above 4. The same value indexes CDefine.ets, so it
-        // must stay inside that array.
-        ActiveUI("item_aura" + index, item.ࡘ > 4, true);
-        ActiveUI("item_icon" + index, !string.IsNullOrEmpty(item.ࢯ), false);
-        EditUISprite("item_icon" + index, item.ࢯ);
-        EditUISprite("rarity_num" + index, CDefine.ets[item.ࡘ]);
+        // The aura shows only when the value is above 4. The same value indexes
+        // CDefine.cfItemKindNameTable, so it must stay inside that array.
+        ActiveUI("item_aura" + index, item.m_iGrade > 4, true);
+        ActiveUI("item_icon" + index, !string.IsNullOrEmpty(item.m_strIconName), false);
+        EditUISprite("item_icon" + index, item.m_strIconName);
+        EditUISprite("rarity_num" + index, CDefine.cfItemKindNameTable[item.m_iGrade]);
 
         // Rune parts show no level text.
-        if (item.ggo == CItemInfo.e_Part.necklace ||
-            item.ggo == CItemInfo.e_Part.ring ||
-            item.ggo == CItemInfo.e_Part.earring) {
+        if (item.m_eItemPart == CItemInfo.e_Part.necklace ||
+            item.m_eItemPart == CItemInfo.e_Part.ring ||
+            item.m_eItemPart == CItemInfo.e_Part.earring) {
             ActiveUI("txt_level" + index, false, true);
         } else {
             if (item.IsMaxLevel()) {
-                EditUILabelText("txt_level" + index, "Lv." + item.cci + "(Max)");
+                EditUILabelText("txt_level" + index, "Lv." + item.m_iGrowLevel + "(Max)");
             } else {
-                EditUILabelText("txt_level" + index, "Lv." + item.cci.ToString());
+                EditUILabelText("txt_level" + index, "Lv." + item.m_iGrowLevel.ToString());
             }
             ActiveUI("txt_level" + index, true, true);
         }
 
         if (showEquipped) {
-            ActiveUI("equiped_check" + index, item.ࠏ, true);
+            ActiveUI("equiped_check" + index, item.m_bEquipped, true);
         } else {
             ActiveUI("equiped_check" + index, false, true);
         }
@@ -845,7 +845,7 @@ public partial class CUI : MonoBehaviour {
         ActiveUI("element" + index, false, true);
 
         // The rarity sprite was set above but stays hidden for these parts.
-        switch (item.ggo) {
+        switch (item.m_eItemPart) {
             case CItemInfo.e_Part.accessory:
             case CItemInfo.e_Part.consume:
             case CItemInfo.e_Part.etc:
@@ -882,17 +882,17 @@ public partial class CUI : MonoBehaviour {
             }
         }
 
-        CItemControl itemctl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+        CItemControl itemctl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         // If the id is not an owned item, it is looked up as an item-info id and a placeholder
         // item is built from that table entry. If neither lookup matches, no panel opens.
-        CItem itm = CSingleton<CClient>.ࢇ.gew.cdu.GetItem(ItemUId);
+        CItem itm = CSingleton<CClient>.Instance.m_Player.m_Info.GetItem(ItemUId);
         if (itm == null) {
             CItemInfo itemInfo = null;
             itemInfo = itemctl.GetItemInfo((int)ItemUId);
             if (itemInfo == null) {
                 return;
             }
-            itm = new CItem(0, itemInfo.cbe, itemInfo.cbk, itemInfo.ࡥ, itemInfo.ࠍ, false, 0, 1);
+            itm = new CItem(0, itemInfo.m_typeShopType, itemInfo.m_ePartType, itemInfo.m_iAffix, itemInfo.m_strIconName, false, 0, 1);
         }
 
         // A fixed suffix instead of the popup count, so only one detail panel exists; any earlier

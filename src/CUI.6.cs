@@ -64,7 +64,7 @@ public partial class CUI : MonoBehaviour
 
 	public string CalcItemPartStat(CItemInfo itemInfo, int firstOverride = -1, int secondOverride = -1, int thirdOverride = -1)
 	{
-		CItemControl itemControl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+		CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		int power = itemControl.CalcItemPower(itemInfo, firstOverride, secondOverride, thirdOverride);
 		string result;
 		// Zero or negative power shows as an empty string rather than "0". Otherwise the number
@@ -82,7 +82,7 @@ public partial class CUI : MonoBehaviour
 	
 	public string CalcItemPartStat(CItem item, int firstOverride = -1, int secondOverride = -1, int thirdOverride = -1)
 	{
-		CItemControl itemControl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+		CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		int power = itemControl.CalcItemPower(item, firstOverride, secondOverride, thirdOverride);
 		string result;
 		if(power > Convert.ToInt32(0))
@@ -102,27 +102,27 @@ public partial class CUI : MonoBehaviour
 	/// <param name="closeAll">true면 모든 팝업을 닫음</param>
 	protected void SetDetailIfomation(CItem item, string suffix, bool closeAll = false)
 	{
-		var path = GetItemPartAtlas(item.ggo);
-		string templeteName = GetItemPartName(item.ggo);
-		string templeteStat = GetItemPartStat(item.ggo);
+		var path = GetItemPartAtlas(item.m_eItemPart);
+		string templeteName = GetItemPartName(item.m_eItemPart);
+		string templeteStat = GetItemPartStat(item.m_eItemPart);
 		GameObject prefab = (GameObject)ResourceSwitcher.Load(path, typeof(GameObject));
 		var uiAtlas = (UIAtlas)prefab.GetComponent(typeof(UIAtlas));
 
 		EditUISpriteAtlas("prev_item_icon" + suffix, uiAtlas);
-		EditUISprite("prev_item_icon" + suffix, item.ࢯ);
+		EditUISprite("prev_item_icon" + suffix, item.m_strIconName);
 
-		EditUISprite("popup_item_grade" + suffix, ("rarity_" + item.ࡘ));
+		EditUISprite("popup_item_grade" + suffix, ("rarity_" + item.m_iGrade));
 		// The aura appears only for rarity above 4.
-		ActiveUI("prev_item_aura" + suffix, (item.ࡘ > 4));
+		ActiveUI("prev_item_aura" + suffix, (item.m_iGrade > 4));
 
 		EditUILabelText("popup_item_parts" + suffix, templeteName);
-		EditUILabelText("popup_item_name" + suffix, null, item.ࢭ);
+		EditUILabelText("popup_item_name" + suffix, null, item.m_strNameTag);
 		EditUILabelText("popup_item_stat" + suffix, templeteStat + " " + "+" + CalcItemPartStat(item)); // 일단 동일하게 스탯출력.
 
 		ActiveUI("popup_item_add" + suffix, false);
 		// Accessory, material and costume parts hide grade, stat, level and exp. Weapon and armor
 		// hide only the colour mark. Necklace, ring and earring show a colour mark picked by part.
-		switch(item.ggo)
+		switch(item.m_eItemPart)
 		{
 			case CItemInfo.e_Part.accessory:
 			case CItemInfo.e_Part.material:
@@ -148,7 +148,7 @@ public partial class CUI : MonoBehaviour
 			{
 				EditUISpriteAtlas("prev_item_color" + suffix, uiAtlas);
 				ActiveUI("prev_item_color" + suffix, true); 
-				switch(item.ggo)
+				switch(item.m_eItemPart)
 				{
 					case CItemInfo.e_Part.necklace:
 						EditUISprite("prev_item_color" + suffix, "rune_color_01"); // 빨강
@@ -175,9 +175,9 @@ public partial class CUI : MonoBehaviour
 			EditUILabelText("popup_item_option" + suffix, string.Empty);	
 		}
 
-		EditUILabelText("popup_item_etc" + suffix, null, item.ggp);
-		EditUILabelText("popup_item_Lv" + suffix, ("Lv." + item.cci + " / " + item.ccd.cbl));
-		EditUILabelText("popup_txt_item_gold_num" + suffix, InsertComma(item.ࡋ.ToString()));
+		EditUILabelText("popup_item_etc" + suffix, null, item.m_strDescTag);
+		EditUILabelText("popup_item_Lv" + suffix, ("Lv." + item.m_iGrowLevel + " / " + item.m_sItemInfo.m_iMaxLevel));
+		EditUILabelText("popup_txt_item_gold_num" + suffix, InsertComma(item.m_iCost.ToString()));
 		
 		EditButtonLinkScript("Btt_close_detail" + suffix, this, UIButtonMessage.Trigger.OnClick);
 		// closeAll decides whether the close button shuts every popup or only the top one.
@@ -194,9 +194,9 @@ public partial class CUI : MonoBehaviour
 	public string GetOptionStringKey(CItem item)
 	{
 		string option = string.Empty;
-		if(0 < item.cce.Count)
+		if(0 < item.m_dicOption.Count)
 		{
-			switch(item.cce[0].gfi)
+			switch(item.m_dicOption[0].m_opType)
 			{
 				case eItemOption.aim_speed:
 					option = CLocalization.Get("script_const_player_AIM");
@@ -227,7 +227,7 @@ public partial class CUI : MonoBehaviour
 	public string GetOptionStringKey(CItemInfo itemInfo)
 	{
 		string option = string.Empty;
-		switch((eItemOption)itemInfo.cbt)
+		switch((eItemOption)itemInfo.m_iOption)
 		{
 			case eItemOption.aim_speed:
 				option = CLocalization.Get("script_const_player_AIM");
@@ -278,7 +278,7 @@ public partial class CUI : MonoBehaviour
 		AutoSaveUpTick();
 		// The screenshot coroutine must finish before sharing. The three-second wait and the
 		// back-button block then cover the share call.
-		yield return base.StartCoroutine(CSoomlaManager.gky.SoomlaTakeScreenshot(null));
+		yield return base.StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
 		yield return new WaitForSeconds(3);
 		BackBtnDisableCount(1);
 		int iImageShareType;
@@ -297,9 +297,9 @@ public partial class CUI : MonoBehaviour
 				iImageShareType = (int)shareType;
 				break;
 		}
-		CSoomlaManager.gky.SoomlaShareImage("", imagePath, iImageShareType);
+		CSoomlaManager.Instance.SoomlaShareImage("", imagePath, iImageShareType);
 		BackBtnDisableCount(-1);
-		CSingleton<CGlobalUI>.ࢇ.isRequestedImageUpload = true;
+		CSingleton<CGlobalUI>.Instance.isRequestedImageUpload = true;
 	}
 
 	protected virtual void EH_btn_ShareImage_Facebook(object sender)
@@ -318,12 +318,12 @@ public partial class CUI : MonoBehaviour
 		}
 		else
 		{
-			title = CSoomlaManager.gky.m_strTitle; //이벤트 이미지는 받아오는 title을 그냥 쓰자
+			title = CSoomlaManager.Instance.m_strTitle; //이벤트 이미지는 받아오는 title을 그냥 쓰자
 		}
 		// The reward buttons are hidden while the share is in progress. ShareImageCallback shows
 		// them again if the share fails.
 		ActiveShareRewardButton(false);
-		CSoomlaManager.gky.SoomlaShareImage(title, string.Empty, imageIndex);
+		CSoomlaManager.Instance.SoomlaShareImage(title, string.Empty, imageIndex);
 	}
 
 	public void ActiveShareRewardButton(bool active)
@@ -347,22 +347,22 @@ public partial class CUI : MonoBehaviour
 		RemovePopupUI("popup_share_reward(Clone)");
 		RemovePopupUI("popup_share_result(Clone)");
 		// 이미지 삭제
-		CSoomlaManager.gky.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
 	}
 
 	/// <summary> 이미지 공유하기 콜백</summary>
 	/// <param name="shareType">0 : level, 1 : specialSkill, 2 : SpecialWeapon, 3 : SpecialArmor, 4 : ChangeUniform, 5 : donttouch</param>
 	public virtual void ShareImageCallback(string result, string message, int shareType)
 	{
-		CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 
 		// Only the exact string "TRUE" counts as success. Anything else brings the share buttons
 		// back.
 		if("TRUE" == result)
 		{
-			CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+			CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 			gameClient.SendC_GS_SHARE_REWARD(shareType);
-			CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			StartCoroutine("WaitForCloseEmpty", 10);
 		}
 		else
@@ -375,7 +375,7 @@ public partial class CUI : MonoBehaviour
 	{
 		// The OK handler must run first, or the failure popup stays open.
 		EH_btn_popup_set_ok_OK(); // won't close popup unless call this function.
-		ShareImageCallback("FALSE", string.Empty, CSoomlaManager.gky.m_iShareFacebookType);
+		ShareImageCallback("FALSE", string.Empty, CSoomlaManager.Instance.m_iShareFacebookType);
 	}
 	#endregion
 	
@@ -384,17 +384,17 @@ public partial class CUI : MonoBehaviour
 	{
 		// The rookie popup waits until no other popup is open and its image has been downloaded.
 		// The monthly popup only needs its image.
-		if(CSingleton<CGlobalUI>.ࢇ.eeh == true &&
+		if(CSingleton<CGlobalUI>.Instance.isStoreValid == true &&
 		   fbh == true &&
-		   AccountManager.ࢬ.RookiePackageImgDownloaded == true &&
+		   AccountManager.Instance.RookiePackageImgDownloaded == true &&
 		   PopupUICount() == 0)
 		{
 			ShowRookiePackagePopup();
 		}
 		
-		if(CSingleton<CGlobalUI>.ࢇ.eeh == true &&
+		if(CSingleton<CGlobalUI>.Instance.isStoreValid == true &&
 		   fbi == true &&
-		   AccountManager.ࢬ.MonthlyPackageImgDownloaded == true)
+		   AccountManager.Instance.MonthlyPackageImgDownloaded == true)
 		{
 			ShowMonthlyPackagePurchasePopup();
 		}
@@ -439,11 +439,11 @@ public partial class CUI : MonoBehaviour
 		ActiveUI("popup_Btt_continue", false);
 		ActiveUI("popup_bg_b", false);
 		string contents = CLocalization.Get("script_facebookshare_msg_type5");
-		CSoomlaManager.gky.m_strMessage = contents;
+		CSoomlaManager.Instance.m_strMessage = contents;
 		EditUILabelText("ItemUILabel_txt", null, "script_event_img_title_kakao"); //카카오에서는 메시지에 하이퍼링크가 안되니까 여기에서
 		EditUILabelText("ItemUILabel", null, "script_tutorial_event_img_text");
 		
-		StartCoroutine(CSoomlaManager.gky.SoomlaTakeScreenshot(null));
+		StartCoroutine(CSoomlaManager.Instance.SoomlaTakeScreenshot(null));
 		// The popup is removed one second later. By then the screenshot of it is expected to have
 		// been taken.
 		StartCoroutine(RemoveShareTutorialClearPopup(1));
@@ -454,7 +454,7 @@ public partial class CUI : MonoBehaviour
 		yield return new WaitForSeconds(delay);
 		RevertUIData("Btt_share_return");
 		RemovePopupUI();
-		CSoomlaManager.gky.ScreenshotDestroy();
+		CSoomlaManager.Instance.ScreenshotDestroy();
 	}
 	
 	/// <summary>
@@ -622,13 +622,13 @@ public partial class CUI : MonoBehaviour
 		EditUILabelText("popup_title" + strPvpKey, null, "script_rank_infomation");
 		EditUILabelText("popup_txt_message" + strPvpKey, null, "script_rank_infomation_grade");
 		
-		CUnitControl unitControl = (CUnitControl)(CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_UNIT_CONTROL));
-		CUser Player = CSingleton<CClient>.ࢇ.gew;
+		CUnitControl unitControl = (CUnitControl)(CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL));
+		CUser Player = CSingleton<CClient>.Instance.m_Player;
 		// The first argument is the player's value for this field multiplied by ten, together with
 		// the current chapter.
-		CPVPClass PvpClass = unitControl.GetPVPClass(Player.cdu.ࠋ * 10, Player.cdu.GetPlayerChapter());
+		CPVPClass PvpClass = unitControl.GetPVPClass(Player.m_Info.nClass * 10, Player.m_Info.GetPlayerChapter());
 		
-		int iPvpGrade = PvpClass.ࠏ;
+		int iPvpGrade = PvpClass.m_nPVP;
 		// The grade packs three digits as rank mark, medal and level. For 213, rankMark is 2,
 		// medal is (213 - 200) / 10 = 1 and level is 3.
 		int rankMark = iPvpGrade / 100;
@@ -651,7 +651,7 @@ public partial class CUI : MonoBehaviour
 		SetLocalPosition("PVP_my_position" + strPvpKey, myPosition);
 		
 		string Gold = CLocalization.Get("script_rank_infomation_gold_bonus");
-		Gold = Gold.Replace("%1", PvpClass.bza.ToString());
+		Gold = Gold.Replace("%1", PvpClass.m_nGoldBonus.ToString());
 		string text = CLocalization.Get("script_rank_infomation_current_effect");
 		text = text.Replace("%1", Gold);
 		EditUILabelText("txt_help" + strPvpKey, text);
@@ -703,15 +703,15 @@ public partial class CUI : MonoBehaviour
 		// If the flag is false, the purchase popup is queued through fbi. Otherwise the package
 		// list is requested, using day 0, and a wait popup is shown until the reply arrives or the
 		// 10 second wait runs out.
-		if(false == CSingleton<CClient>.ࢇ.gew.cdu.cfo)
+		if(false == CSingleton<CClient>.Instance.m_Player.m_Info.m_bSalesPackage)
 		{
 			fbi = true;
 		}
 		else
 		{
-			CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+			CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 			gameClient.SendC_GS_MONTHLY_PACKAGE_LIST(0);
-			CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 			StartCoroutine("WaitForCloseEmpty", 10);
 		}
 	}
@@ -727,19 +727,19 @@ public partial class CUI : MonoBehaviour
 		}
 		int Num = (int)GetUIData((sender as GameObject).name);
 
-		CShopControl shopControl = (CShopControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_SHOP_CONTROL);
+		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 		stShopPrice shopPrice = shopControl.GetShopCash(Num);
 		// A price id of 0 means there is no shop entry for this key, so no purchase request is
 		// sent.
-		if(shopPrice.ࡹ == 0)
+		if(shopPrice.index == 0)
 		{
 			return;
 		}
 
-		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
-		gameClient.SendC_GS_SHOP_PURCHASE(shopPrice.ࡹ);
+		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		gameClient.SendC_GS_SHOP_PURCHASE(shopPrice.index);
 		RemovePopupUI();
-		CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 		StartCoroutine("WaitForCloseEmpty", 10);
 	}
 	
@@ -750,10 +750,10 @@ public partial class CUI : MonoBehaviour
 	{
 		fbh = false;
 		// The popup is skipped when this account flag is set or when the player's location is past
-		// CDefine.esn. fbh is cleared first, so a skipped popup is not tried again on the next
-		// update.
-		if(true == CSingleton<CClient>.ࢇ.gew.cdu.ࡢ ||
-		   CSingleton<CClient>.ࢇ.gew.cdu.GetPlayerLocation() > CDefine.esn)
+		// CDefine.ROOKIEPACKAGE_ACTIVE_SEARCH_PLACE. The request is cleared first, so a skipped
+		// popup is not tried again on the next update.
+		if(true == CSingleton<CClient>.Instance.m_Player.m_Info.m_bRookiePackage ||
+		   CSingleton<CClient>.Instance.m_Player.m_Info.GetPlayerLocation() > CDefine.ROOKIEPACKAGE_ACTIVE_SEARCH_PLACE)
 		{
 			return;
 		}
@@ -776,9 +776,9 @@ public partial class CUI : MonoBehaviour
 		SetUIData("Btt_monthly_package_purchase", 65538, UIButtonMessage.Trigger.OnClick);
 		ActiveUI("Btt_purchase", true);
 		SetUIData("Btt_purchase", 65538, UIButtonMessage.Trigger.OnClick);
-		CShopControl shopControl = (CShopControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_SHOP_CONTROL);
-		EditUILabelText("popup_monthly_package_price", shopControl.ggc.bwj);
-		EditUITexture("bg_texture_monthly_package", AccountManager.ࢬ.gkg);
+		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
+		EditUILabelText("popup_monthly_package_price", shopControl.RookiePackage.price_res);
+		EditUITexture("bg_texture_monthly_package", AccountManager.Instance.RookiePackageImg);
 	}
 	
 	/// <summary>
@@ -812,9 +812,9 @@ public partial class CUI : MonoBehaviour
 		SetUIData("Btt_monthly_package_purchase", 65537, UIButtonMessage.Trigger.OnClick);
 		ActiveUI("Btt_purchase", true);
 		SetUIData("Btt_purchase", 65537, UIButtonMessage.Trigger.OnClick);
-		CShopControl shopControl = (CShopControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_SHOP_CONTROL);
-		EditUILabelText("popup_monthly_package_price", shopControl.ggd.bwj);
-		EditUITexture("bg_texture_monthly_package", AccountManager.ࢬ.gkh);
+		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
+		EditUILabelText("popup_monthly_package_price", shopControl.MonthlyPackage.price_res);
+		EditUITexture("bg_texture_monthly_package", AccountManager.Instance.MonthlyPackageImg);
 		// fbi is cleared only after the popup is built, so UpdatePackagePopup does not open it
 		// again.
 		fbi = false;
@@ -846,7 +846,7 @@ public partial class CUI : MonoBehaviour
 		EditUILabelText("popup_monthly_package_title", null, "script_monthly_package_title");
 		
 		string strDays = CLocalization.Get("script_monthly_package_day");
-		strDays = strDays.Replace("%1", packageList.cyz.n.ToString());
+		strDays = strDays.Replace("%1", packageList.m_nShownDay.n.ToString());
 		string remainTime = CLocalization.Get("script_package_today") + " : " + strDays;
 		EditUILabelText("popup_monthly_package_text", remainTime);
 		ActiveUI("Btt_monthly_package_purchase", false, false);
@@ -864,27 +864,27 @@ public partial class CUI : MonoBehaviour
 			strDay = strDay.Replace("%1", i.ToString());
 			EditUILabelText("txt_days" + i, strDay);
 			
-			EditUILabelText("package_reward_count_gold" + i.ToString(), "x" + InsertComma(packageList.cyy.n.ToString()));
-			EditUILabelText("package_reward_count_cash" + i.ToString(), "x" + InsertComma(packageList.ࡠ.n.ToString()));
+			EditUILabelText("package_reward_count_gold" + i.ToString(), "x" + InsertComma(packageList.m_nDailyGold.n.ToString()));
+			EditUILabelText("package_reward_count_cash" + i.ToString(), "x" + InsertComma(packageList.m_nDailyCash.n.ToString()));
 			
 			// Days after the current one stay locked. Days before it are marked completed, and the
 			// current day is neither.
-			ActiveUI("receive_lock" + i, (i > packageList.ࠓ.n));
+			ActiveUI("receive_lock" + i, (i > packageList.m_nCurDay.n));
 			
 			EditUILabelText("package_item_remain_time" + i.ToString(), string.Empty, null);	
-			ActiveUI("package_item_remain_completed" + i.ToString(), (i < packageList.ࠓ.n));	
+			ActiveUI("package_item_remain_completed" + i.ToString(), (i < packageList.m_nCurDay.n));	
 			EditUILabelText("package_item_remain_completed" + i.ToString(), null, "script_text_completed");
 			// The same current day is written on every pass. UpdatePackagePopup reads it to find
 			// which row's timer and button to update.
-			fbk = packageList.ࠓ.n;
+			fbk = packageList.m_nCurDay.n;
 			// Only the current day can be claimed. If the server still reports seconds left, the
 			// button stays off and fbj records when it unlocks. With zero or fewer seconds left,
 			// the button shows at once.
-			if(i == packageList.ࠓ.n)
+			if(i == packageList.m_nCurDay.n)
 			{
-				if(packageList.ࡢ.n > 0)
+				if(packageList.m_nRemainSec.n > 0)
 				{
-					fbj = DateTime.Now.AddSeconds(packageList.ࡢ.n);
+					fbj = DateTime.Now.AddSeconds(packageList.m_nRemainSec.n);
 					ActiveUI("Btt_receive" + i.ToString(), false, false);
 				}
 				else
@@ -905,7 +905,7 @@ public partial class CUI : MonoBehaviour
 		SetUIGridRepositionNow("monthly_package_list_grid", true);
 		UIGrid ui = (UIGrid)GetUI("monthly_package_list_grid");
 		Vector3 v = GetUIDraggablePanelLastPos("monthly_package_Panel");
-		int currentDay = packageList.ࠓ.n;
+		int currentDay = packageList.m_nCurDay.n;
 		if(currentDay < 3)
 		{
 			currentDay = 2;
@@ -927,7 +927,7 @@ public partial class CUI : MonoBehaviour
 	/// <param name="packageList">받은 월간 패키지 정보</param>
 	public void UpdateMonthlyPackageList(GS_C_MONTHLY_PACKAGE_LIST packageList)
 	{
-		int currentDay = packageList.ࠓ.n;
+		int currentDay = packageList.m_nCurDay.n;
 		// After a reply, the current day's button is turned back on and its lock is removed.
 		ActiveUI("Btt_receive" + currentDay.ToString(), true);
 		ActiveUI("receive_lock" + currentDay.ToString(), false);
@@ -944,9 +944,9 @@ public partial class CUI : MonoBehaviour
 		// while the reply is pending.
 		ActiveUI("Btt_receive" + day.ToString(), false);
 		
-		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.ࢇ.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+		CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 		gameClient.SendC_GS_MONTHLY_PACKAGE_LIST(day);
-		CSingleton<CGlobalUI>.ࢇ.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
+		CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
 		StartCoroutine("WaitForCloseEmpty", 10);
 	}
 	#endregion ## 패키지 상품 ##

@@ -214,7 +214,7 @@ public partial class CUI : MonoBehaviour
 	// 로딩화면을 띄우고 다음 씬을 읽는다.
 	public void LoadingScene()
 	{
-		_asyncOperation = Application.LoadLevelAsync(CMiscManager.ࢇ.m_strLoadLevel);
+		_asyncOperation = Application.LoadLevelAsync(CMiscManager.Instance.m_strLoadLevel);
 	}
 
 	public virtual void onProcessGS_C_SHARE_REWARD()
@@ -224,7 +224,7 @@ public partial class CUI : MonoBehaviour
 
 	protected void AutoSaveUpTick()
 	{
-		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
+		((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
 	}
 
 	// 뒤로가기 버튼 막기: positive while a share is running.
@@ -243,25 +243,25 @@ public partial class CUI : MonoBehaviour
 	protected void OverLapCancleGoTitle()
 	{
 		RemovePopupUI();
-		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
+		CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
 		StartCoroutine(LoadScene(CDefine.APP_TITLESCENE));
 	}
 
 	protected void AgreementCancleGoLogin()
 	{
 		RemovePopupUI();
-		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
-		CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+		CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eDisagreement);
+		CSingleton<CTitleMenu>.Instance.ManageOnTitleBtn();
 	}
 
 	protected void AgreementOKGoLogin()
 	{
 		RemovePopupUI();
-		CSingleton<CGlobalUI>.ࢇ.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
+		CSingleton<CGlobalUI>.Instance.SetVersionAgreement(CommonData.eCheckVersion.eAgreement);
 		// The version agreed to is kept: the next start asks no more.
 		CDefine.AgreedAgreementVersion = CDefine.CollectedAgreementVersion;
-		((CFileControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
-		CSingleton<CTitleMenu>.ࢇ.ManageOnTitleBtn();
+		((CFileControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL)).SaveFile();
+		CSingleton<CTitleMenu>.Instance.ManageOnTitleBtn();
 	}
 
 	protected void Btt_popup_set_app_quit()

@@ -52,7 +52,7 @@ public class CUnitControl : CControl
 		foreach( Dictionary<string, string> row in LoadTable("Data/PVPClass") )
 			m_lstPVPClass.Add(new CPVPClass { m_nStartHonor = Int(row, "start"), m_nNeedHonor = Int(row, "need"), m_nPVP = Int(row, "pvp"),
 				m_PVPGrade = Int(row, "grade"), m_nPVPUpScore = Int(row, "upScore"), m_numberOfStars = Int(row, "stars"),
-				n32AddPVPClassPoint = Int(row, "classPoint"), bza = Int(row, "goldBonus"), m_nRewardRate = Int(row, "rewardRate") });
+				n32AddPVPClassPoint = Int(row, "classPoint"), m_nGoldBonus = Int(row, "goldBonus"), m_nRewardRate = Int(row, "rewardRate") });
 
 		m_dicShareReward.Clear();
 		m_lstShareLevel.Clear();

@@ -4,7 +4,6 @@
 public class CUser
 {
 	public CUserInfo m_Info = new CUserInfo();
-	public CUserInfo cdu { get { return m_Info; } }
 	public CUserInfo player { get { return m_Info; } }
 	public CUserInfo userInfo { get { return m_Info; } }
 	public CUserInfo m_cUserInfo { get { return m_Info; } }
@@ -14,7 +13,6 @@ public class CUser
 
 	// The user's serial number on the server.
 	public long m_Index;
-	public long ࢎ { get { return m_Index; } }
 
 	public string name = string.Empty;
 	public int userClass;

@@ -11,7 +11,6 @@ public class CUserInfo
 	public int life;
 	public int m_nLife { get { return life; } set { life = value; } }
 	public int m_I_LIFE { get { return life; } set { life = value; } }
-	public int ceg { get { return life; } }
 	public int player_life_time;
 	public int m_I_LIFE_TIME { get { return player_life_time; } set { player_life_time = value; } }
 	// When the life count was last refreshed (CClock seconds).
@@ -41,7 +40,6 @@ public class CUserInfo
 	// PvP.
 	public int nClass;
 	public int m_nLastRankIndex { get { return nClass; } set { nClass = value; } }
-	public int ࠋ { get { return nClass; } }
 	public int honor;
 	public int nHonor { get { return honor; } set { honor = value; } }
 	public int player_honor { get { return honor; } set { honor = value; } }
@@ -86,11 +84,9 @@ public class CUserInfo
 	public bool m_bRevengeBattleInvite;
 	public bool m_bNoticeUpdate;
 	public bool m_bRookiePackage;
-	public bool ࡢ { get { return m_bRookiePackage; } }
 	public bool player_rookie_package { get { return m_bRookiePackage; } set { m_bRookiePackage = value; } }
 	// The monthly package is owned.
 	public bool m_bSalesPackage;
-	public bool cfo { get { return m_bSalesPackage; } }
 	public bool player_monthly_package { get { return m_bSalesPackage; } set { m_bSalesPackage = value; } }
 	public bool m_bSalesPackge1;
 	public bool m_bSalesPackge2;
@@ -158,7 +154,7 @@ public class CUserInfo
 		CItem item = GetItemParts(ePart);
 		if( item == null || item.IsMaxLevel() )
 			return false;
-		CItemControl itemControl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+		CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		CItemPrice price = itemControl.GetItemPrice(item.m_iGrade, item.m_iGrowLevel, item.m_iEvolution);
 		return price != null && price.m_iGold <= gold;
 	}
@@ -169,8 +165,8 @@ public class CUserInfo
 	/// </summary>
 	public CPlayerInfo GetMainPlayer()
 	{
-		CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_UNIT_CONTROL);
-		CItemControl itemControl = (CItemControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_START_INIT);
+		CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
+		CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		int level = unitControl.ExpToLevel(m_nExp);
 
 		float fAddATK = 0.0f, fAddHP = 0.0f, fPDEF = 0.0f, fACC = 0.0f, fCRI = 0.0f;
@@ -268,7 +264,7 @@ public class CUserInfo
 		int nLocation = GetPlayerLocation();
 		if( nLocation == 0 )
 			return 1;
-		CMapControl mapControl = (CMapControl)CSingleton<CClient>.ࢇ.Control(CControl.EControlID.CI_MAP_CONTROL);
+		CMapControl mapControl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
 		return Math.Max(1, (int)mapControl.GetMapInfo(nLocation).level);
 	}
 }

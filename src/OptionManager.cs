@@ -22,7 +22,6 @@ public class OptionManager : MonoBehaviour {
          return s_instance;
       }
    }		// °ü¸®ÀÚÀÇ µ¶¸³¼Ó¼º
-   public static OptionManager ࡢ { get { return Instance; } }
 
    protected CUI m_ui;
    public Color OFF_COLOR = new Color(1.0f, 0.4745098f, 0.0f, 1.0f);

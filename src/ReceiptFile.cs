@@ -121,5 +121,4 @@ public static class ReceiptFile
     public static int count {
         get { return m_dicFileData.Count; }
     }
-    public static int glj { get { return count; } }
 }

@@ -98,8 +98,6 @@ public struct stMapInfo
     public bool ridingFarming;
     public bool RepresentMap;
     public int nMapID { get { return index; } }
-    public int cjh { get { return index; } }
-    public short cjn { get { return needHeartCount; } }
     public e_Type nPlayType { get { return type; } }
     public ushort nChapter { get { return level; } }
     public ushort nStepCount { get { return stage; } }
@@ -316,8 +314,6 @@ public struct stShopPrice
 {
 	public int index;  // 상품 인덱스
 	public string price_res; public string resJP;  // 가격 리소스
-	public int ࡹ { get { return index; } }
-	public string bwj { get { return price_res; } }
 	public int shopPriceIndex { get { return index; } }
 	public int cashEA { get { return itemquan; } }
 	public int bonusCashEA;

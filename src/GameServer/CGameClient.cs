@@ -53,7 +53,7 @@ namespace GameServer
 		public void SendC_GS_GAME_RESULT(bool mWin, int mRating, int nKill, int btModeType, int btUseRevKit, long dwUsingRevID, long dwDScore, int nDeath, int mContinueCount)
 		{
 			// The map played goes with it, as the game scene's start would have told the server.
-			Send(SUB.C_GS_GAME_RESULT, mWin, mRating, nKill, btModeType, btUseRevKit, dwUsingRevID, dwDScore, nDeath, mContinueCount, CSingleton<CClient>.ࢇ.mCurrentZone.nStageIndex);
+			Send(SUB.C_GS_GAME_RESULT, mWin, mRating, nKill, btModeType, btUseRevKit, dwUsingRevID, dwDScore, nDeath, mContinueCount, CSingleton<CClient>.Instance.mCurrentZone.nStageIndex);
 		}
 		public void SendC_GS_PVP_GAME_RESULT(bool mWin, int mRating, int mReviveCount, int nHandDeviceType) { Send(SUB.C_GS_PVP_GAME_RESULT, mWin, mRating, mReviveCount, nHandDeviceType); }
 		public void SendC_GS_SELECT_REWARD(int gameStage, int nPick, int nBuy) { Send(SUB.C_GS_SELECT_REWARD, gameStage, nPick, nBuy); }

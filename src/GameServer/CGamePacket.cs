@@ -126,8 +126,8 @@ namespace GameServer
 			public PKS_ARRAY<PackItem> m_PackItemArray;
 			public PKS_ARRAY<N32> equip_list;
 		}
-		// ࠓ the current day, ࡢ seconds until it can be claimed, cyy and ࡠ the daily gold and cash, cyz the day shown as today.
-		public class GS_C_MONTHLY_PACKAGE_LIST : PKS_PACKET { public N32 ࠓ, ࡢ, cyy, ࡠ, cyz; }
+		// The current day, the seconds until it can be claimed, the daily gold and cash, and the day shown as today.
+		public class GS_C_MONTHLY_PACKAGE_LIST : PKS_PACKET { public N32 m_nCurDay, m_nRemainSec, m_nDailyGold, m_nDailyCash, m_nShownDay; }
 		public class GS_C_OPTION_REVIEW : PKS_PACKET { }
 		public class GS_C_OPTION_REVIEW_CONFORM : PKS_PACKET { public N32 player_cash; }
 		public class GS_C_OVERLAP_USER : PKS_PACKET { }

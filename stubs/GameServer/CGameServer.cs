@@ -431,11 +431,11 @@ namespace GameServer
 						p.monthlyDay++;
 						p.monthlyNext = DateTime.Now.AddDays(1);
 					}
-					reply.ࠓ = N(p.monthlyDay);
-					reply.ࡢ = N((int)Math.Max(0, (p.monthlyNext - DateTime.Now).TotalSeconds));
-					reply.cyy = N(p.monthlyGold);
-					reply.ࡠ = N(p.monthlyCash);
-					reply.cyz = N(p.monthlyDay);
+					reply.m_nCurDay = N(p.monthlyDay);
+					reply.m_nRemainSec = N((int)Math.Max(0, (p.monthlyNext - DateTime.Now).TotalSeconds));
+					reply.m_nDailyGold = N(p.monthlyGold);
+					reply.m_nDailyCash = N(p.monthlyCash);
+					reply.m_nShownDay = N(p.monthlyDay);
 					return Reply(reply);
 				}
 				case SUB.C_GS_OPTION_REVIEW:
@@ -467,7 +467,7 @@ namespace GameServer
 						CItemInfo info = s_Items.GetItemInfo(Int(index));
 						if (info == null || info.m_ePartType != CItemInfo.e_Part.consume)
 							continue;
-						if (info.cbp != 0) gold += info.cbp; else if (info.cbq != 0) cash += info.cbq; else life += info.cbo;
+						if (info.m_iGoldPrice != 0) gold += info.m_iGoldPrice; else if (info.m_iCashPrice != 0) cash += info.m_iCashPrice; else life += info.m_iLifePrice;
 					}
 					if (gold > p.gold || cash > p.cash || life > p.life)
 						return Reply(Fail(new GS_C_PVP_RES_INVITE_FRIEND(), ErrorNum.FAIL_NOT_ENOUGH_CASH));

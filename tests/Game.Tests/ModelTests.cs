@@ -52,14 +52,14 @@ public class ModelTests
 	[Fact]
 	public void ItemIsFoundByIndexAndByPart()
 	{
-		var items = Control<CItemControl>(CSingleton<CClient>.ࢇ, CControl.EControlID.CI_START_INIT);
+		var items = Control<CItemControl>(CSingleton<CClient>.Instance, CControl.EControlID.CI_START_INIT);
 		Assert.Equal(CItemInfo.e_Part.armor, items.GetItemInfo(2001).m_ePartType);
 		Assert.Null(items.GetItemInfo(9999));
 		var pet = Assert.IsType<CItemInfoPet>(items.gameItemDB[CItemInfo.e_Part.pet][4001]);
 		Assert.Equal("Prefabs/Pet/pet_01", pet.pathName);
 
 		var item = new CItem(new CGamePacket.PackItem { m_nUniqueID = new PKS_VALUE<long> { n = 77 }, m_nIndex = new PKS_VALUE<int> { n = 1002 } });
-		Assert.Equal(CItemInfo.e_Part.weapon, item.ggo);
+		Assert.Equal(CItemInfo.e_Part.weapon, item.m_eItemPart);
 		Assert.Equal(eItemOption.aim_speed, item.m_dicOption[0].m_opType);
 		Assert.False(item.IsMaxLevel());
 	}
@@ -83,13 +83,13 @@ public class ModelTests
 	[Fact]
 	public void MapTypeSetsPvpForABotGameAndMultiRaidForAConsumeOfTwo()
 	{
-		CSingleton<CClient>.ࢇ.pcaAccountInfo.m_nAccount.m_nRank = 0;
+		CSingleton<CClient>.Instance.pcaAccountInfo.m_nAccount.m_nRank = 0;
 		var mode = new CGameMode();
 		mode.SetMapType(stMapInfo.e_Type.pvp, 0, true);
 		Assert.True(mode.bPVPMode);
 		Assert.False(mode.NeedPVPNetWork());
 
-		CSingleton<CClient>.ࢇ.pcaAccountInfo.m_nAccount.m_nRank = 3;
+		CSingleton<CClient>.Instance.pcaAccountInfo.m_nAccount.m_nRank = 3;
 		mode.SetMapType(stMapInfo.e_Type.pvp, 0, true);
 		Assert.False(mode.bPVPMode);
 

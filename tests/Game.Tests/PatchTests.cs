@@ -93,7 +93,7 @@ public class PatchTests : IDisposable
 		Start(CState.E_PATCH_STATE.splashLogo);
 		TestHost.RunUntil(() => State.PatchState == CState.E_PATCH_STATE.termsCheck);
 		Assert.True(AccountManager.Instance.RookiePackageImgDownloaded && AccountManager.Instance.MonthlyPackageImgDownloaded);
-		Assert.Equal(1, AccountManager.Instance.gkg.width);   // the host's picture, not the 2x2 placeholder
+		Assert.Equal(1, AccountManager.Instance.RookiePackageImg.width);   // the host's picture, not the 2x2 placeholder
 		Assert.Equal(CState.E_PATCH_STATE.max, State.PatchState_Next);   // waits for a login: no token yet
 
 		Send("EH_btn_LoginKakao");

@@ -186,7 +186,7 @@ public class ResultTests : IDisposable
         TestHost.RunUntil(() => CClient.Instance.userData.userInfo.GetClearMapReward(102) == 2);
         Assert.Equal((2, (int)CUnitControl.e_Rank.B), (host.server.m_State.clearMaps.Find(c => c.map == 102).reward, host.server.m_State.clearMaps.Find(c => c.map == 102).rank));
         ui.gameObject.SendMessage("EH_btn_GoReward");   // the lobby's reward button, for the map played
-        TestHost.RunUntil(() => host.loaded.Contains(CDefine.est));
+        TestHost.RunUntil(() => host.loaded.Contains(CDefine.ksRewardFileName));
         Assert.Equal(CGlobalUI.E_REWARD_TYPE.REWARD_MISSION, CSingleton<CGlobalUI>.Instance.m_RewardType);
     }
 
@@ -229,7 +229,7 @@ public class ResultTests : IDisposable
     CRewardUI Reward(CGlobalUI.E_REWARD_TYPE type)
     {
         CSingleton<CGlobalUI>.Instance.m_RewardType = type;
-        return Scene<CRewardUI>(CDefine.est, scene =>
+        return Scene<CRewardUI>(CDefine.ksRewardFileName, scene =>
         {
             for (int i = 1; i <= 3; i++)
                 Widget<UIGrid>(Widget<UIPanel>(scene, "itempack0" + i).gameObject, "itempack" + i + "_grid").cellHeight = 235;
