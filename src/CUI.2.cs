@@ -20,9 +20,9 @@ public partial class CUI : MonoBehaviour
         {
             bNeedPanel = false;
         }
-        if (fas.ContainsKey(sSelfUIKey))
+        if (_components.ContainsKey(sSelfUIKey))
         {
-            Component ngSelfUI = fas[sSelfUIKey];
+            Component ngSelfUI = _components[sSelfUIKey];
             // A new UIPanel is added only when neither the new UI nor any ancestor of the existing
             // sSelfUIKey entry already has one.
             for (Transform t = ngSelfUI.transform; t != null; t = t.transform.parent)
@@ -61,10 +61,10 @@ public partial class CUI : MonoBehaviour
             {
                 // If the key is already held by a component other than a Transform, the first
                 // registration is kept. This component is then neither renamed nor registered.
-                if (!fas.ContainsKey(sNameKey[k]))
+                if (!_components.ContainsKey(sNameKey[k]))
                 {
                     ngChilds[k].name = sNameKey[k];
-                    fas.Add(sNameKey[k], ngChilds[k]);
+                    _components.Add(sNameKey[k], ngChilds[k]);
                     AddOriginalUIInfo(ngChilds[k]);
                     // Attach runs only for the root component passed in, and only when it was
                     // newly registered here.
@@ -73,15 +73,15 @@ public partial class CUI : MonoBehaviour
                         Attach(sSelfUIKey, sNameKey[k]);
                     }
                 }
-                else if (fas[sNameKey[k]].GetType() == typeof(Transform))
+                else if (_components[sNameKey[k]].GetType() == typeof(Transform))
                 {
                     // The Transform comes first among its GameObject's components, so it takes the
-                    // key before any widget on the same object does. A bare Transform entry is
-                    // then replaced by the more specific widget. The fbg entry under this name is
-                    // dropped before AddOriginalUIInfo runs for the replacing component.
-                    fas.Remove(sNameKey[k]);
-                    fas.Add(sNameKey[k], ngChilds[k]);
-                    fbg.Remove(ngChilds[k].name);
+                    // key before any widget on the same object does. A bare Transform entry is then
+                    // replaced by the more specific widget. The _originalUIInfo entry under this
+                    // name is dropped before AddOriginalUIInfo runs for the replacing component.
+                    _components.Remove(sNameKey[k]);
+                    _components.Add(sNameKey[k], ngChilds[k]);
+                    _originalUIInfo.Remove(ngChilds[k].name);
                     AddOriginalUIInfo(ngChilds[k]);
                 }
             }
@@ -145,79 +145,79 @@ public partial class CUI : MonoBehaviour
         {
             return false;
         }
-        Component[] ngChilds = fan.GetComponentsInChildren<Component>(true);
+        Component[] ngChilds = _target.GetComponentsInChildren<Component>(true);
         for (int k = 0; k < ngChilds.Length; k++)
         {
             // The root itself is skipped in this pass and handled after the loop. Destroy is
             // deferred to the end of the frame, so the remaining components in ngChilds stay
             // readable while the loop runs.
-            if (fan != ngChilds[k] && fas.ContainsKey(ngChilds[k].name))
+            if (_target != ngChilds[k] && _components.ContainsKey(ngChilds[k].name))
             {
-                fas.Remove(ngChilds[k].name);
+                _components.Remove(ngChilds[k].name);
                 UnityEngine.Object.Destroy(ngChilds[k].gameObject);
             }
-            if (fbg.ContainsKey(ngChilds[k].name))
+            if (_originalUIInfo.ContainsKey(ngChilds[k].name))
             {
-                fbg.Remove(ngChilds[k].name);
+                _originalUIInfo.Remove(ngChilds[k].name);
             }
-            if (fao != ngChilds[k] && fat.ContainsKey(ngChilds[k].name) == true)
+            if (_button_target != ngChilds[k] && _button.ContainsKey(ngChilds[k].name) == true)
             {
-                fat.Remove(ngChilds[k].name);
+                _button.Remove(ngChilds[k].name);
                 UnityEngine.Object.Destroy(ngChilds[k].gameObject);
             }
-            if (fap != ngChilds[k] && fau.ContainsKey(ngChilds[k].name) == true)
+            if (_joystick_target != ngChilds[k] && _joystick.ContainsKey(ngChilds[k].name) == true)
             {
-                fau.Remove(ngChilds[k].name);
+                _joystick.Remove(ngChilds[k].name);
                 UnityEngine.Object.Destroy(ngChilds[k].gameObject);
             }
-            if (faq != ngChilds[k] && ࠐ.ContainsKey(ngChilds[k].name) == true)
+            if (_uiDraggablePanel_target != ngChilds[k] && _uiDraggablePanel.ContainsKey(ngChilds[k].name) == true)
             {
-                ࠐ.Remove(ngChilds[k].name);
+                _uiDraggablePanel.Remove(ngChilds[k].name);
                 UnityEngine.Object.Destroy(ngChilds[k].gameObject);
             }
-            if (ࡡ != ngChilds[k] && ࠊ.ContainsKey(ngChilds[k].name) == true)
+            if (_uiButtonMessage_target != ngChilds[k] && _uiButtonMessages.ContainsKey(ngChilds[k].name) == true)
             {
-                ࠊ.Remove(ngChilds[k].name);
+                _uiButtonMessages.Remove(ngChilds[k].name);
                 UnityEngine.Object.Destroy(ngChilds[k].gameObject);
             }
         }
-        if (fas.ContainsKey(sUIName))
+        if (_components.ContainsKey(sUIName))
         {
-            fas.Remove(sUIName);
-            UnityEngine.Object.Destroy(fan.gameObject);
+            _components.Remove(sUIName);
+            UnityEngine.Object.Destroy(_target.gameObject);
         }
-        if (fbg.ContainsKey(sUIName))
+        if (_originalUIInfo.ContainsKey(sUIName))
         {
-            fbg.Remove(sUIName);
+            _originalUIInfo.Remove(sUIName);
         }
-        if (fat.ContainsKey(sUIName) == true)
+        if (_button.ContainsKey(sUIName) == true)
         {
-            fat.Remove(sUIName);
-            UnityEngine.Object.Destroy(fao.gameObject);
+            _button.Remove(sUIName);
+            UnityEngine.Object.Destroy(_button_target.gameObject);
         }
-        if (fau.ContainsKey(sUIName) == true)
+        if (_joystick.ContainsKey(sUIName) == true)
         {
-            fau.Remove(sUIName);
-            UnityEngine.Object.Destroy(fap.gameObject);
+            _joystick.Remove(sUIName);
+            UnityEngine.Object.Destroy(_joystick_target.gameObject);
         }
-        if (ࠐ.ContainsKey(sUIName) == true)
+        if (_uiDraggablePanel.ContainsKey(sUIName) == true)
         {
-            ࠐ.Remove(sUIName);
-            UnityEngine.Object.Destroy(faq.gameObject);
+            _uiDraggablePanel.Remove(sUIName);
+            UnityEngine.Object.Destroy(_uiDraggablePanel_target.gameObject);
         }
-        if (ࠊ.ContainsKey(sUIName) == true)
+        if (_uiButtonMessages.ContainsKey(sUIName) == true)
         {
-            ࠊ.Remove(sUIName);
-            UnityEngine.Object.Destroy(ࡡ.gameObject);
+            _uiButtonMessages.Remove(sUIName);
+            UnityEngine.Object.Destroy(_uiButtonMessage_target.gameObject);
         }
         // Every cached lookup is cleared, because any of them may now refer to a destroyed object.
         // The next Set* call fills the cache again.
-        fan = null;
-        fao = null;
-        fap = null;
-        faq = null;
-        ࡡ = null;
-        far = null;
+        _target = null;
+        _button_target = null;
+        _joystick_target = null;
+        _uiDraggablePanel_target = null;
+        _uiButtonMessage_target = null;
+        _animation_target = null;
         return true;
     }
 
@@ -453,27 +453,27 @@ public partial class CUI : MonoBehaviour
     {
         // If the load yields null, that null is cached, and later calls return it without loading
         // again.
-        if (fbf.ContainsKey(strTexture) == false)
+        if (_profileUI.ContainsKey(strTexture) == false)
         {
-            fbf.Add(strTexture, (Texture2D)ResourceSwitcher.Load(strTexture));
+            _profileUI.Add(strTexture, (Texture2D)ResourceSwitcher.Load(strTexture));
         }
-        return fbf[strTexture];
+        return _profileUI[strTexture];
     }
 
     public void ClearTexture2D()
     {
         List<string> sKey = new List<string>();
         // Keys are copied first, because removing entries while enumerating Keys throws.
-        foreach (string key in fbf.Keys)
+        foreach (string key in _profileUI.Keys)
         {
             sKey.Add(key);
         }
         for (int k = 0; k < sKey.Count; k++)
         {
-            fbf[sKey[k]] = null;
-            fbf.Remove(sKey[k]);
+            _profileUI[sKey[k]] = null;
+            _profileUI.Remove(sKey[k]);
         }
-        fbf.Clear();
+        _profileUI.Clear();
         sKey.Clear();
         sKey = null;
     }
@@ -482,16 +482,16 @@ public partial class CUI : MonoBehaviour
     {
         List<string> sKey = new List<string>();
         // Keys are copied first, because removing entries while enumerating Keys throws.
-        foreach (string key in fbg.Keys)
+        foreach (string key in _originalUIInfo.Keys)
         {
             sKey.Add(key);
         }
         for (int k = 0; k < sKey.Count; k++)
         {
-            fbg[sKey[k]] = null;
-            fbg.Remove(sKey[k]);
+            _originalUIInfo[sKey[k]] = null;
+            _originalUIInfo.Remove(sKey[k]);
         }
-        fbg.Clear();
+        _originalUIInfo.Clear();
         sKey.Clear();
         sKey = null;
     }
@@ -536,9 +536,9 @@ public partial class CUI : MonoBehaviour
     {
         // The first registration of a name wins. A duplicate name returns false and leaves the
         // existing entry in place.
-        if (fas.ContainsKey(ng.name) == false)
+        if (_components.ContainsKey(ng.name) == false)
         {
-            fas.Add(ng.name, ng);
+            _components.Add(ng.name, ng);
             return true;
         }
         return false;
@@ -548,7 +548,7 @@ public partial class CUI : MonoBehaviour
     {
         if (SetUI(m_strUI))
         {
-            return fas[m_strUI];
+            return _components[m_strUI];
         }
         return null;
     }
@@ -557,7 +557,7 @@ public partial class CUI : MonoBehaviour
     {
         if (SetUIButton(m_strUI))
         {
-            return fat[m_strUI];
+            return _button[m_strUI];
         }
         return null;
     }
@@ -566,7 +566,7 @@ public partial class CUI : MonoBehaviour
     {
         if (SetUIJoystick(m_strUI))
         {
-            return fau[m_strUI];
+            return _joystick[m_strUI];
         }
         return null;
     }
@@ -575,7 +575,7 @@ public partial class CUI : MonoBehaviour
     {
         if (SetUIDraggablePanel(m_strUI))
         {
-            return ࠐ[m_strUI];
+            return _uiDraggablePanel[m_strUI];
         }
         return null;
     }
@@ -584,7 +584,7 @@ public partial class CUI : MonoBehaviour
     {
         if (SetUIButtonMessage(m_strUI, eTrigger))
         {
-            return ࠊ[m_strUI][eTrigger];
+            return _uiButtonMessages[m_strUI][eTrigger];
         }
         return null;
     }
@@ -595,7 +595,7 @@ public partial class CUI : MonoBehaviour
         {
             // The search includes inactive objects and the root itself. The type must match
             // exactly, and the first match in hierarchy order is returned.
-            Component[] ngChilds = fas[m_strRootUI].GetComponentsInChildren<Component>(true);
+            Component[] ngChilds = _components[m_strRootUI].GetComponentsInChildren<Component>(true);
             for (int k = 0; k < ngChilds.Length; k++)
             {
                 if (ngChilds[k].name == m_strSubUI && ngChilds[k].GetType() == m_type)
@@ -634,23 +634,23 @@ public partial class CUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Single-entry cache keyed by component name. On success the match is left in fan, and the
-    /// next SetUI call for another name overwrites it, so callers read fan right away.
+    /// Single-entry cache keyed by component name. On success the match is left in _target, and the
+    /// next SetUI call for another name overwrites it, so callers read _target right away.
     /// </summary>
     private bool SetUI(string m_strUI)
     {
-        if (fas == null)
+        if (_components == null)
         {
             return false;
         }
-        if (fan != null && fan.name == m_strUI)
+        if (_target != null && _target.name == m_strUI)
         {
             return true;
         }
-        fan = null;
-        if (fas.ContainsKey(m_strUI))
+        _target = null;
+        if (_components.ContainsKey(m_strUI))
         {
-            fan = fas[m_strUI];
+            _target = _components[m_strUI];
             return true;
         }
         return false;
@@ -658,14 +658,14 @@ public partial class CUI : MonoBehaviour
 
     private bool SetUIButton(string m_strUI)
     {
-        if (fao != null && fao.name == m_strUI)
+        if (_button_target != null && _button_target.name == m_strUI)
         {
             return true;
         }
-        fao = null;
-        if (fat.ContainsKey(m_strUI))
+        _button_target = null;
+        if (_button.ContainsKey(m_strUI))
         {
-            fao = fat[m_strUI];
+            _button_target = _button[m_strUI];
             return true;
         }
         return false;
@@ -673,14 +673,14 @@ public partial class CUI : MonoBehaviour
 
     private bool SetUIJoystick(string m_strUI)
     {
-        if (fap != null && fap.name == m_strUI)
+        if (_joystick_target != null && _joystick_target.name == m_strUI)
         {
             return true;
         }
-        fap = null;
-        if (fau.ContainsKey(m_strUI))
+        _joystick_target = null;
+        if (_joystick.ContainsKey(m_strUI))
         {
-            fap = fau[m_strUI];
+            _joystick_target = _joystick[m_strUI];
             return true;
         }
         return false;
@@ -688,14 +688,14 @@ public partial class CUI : MonoBehaviour
 
     private bool SetUIDraggablePanel(string m_strUI)
     {
-        if (faq != null && faq.name == m_strUI)
+        if (_uiDraggablePanel_target != null && _uiDraggablePanel_target.name == m_strUI)
         {
             return true;
         }
-        faq = null;
-        if (ࠐ.ContainsKey(m_strUI))
+        _uiDraggablePanel_target = null;
+        if (_uiDraggablePanel.ContainsKey(m_strUI))
         {
-            faq = ࠐ[m_strUI];
+            _uiDraggablePanel_target = _uiDraggablePanel[m_strUI];
             return true;
         }
         return false;
@@ -706,14 +706,14 @@ public partial class CUI : MonoBehaviour
 
         // A cache hit needs both the name and the trigger to match. Storage is keyed by name, then
         // by trigger.
-        if (ࡡ != null && ࡡ.name == m_strUI && ࡡ.trigger == eTrigger)
+        if (_uiButtonMessage_target != null && _uiButtonMessage_target.name == m_strUI && _uiButtonMessage_target.trigger == eTrigger)
         {
             return true;
         }
-        ࡡ = null;
-        if (ࠊ.ContainsKey(m_strUI) && ࠊ[m_strUI].ContainsKey(eTrigger))
+        _uiButtonMessage_target = null;
+        if (_uiButtonMessages.ContainsKey(m_strUI) && _uiButtonMessages[m_strUI].ContainsKey(eTrigger))
         {
-            ࡡ = ࠊ[m_strUI][eTrigger];
+            _uiButtonMessage_target = _uiButtonMessages[m_strUI][eTrigger];
             return true;
         }
         return false;
@@ -721,26 +721,26 @@ public partial class CUI : MonoBehaviour
 
     private Animation GetAnimation(string m_strAni)
     {
-        if (fav.ContainsKey(m_strAni))
+        if (_animations.ContainsKey(m_strAni))
         {
-            return fav[m_strAni];
+            return _animations[m_strAni];
         }
         return null;
     }
 
     /// <summary>
-    /// Same single-entry cache as SetUI, here for Animation components held in fav.
+    /// Same single-entry cache as SetUI, here for Animation components held in _animations.
     /// </summary>
     private bool SetAnimation(string m_strAni)
     {
-        if (far != null && far.name == m_strAni)
+        if (_animation_target != null && _animation_target.name == m_strAni)
         {
             return true;
         }
-        far = null;
-        if (fav.ContainsKey(m_strAni))
+        _animation_target = null;
+        if (_animations.ContainsKey(m_strAni))
         {
-            far = fav[m_strAni];
+            _animation_target = _animations[m_strAni];
             return true;
         }
         return false;
@@ -752,9 +752,9 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        far.Play(m_strClip);
-        // Each play call also adds one record to faw.
-        faw.Add(new CUI.CAnimationUI(m_strAni, m_strClip));
+        _animation_target.Play(m_strClip);
+        // Each play call also adds one record to _animationList.
+        _animationList.Add(new CUI.CAnimationUI(m_strAni, m_strClip));
     }
 
     public void AnimationStop(string m_strAni, string m_strClip)
@@ -763,7 +763,7 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        far.Stop(m_strClip);
+        _animation_target.Stop(m_strClip);
     }
 
     public bool AnimationIsPlaying(string m_strAni, string m_strClip)
@@ -772,7 +772,7 @@ public partial class CUI : MonoBehaviour
         {
             return false;
         }
-        return far.IsPlaying(m_strClip);
+        return _animation_target.IsPlaying(m_strClip);
     }
 
     public float AnimationLength(string m_strAni, string m_strClip)
@@ -783,7 +783,7 @@ public partial class CUI : MonoBehaviour
         }
         // The clip must exist on the Animation. An unknown clip yields no state, and reading
         // .length then throws.
-        return far[m_strClip].length;
+        return _animation_target[m_strClip].length;
     }
 
     public float AnimationTime(string m_strAni, string m_strClip)
@@ -792,7 +792,7 @@ public partial class CUI : MonoBehaviour
         {
             return 0.0f;
         }
-        return far[m_strClip].time;
+        return _animation_target[m_strClip].time;
     }
 
     public void AnimationTime(string m_strAni, string m_strClip, float m_fTime)
@@ -801,7 +801,7 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        far[m_strClip].time = m_fTime;
+        _animation_target[m_strClip].time = m_fTime;
     }
 
     protected bool IsUIType(Component ng)
@@ -880,32 +880,32 @@ public partial class CUI : MonoBehaviour
             return false;
         }
         CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
-        m_RotatingUI.fbz = fan;
+        m_RotatingUI._compTarget = _target;
         // Times are absolute. With Time.time 10, fDelay 0.5 and fDuration 2, rotation runs from
         // 10.5 to 12.5.
-        m_RotatingUI.fca = Time.time + fDelay;
-        m_RotatingUI.fcb = Time.time + fDelay + fDuration;
-        m_RotatingUI.ࢥ = bOrderX;
-        m_RotatingUI.fcc = bOrderY;
-        m_RotatingUI.ࡤ = bOrderZ;
-        m_RotatingUI.fcd = bReverse;
-        m_RotatingUI.ࡪ = bVisibleBeforeStart;
-        m_RotatingUI.ࠂ = m_RotatingUI.fbz.transform.localEulerAngles;
+        m_RotatingUI._nStartTime = Time.time + fDelay;
+        m_RotatingUI._nEndTime = Time.time + fDelay + fDuration;
+        m_RotatingUI._bOrderX = bOrderX;
+        m_RotatingUI._bOrderY = bOrderY;
+        m_RotatingUI._bOrderZ = bOrderZ;
+        m_RotatingUI._bReverse = bReverse;
+        m_RotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
+        m_RotatingUI._originalRotation = m_RotatingUI._compTarget.transform.localEulerAngles;
         // With bActive false, an existing rotation for this widget is replaced. With bActive true,
         // another entry is added under the name plus a counter suffix, so several rotations can
         // run at once.
-        if (bActive == false && ࡊ.ContainsKey(fan.name) == true)
+        if (bActive == false && _rotatingUI.ContainsKey(_target.name) == true)
         {
-            ࡊ[fan.name] = null;
-            ࡊ.Remove(fan.name);
+            _rotatingUI[_target.name] = null;
+            _rotatingUI.Remove(_target.name);
         }
-        if (ࡊ.ContainsKey(fan.name) == false)
+        if (_rotatingUI.ContainsKey(_target.name) == false)
         {
-            ࡊ.Add(fan.name, m_RotatingUI);
+            _rotatingUI.Add(_target.name, m_RotatingUI);
         }
         else
         {
-            ࡊ.Add(fan.name + (ࡨ++), m_RotatingUI);
+            _rotatingUI.Add(_target.name + (_rotatingCount++), m_RotatingUI);
         }
         return true;
     }
@@ -922,29 +922,29 @@ public partial class CUI : MonoBehaviour
             return false;
         }
         CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
-        m_RotatingUI.fbz = fan;
-        m_RotatingUI.fca = Time.time + fDelay;
-        m_RotatingUI.fcb = Time.time + fDelay + fDuration;
-        m_RotatingUI.ࡲ = bDegreeX;
-        m_RotatingUI.ࢯ = bDegreeY;
-        m_RotatingUI.ࠁ = bDegreeZ;
-        m_RotatingUI.ࢥ = bOrderX;
-        m_RotatingUI.fcc = bOrderY;
-        m_RotatingUI.ࡤ = bOrderZ;
-        m_RotatingUI.ࡪ = bVisibleBeforeStart;
-        m_RotatingUI.ࠂ = m_RotatingUI.fbz.transform.localEulerAngles;
-        if (bActive == false && ࡊ.ContainsKey(fan.name) == true)
+        m_RotatingUI._compTarget = _target;
+        m_RotatingUI._nStartTime = Time.time + fDelay;
+        m_RotatingUI._nEndTime = Time.time + fDelay + fDuration;
+        m_RotatingUI._byteDegreeX = bDegreeX;
+        m_RotatingUI._byteDegreeY = bDegreeY;
+        m_RotatingUI._byteDegreeZ = bDegreeZ;
+        m_RotatingUI._bOrderX = bOrderX;
+        m_RotatingUI._bOrderY = bOrderY;
+        m_RotatingUI._bOrderZ = bOrderZ;
+        m_RotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
+        m_RotatingUI._originalRotation = m_RotatingUI._compTarget.transform.localEulerAngles;
+        if (bActive == false && _rotatingUI.ContainsKey(_target.name) == true)
         {
-            ࡊ[fan.name] = null;
-            ࡊ.Remove(fan.name);
+            _rotatingUI[_target.name] = null;
+            _rotatingUI.Remove(_target.name);
         }
-        if (ࡊ.ContainsKey(fan.name) == false)
+        if (_rotatingUI.ContainsKey(_target.name) == false)
         {
-            ࡊ.Add(fan.name, m_RotatingUI);
+            _rotatingUI.Add(_target.name, m_RotatingUI);
         }
         else
         {
-            ࡊ.Add(fan.name + (ࡨ++), m_RotatingUI);
+            _rotatingUI.Add(_target.name + (_rotatingCount++), m_RotatingUI);
         }
         return true;
     }
@@ -955,19 +955,19 @@ public partial class CUI : MonoBehaviour
         {
             return;
         }
-        if (ࡊ.ContainsKey(fan.name) == true)
+        if (_rotatingUI.ContainsKey(_target.name) == true)
         {
-            ࡊ[fan.name] = null;
-            ࡊ.Remove(fan.name);
+            _rotatingUI[_target.name] = null;
+            _rotatingUI.Remove(_target.name);
         }
         // The loop runs up to and including the counter, so it tries every suffix the counter can
         // have handed out.
-        for (int k = 0; k <= ࡨ; k++)
+        for (int k = 0; k <= _rotatingCount; k++)
         {
-            if (ࡊ.ContainsKey(fan.name + k) == true)
+            if (_rotatingUI.ContainsKey(_target.name + k) == true)
             {
-                ࡊ[fan.name + k] = null;
-                ࡊ.Remove(fan.name + k);
+                _rotatingUI[_target.name + k] = null;
+                _rotatingUI.Remove(_target.name + k);
             }
         }
     }
@@ -975,153 +975,153 @@ public partial class CUI : MonoBehaviour
     public void ClearRotatingUI()
     {
         List<string> sKey = new List<string>();
-        foreach (string key in ࡊ.Keys)
+        foreach (string key in _rotatingUI.Keys)
         {
             sKey.Add(key);
         }
         for (int k = 0; k < sKey.Count; k++)
         {
-            ࡊ[sKey[k]] = null;
-            ࡊ.Remove(sKey[k]);
+            _rotatingUI[sKey[k]] = null;
+            _rotatingUI.Remove(sKey[k]);
         }
-        ࡊ.Clear();
+        _rotatingUI.Clear();
         sKey.Clear();
         sKey = null;
-        for (int k = 0; k < fba.Count; k++)
+        for (int k = 0; k < _rotatingListDestroy.Count; k++)
         {
-            fba[k] = null;
+            _rotatingListDestroy[k] = null;
         }
-        fba.Clear();
+        _rotatingListDestroy.Clear();
     }
 
     private void UpdateRotatingUI()
     {
         CUI.CRotatingUI m_RotatingUI = null;
-        // Entries to drop are gathered in fba and removed after the loop, because removing from a
-        // dictionary while enumerating its keys throws InvalidOperationException.
-        foreach (string key in ࡊ.Keys)
+        // Entries to drop are gathered in _rotatingListDestroy and removed after the loop, because
+        // removing from a dictionary while enumerating its keys throws InvalidOperationException.
+        foreach (string key in _rotatingUI.Keys)
         {
-            m_RotatingUI = ࡊ[key];
-            if (m_RotatingUI == null || m_RotatingUI.fbz == null)
+            m_RotatingUI = _rotatingUI[key];
+            if (m_RotatingUI == null || m_RotatingUI._compTarget == null)
             {
-                fba.Add(key);
+                _rotatingListDestroy.Add(key);
                 continue;
             }
             // Once the end time has passed, the starting angles are restored before the entry is
             // dropped.
-            if (m_RotatingUI.fcb < Time.time)
+            if (m_RotatingUI._nEndTime < Time.time)
             {
-                m_RotatingUI.fbz.transform.localEulerAngles = m_RotatingUI.ࠂ;
-                fba.Add(key);
+                m_RotatingUI._compTarget.transform.localEulerAngles = m_RotatingUI._originalRotation;
+                _rotatingListDestroy.Add(key);
                 continue;
             }
             // Before the start time, the widget and all its descendants are set to the
             // visible-before-start flag. When that flag is true, the parents are activated too so
             // the widget actually shows.
-            if (m_RotatingUI.fca > Time.time)
+            if (m_RotatingUI._nStartTime > Time.time)
             {
-                m_RotatingUI.fbz.gameObject.SetActive(m_RotatingUI.ࡪ);
-                if (m_RotatingUI.ࡪ == true)
+                m_RotatingUI._compTarget.gameObject.SetActive(m_RotatingUI._bVisibleBeforeStart);
+                if (m_RotatingUI._bVisibleBeforeStart == true)
                 {
-                    for (Transform csParent = m_RotatingUI.fbz.transform.parent; csParent != null; csParent = csParent.transform.parent)
+                    for (Transform csParent = m_RotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
                     {
                         csParent.gameObject.SetActive(true);
                     }
                 }
-                Component[] ngChilds = m_RotatingUI.fbz.GetComponentsInChildren<Component>(true);
+                Component[] ngChilds = m_RotatingUI._compTarget.GetComponentsInChildren<Component>(true);
                 for (int k = 0; k < ngChilds.Length; k++)
                 {
-                    ngChilds[k].gameObject.SetActive(m_RotatingUI.ࡪ);
+                    ngChilds[k].gameObject.SetActive(m_RotatingUI._bVisibleBeforeStart);
                 }
                 continue;
             }
-            if (m_RotatingUI.fcd == false)
+            if (m_RotatingUI._bReverse == false)
             {
                 // Each axis flag picks the direction, + or -, and the byte gives the number of
                 // full turns. All three axes are always overwritten, so an axis with 0 turns goes
                 // to 0 rather than keeping its starting angle.
-                Vector3 fRot = m_RotatingUI.ࠂ;
-                float fTemp = CDefine.CalPercent(m_RotatingUI.fcb - m_RotatingUI.fca, Time.time - m_RotatingUI.fca);
-                if (m_RotatingUI.ࢥ == true)
+                Vector3 fRot = m_RotatingUI._originalRotation;
+                float fTemp = CDefine.CalPercent(m_RotatingUI._nEndTime - m_RotatingUI._nStartTime, Time.time - m_RotatingUI._nStartTime);
+                if (m_RotatingUI._bOrderX == true)
                 {
-                    float fRotX = 360.0f * m_RotatingUI.ࡲ * fTemp;
+                    float fRotX = 360.0f * m_RotatingUI._byteDegreeX * fTemp;
                     fRot.x = fRotX;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotX = -360.0f * m_RotatingUI.ࡲ * fTemp;
+                    float fRotX = -360.0f * m_RotatingUI._byteDegreeX * fTemp;
                     fRot.x = fRotX;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI.fcc == true)
+                if (m_RotatingUI._bOrderY == true)
                 {
-                    float fRotY = 360.0f * m_RotatingUI.ࢯ * fTemp;
+                    float fRotY = 360.0f * m_RotatingUI._byteDegreeY * fTemp;
                     fRot.y = fRotY;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotY = -360.0f * m_RotatingUI.ࢯ * fTemp;
+                    float fRotY = -360.0f * m_RotatingUI._byteDegreeY * fTemp;
                     fRot.y = fRotY;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI.ࡤ == true)
+                if (m_RotatingUI._bOrderZ == true)
                 {
-                    float fRotZ = 360.0f * m_RotatingUI.ࠁ * fTemp;
+                    float fRotZ = 360.0f * m_RotatingUI._byteDegreeZ * fTemp;
                     fRot.z = fRotZ;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotZ = -360.0f * m_RotatingUI.ࠁ * fTemp;
+                    float fRotZ = -360.0f * m_RotatingUI._byteDegreeZ * fTemp;
                     fRot.z = fRotZ;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
             }
             else
             {
                 // Reverse mode ignores the turn counts. Only flagged axes are written, starting
                 // from 180 degrees, and unflagged axes keep their starting angle.
-                Vector3 fRot = m_RotatingUI.ࠂ;
-                float fTemp = CDefine.CalPercent(m_RotatingUI.fcb - m_RotatingUI.fca, Time.time - m_RotatingUI.fca);
-                if (m_RotatingUI.ࢥ == true)
+                Vector3 fRot = m_RotatingUI._originalRotation;
+                float fTemp = CDefine.CalPercent(m_RotatingUI._nEndTime - m_RotatingUI._nStartTime, Time.time - m_RotatingUI._nStartTime);
+                if (m_RotatingUI._bOrderX == true)
                 {
                     float fRotX = 180.0f + 180.0f * fTemp;
                     fRot.x = fRotX;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI.fcc == true)
+                if (m_RotatingUI._bOrderY == true)
                 {
                     float fRotY = 180.0f + 180.0f * fTemp;
                     fRot.y = fRotY;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI.ࡤ == true)
+                if (m_RotatingUI._bOrderZ == true)
                 {
                     float fRotZ = 180.0f + 180.0f * fTemp;
                     fRot.z = fRotZ;
-                    m_RotatingUI.fbz.transform.localEulerAngles = fRot;
+                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
             }
             // Every running frame the widget, its parents and its descendants are forced active.
-            m_RotatingUI.fbz.gameObject.SetActive(true);
-            for (Transform csParent = m_RotatingUI.fbz.transform.parent; csParent != null; csParent = csParent.transform.parent)
+            m_RotatingUI._compTarget.gameObject.SetActive(true);
+            for (Transform csParent = m_RotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
             {
                 csParent.gameObject.SetActive(true);
             }
-            Component[] ngChildsStart = m_RotatingUI.fbz.GetComponentsInChildren<Component>(true);
+            Component[] ngChildsStart = m_RotatingUI._compTarget.GetComponentsInChildren<Component>(true);
             for (int k = 0; k < ngChildsStart.Length; k++)
             {
                 ngChildsStart[k].gameObject.SetActive(true);
             }
         }
-        for (int k = 0; k < fba.Count; k++)
+        for (int k = 0; k < _rotatingListDestroy.Count; k++)
         {
-            ࡊ[fba[k]] = null;
-            ࡊ.Remove(fba[k]);
+            _rotatingUI[_rotatingListDestroy[k]] = null;
+            _rotatingUI.Remove(_rotatingListDestroy[k]);
         }
-        fba.Clear();
+        _rotatingListDestroy.Clear();
     }
 
     public bool AddMovingUI(string m_strUI, float fDelay, float fDuration, CUI.E_MOVING_UI_POSITION eMovingEndPosition, Vector3 fMovingPosition)

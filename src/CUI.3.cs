@@ -21,7 +21,7 @@ public partial class CUI : MonoBehaviour
     }
 
     CMovingUI cMovingUI = new CMovingUI() ;
-    cMovingUI._compTarget = fan ;
+    cMovingUI._compTarget = _target ;
     cMovingUI._nStartTime = Time.time + fStartTime ;
     cMovingUI._nEndTime = Time.time + fStartTime + fPlayTime ;
     cMovingUI._eMovePos = eMovePos ;
@@ -30,25 +30,25 @@ public partial class CUI : MonoBehaviour
     cMovingUI._bActive = bActive ;
     // The original position is read before any offset is applied below. The move-in update and the
     // final snap rely on this being the resting position.
-    cMovingUI._originalPosition = fan.transform.localPosition ;
+    cMovingUI._originalPosition = _target.transform.localPosition ;
     cMovingUI._targetPosition = _vPosition ;
 
     // Without bPlusList an existing entry under the same name is replaced. With it, a second entry
     // is kept under the name plus a counter suffix, so several moves can overlap on one element.
-    if( bPlusList == false && fay.ContainsKey( fan.name ) == true )
+    if( bPlusList == false && _movingUI.ContainsKey( _target.name ) == true )
     {
-      fay[fan.name] = null ;
-      fay.Remove( fan.name ) ;
+      _movingUI[_target.name] = null ;
+      _movingUI.Remove( _target.name ) ;
     }
 
-    if( fay.ContainsKey( fan.name ) == false )
+    if( _movingUI.ContainsKey( _target.name ) == false )
     {
-      fay.Add( fan.name, cMovingUI ) ;
+      _movingUI.Add( _target.name, cMovingUI ) ;
     }
     else
     {
       // The counter only grows and is never reset here, so suffixed keys stay unique across calls.
-      fay.Add( fan.name + (ࡠ++).ToString(), cMovingUI ) ;
+      _movingUI.Add( _target.name + (_movingCount++).ToString(), cMovingUI ) ;
     }
 
     // A move-in snaps the element to its fully offset spot right away, so it sits off-position
@@ -72,7 +72,7 @@ public partial class CUI : MonoBehaviour
       default :                                      { break ; }
       }
 
-      fan.transform.localPosition = vPos ;
+      _target.transform.localPosition = vPos ;
     }
 
     return true ;
@@ -89,11 +89,11 @@ public partial class CUI : MonoBehaviour
 
     // Entries are removed by the names of the element and all its children, including inactive
     // ones. Suffixed keys from bPlusList do not match any of these names, so they stay queued.
-    Component[] objArray = fan.GetComponentsInChildren<Component>(true) ;
+    Component[] objArray = _target.GetComponentsInChildren<Component>(true) ;
 
     for( int i = 0 ; i < objArray.Length ; i++ )
     {
-      fay.Remove( objArray[i].name ) ;
+      _movingUI.Remove( objArray[i].name ) ;
     }
   }
 
@@ -104,28 +104,28 @@ public partial class CUI : MonoBehaviour
     // enumerated.
     List<string> listKey = new List<string>() ;
 
-    foreach( string key in fay.Keys )
+    foreach( string key in _movingUI.Keys )
     {  
       listKey.Add( key ) ;
     }
 
     for( int i = 0 ; i < listKey.Count ; i++ )
     { 
-      fay[listKey[i]] = null ;
-      fay.Remove( listKey[i] ) ;
+      _movingUI[listKey[i]] = null ;
+      _movingUI.Remove( listKey[i] ) ;
     }
 
-    fay.Clear() ;
+    _movingUI.Clear() ;
     listKey.Clear() ;
     listKey = null ;
 
     // The pending-removal list is cleared too, so no stale key is removed on the next update.
-    for( int i = 0 ; i < faz.Count ; i++ )
+    for( int i = 0 ; i < _movingListDestroy.Count ; i++ )
     { 
-      faz[i] = null ;
+      _movingListDestroy[i] = null ;
     }
 
-    faz.Clear() ;
+    _movingListDestroy.Clear() ;
   }
 
   // Moving에서 길이가 모두 끝난 객체를 제거합니다.
@@ -133,16 +133,16 @@ public partial class CUI : MonoBehaviour
   {
     CMovingUI cMovingUI = null ;
       
-    foreach( string key in fay.Keys )
+    foreach( string key in _movingUI.Keys )
     {
-      cMovingUI = fay[key] as CMovingUI ;
+      cMovingUI = _movingUI[key] as CMovingUI ;
 
       // 객체가 Null 경우
       if( cMovingUI == null || cMovingUI._compTarget == null )
       {
         // A destroyed target compares equal to null in Unity, so entries whose element is gone are
         // dropped without being touched.
-        faz.Add( key ) ;
+        _movingListDestroy.Add( key ) ;
       }
       // 끝나는 시간보다 현재 시간이 더 값이 클 경우 파괴
       else if( cMovingUI._nEndTime < Time.time )
@@ -183,7 +183,7 @@ public partial class CUI : MonoBehaviour
           cMovingUI._compTarget.transform.localPosition = vPos ;
         }
         
-        faz.Add( key ) ;
+        _movingListDestroy.Add( key ) ;
       }
       // 시작하는 시간보다 현재 시간이 더 값이 클 경우 Moving이 시작
       else if( cMovingUI._nStartTime <= Time.time )
@@ -303,13 +303,13 @@ public partial class CUI : MonoBehaviour
       }
     }
 
-    for( int i = 0 ; i < faz.Count ; i++ )
+    for( int i = 0 ; i < _movingListDestroy.Count ; i++ )
     {
-      fay[faz[i]] = null ;
-      fay.Remove( faz[i] ) ;
+      _movingUI[_movingListDestroy[i]] = null ;
+      _movingUI.Remove( _movingListDestroy[i] ) ;
     }
 
-    faz.Clear() ;
+    _movingListDestroy.Clear() ;
   }
 
   // 지정된 시간동안 임팩트 연출을 할 때 사용합니다.
@@ -355,7 +355,7 @@ public partial class CUI : MonoBehaviour
     }
 
     CImpactUI cImpactUI = new CImpactUI() ;
-    cImpactUI._compTarget = fan ;
+    cImpactUI._compTarget = _target ;
     cImpactUI._nStartTime = Time.time + fStartTime ;
     cImpactUI._nEndTime = Time.time + fStartTime + fPlayTime ;
     cImpactUI._byteActionType = byteType ;
@@ -364,22 +364,22 @@ public partial class CUI : MonoBehaviour
 
     // Scale is reset to the stored original first, so a new impact never takes a half-scaled size
     // left behind by an earlier one as its base.
-    fan.transform.localScale = GetOriginalUIScale( fan.name ) ;
+    _target.transform.localScale = GetOriginalUIScale( _target.name ) ;
     cImpactUI._originalScale = cImpactUI._compTarget.transform.localScale ;
 
-    if( bPlusList == false && ࢫ.ContainsKey( fan.name ) == true )
+    if( bPlusList == false && _impactUI.ContainsKey( _target.name ) == true )
     {
-      ࢫ[fan.name] = null ;
-      ࢫ.Remove( fan.name ) ;
+      _impactUI[_target.name] = null ;
+      _impactUI.Remove( _target.name ) ;
     }
 
-    if( ࢫ.ContainsKey( fan.name ) == false )
+    if( _impactUI.ContainsKey( _target.name ) == false )
     {
-      ࢫ.Add( fan.name, cImpactUI ) ;
+      _impactUI.Add( _target.name, cImpactUI ) ;
     }
     else
     {
-      ࢫ.Add( fan.name + (fbe++).ToString(), cImpactUI ) ;
+      _impactUI.Add( _target.name + (_impactCount++).ToString(), cImpactUI ) ;
     }
 
     return true ;
@@ -394,11 +394,11 @@ public partial class CUI : MonoBehaviour
       return ;
     }
 
-    Component[] objArray = fan.GetComponentsInChildren<Component>(true) ;
+    Component[] objArray = _target.GetComponentsInChildren<Component>(true) ;
 
     for( int i = 0 ; i < objArray.Length ; i++ )
     { 
-      ࢫ.Remove( objArray[i].name ) ;
+      _impactUI.Remove( objArray[i].name ) ;
     }
   }
 
@@ -407,27 +407,27 @@ public partial class CUI : MonoBehaviour
   {
     List<string> listKey = new List<string>() ;
 
-    foreach( string key in ࢫ.Keys )
+    foreach( string key in _impactUI.Keys )
     {  
       listKey.Add( key ) ;
     }
 
     for( int i = 0 ; i < listKey.Count ; i++ )
     { 
-      ࢫ[listKey[i]] = null ;
-      ࢫ.Remove( listKey[i] ) ;
+      _impactUI[listKey[i]] = null ;
+      _impactUI.Remove( listKey[i] ) ;
     }
 
-    ࢫ.Clear() ;
+    _impactUI.Clear() ;
     listKey.Clear() ;
     listKey = null ;
 
-    for( int i = 0 ; i < ࡾ.Count ; i++ )
+    for( int i = 0 ; i < _impactListDestroy.Count ; i++ )
     { 
-      ࡾ[i] = null ;
+      _impactListDestroy[i] = null ;
     }
 
-    ࡾ.Clear() ;
+    _impactListDestroy.Clear() ;
   }
 
   // 시간이 끝난 Object를 제거합니다
@@ -435,20 +435,20 @@ public partial class CUI : MonoBehaviour
   {
     CImpactUI cImapct = null ;
       
-    foreach( string key in ࢫ.Keys )
+    foreach( string key in _impactUI.Keys )
     {
-      cImapct = ࢫ[key] as CImpactUI ;
+      cImapct = _impactUI[key] as CImpactUI ;
 
       // 제거 대기 리스트에 객체 관련 리스트를 추가
       if( cImapct == null || cImapct._compTarget == null )
       {
-        ࡾ.Add( key ) ;
+        _impactListDestroy.Add( key ) ;
       }
       // 처리 완료
       else if( cImapct._nEndTime < Time.time )
       {
         cImapct._compTarget.transform.localScale = cImapct._originalScale ;
-        ࡾ.Add( key ) ;
+        _impactListDestroy.Add( key ) ;
       }
       // 시작 시간이 끝나면 작업 진행
       else if( cImapct._nStartTime <= Time.time )
@@ -556,13 +556,13 @@ public partial class CUI : MonoBehaviour
       }
     }
 
-    for( int i = 0 ; i < ࡾ.Count ; i++ )
+    for( int i = 0 ; i < _impactListDestroy.Count ; i++ )
     {
-      ࢫ[ࡾ[i]] = null ;
-      ࢫ.Remove( ࡾ[i] ) ;
+      _impactUI[_impactListDestroy[i]] = null ;
+      _impactUI.Remove( _impactListDestroy[i] ) ;
     }
 
-    ࡾ.Clear() ;
+    _impactListDestroy.Clear() ;
   }
 
   /// <summary>
@@ -701,46 +701,46 @@ public partial class CUI : MonoBehaviour
     }
 
     // 이미 요청한 활성 상태와 같다면 연출을 추가하지 않습니다
-    if( bCheckDuplication == true && fan.gameObject.activeInHierarchy == bActive )
+    if( bCheckDuplication == true && _target.gameObject.activeInHierarchy == bActive )
     {
       return false ;
     }
 
     // The named component gets its own entry only if it is a fadeable type. Children are checked
     // on their own below, so a non-fadeable parent can still fade its children.
-    if( IsFadeUIType( fan ) == true )
+    if( IsFadeUIType( _target ) == true )
     {
       CFadeUI cFadeUI = new CFadeUI() ;
-      cFadeUI._compTarget = fan ;
+      cFadeUI._compTarget = _target ;
       cFadeUI._nStartTime = Time.time + fStartTime ;
       cFadeUI._nEndTime = Time.time + fStartTime + fPlayTime ;
       cFadeUI._bFadeIn = bActive ;
 
-      if( bPlusList == false && fax.ContainsKey( fan.name ) == true )
+      if( bPlusList == false && _fadeUI.ContainsKey( _target.name ) == true )
       {
-        fax[fan.name] = null ;
-        fax.Remove( fan.name ) ;
+        _fadeUI[_target.name] = null ;
+        _fadeUI.Remove( _target.name ) ;
       }
 
-      if( fax.ContainsKey( fan.name ) == false )
+      if( _fadeUI.ContainsKey( _target.name ) == false )
       {
-        fax.Add( fan.name, cFadeUI ) ;
+        _fadeUI.Add( _target.name, cFadeUI ) ;
       }
       else
       {
-        fax.Add( fan.name + (fbd++).ToString(), cFadeUI ) ;
+        _fadeUI.Add( _target.name + (_fadeCount++).ToString(), cFadeUI ) ;
       }
     }
 
     if( bIncludeChildren == true )
     {
-      Component[] objArray = fan.GetComponentsInChildren<Component>(true) ;
+      Component[] objArray = _target.GetComponentsInChildren<Component>(true) ;
 
       for( int i = 0 ; i < objArray.Length ; i++ )
       {
         // The child array includes the component itself, which was handled above, so it is skipped
         // here.
-        if( fan ==  objArray[i] )
+        if( _target ==  objArray[i] )
         {
           continue ;
         }
@@ -753,19 +753,19 @@ public partial class CUI : MonoBehaviour
           cFadeUI._nEndTime = Time.time + fStartTime + fPlayTime ;
           cFadeUI._bFadeIn = bActive ;
 
-          if( bPlusList == false && fax.ContainsKey( objArray[i].name ) == true )
+          if( bPlusList == false && _fadeUI.ContainsKey( objArray[i].name ) == true )
           {
-            fax[objArray[i].name] = null ;
-            fax.Remove( objArray[i].name ) ;
+            _fadeUI[objArray[i].name] = null ;
+            _fadeUI.Remove( objArray[i].name ) ;
           }
 
-          if( fax.ContainsKey( objArray[i].name ) == false )
+          if( _fadeUI.ContainsKey( objArray[i].name ) == false )
           {
-            fax.Add( objArray[i].name, cFadeUI ) ;
+            _fadeUI.Add( objArray[i].name, cFadeUI ) ;
           }
           else
           {
-            fax.Add( objArray[i].name + (fbd++).ToString(), cFadeUI ) ;
+            _fadeUI.Add( objArray[i].name + (_fadeCount++).ToString(), cFadeUI ) ;
           }
         }
         else
@@ -787,11 +787,11 @@ public partial class CUI : MonoBehaviour
       return ;
     }
 
-    Component[] objArray = fan.GetComponentsInChildren<Component>(true) ;
+    Component[] objArray = _target.GetComponentsInChildren<Component>(true) ;
 
     for( int i = 0 ; i < objArray.Length ; i++ )
     {
-      fax.Remove( objArray[i].name ) ;
+      _fadeUI.Remove( objArray[i].name ) ;
     }
   }
 
@@ -800,27 +800,27 @@ public partial class CUI : MonoBehaviour
   {
     List<string> listKey = new List<string>() ;
 
-    foreach( string key in fax.Keys )
+    foreach( string key in _fadeUI.Keys )
     {  
       listKey.Add( key ) ;
     }
 
     for( int i = 0 ; i < listKey.Count ; i++ )
     { 
-      fax[listKey[i]] = null ;
-      fax.Remove( listKey[i] ) ;
+      _fadeUI[listKey[i]] = null ;
+      _fadeUI.Remove( listKey[i] ) ;
     }
 
-    fax.Clear() ;
+    _fadeUI.Clear() ;
     listKey.Clear() ;
     listKey = null ;
 
-    for( int i = 0 ; i < ࢿ.Count ; i++ )
+    for( int i = 0 ; i < _fadeListDestroy.Count ; i++ )
     { 
-      ࢿ[i] = null ;
+      _fadeListDestroy[i] = null ;
     }
 
-    ࢿ.Clear() ;
+    _fadeListDestroy.Clear() ;
   }
 
   // 끝나는 타이밍 이후 Fade 연출을 제거 리스트에 추가합니다
@@ -828,13 +828,13 @@ public partial class CUI : MonoBehaviour
   {
     CFadeUI cFade = null ;
       
-    foreach( string key in fax.Keys )
+    foreach( string key in _fadeUI.Keys )
     {
-      cFade = fax[key] as CFadeUI ;
+      cFade = _fadeUI[key] as CFadeUI ;
 
       if( cFade == null || cFade._compTarget == null )
       {
-        ࢿ.Add( key ) ;
+        _fadeListDestroy.Add( key ) ;
       }
       // 끝나는 시간보다 현재 시간이 더 값이 클 경우 Fade가 끝남
       else if( cFade._nEndTime < Time.time )
@@ -869,7 +869,7 @@ public partial class CUI : MonoBehaviour
           cFade._compTarget.gameObject.SetActive( false ) ;
         }
 
-        ࢿ.Add( key ) ;
+        _fadeListDestroy.Add( key ) ;
       }
       // 시작하는 시간보다 현재 시간이 더 값이 클 경우 Fade가 시작
       else if( cFade._nStartTime <= Time.time )
@@ -968,13 +968,13 @@ public partial class CUI : MonoBehaviour
       }
     }
 
-    for( int i = 0 ; i < ࢿ.Count ; i++ )
+    for( int i = 0 ; i < _fadeListDestroy.Count ; i++ )
     {
-      fax[ࢿ[i]] = null ;
-      fax.Remove( ࢿ[i] ) ;
+      _fadeUI[_fadeListDestroy[i]] = null ;
+      _fadeUI.Remove( _fadeListDestroy[i] ) ;
     }
 
-    ࢿ.Clear() ;
+    _fadeListDestroy.Clear() ;
   }
 
   // 안쓰는 애니메이션을 지우는 Update문
@@ -983,44 +983,44 @@ public partial class CUI : MonoBehaviour
     CAnimationUI cAnimation = null ;
     int nIndex = 0 ;
 
-    while( nIndex < faw.Count )
+    while( nIndex < _animationList.Count )
     {
-      cAnimation = faw[nIndex] ;
+      cAnimation = _animationList[nIndex] ;
 
       if( cAnimation != null )
       {
         // 만약 애니메이션이 끝났다면 지움
         if( AnimationIsPlaying( cAnimation._strUI_GO_NAME, cAnimation._strAnimationName ) == false )
         {
-          faw.RemoveAt( nIndex ) ;
+          _animationList.RemoveAt( nIndex ) ;
         }
         else
         {
           // Reset "Wrap Mode" - 보간 이상한 버그 수정 코드
           if( SetUI( cAnimation._strUI_GO_NAME ) == true )
           {
-            if( IsNGUIPanel( fan ) == true )
+            if( IsNGUIPanel( _target ) == true )
             {
-              float fSaveAlpha = ( fan as UIPanel ).alpha ;
-              ( fan as UIPanel ).alpha = fSaveAlpha ;
+              float fSaveAlpha = ( _target as UIPanel ).alpha ;
+              ( _target as UIPanel ).alpha = fSaveAlpha ;
             }
-            else if( IsNGUIWidget( fan ) == true )
+            else if( IsNGUIWidget( _target ) == true )
             {
-              Color cSaveColor = ( fan as UIWidget ).color ;
-              ( fan as UIWidget ).color = cSaveColor ;
+              Color cSaveColor = ( _target as UIWidget ).color ;
+              ( _target as UIWidget ).color = cSaveColor ;
             }
-            else if( IsEZGUISpriteText( fan ) == true )
+            else if( IsEZGUISpriteText( _target ) == true )
             {
-              Color cSaveColor = (fan as SpriteText).Color ;
-              (fan as SpriteText).SetColor( cSaveColor ) ;
+              Color cSaveColor = (_target as SpriteText).Color ;
+              (_target as SpriteText).SetColor( cSaveColor ) ;
             }
-            else if( IsEZGUISpriteRoot( fan ) == true ) 
+            else if( IsEZGUISpriteRoot( _target ) == true ) 
             {
-              Color cSaveColor = (fan as SpriteRoot).Color ;
-              (fan as SpriteRoot).SetColor( cSaveColor ) ;
+              Color cSaveColor = (_target as SpriteRoot).Color ;
+              (_target as SpriteRoot).SetColor( cSaveColor ) ;
             }
 
-            Component[] objList = fan.GetComponentsInChildren<Component>(true) ;
+            Component[] objList = _target.GetComponentsInChildren<Component>(true) ;
 
             for( int i = 0 ; i < objList.Length ; i++ )
             {
@@ -1051,7 +1051,7 @@ public partial class CUI : MonoBehaviour
       }
       else
       {
-        faw.RemoveAt( nIndex ) ;
+        _animationList.RemoveAt( nIndex ) ;
       }
     }
   }
@@ -1069,7 +1069,7 @@ public partial class CUI : MonoBehaviour
     }
 
     CUISpriteFillAmount cFillAmount = new CUISpriteFillAmount() ;
-    cFillAmount._compTarget = fan ;
+    cFillAmount._compTarget = _target ;
     cFillAmount._nStartTime = Time.time + fStartTime ;
     cFillAmount._nEndTime = Time.time + fStartTime + fPlayTime ;
     cFillAmount._fBeforeFillAmount = fBeforeFillAmount ;
@@ -1077,12 +1077,12 @@ public partial class CUI : MonoBehaviour
 
     // Only one fill entry is kept per name, so an existing one is deleted before the new one is
     // added.
-    if( ࡦ.ContainsKey( fan.name ) == true )
+    if( _spriteFillAmountList.ContainsKey( _target.name ) == true )
     {
       DeleteUISpriteFillAmount( UIName ) ;
     }
 
-    ࡦ.Add( fan.name, cFillAmount ) ;
+    _spriteFillAmountList.Add( _target.name, cFillAmount ) ;
 
     return true ;
   }
@@ -1097,7 +1097,7 @@ public partial class CUI : MonoBehaviour
 
     // The entry is removed by the name that was passed in, while it was added under the
     // component's name. These match only when the two names are the same.
-    ࡦ.Remove( UIName ) ;
+    _spriteFillAmountList.Remove( UIName ) ;
   }
 
   // 지정된 시간을 지웁니다.
@@ -1105,26 +1105,26 @@ public partial class CUI : MonoBehaviour
   {
     List<string> listKey = new List<string>() ;
 
-    foreach( string key in ࡦ.Keys )
+    foreach( string key in _spriteFillAmountList.Keys )
     {  
       listKey.Add( key ) ;
     }
 
     for( int i = 0 ; i < listKey.Count ; i++ )
     { 
-      ࡦ[listKey[i]] = null ;
-      ࡦ.Remove( listKey[i] ) ;
+      _spriteFillAmountList[listKey[i]] = null ;
+      _spriteFillAmountList.Remove( listKey[i] ) ;
     }
 
-    ࡦ.Clear() ;
+    _spriteFillAmountList.Clear() ;
     listKey.Clear() ;
     listKey = null ;
 
-    for( int i = 0 ; i < fbb.Count ; i++ )
+    for( int i = 0 ; i < _spriteFillAmountListDestroy.Count ; i++ )
     { 
-      fbb[i] = null ;
+      _spriteFillAmountListDestroy[i] = null ;
     }
 
-    fbb.Clear() ;
+    _spriteFillAmountListDestroy.Clear() ;
   }
 }

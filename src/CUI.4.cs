@@ -7,43 +7,43 @@ public partial class CUI : MonoBehaviour
 	/// <summary>
 	/// Runs each fill-amount animation one step: once its end time has passed the fill snaps to the
 	/// target, otherwise it is interpolated between start and target. Finished or broken entries
-	/// are queued in fbb and removed after the loop, because removing keys while enumerating the
-	/// dictionary would throw.
+	/// are queued in _spriteFillAmountListDestroy and removed after the loop, because removing keys
+	/// while enumerating the dictionary would throw.
 	/// </summary>
 	private void UpdateUISpriteFillAmount()
 	{
 		CUISpriteFillAmount sprite_amount = null;
-		foreach (string key in this.ࡦ.Keys)
+		foreach (string key in this._spriteFillAmountList.Keys)
 		{
-			sprite_amount = this.ࡦ[key];
+			sprite_amount = this._spriteFillAmountList[key];
 
 			// A null entry or one whose target component is gone cannot be animated, so it is only
 			// queued for removal.
-			if (sprite_amount == null || sprite_amount.fce == null)
-				this.fbb.Add(key);
-			else if (sprite_amount.fcf < Time.time)
+			if (sprite_amount == null || sprite_amount._compTarget == null)
+				this._spriteFillAmountListDestroy.Add(key);
+			else if (sprite_amount._nEndTime < Time.time)
 			{
-				(sprite_amount.fce as UISprite).fillAmount = sprite_amount.fch;
-				this.fbb.Add(key);
+				(sprite_amount._compTarget as UISprite).fillAmount = sprite_amount._fChangeFillAmount;
+				this._spriteFillAmountListDestroy.Add(key);
 			}
-			else if (sprite_amount.ࠚ <= Time.time)
+			else if (sprite_amount._nStartTime <= Time.time)
 			{
 				// Fraction of the elapsed time over the whole span; e.g. start 10, end 12, now 11
 				// gives 0.5, so a fill going from 0.2 to 1.0 is set to 0.6.
-				float percent = CDefine.CalPercent(sprite_amount.fcf - sprite_amount.ࠚ, Time.time - sprite_amount.ࠚ);
-				(sprite_amount.fce as UISprite).fillAmount = sprite_amount.fcg + (sprite_amount.fch - sprite_amount.fcg) * percent;
+				float percent = CDefine.CalPercent(sprite_amount._nEndTime - sprite_amount._nStartTime, Time.time - sprite_amount._nStartTime);
+				(sprite_amount._compTarget as UISprite).fillAmount = sprite_amount._fBeforeFillAmount + (sprite_amount._fChangeFillAmount - sprite_amount._fBeforeFillAmount) * percent;
 			}
 
 		}
 
 		// Removal happens only after enumeration ends; the same key appears at most once per pass,
 		// so each Remove hits once.
-		for (int i = 0; i < this.fbb.Count; ++i)
+		for (int i = 0; i < this._spriteFillAmountListDestroy.Count; ++i)
 		{
-			this.ࡦ[this.fbb[i]] = null;
-			this.ࡦ.Remove(this.fbb[i]);
+			this._spriteFillAmountList[this._spriteFillAmountListDestroy[i]] = null;
+			this._spriteFillAmountList.Remove(this._spriteFillAmountListDestroy[i]);
 		}
-		this.fbb.Clear();
+		this._spriteFillAmountListDestroy.Clear();
 	}
 
 	/// <summary>
@@ -55,13 +55,13 @@ public partial class CUI : MonoBehaviour
 	{
 		CActiveUI activeUI = new CActiveUI();
 
-		activeUI.ࡤ = active;
-		activeUI.ࠏ = setChild;
-		activeUI.ࡥ = Time.time + delay;
+		activeUI._bActive = active;
+		activeUI._bSetChild = setChild;
+		activeUI._nActiveTime = Time.time + delay;
 
-		if (!this.ࣈ.ContainsKey(UI_Name))
+		if (!this._activeUI.ContainsKey(UI_Name))
 		{
-			this.ࣈ.Add(UI_Name, activeUI);
+			this._activeUI.Add(UI_Name, activeUI);
 		}
 		else
 		{
@@ -76,7 +76,7 @@ public partial class CUI : MonoBehaviour
 
 		// activeInHierarchy is false when any parent is inactive, even if this object is active
 		// itself.
-		return this.fan.gameObject.activeInHierarchy;
+		return this._target.gameObject.activeInHierarchy;
 	}
 
 	// UI Name이 Active 되어있는지 확인
@@ -85,7 +85,7 @@ public partial class CUI : MonoBehaviour
 		// When obj is given, UI_Name is ignored and the name lookup is skipped.
 		if (obj != null)
 		{
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		}
 		else if (this.SetUI(UI_Name) == false)
 		{
@@ -95,12 +95,12 @@ public partial class CUI : MonoBehaviour
 		// A renderer on the object itself decides the answer; otherwise the first child
 		// MeshRenderer, then the first SkinnedMeshRenderer, found (including inactive ones)
 		// decides it. Other renderer types never count, and no renderer at all gives false.
-		if(this.fan.gameObject.GetComponent<Renderer>())
+		if(this._target.gameObject.GetComponent<Renderer>())
 		{
-			return this.fan.gameObject.GetComponent<Renderer>().enabled;
+			return this._target.gameObject.GetComponent<Renderer>().enabled;
 		}
 
-		MeshRenderer[] mrs = this.fan.gameObject.GetComponentsInChildren<MeshRenderer>(true);
+		MeshRenderer[] mrs = this._target.gameObject.GetComponentsInChildren<MeshRenderer>(true);
 		for (int i = 0; i < mrs.Length; ++i)
 		{
 			if (mrs[i] != null)
@@ -109,7 +109,7 @@ public partial class CUI : MonoBehaviour
 			}
 		}
 
-		SkinnedMeshRenderer[] skinnedMrs = this.fan.gameObject.GetComponentsInChildren<SkinnedMeshRenderer>(true);
+		SkinnedMeshRenderer[] skinnedMrs = this._target.gameObject.GetComponentsInChildren<SkinnedMeshRenderer>(true);
 		for (int i = 0; i < skinnedMrs.Length; ++i)
 		{
 			if (skinnedMrs[i] != null)
@@ -134,7 +134,7 @@ public partial class CUI : MonoBehaviour
 	{
 		if (obj != null)
 		{
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		}
 		else if (this.SetUI(UI_Name) == false)
 		{
@@ -143,12 +143,12 @@ public partial class CUI : MonoBehaviour
 
 		// GetComponentsInChildren also returns the object's own renderer, so that one is set
 		// twice; the result is the same.
-		if (this.fan.gameObject.GetComponent<Renderer>())
+		if (this._target.gameObject.GetComponent<Renderer>())
 		{
-			this.fan.gameObject.GetComponent<Renderer>().enabled = enable;
+			this._target.gameObject.GetComponent<Renderer>().enabled = enable;
 		}
 
-		Renderer[] renders = this.fan.gameObject.GetComponentsInChildren<Renderer>(true);
+		Renderer[] renders = this._target.gameObject.GetComponentsInChildren<Renderer>(true);
 		for (int i = 0; i < renders.Length; ++i)
 		{
 			if (renders[i] != null)
@@ -158,32 +158,32 @@ public partial class CUI : MonoBehaviour
 		}
 
 		// Clears the shared lookup slot so a later caller cannot act on this object by mistake.
-		this.fan = null;
+		this._target = null;
 	}
 
 	// UI OnOff 업데이트.
 	private void UpdateActiveUI()
 	{
 		CActiveUI activeUI = null;
-		foreach (string key in this.ࣈ.Keys)
+		foreach (string key in this._activeUI.Keys)
 		{
-			activeUI = this.ࣈ[key];
+			activeUI = this._activeUI[key];
 			if (activeUI != null)
 			{
-				if (activeUI.ࡥ <= Time.time)
+				if (activeUI._nActiveTime <= Time.time)
 				{
-					this.ActiveUI(key, activeUI.ࡤ, activeUI.ࠏ);
-					this.fbc.Add(key);
+					this.ActiveUI(key, activeUI._bActive, activeUI._bSetChild);
+					this._activeListDestroy.Add(key);
 				}
 			}
 		}
 
-		for (int i = 0; i < this.fbc.Count; ++i)
+		for (int i = 0; i < this._activeListDestroy.Count; ++i)
 		{
-			this.ࣈ[this.fbc[i]] = null;
-			this.ࣈ.Remove(this.fbc[i]);
+			this._activeUI[this._activeListDestroy[i]] = null;
+			this._activeUI.Remove(this._activeListDestroy[i]);
 		}
-		this.fbc.Clear();
+		this._activeListDestroy.Clear();
 	}
 
 	public void EditSpriteText(string UI_Name, string text)
@@ -191,7 +191,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		(this.fan as SpriteText).Text = text;
+		(this._target as SpriteText).Text = text;
 	}
 
 	public string GetSpriteText(string UI_Name)
@@ -199,7 +199,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return string.Empty;
 
-		return (this.fan as SpriteText).Text;
+		return (this._target as SpriteText).Text;
 	}
 
 	public float GetSpriteTextTotalWidth(string UI_Name)
@@ -209,7 +209,7 @@ public partial class CUI : MonoBehaviour
 			return 0.0f;
 		}
 
-		return (this.fan as SpriteText).TotalWidth;
+		return (this._target as SpriteText).TotalWidth;
 	}
 
 	public void SetSpriteTextMultiLine(string UI_Name, bool multiLine)
@@ -217,7 +217,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		(this.fan as SpriteText).multiline = multiLine;
+		(this._target as SpriteText).multiline = multiLine;
 	}
 
 	public void SetSpriteTextAnchor(string UI_Name, SpriteText.Anchor_Pos anchor)
@@ -225,7 +225,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		(this.fan as SpriteText).SetAnchor(anchor);
+		(this._target as SpriteText).SetAnchor(anchor);
 	}
 
 	public void SetSpriteTextColor(string UI_Name, Color color)
@@ -235,7 +235,7 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		(this.fan as SpriteText).SetColor(color);
+		(this._target as SpriteText).SetColor(color);
 	}
 
 	public void EditButtonText(string UI_Name, string text)
@@ -243,7 +243,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		(this.fan as EZUIButton).Text = text;
+		(this._target as EZUIButton).Text = text;
 	}
 
 	public string GetButonText(string UI_Name)
@@ -251,21 +251,21 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return string.Empty;
 
-		return (this.fan as EZUIButton).Text;
+		return (this._target as EZUIButton).Text;
 	}
 
 	public void EditSprite(string UI_Name, Texture2D texture)
 	{
 		if (this.SetUI(UI_Name) == false)
 			return;
-		((Sprite)this.fan).SetTexture(texture);
+		((Sprite)this._target).SetTexture(texture);
 	}
 
 	public Texture2D GetSprite(string UI_Name)
 	{
 		if (this.SetUI(UI_Name) == false)
 			return null;
-		return ((Sprite)this.fan).GetTexture();
+		return ((Sprite)this._target).GetTexture();
 	}
 
 	public void SliderValue(string UI_Name, float value)
@@ -273,7 +273,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		(this.fan as EZUISlider).Value = value;
+		(this._target as EZUISlider).Value = value;
 	}
 
 	/// <summary>
@@ -343,7 +343,7 @@ public partial class CUI : MonoBehaviour
 
 		// Reading .material gives this renderer its own material instance, so the offset does not
 		// change other objects that share the material.
-		this.fan.gameObject.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", offset);
+		this._target.gameObject.GetComponent<Renderer>().material.SetTextureOffset("_MainTex", offset);
 	}
 
 	public void EditScale(string UI_Name, Vector3 scale)
@@ -351,7 +351,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		this.fan.gameObject.transform.localScale = scale;
+		this._target.gameObject.transform.localScale = scale;
 	}
 
 	/// <summary>
@@ -364,13 +364,13 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		this.fan.transform.localScale = this.GetOriginalUIScale(this.fan.name);
+		this._target.transform.localScale = this.GetOriginalUIScale(this._target.name);
 
 		if (recursive_child == true)
 		{
 			// GetComponentsInChildren<Component> returns every component, so a transform with
 			// several components is set once for each; the value written is the same each time.
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				childAry[i].transform.localScale = this.GetOriginalUIScale(childAry[i].name);
@@ -386,11 +386,11 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		this.fan.transform.localPosition = this.GetOriginalUIPosition(this.fan.name);
+		this._target.transform.localPosition = this.GetOriginalUIPosition(this._target.name);
 
 		if (recursive_child == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				childAry[i].transform.localPosition = this.GetOriginalUIPosition(childAry[i].name);
@@ -407,27 +407,27 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		Color color = this.GetOriginalUIColor(this.fan.name);
-		if (this.IsNGUIPanel(this.fan))
+		Color color = this.GetOriginalUIColor(this._target.name);
+		if (this.IsNGUIPanel(this._target))
 		{
-			this.EditUIPanelAlpha(this.fan.name, color.a);
+			this.EditUIPanelAlpha(this._target.name, color.a);
 		}
-		else if (this.IsNGUIWidget(this.fan))
+		else if (this.IsNGUIWidget(this._target))
 		{
-			(this.fan as UIWidget).color = color;
+			(this._target as UIWidget).color = color;
 		}
-		else if (this.IsEZGUISpriteText(this.fan))
+		else if (this.IsEZGUISpriteText(this._target))
 		{
-			(this.fan as SpriteText).SetColor(color);
+			(this._target as SpriteText).SetColor(color);
 		}
-		else if (this.IsEZGUISpriteRoot(this.fan))
+		else if (this.IsEZGUISpriteRoot(this._target))
 		{
-			(this.fan as SpriteRoot).SetColor(color);
+			(this._target as SpriteRoot).SetColor(color);
 		}
 
 		if (setChild == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				color = this.GetOriginalUIColor(childAry[i].name);
@@ -457,7 +457,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		this.fan.gameObject.transform.position = position;
+		this._target.gameObject.transform.position = position;
 	}
 
 	public Vector3 GetGlobalPosition(string UI_Name)
@@ -465,22 +465,22 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return Vector3.zero;
 
-		return this.fan.gameObject.transform.position;
+		return this._target.gameObject.transform.position;
 	}
 
 	public void SetLocalPosition(string UI_Name, Vector3 position, GameObject obj = null)
 	{
 		if (obj != null)
 		{
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		}
 		else if (this.SetUI(UI_Name) == false)
 		{
 			return;
 		}
 
-		this.fan.gameObject.transform.localPosition = position;
-		this.fan = null;
+		this._target.gameObject.transform.localPosition = position;
+		this._target = null;
 	}
 
 	public Vector3 GetLocalPosition(string UI_Name)
@@ -490,7 +490,7 @@ public partial class CUI : MonoBehaviour
 			return Vector3.zero;
 		}
 
-		return this.fan.gameObject.transform.localPosition;
+		return this._target.gameObject.transform.localPosition;
 	}
 
 	public Vector3 GetOriginalPosition(string UI_Name)
@@ -500,16 +500,16 @@ public partial class CUI : MonoBehaviour
 			return Vector3.zero;
 		}
 
-		System.Type type = this.fan.GetType();
+		System.Type type = this._target.GetType();
 		// Only an exact SpriteText type takes this branch; every other type is treated as
 		// SpriteRoot.
 		if (type == typeof(SpriteText))
 		{
-			return (this.fan as SpriteText).v3OriginalPosition;
+			return (this._target as SpriteText).v3OriginalPosition;
 		}
 		else
 		{
-			return (this.fan as SpriteRoot).v3OriginalPosition;
+			return (this._target as SpriteRoot).v3OriginalPosition;
 		}
 	}
 
@@ -529,30 +529,30 @@ public partial class CUI : MonoBehaviour
 	{
 		if (obj != null)
 		{
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		}
 		else if (this.SetUI(UI_Name) == false)
 		{
 			return;
 		}
 
-		this.fan.gameObject.transform.localScale = scale;
-		this.fan = null;
+		this._target.gameObject.transform.localScale = scale;
+		this._target = null;
 	}
 
 	public void SetLocalRotation(string UI_Name, Vector3 rotation, GameObject obj = null)
 	{
 		if (obj != null)
 		{
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		}
 		else if (this.SetUI(UI_Name) == false)
 		{
 			return;
 		}
 
-		this.fan.gameObject.transform.localEulerAngles = rotation;
-		this.fan = null;
+		this._target.gameObject.transform.localEulerAngles = rotation;
+		this._target = null;
 	}
 
 	public Vector3 GetLocalRotation(string UI_Name)
@@ -562,7 +562,7 @@ public partial class CUI : MonoBehaviour
 			return Vector3.zero;
 		}
 
-		return this.fan.gameObject.transform.localEulerAngles;
+		return this._target.gameObject.transform.localEulerAngles;
 	}
 
 	public void SetGlobalRotation(string UI_Name, Vector3 rot)
@@ -572,7 +572,7 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		this.fan.gameObject.transform.eulerAngles = rot;
+		this._target.gameObject.transform.eulerAngles = rot;
 	}
 
 	public Vector3 GetGlobalRotation(string UI_Name)
@@ -582,28 +582,28 @@ public partial class CUI : MonoBehaviour
 			return Vector3.zero;
 		}
 
-		return this.fan.gameObject.transform.eulerAngles;
+		return this._target.gameObject.transform.eulerAngles;
 	}
 
 	//  UI의 Layer를 재설정 한다.
 	public bool SetLayer(string UI_Name, int layerNum, bool setChild = true, GameObject obj = null)
 	{
 		if (obj != null)
-			this.fan = obj.GetComponent(typeof(Transform));
+			this._target = obj.GetComponent(typeof(Transform));
 		else if (this.SetUI(UI_Name) == false)
 			return false;
 
 		bool old = false;
 
 
-		this.fan.gameObject.layer = layerNum;
+		this._target.gameObject.layer = layerNum;
 		
 		if (setChild == false)
 			old = true;
 
 		if (setChild == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				if (childAry[i].gameObject.layer != layerNum)
@@ -624,7 +624,7 @@ public partial class CUI : MonoBehaviour
 			return Vector3.zero;
 		}
 
-		return this.fan.gameObject.transform.localScale;
+		return this._target.gameObject.transform.localScale;
 	}
 
 	/// <summary>
@@ -636,11 +636,11 @@ public partial class CUI : MonoBehaviour
 	{
 		if (this.SetUIButtonMessage(UI_Name, trigger) == true)
 		{
-			this.ࡡ.data = data;
+			this._uiButtonMessage_target.data = data;
 		}
 		else if (this.SetUI(UI_Name) == true)
 		{
-			System.Type type = this.fan.GetType();
+			System.Type type = this._target.GetType();
 			if (type == typeof(EZUIButton) ||
 				type == typeof(UIProgressBar) ||
 				type == typeof(UIRadioBtn) ||
@@ -656,7 +656,7 @@ public partial class CUI : MonoBehaviour
 				type == typeof(EZUIPanelTab) ||
 				type == typeof(UIListButton))
 			{
-				(this.fan as AutoSpriteControlBase).Data = data;
+				(this._target as AutoSpriteControlBase).Data = data;
 			}
 		}
 	}
@@ -665,11 +665,11 @@ public partial class CUI : MonoBehaviour
 	{
 		if (this.SetUIButtonMessage(UI_Name, trigger) == true)
 		{
-			return this.ࡡ.data;
+			return this._uiButtonMessage_target.data;
 		}
 		else if (this.SetUI(UI_Name) == true)
 		{
-			System.Type type = this.fan.GetType();
+			System.Type type = this._target.GetType();
 
 			if (type == typeof(EZUIButton) ||
 				type == typeof(UIProgressBar) ||
@@ -686,7 +686,7 @@ public partial class CUI : MonoBehaviour
 				type == typeof(EZUIPanelTab) ||
 				type == typeof(UIListButton))
 			{
-				return (this.fan as AutoSpriteControlBase).Data;
+				return (this._target as AutoSpriteControlBase).Data;
 			}
 		}
 
@@ -700,7 +700,7 @@ public partial class CUI : MonoBehaviour
 			return 0.0f;
 		}
 
-		return ((Sprite)this.fan).width;
+		return ((Sprite)this._target).width;
 	}
 
 	public float GetSpriteHeight(string UI_Name)
@@ -710,7 +710,7 @@ public partial class CUI : MonoBehaviour
 			return 0.0f;
 		}
 
-		return ((Sprite)this.fan).height;
+		return ((Sprite)this._target).height;
 	}
 
 	public void SetProgressbarValue(string UI_Name, float value)
@@ -720,7 +720,7 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		(this.fan as UIProgressBar).Value = value;
+		(this._target as UIProgressBar).Value = value;
 	}
 
 	public float GetProgressbarWidth(string UI_Name)
@@ -730,7 +730,7 @@ public partial class CUI : MonoBehaviour
 			return 0.0f;
 		}
 
-		return (this.fan as UIProgressBar).width;
+		return (this._target as UIProgressBar).width;
 	}
 
 	//  ngui의 label 혹은 sprite를 설정해준다.
@@ -739,22 +739,22 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		if(this.IsNGUIWidget(this.fan))
+		if(this.IsNGUIWidget(this._target))
 		{
-			(this.fan as UIWidget).color = color;
+			(this._target as UIWidget).color = color;
 		}
-		else if(this.IsEZGUISpriteText(this.fan))
+		else if(this.IsEZGUISpriteText(this._target))
 		{
-			(this.fan as SpriteText).SetColor(color);
+			(this._target as SpriteText).SetColor(color);
 		}
-		else if(this.IsEZGUISpriteRoot(this.fan))
+		else if(this.IsEZGUISpriteRoot(this._target))
 		{
-			(this.fan as SpriteRoot).SetColor(color);
+			(this._target as SpriteRoot).SetColor(color);
 		}
 
 		if (setChild == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				if(this.IsNGUIWidget(childAry[i]))
@@ -778,19 +778,19 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return Color.white;
 
-		if(this.IsNGUIWidget(this.fan))
+		if(this.IsNGUIWidget(this._target))
 		{
-			return (this.fan as UIWidget).color;
+			return (this._target as UIWidget).color;
 		}
 
-		if(this.IsEZGUISpriteText(this.fan))
+		if(this.IsEZGUISpriteText(this._target))
 		{
-			return (this.fan as SpriteText).color;
+			return (this._target as SpriteText).color;
 		}
 
-		if(this.IsEZGUISpriteRoot(this.fan))
+		if(this.IsEZGUISpriteRoot(this._target))
 		{
-			return (this.fan as SpriteRoot).color;
+			return (this._target as SpriteRoot).color;
 		}
 
 		return Color.white;
@@ -806,32 +806,32 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		if(this.IsNGUIPanel(this.fan))
+		if(this.IsNGUIPanel(this._target))
 		{
-			this.EditUIPanelAlpha(this.fan.name, alpha);
+			this.EditUIPanelAlpha(this._target.name, alpha);
 		}
-		else if(this.IsNGUIWidget(this.fan))
+		else if(this.IsNGUIWidget(this._target))
 		{
-			color = (this.fan as UIWidget).color;
+			color = (this._target as UIWidget).color;
 			color.a = alpha;
-			(this.fan as UIWidget).color = color;
+			(this._target as UIWidget).color = color;
 		}
-		else if(this.IsEZGUISpriteText(this.fan))
+		else if(this.IsEZGUISpriteText(this._target))
 		{
-			color = (this.fan as SpriteText).color;
+			color = (this._target as SpriteText).color;
 			color.a = alpha;
-			(this.fan as SpriteText).SetColor(color);
+			(this._target as SpriteText).SetColor(color);
 		}
-		else if(this.IsEZGUISpriteRoot(this.fan))
+		else if(this.IsEZGUISpriteRoot(this._target))
 		{
-			color = (this.fan as SpriteRoot).color;
+			color = (this._target as SpriteRoot).color;
 			color.a = alpha;
-			(this.fan as SpriteRoot).SetColor(color);
+			(this._target as SpriteRoot).SetColor(color);
 		}
 
 		if (setChild == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 			{
 				if(this.IsNGUIPanel(childAry[i]))
@@ -867,18 +867,18 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	public void Attach(string parentName, string childName)
 	{
-		if (this.fas.ContainsKey(parentName) == false)
+		if (this._components.ContainsKey(parentName) == false)
 		{
 			return;
 		}
 
-		Component SuperParentFan = this.fas[parentName];
-		if (this.fas.ContainsKey(childName) == false)
+		Component SuperParentFan = this._components[parentName];
+		if (this._components.ContainsKey(childName) == false)
 		{
 			return;
 		}
 
-		Component ParentFan = this.fas[childName];
+		Component ParentFan = this._components[childName];
 		ParentFan.gameObject.transform.parent = SuperParentFan.gameObject.transform;
 		ParentFan.gameObject.transform.localPosition = Vector3.zero;
 		ParentFan.gameObject.transform.localRotation = Quaternion.identity;
@@ -892,32 +892,32 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	public void HideAll()
 	{
-		foreach (string key in this.fas.Keys)
+		foreach (string key in this._components.Keys)
 		{
 			// null 체크한다.
-			if (this.fas[key] == null)
+			if (this._components[key] == null)
 			{
 				continue;
 			}
-			if (this.fas[key].gameObject == null)
+			if (this._components[key].gameObject == null)
 			{
 				continue;
 			}
-			if (this.fas[key].gameObject.activeInHierarchy == false)
+			if (this._components[key].gameObject.activeInHierarchy == false)
 			{
 				continue;
 			}
-			if (this.ࢽ.ContainsKey(key) == true)
+			if (this._hero_timeStop.ContainsKey(key) == true)
 			{
 				continue;
 			}
 
 			// The saved value comes from GetColor, which reports white (alpha 1) for types it does
 			// not recognise.
-			this.ࢽ.Add(key, this.GetColor(key).a);
+			this._hero_timeStop.Add(key, this.GetColor(key).a);
 			this.SetAlpha(key, 0.0f);
 
-			TrailRenderer trail = (TrailRenderer)this.fas[key].gameObject.GetComponent(typeof(TrailRenderer));
+			TrailRenderer trail = (TrailRenderer)this._components[key].gameObject.GetComponent(typeof(TrailRenderer));
 
 			if (trail != null)
 			{
@@ -936,23 +936,23 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	public void ActiveAll()
 	{
-		foreach (string key in this.ࢽ.Keys)
+		foreach (string key in this._hero_timeStop.Keys)
 		{
-			this.SetAlpha(key, this.ࢽ[key]);
+			this.SetAlpha(key, this._hero_timeStop[key]);
 
-			if (this.fas.ContainsKey(key) == false)
+			if (this._components.ContainsKey(key) == false)
 			{
 				continue;
 			}
 
-			TrailRenderer trail = (TrailRenderer)this.fas[key].gameObject.GetComponent(typeof(TrailRenderer));
+			TrailRenderer trail = (TrailRenderer)this._components[key].gameObject.GetComponent(typeof(TrailRenderer));
 
 			if (trail != null)
 			{
 				trail.enabled = true;
 			}
 		}
-		this.ࢽ.Clear();
+		this._hero_timeStop.Clear();
 	}
 
 	/// <summary>
@@ -964,31 +964,31 @@ public partial class CUI : MonoBehaviour
 		if(this.IsNGUIPanel(ui))
 		{
 			// A panel has only an alpha, so it is stored as white carrying the panel's alpha.
-			this.fbg.Add(ui.name, new COriginalUIInfo(	ui.transform.localPosition,
+			this._originalUIInfo.Add(ui.name, new COriginalUIInfo(	ui.transform.localPosition,
 														ui.transform.localScale,
                                                         new Color(1.0f, 1.0f, 1.0f, (ui as UIPanel).alpha)));
 		}
 		else if(this.IsNGUIWidget(ui))
 		{
-			this.fbg.Add(ui.name, new COriginalUIInfo(	ui.transform.localPosition,
+			this._originalUIInfo.Add(ui.name, new COriginalUIInfo(	ui.transform.localPosition,
 														ui.transform.localScale,
 														(ui as UIWidget).color));
 		}
 		else if(this.IsEZGUISpriteText(ui))
 		{
-			this.fbg.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
+			this._originalUIInfo.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
 														ui.transform.localScale,
 														(ui as SpriteText).Color));
 		}
 		else if(this.IsEZGUISpriteRoot(ui))
 		{
-			this.fbg.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
+			this._originalUIInfo.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
 														ui.transform.localScale,
 														(ui as SpriteRoot).Color));
 		}
 		else
 		{
-			this.fbg.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
+			this._originalUIInfo.Add(ui.name, new COriginalUIInfo(  ui.transform.localPosition,
 														ui.transform.localScale,
 														Color.white));
 		}
@@ -1000,9 +1000,9 @@ public partial class CUI : MonoBehaviour
 
 	private COriginalUIInfo GetOriginalUIInfo(string UI_Name)
 	{
-		if(this.fbg.ContainsKey(UI_Name))
+		if(this._originalUIInfo.ContainsKey(UI_Name))
 		{
-			return this.fbg[UI_Name];
+			return this._originalUIInfo[UI_Name];
 		}
 		else
 		{
@@ -1012,9 +1012,9 @@ public partial class CUI : MonoBehaviour
 
 	public Vector3 GetOriginalUIPosition(string UI_Name)
 	{
-		if(this.fbg.ContainsKey(UI_Name))
+		if(this._originalUIInfo.ContainsKey(UI_Name))
 		{
-			return this.fbg[UI_Name].fbl;
+			return this._originalUIInfo[UI_Name]._position;
 		}
 		else
 		{
@@ -1024,9 +1024,9 @@ public partial class CUI : MonoBehaviour
 
 	public Vector3 GetOriginalUIScale(string UI_Name)
 	{
-		if(this.fbg.ContainsKey(UI_Name))
+		if(this._originalUIInfo.ContainsKey(UI_Name))
 		{
-			return this.fbg[UI_Name].ࡅ;
+			return this._originalUIInfo[UI_Name]._scale;
 		}
 		else
 		{
@@ -1036,9 +1036,9 @@ public partial class CUI : MonoBehaviour
 
 	public Color GetOriginalUIColor(string UI_Name)
 	{
-		if(this.fbg.ContainsKey(UI_Name))
+		if(this._originalUIInfo.ContainsKey(UI_Name))
 		{
-			return this.fbg[UI_Name].ࡉ;
+			return this._originalUIInfo[UI_Name]._color;
 		}
 		else
 		{
@@ -1056,7 +1056,7 @@ public partial class CUI : MonoBehaviour
 			return 0.0f;
 
 		float time = 0.0f;
-		Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+		Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 		for (int i = 0; i < childAry.Length; ++i)
 		{
 			if (this.IsUITweenerType(childAry[i]) == true)
@@ -1078,7 +1078,7 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		UITweener[] utweens = this.fan.GetComponents<UITweener>();
+		UITweener[] utweens = this._target.GetComponents<UITweener>();
 		for(int i = 0; i < utweens.Length; ++i)
 		{
 			if (utweens[i] != null)
@@ -1097,7 +1097,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+		Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 		for (int i = 0; i < childAry.Length; ++i)
 		{
 			if (this.IsUITweenerType(childAry[i]) == true)
@@ -1115,7 +1115,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+		Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 		for (int i = 0; i < childAry.Length; ++i)
 		{
 			if (this.IsUITweenerType(childAry[i]) == true)
@@ -1131,7 +1131,7 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+		Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 		for (int i = 0; i < childAry.Length; ++i)
 		{
 			// Matches the exact type only, so subclasses of the given type are kept.

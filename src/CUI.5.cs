@@ -319,21 +319,21 @@ public partial class CUI : MonoBehaviour {
         this.RemoveDynamicUI(effect.name);
     }
     public void AddPopupUI(string name) {
-        ࡥ.Add(name);
+        _popupList.Add(name);
     }
     /// <summary>
     /// True while at least one popup is open.
     /// </summary>
     public bool RestPopupUI() {
-        return (0 < ࡥ.Count) ? true : false;
+        return (0 < _popupList.Count) ? true : false;
     }
     public int PopupUICount() {
-        return ࡥ.Count;
+        return _popupList.Count;
     }
 
     public string GetLastPopupUIName() {
-        if (0 < ࡥ.Count)
-            return ࡥ[ࡥ.Count - 1];
+        if (0 < _popupList.Count)
+            return _popupList[_popupList.Count - 1];
 
         return string.Empty;
     }
@@ -343,9 +343,9 @@ public partial class CUI : MonoBehaviour {
     /// empty string when nothing matches.
     /// </summary>
     public string GetPopupUIName(string name) {
-        for (int ii = 0; ii < ࡥ.Count; ++ii) {
-            if (ࡥ[ii].Contains(name)) {
-                return ࡥ[ii];
+        for (int ii = 0; ii < _popupList.Count; ++ii) {
+            if (_popupList[ii].Contains(name)) {
+                return _popupList[ii];
             }
         }
 
@@ -353,8 +353,8 @@ public partial class CUI : MonoBehaviour {
     }
 
     public bool IsExistPopUIName(string name) {
-        for (int ii = 0; ii < ࡥ.Count; ++ii) {
-            if (ࡥ[ii].Contains(name)) {
+        for (int ii = 0; ii < _popupList.Count; ++ii) {
+            if (_popupList[ii].Contains(name)) {
                 return true;
             }
         }
@@ -368,10 +368,10 @@ public partial class CUI : MonoBehaviour {
     /// nothing when no popup is open.
     /// </summary>
     public void RemovePopupUI() {
-        if (0 < ࡥ.Count) {
-            ActiveUI(ࡥ[ࡥ.Count - 1], false, true);
-            RemoveDynamicUI(ࡥ[ࡥ.Count - 1]);
-            ࡥ.RemoveAt(ࡥ.Count - 1);
+        if (0 < _popupList.Count) {
+            ActiveUI(_popupList[_popupList.Count - 1], false, true);
+            RemoveDynamicUI(_popupList[_popupList.Count - 1]);
+            _popupList.RemoveAt(_popupList.Count - 1);
             Time.timeScale = 1.0f;
         }
     }
@@ -380,11 +380,11 @@ public partial class CUI : MonoBehaviour {
     /// Matches by substring, so the first (oldest) entry containing popupName is the one closed.
     /// </summary>
     public void RemovePopupUI(string popupName) {
-        if (0 < ࡥ.Count) {
+        if (0 < _popupList.Count) {
             string name = GetPopupUIName(popupName);
             ActiveUI(name, false, true);
             RemoveDynamicUI(name);
-            ࡥ.Remove(name);
+            _popupList.Remove(name);
             Time.timeScale = 1.0f;
         }
     }
@@ -415,7 +415,7 @@ public partial class CUI : MonoBehaviour {
 
     public string UIName {
         get {
-            return ࢵ;
+            return _langPath;
         }
     }
     /// <summary>
@@ -449,78 +449,78 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
         if (!string.IsNullOrEmpty(key)) {
-            AddLocalizeComp(fan, key);
-            CLocalizeComp item = FindLocalizeComp(fan);
+            AddLocalizeComp(_target, key);
+            CLocalizeComp item = FindLocalizeComp(_target);
             string label;
             label = CLocalization.Get(key, item != null && item.m_bForceEnglish);
             if (label != null) {
                 text = label;
             }
         } else {
-            CLocalizeComp item = FindLocalizeComp(fan);
+            CLocalizeComp item = FindLocalizeComp(_target);
             if (item != null) {
-                if (fan.GetType() == typeof(UILabel) && !item.m_bFixedFont) {
-                    CLocalization.ResetFont((UILabel)fan, item.m_bForceEnglish);
+                if (_target.GetType() == typeof(UILabel) && !item.m_bFixedFont) {
+                    CLocalization.ResetFont((UILabel)_target, item.m_bForceEnglish);
                 }
                 item.m_strKey = null;
             }
         }
         if (text != null) {
-            ((UILabel)fan).text = text;
+            ((UILabel)_target).text = text;
         }
     }
     public string GetUILabelText(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UILabel)fan).text;
+        return ((UILabel)_target).text;
     }
 
     public void SetUILabelFont(string name, UIFont font) {
         if (!SetUI(name))
             return;
 
-        ((UILabel)fan).font = font;
+        ((UILabel)_target).font = font;
     }
     public UIFont GetUILabelFont(string name) {
         if (!SetUI(name))
             return null;
 
-        return ((UILabel)fan).font;
+        return ((UILabel)_target).font;
     }
 
     public string GetLabelText(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UILabel)fan).text;
+        return ((UILabel)_target).text;
     }
 
     public float GetUILabelWidth(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UILabel)fan).lineWidth;
+        return ((UILabel)_target).lineWidth;
     }
 
     public float GetUILabelHeight(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UILabel)fan).lineHeight;
+        return ((UILabel)_target).lineHeight;
     }
 
     public Color GetUISpriteColor(string name) {
         if (!SetUI(name))
             return Color.white;
 
-        return ((UIWidget)fan).color;
+        return ((UIWidget)_target).color;
     }
     public void SetUISpriteColor(string name, Color color) {
         if (!SetUI(name))
             return;
 
-        ((UIWidget)fan).color = color;
+        ((UIWidget)_target).color = color;
     }
 
     /// <summary>
@@ -531,17 +531,17 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
 
-        UICheckbox comp = (UICheckbox)fan;
+        UICheckbox comp = (UICheckbox)_target;
         if (comp.checkSprite != null) {
             COriginalUIInfo originalInfo = GetOriginalUIInfo(comp.checkSprite.name);
             if (originalInfo != null) {
-                Color color = originalInfo.ࡉ;
+                Color color = originalInfo._color;
                 if (check)
                     color.a = 1.0f;
                 else
                     color.a = 0.0f;
 
-                originalInfo.ࡉ = color;
+                originalInfo._color = color;
             }
         }
         comp.isChecked = check;
@@ -550,83 +550,83 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return false;
 
-        return ((UICheckbox)fan).isChecked;
+        return ((UICheckbox)_target).isChecked;
     }
     public void SetUICheckboxTweenTime(string name, float tweenTime) {
         if (!SetUI(name))
             return;
 
-        ((UICheckbox)fan).checkSpriteTweenTime = tweenTime;
+        ((UICheckbox)_target).checkSpriteTweenTime = tweenTime;
     }
 
     public void EditUISpriteAtlas(string name, UIAtlas atlas) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).atlas = atlas;
+        ((UISprite)_target).atlas = atlas;
     }
     public void EditUISprite(string name, string spriteName) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).spriteName = spriteName;
+        ((UISprite)_target).spriteName = spriteName;
     }
     public void EditUISpriteType(string name, UISprite.Type type) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).type = type;
+        ((UISprite)_target).type = type;
     }
     public void EditUISpriteFillDirection(string name, UISprite.FillDirection direction) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).fillDirection = direction;
+        ((UISprite)_target).fillDirection = direction;
     }
     public void EditUISpriteInvert(string name, bool invert) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).invert = invert;
+        ((UISprite)_target).invert = invert;
     }
     public void EditUISpriteFillAmount(string name, float amount) {
         if (!SetUI(name))
             return;
 
-        ((UISprite)fan).fillAmount = amount;
+        ((UISprite)_target).fillAmount = amount;
     }
 
     public float GetUISpriteWidth(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UISprite)fan).mainTexture.width;
+        return ((UISprite)_target).mainTexture.width;
     }
     public float GetUISpriteHeight(string name) {
         if (!SetUI(name))
             return 0.0f;
 
-        return ((UISprite)fan).mainTexture.height;
+        return ((UISprite)_target).mainTexture.height;
     }
     public string GetUISpriteName(string name) {
         if (!SetUI(name))
             return string.Empty;
 
-        return ((UISprite)fan).spriteName;
+        return ((UISprite)_target).spriteName;
     }
 
     public void EditUIPanelAlpha(string name, float alpha) {
         if (!SetUI(name))
             return;
 
-        ((UIPanel)fan).alpha = alpha;
+        ((UIPanel)_target).alpha = alpha;
     }
 
     public void SetUIGridRepositionNow(string name, bool reposition) {
         if (!SetUI(name))
             return;
 
-        ((UIGrid)fan).repositionNow = reposition;
+        ((UIGrid)_target).repositionNow = reposition;
     }
     /// <summary>
     /// Returns false when the panel has no SpringPanel component.
@@ -635,7 +635,7 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return false;
 
-        SpringPanel sp = (SpringPanel)((UIPanel)fan).GetComponent(typeof(SpringPanel));
+        SpringPanel sp = (SpringPanel)((UIPanel)_target).GetComponent(typeof(SpringPanel));
         if (sp == null) {
             return false;
         }
@@ -654,35 +654,35 @@ public partial class CUI : MonoBehaviour {
         if (!SetUI(name))
             return;
 
-        ((UITexture)fan).mainTexture = texture;
+        ((UITexture)_target).mainTexture = texture;
     }
     public void EditUITexture(string name, string path) {
         if (!SetUI(name))
             return;
 
         Texture2D tex = (Texture2D)ResourceSwitcher.Load(path, typeof(Texture2D));
-        ((UITexture)fan).mainTexture = tex;
+        ((UITexture)_target).mainTexture = tex;
     }
 
     public Vector2 GetUIJoystickPosition(string name) {
         if (!SetUIJoystick(name))
             return Vector2.zero;
 
-        return fap.position;
+        return _joystick_target.position;
     }
 
     public int GetUIJoystickTabCount(string name) {
         if (!SetUIJoystick(name))
             return 0;
 
-        return fap.tapCount;
+        return _joystick_target.tapCount;
     }
 
     public bool GetUIButtonPressed(string name) {
         if (!SetUIButton(name))
             return false;
 
-        return fao.isPressed;
+        return _button_target.isPressed;
     }
     /// <summary>
     /// Child buttons include inactive ones. Enabling reverts to the original colors, and disabling
@@ -692,9 +692,9 @@ public partial class CUI : MonoBehaviour {
         if (!SetUIButton(name))
             return;
 
-        fao.isEnabled = isEnabled;
+        _button_target.isEnabled = isEnabled;
         if (includeChildren) {
-            Component[] comps = fao.GetComponentsInChildren<Component>(true);
+            Component[] comps = _button_target.GetComponentsInChildren<Component>(true);
             for (int ii = 0; ii < comps.Length; ++ii) {
                 if (comps[ii].GetType() == typeof(UIButton)) {
                     UIButton uiButton = (UIButton)comps[ii];
@@ -706,15 +706,15 @@ public partial class CUI : MonoBehaviour {
         if (isEnabled) {
             RevertOriginalColor(name, includeChildren);
         } else {
-            SetColor(name, fao.disabledColor, includeChildren);
+            SetColor(name, _button_target.disabledColor, includeChildren);
         }
     }
     public void SetUIButtonUpdateColor(string name) {
         if (!SetUIButton(name))
             return;
 
-        fao.isEnabled = false;
-        fao.UpdateColor(false, true);
+        _button_target.isEnabled = false;
+        _button_target.UpdateColor(false, true);
     }
     /// <summary>
     /// A zero position means there is no saved position, so the panel is not moved.
@@ -727,26 +727,26 @@ public partial class CUI : MonoBehaviour {
         if (!SetUIDraggablePanel(name))
             return;
 
-        faq.MoveAbsoluteUser(pos);
+        _uiDraggablePanel_target.MoveAbsoluteUser(pos);
     }
 
     public Vector3 GetUIDraggablePanelLastPos(string name) {
         if (!SetUIDraggablePanel(name))
             return Vector3.zero;
 
-        return faq.lastPosition;
+        return _uiDraggablePanel_target.lastPosition;
     }
 
     public System.Collections.IEnumerator UIDraggablePanelRestrictWithinBoundsForce(string name, float delay) {
         yield return new WaitForSeconds(delay);
-        faq.RestrictWithinBounds(name, true, false);
+        _uiDraggablePanel_target.RestrictWithinBounds(name, true, false);
     }
 
     public void EditUISliderValue(string name, float value) {
         if (!SetUI(name))
             return;
 
-        ((UISlider)fan).sliderValue = value;
+        ((UISlider)_target).sliderValue = value;
     }
     /// <summary>
     /// Does nothing for a null item. The long-press data holds the item's id, and SetItemInfomation

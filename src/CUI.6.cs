@@ -385,7 +385,7 @@ public partial class CUI : MonoBehaviour
 		// The rookie popup waits until no other popup is open and its image has been downloaded.
 		// The monthly popup only needs its image.
 		if(CSingleton<CGlobalUI>.Instance.isStoreValid == true &&
-		   fbh == true &&
+		   _showRookiePackagePopup == true &&
 		   AccountManager.Instance.RookiePackageImgDownloaded == true &&
 		   PopupUICount() == 0)
 		{
@@ -393,7 +393,7 @@ public partial class CUI : MonoBehaviour
 		}
 		
 		if(CSingleton<CGlobalUI>.Instance.isStoreValid == true &&
-		   fbi == true &&
+		   _showMonthlyPackagePopup == true &&
 		   AccountManager.Instance.MonthlyPackageImgDownloaded == true)
 		{
 			ShowMonthlyPackagePurchasePopup();
@@ -403,16 +403,16 @@ public partial class CUI : MonoBehaviour
 		// once, and the unlock time is cleared so a click can keep it off. Until then the countdown
 		// label is refreshed with the time left. Hours wrap at 24, so a wait of a day or more shows
 		// only the part left over.
-		if(fbj != DateTime.MinValue && fbj.Ticks < DateTime.Now.Ticks)
+		if(_monthlyPackageUnlockTime != DateTime.MinValue && _monthlyPackageUnlockTime.Ticks < DateTime.Now.Ticks)
 		{
-			ActiveUI("Btt_receive" + fbk.ToString(), true, false);
-			fbj = DateTime.MinValue;
+			ActiveUI("Btt_receive" + _monthlyPackageDay.ToString(), true, false);
+			_monthlyPackageUnlockTime = DateTime.MinValue;
 		}
-		else if(fbj != DateTime.MinValue)
+		else if(_monthlyPackageUnlockTime != DateTime.MinValue)
 		{
-			TimeSpan remaining = fbj.Subtract(DateTime.Now);
+			TimeSpan remaining = _monthlyPackageUnlockTime.Subtract(DateTime.Now);
 			string remainTime = string.Format("{0:00}:{1:00}:{2:00}", remaining.Hours, remaining.Minutes, remaining.Seconds);
-			EditUILabelText("package_item_remain_time" + fbk.ToString(), remainTime);
+			EditUILabelText("package_item_remain_time" + _monthlyPackageDay.ToString(), remainTime);
 		}
 	}
 	#endregion
@@ -692,7 +692,7 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	private void EH_btn_RookiePackage()
 	{
-		fbh = true;
+		_showRookiePackagePopup = true;
 	}
 	
 	/// <summary>
@@ -700,12 +700,12 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	private void EH_btn_MonthlyPackage()
 	{
-		// If the flag is false, the purchase popup is queued through fbi. Otherwise the package
-		// list is requested, using day 0, and a wait popup is shown until the reply arrives or the
-		// 10 second wait runs out.
+		// If the flag is false, the purchase popup is queued through _showMonthlyPackagePopup.
+		// Otherwise the package list is requested, using day 0, and a wait popup is shown until the
+		// reply arrives or the 10 second wait runs out.
 		if(false == CSingleton<CClient>.Instance.m_Player.m_Info.m_bSalesPackage)
 		{
-			fbi = true;
+			_showMonthlyPackagePopup = true;
 		}
 		else
 		{
@@ -748,7 +748,7 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	public void ShowRookiePackagePopup()
 	{
-		fbh = false;
+		_showRookiePackagePopup = false;
 		// The popup is skipped when this account flag is set or when the player's location is past
 		// CDefine.ROOKIEPACKAGE_ACTIVE_SEARCH_PLACE. The request is cleared first, so a skipped
 		// popup is not tried again on the next update.
@@ -815,9 +815,9 @@ public partial class CUI : MonoBehaviour
 		CShopControl shopControl = (CShopControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_SHOP_CONTROL);
 		EditUILabelText("popup_monthly_package_price", shopControl.MonthlyPackage.price_res);
 		EditUITexture("bg_texture_monthly_package", AccountManager.Instance.MonthlyPackageImg);
-		// fbi is cleared only after the popup is built, so UpdatePackagePopup does not open it
-		// again.
-		fbi = false;
+		// _showMonthlyPackagePopup is cleared only after the popup is built, so UpdatePackagePopup
+		// does not open it again.
+		_showMonthlyPackagePopup = false;
 	}
 	
 	/// <summary>
@@ -876,15 +876,15 @@ public partial class CUI : MonoBehaviour
 			EditUILabelText("package_item_remain_completed" + i.ToString(), null, "script_text_completed");
 			// The same current day is written on every pass. UpdatePackagePopup reads it to find
 			// which row's timer and button to update.
-			fbk = packageList.m_nCurDay.n;
+			_monthlyPackageDay = packageList.m_nCurDay.n;
 			// Only the current day can be claimed. If the server still reports seconds left, the
-			// button stays off and fbj records when it unlocks. With zero or fewer seconds left,
-			// the button shows at once.
+			// button stays off and _monthlyPackageUnlockTime records when it unlocks. With zero or
+			// fewer seconds left, the button shows at once.
 			if(i == packageList.m_nCurDay.n)
 			{
 				if(packageList.m_nRemainSec.n > 0)
 				{
-					fbj = DateTime.Now.AddSeconds(packageList.m_nRemainSec.n);
+					_monthlyPackageUnlockTime = DateTime.Now.AddSeconds(packageList.m_nRemainSec.n);
 					ActiveUI("Btt_receive" + i.ToString(), false, false);
 				}
 				else

@@ -6,57 +6,25 @@ using UnityEngine;
 public partial class CUI : MonoBehaviour
 {
 	#region ## 필드 별칭 ##
-	// CUI.2 ~ CUI.6 reach the fields CUI.cs declares under these names; each reads and writes the
-	// same storage.
-	protected Dictionary<string, Component> fas { get { return _components; } }
-	protected Component fan { get { return _target; } set { _target = value; } }
-	protected Dictionary<string, UIButton> fat { get { return _button; } }
-	protected UIButton fao { get { return _button_target; } set { _button_target = value; } }
-	protected Dictionary<string, UIJoystick> fau { get { return _joystick; } }
-	protected UIJoystick fap { get { return _joystick_target; } set { _joystick_target = value; } }
-	protected Dictionary<string, UIDraggablePanel> ࠐ { get { return _uiDraggablePanel; } }
-	protected UIDraggablePanel faq { get { return _uiDraggablePanel_target; } set { _uiDraggablePanel_target = value; } }
-	protected Dictionary<string, Dictionary<UIButtonMessage.Trigger, UIButtonMessage>> ࠊ { get { return _uiButtonMessages; } }
-	protected UIButtonMessage ࡡ { get { return _uiButtonMessage_target; } set { _uiButtonMessage_target = value; } }
-	protected Dictionary<string, Animation> fav { get { return _animations; } }
-	protected Animation far { get { return _animation_target; } set { _animation_target = value; } }
-	protected List<CAnimationUI> faw { get { return _animationList; } }
-	protected Dictionary<string, CFadeUI> fax { get { return _fadeUI; } }
-	protected List<string> ࢿ { get { return _fadeListDestroy; } }
-	protected Dictionary<string, CImpactUI> ࢫ { get { return _impactUI; } }
-	protected List<string> ࡾ { get { return _impactListDestroy; } }
-	protected Dictionary<string, CMovingUI> fay { get { return _movingUI; } }
-	protected List<string> faz { get { return _movingListDestroy; } }
-	protected Dictionary<string, CRotatingUI> ࡊ { get { return _rotatingUI; } }
-	protected List<string> fba { get { return _rotatingListDestroy; } }
-	protected Dictionary<string, CUISpriteFillAmount> ࡦ { get { return _spriteFillAmountList; } }
-	protected List<string> fbb { get { return _spriteFillAmountListDestroy; } }
-	protected Dictionary<string, CActiveUI> ࣈ { get { return _activeUI; } }
-	protected List<string> fbc { get { return _activeListDestroy; } }
-	protected Dictionary<string, Texture2D> fbf { get { return _profileUI; } }
-	protected Dictionary<string, COriginalUIInfo> fbg { get { return _originalUIInfo; } }
-	protected Dictionary<string, float> ࢽ { get { return _hero_timeStop; } }
-
 	// 화면 이름: the screens and CGlobalUI name _langPath in their own way.
-	protected string ࢵ { get { return _langPath; } set { _langPath = value; } }
 	protected string m_strSceneName { get { return _langPath; } set { _langPath = value; } }
 	public string sceneName { get { return _langPath; } set { _langPath = value; } }
 	#endregion
 
 	// 팝업 리스트 (oldest first)
-	protected List<string> ࡥ = new List<string>();
+	protected List<string> _popupList = new List<string>();
 
 	// Suffix counters for the effects added with bPlusList / bActive.
-	protected int ࡨ;
-	protected int fbd;
-	protected int fbe;
-	protected int ࡠ;
+	protected int _rotatingCount;
+	protected int _fadeCount;
+	protected int _impactCount;
+	protected int _movingCount;
 
 	// 패키지: rookie and monthly popup requests, the monthly claim's unlock time and current day.
-	protected bool fbh;
-	protected bool fbi;
-	protected DateTime fbj;
-	protected int fbk;
+	protected bool _showRookiePackagePopup;
+	protected bool _showMonthlyPackagePopup;
+	protected DateTime _monthlyPackageUnlockTime;
+	protected int _monthlyPackageDay;
 
 	// Set by the screens before InitUI.
 	protected Vector2 m_uiDesignSize;
@@ -124,18 +92,18 @@ public partial class CUI : MonoBehaviour
 
 	public class CRotatingUI
 	{
-		public Component fbz;
-		public float fca;
-		public float fcb;
-		public Vector3 ࠂ;
-		public bool ࡪ;
-		public bool ࢥ;
-		public bool fcc;
-		public bool ࡤ;
-		public bool fcd;
-		public byte ࡲ;
-		public byte ࢯ;
-		public byte ࠁ;
+		public Component _compTarget;
+		public float _nStartTime;
+		public float _nEndTime;
+		public Vector3 _originalRotation;
+		public bool _bVisibleBeforeStart;
+		public bool _bOrderX;
+		public bool _bOrderY;
+		public bool _bOrderZ;
+		public bool _bReverse;
+		public byte _byteDegreeX;
+		public byte _byteDegreeY;
+		public byte _byteDegreeZ;
 	}
 
 	public class CUISpriteFillAmount
@@ -145,32 +113,26 @@ public partial class CUI : MonoBehaviour
 		public float _nEndTime;
 		public float _fBeforeFillAmount;
 		public float _fChangeFillAmount;
-
-		public Component fce { get { return _compTarget; } }
-		public float ࠚ { get { return _nStartTime; } }
-		public float fcf { get { return _nEndTime; } }
-		public float fcg { get { return _fBeforeFillAmount; } }
-		public float fch { get { return _fChangeFillAmount; } }
 	}
 
 	public class CActiveUI
 	{
-		public bool ࡤ;
-		public bool ࠏ;
-		public float ࡥ;
+		public bool _bActive;
+		public bool _bSetChild;
+		public float _nActiveTime;
 	}
 
 	public class COriginalUIInfo
 	{
-		public Vector3 fbl;
-		public Vector3 ࡅ;
-		public Color ࡉ;
+		public Vector3 _position;
+		public Vector3 _scale;
+		public Color _color;
 
 		public COriginalUIInfo(Vector3 position, Vector3 scale, Color color)
 		{
-			fbl = position;
-			ࡅ = scale;
-			ࡉ = color;
+			_position = position;
+			_scale = scale;
+			_color = color;
 		}
 	}
 	#endregion
@@ -184,10 +146,10 @@ public partial class CUI : MonoBehaviour
 		if (this.SetUI(UI_Name) == false)
 			return;
 
-		this.fan.gameObject.SetActive(active);
+		this._target.gameObject.SetActive(active);
 		if (setChild == true)
 		{
-			Component[] childAry = this.fan.GetComponentsInChildren<Component>(true);
+			Component[] childAry = this._target.GetComponentsInChildren<Component>(true);
 			for (int i = 0; i < childAry.Length; ++i)
 				childAry[i].gameObject.SetActive(active);
 		}
@@ -197,13 +159,13 @@ public partial class CUI : MonoBehaviour
 	public void EditButtonLinkScript(string UI_Name, MonoBehaviour script, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
 	{
 		if (this.SetUIButtonMessage(UI_Name, trigger))
-			this.ࡡ.target = script.gameObject;
+			this._uiButtonMessage_target.target = script.gameObject;
 	}
 
 	public void EditButtonLinkFunction(string UI_Name, string functionName, UIButtonMessage.Trigger trigger = UIButtonMessage.Trigger.OnClick)
 	{
 		if (this.SetUIButtonMessage(UI_Name, trigger))
-			this.ࡡ.functionName = functionName;
+			this._uiButtonMessage_target.functionName = functionName;
 	}
 
 	public void RevertUIData(string UI_Name)
