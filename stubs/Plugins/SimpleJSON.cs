@@ -1,4 +1,4 @@
-// Stand-in for SimpleJSON, the JSON reader CUI.2 uses for stored receipts (base64 of JSON text);
+// Stand-in for SimpleJSON, the JSON reader CUI.Lookup.cs uses for stored receipts (base64 of JSON text);
 // the parsing is System.Text.Json's.
 using System;
 using System.Text.Json;
