@@ -117,7 +117,6 @@ public partial class CUI : MonoBehaviour
 
     _movingUI.Clear() ;
     listKey.Clear() ;
-    listKey = null ;
 
     // The pending-removal list is cleared too, so no stale key is removed on the next update.
     for( int i = 0 ; i < _movingListDestroy.Count ; i++ )
@@ -131,11 +130,11 @@ public partial class CUI : MonoBehaviour
   // Moving에서 길이가 모두 끝난 객체를 제거합니다.
   private void UpdateMovingUI()
   {
-    CMovingUI cMovingUI = null ;
+    CMovingUI cMovingUI ;
       
     foreach( string key in _movingUI.Keys )
     {
-      cMovingUI = _movingUI[key] as CMovingUI ;
+      cMovingUI = _movingUI[key] ;
 
       // 객체가 Null 경우
       if( cMovingUI == null || cMovingUI._compTarget == null )
@@ -420,7 +419,6 @@ public partial class CUI : MonoBehaviour
 
     _impactUI.Clear() ;
     listKey.Clear() ;
-    listKey = null ;
 
     for( int i = 0 ; i < _impactListDestroy.Count ; i++ )
     { 
@@ -433,11 +431,11 @@ public partial class CUI : MonoBehaviour
   // 시간이 끝난 Object를 제거합니다
   private void UpdateImpactUI()
   {
-    CImpactUI cImapct = null ;
+    CImpactUI cImapct ;
       
     foreach( string key in _impactUI.Keys )
     {
-      cImapct = _impactUI[key] as CImpactUI ;
+      cImapct = _impactUI[key] ;
 
       // 제거 대기 리스트에 객체 관련 리스트를 추가
       if( cImapct == null || cImapct._compTarget == null )
@@ -493,7 +491,7 @@ public partial class CUI : MonoBehaviour
         // 2 = 커졌다 작아짐
         case 2 :
           {
-            float fPer = 0 ;
+            float fPer ;
 
             // Types 2 and 3 split the play time in half. The fraction rises to 1 at the midpoint
             // and falls back to 0, so with range 0.5 the factor peaks at 1.5 for type 2 and
@@ -512,7 +510,7 @@ public partial class CUI : MonoBehaviour
           }
         case 3 :
           {
-            float fPer = 0 ;
+            float fPer ;
 
             if( Time.time < ( ( cImapct._nEndTime - cImapct._nStartTime ) / 2.0f ) + cImapct._nStartTime )
             {
@@ -813,7 +811,6 @@ public partial class CUI : MonoBehaviour
 
     _fadeUI.Clear() ;
     listKey.Clear() ;
-    listKey = null ;
 
     for( int i = 0 ; i < _fadeListDestroy.Count ; i++ )
     { 
@@ -826,11 +823,11 @@ public partial class CUI : MonoBehaviour
   // 끝나는 타이밍 이후 Fade 연출을 제거 리스트에 추가합니다
   private void UpdateFadeUI()
   {
-    CFadeUI cFade = null ;
+    CFadeUI cFade ;
       
     foreach( string key in _fadeUI.Keys )
     {
-      cFade = _fadeUI[key] as CFadeUI ;
+      cFade = _fadeUI[key] ;
 
       if( cFade == null || cFade._compTarget == null )
       {
@@ -932,7 +929,7 @@ public partial class CUI : MonoBehaviour
         // A fade-in's fraction rises with elapsed time and a fade-out's falls with remaining time.
         // Either way it scales the stored alpha, so with a stored alpha of 0.8, halfway through a
         // fade gives 0.4.
-        float fPer = 0 ;
+        float fPer ;
 
         if( cFade._bFadeIn == true )
         {
@@ -980,7 +977,7 @@ public partial class CUI : MonoBehaviour
   // 안쓰는 애니메이션을 지우는 Update문
   private void UpdateAnimationUI()
   {
-    CAnimationUI cAnimation = null ;
+    CAnimationUI cAnimation ;
     int nIndex = 0 ;
 
     while( nIndex < _animationList.Count )
@@ -1118,7 +1115,6 @@ public partial class CUI : MonoBehaviour
 
     _spriteFillAmountList.Clear() ;
     listKey.Clear() ;
-    listKey = null ;
 
     for( int i = 0 ; i < _spriteFillAmountListDestroy.Count ; i++ )
     { 

@@ -69,7 +69,7 @@ public partial class CUI : MonoBehaviour
 		string result;
 		// Zero or negative power shows as an empty string rather than "0". Otherwise the number
 		// gets thousands separators.
-		if(power > Convert.ToInt32(0))
+		if(power > 0)
 		{
 			result = InsertComma(power.ToString());
 		}
@@ -85,7 +85,7 @@ public partial class CUI : MonoBehaviour
 		CItemControl itemControl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
 		int power = itemControl.CalcItemPower(item, firstOverride, secondOverride, thirdOverride);
 		string result;
-		if(power > Convert.ToInt32(0))
+		if(power > 0)
 		{
 			result = InsertComma(power.ToString());
 		}
@@ -310,7 +310,7 @@ public partial class CUI : MonoBehaviour
 		{
 			imageIndex = (int)datas;
 		}
-		string title = string.Empty;
+		string title;
 		// Type 6 uses the event title stored by the Soomla manager instead of a localized key.
 		if(6 != imageIndex)
 		{
@@ -354,8 +354,6 @@ public partial class CUI : MonoBehaviour
 	/// <param name="shareType">0 : level, 1 : specialSkill, 2 : SpecialWeapon, 3 : SpecialArmor, 4 : ChangeUniform, 5 : donttouch</param>
 	public virtual void ShareImageCallback(string result, string message, int shareType)
 	{
-		CUnitControl unitControl = (CUnitControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-
 		// Only the exact string "TRUE" counts as success. Anything else brings the share buttons
 		// back.
 		if("TRUE" == result)
@@ -422,8 +420,8 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	private void ShowTutorialClearShareRewardPopup()
 	{
-		GameObject prefab = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
-		AddDynamicUI(prefab.transform, "Anchor");
+		GameObject newObj = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
+		AddDynamicUI(newObj.transform, "Anchor");
 		AddPopupUI("popup_share_result(Clone)");
 		
 		EditButtonLinkScript("Btt_touch", this, UIButtonMessage.Trigger.OnClick);
@@ -432,7 +430,7 @@ public partial class CUI : MonoBehaviour
 		ActiveUI("Facebook_event", true);
 		
 		// Next(1,7) returns 1 to 6, so the background is one of "sns_01" to "sns_06".
-		int pNum = Convert.ToInt32(new System.Random().Next(1,7));
+		int pNum = new System.Random().Next(1,7);
 		string imagePath = "sns_0" + pNum;
 		EditUISprite("Share_image_bg", imagePath);
 		ActiveUI("Btt_facebook_connect", false);
@@ -615,8 +613,8 @@ public partial class CUI : MonoBehaviour
 	public void ShowRankPopup()
 	{
 		string strPvpKey = "PVPInfo";
-		GameObject prefab = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PVP_Rank_Mark_info"));
-		AddDynamicUI(prefab.transform, "Anchor", strPvpKey);
+		GameObject newObj = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PVP_Rank_Mark_info"));
+		AddDynamicUI(newObj.transform, "Anchor", strPvpKey);
 		AddPopupUI("popup_PVP_Rank_Mark_info(Clone)" + strPvpKey);
 		
 		EditUILabelText("popup_title" + strPvpKey, null, "script_rank_infomation");
@@ -650,10 +648,10 @@ public partial class CUI : MonoBehaviour
 		myPosition.x = currentPosition.x;
 		SetLocalPosition("PVP_my_position" + strPvpKey, myPosition);
 		
-		string Gold = CLocalization.Get("script_rank_infomation_gold_bonus");
-		Gold = Gold.Replace("%1", PvpClass.m_nGoldBonus.ToString());
+		string goldBonus = CLocalization.Get("script_rank_infomation_gold_bonus");
+		goldBonus = goldBonus.Replace("%1", PvpClass.m_nGoldBonus.ToString());
 		string text = CLocalization.Get("script_rank_infomation_current_effect");
-		text = text.Replace("%1", Gold);
+		text = text.Replace("%1", goldBonus);
 		EditUILabelText("txt_help" + strPvpKey, text);
 
 		switch(level)
@@ -831,15 +829,15 @@ public partial class CUI : MonoBehaviour
 		GameObject templateDay = (GameObject)ResourceSwitcher.Load("Prefabs/UI/monthly_package_item");
 		
 		
-		GameObject prefab = null;
+		GameObject newObj;
 		// Any old copy of the popup is removed first, so the null check below finds nothing and a
 		// new one is created. Rookie, monthly purchase and list popups all share this one prefab,
 		// so each of them has to hide or show its own parts again.
 		RemoveDynamicUI("popup_monthly_package(Clone)");
 		if(null == GetUI("popup_monthly_package(Clone)"))
 		{
-			prefab = (GameObject)Instantiate(templatePopup);
-			AddDynamicUI(prefab.transform, "Anchor");
+			newObj = Instantiate(templatePopup);
+			AddDynamicUI(newObj.transform, "Anchor");
 		}
 		AddPopupUI("popup_monthly_package(Clone)");
 		
@@ -857,8 +855,8 @@ public partial class CUI : MonoBehaviour
 		// row.
 		for(int i=1;i<31;i++)
 		{
-			prefab = (GameObject)Instantiate(templateDay);
-			AddDynamicUI(prefab.transform, "monthly_package_list_grid", i.ToString());
+			newObj = Instantiate(templateDay);
+			AddDynamicUI(newObj.transform, "monthly_package_list_grid", i.ToString());
 			
 			string strDay = CLocalization.Get("script_monthly_package_day");
 			strDay = strDay.Replace("%1", i.ToString());
@@ -903,8 +901,8 @@ public partial class CUI : MonoBehaviour
 		}
 
 		SetUIGridRepositionNow("monthly_package_list_grid", true);
-		UIGrid ui = (UIGrid)GetUI("monthly_package_list_grid");
-		Vector3 v = GetUIDraggablePanelLastPos("monthly_package_Panel");
+		UIGrid grid = (UIGrid)GetUI("monthly_package_list_grid");
+		Vector3 panelPos = GetUIDraggablePanelLastPos("monthly_package_Panel");
 		int currentDay = packageList.m_nCurDay.n;
 		if(currentDay < 3)
 		{
@@ -917,8 +915,8 @@ public partial class CUI : MonoBehaviour
 		// Scrolls the list so the current day sits near the top: days below 3 clamp to 2 and days
 		// above 28 clamp to 29, so the offset runs from 0 to 27 cells. For day 10 the panel moves
 		// down 8 cell heights; days 1 and 2 leave it unmoved.
-		v.y += (currentDay - 2) * ui.cellHeight;
-		SetUIDraggablePanelLastPos("monthly_package_Panel", v);
+		panelPos.y += (currentDay - 2) * grid.cellHeight;
+		SetUIDraggablePanelLastPos("monthly_package_Panel", panelPos);
 	}
 	
 	/// <summary>

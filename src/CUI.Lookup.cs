@@ -87,7 +87,6 @@ public partial class CUI : MonoBehaviour
             }
         }
         sNameKey.Clear();
-        sNameKey = null;
         return true;
     }
 
@@ -365,7 +364,7 @@ public partial class CUI : MonoBehaviour
         client.SendC_GS_EVENT_CONTINUE(data);
         CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", this);
         // WaitForCloseEmpty shows the waiting popup again after 10 seconds.
-        StartCoroutine("WaitForCloseEmpty", (object)10);
+        StartCoroutine("WaitForCloseEmpty", 10);
     }
 
     // 인앱 재구매
@@ -475,7 +474,6 @@ public partial class CUI : MonoBehaviour
         }
         _profileUI.Clear();
         sKey.Clear();
-        sKey = null;
     }
 
     public void ClearOriginalUIInfo()
@@ -493,7 +491,6 @@ public partial class CUI : MonoBehaviour
         }
         _originalUIInfo.Clear();
         sKey.Clear();
-        sKey = null;
     }
 
     private void ClearParticle()
@@ -879,18 +876,18 @@ public partial class CUI : MonoBehaviour
         {
             return false;
         }
-        CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
-        m_RotatingUI._compTarget = _target;
+        CUI.CRotatingUI cRotatingUI = new CUI.CRotatingUI();
+        cRotatingUI._compTarget = _target;
         // Times are absolute. With Time.time 10, fDelay 0.5 and fDuration 2, rotation runs from
         // 10.5 to 12.5.
-        m_RotatingUI._nStartTime = Time.time + fDelay;
-        m_RotatingUI._nEndTime = Time.time + fDelay + fDuration;
-        m_RotatingUI._bOrderX = bOrderX;
-        m_RotatingUI._bOrderY = bOrderY;
-        m_RotatingUI._bOrderZ = bOrderZ;
-        m_RotatingUI._bReverse = bReverse;
-        m_RotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
-        m_RotatingUI._originalRotation = m_RotatingUI._compTarget.transform.localEulerAngles;
+        cRotatingUI._nStartTime = Time.time + fDelay;
+        cRotatingUI._nEndTime = Time.time + fDelay + fDuration;
+        cRotatingUI._bOrderX = bOrderX;
+        cRotatingUI._bOrderY = bOrderY;
+        cRotatingUI._bOrderZ = bOrderZ;
+        cRotatingUI._bReverse = bReverse;
+        cRotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
+        cRotatingUI._originalRotation = cRotatingUI._compTarget.transform.localEulerAngles;
         // With bActive false, an existing rotation for this widget is replaced. With bActive true,
         // another entry is added under the name plus a counter suffix, so several rotations can
         // run at once.
@@ -901,11 +898,11 @@ public partial class CUI : MonoBehaviour
         }
         if (_rotatingUI.ContainsKey(_target.name) == false)
         {
-            _rotatingUI.Add(_target.name, m_RotatingUI);
+            _rotatingUI.Add(_target.name, cRotatingUI);
         }
         else
         {
-            _rotatingUI.Add(_target.name + (_rotatingCount++), m_RotatingUI);
+            _rotatingUI.Add(_target.name + (_rotatingCount++), cRotatingUI);
         }
         return true;
     }
@@ -921,18 +918,18 @@ public partial class CUI : MonoBehaviour
         {
             return false;
         }
-        CUI.CRotatingUI m_RotatingUI = new CUI.CRotatingUI();
-        m_RotatingUI._compTarget = _target;
-        m_RotatingUI._nStartTime = Time.time + fDelay;
-        m_RotatingUI._nEndTime = Time.time + fDelay + fDuration;
-        m_RotatingUI._byteDegreeX = bDegreeX;
-        m_RotatingUI._byteDegreeY = bDegreeY;
-        m_RotatingUI._byteDegreeZ = bDegreeZ;
-        m_RotatingUI._bOrderX = bOrderX;
-        m_RotatingUI._bOrderY = bOrderY;
-        m_RotatingUI._bOrderZ = bOrderZ;
-        m_RotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
-        m_RotatingUI._originalRotation = m_RotatingUI._compTarget.transform.localEulerAngles;
+        CUI.CRotatingUI cRotatingUI = new CUI.CRotatingUI();
+        cRotatingUI._compTarget = _target;
+        cRotatingUI._nStartTime = Time.time + fDelay;
+        cRotatingUI._nEndTime = Time.time + fDelay + fDuration;
+        cRotatingUI._byteDegreeX = bDegreeX;
+        cRotatingUI._byteDegreeY = bDegreeY;
+        cRotatingUI._byteDegreeZ = bDegreeZ;
+        cRotatingUI._bOrderX = bOrderX;
+        cRotatingUI._bOrderY = bOrderY;
+        cRotatingUI._bOrderZ = bOrderZ;
+        cRotatingUI._bVisibleBeforeStart = bVisibleBeforeStart;
+        cRotatingUI._originalRotation = cRotatingUI._compTarget.transform.localEulerAngles;
         if (bActive == false && _rotatingUI.ContainsKey(_target.name) == true)
         {
             _rotatingUI[_target.name] = null;
@@ -940,11 +937,11 @@ public partial class CUI : MonoBehaviour
         }
         if (_rotatingUI.ContainsKey(_target.name) == false)
         {
-            _rotatingUI.Add(_target.name, m_RotatingUI);
+            _rotatingUI.Add(_target.name, cRotatingUI);
         }
         else
         {
-            _rotatingUI.Add(_target.name + (_rotatingCount++), m_RotatingUI);
+            _rotatingUI.Add(_target.name + (_rotatingCount++), cRotatingUI);
         }
         return true;
     }
@@ -986,7 +983,6 @@ public partial class CUI : MonoBehaviour
         }
         _rotatingUI.Clear();
         sKey.Clear();
-        sKey = null;
         for (int k = 0; k < _rotatingListDestroy.Count; k++)
         {
             _rotatingListDestroy[k] = null;
@@ -996,121 +992,121 @@ public partial class CUI : MonoBehaviour
 
     private void UpdateRotatingUI()
     {
-        CUI.CRotatingUI m_RotatingUI = null;
+        CUI.CRotatingUI cRotatingUI;
         // Entries to drop are gathered in _rotatingListDestroy and removed after the loop, because
         // removing from a dictionary while enumerating its keys throws InvalidOperationException.
         foreach (string key in _rotatingUI.Keys)
         {
-            m_RotatingUI = _rotatingUI[key];
-            if (m_RotatingUI == null || m_RotatingUI._compTarget == null)
+            cRotatingUI = _rotatingUI[key];
+            if (cRotatingUI == null || cRotatingUI._compTarget == null)
             {
                 _rotatingListDestroy.Add(key);
                 continue;
             }
             // Once the end time has passed, the starting angles are restored before the entry is
             // dropped.
-            if (m_RotatingUI._nEndTime < Time.time)
+            if (cRotatingUI._nEndTime < Time.time)
             {
-                m_RotatingUI._compTarget.transform.localEulerAngles = m_RotatingUI._originalRotation;
+                cRotatingUI._compTarget.transform.localEulerAngles = cRotatingUI._originalRotation;
                 _rotatingListDestroy.Add(key);
                 continue;
             }
             // Before the start time, the widget and all its descendants are set to the
             // visible-before-start flag. When that flag is true, the parents are activated too so
             // the widget actually shows.
-            if (m_RotatingUI._nStartTime > Time.time)
+            if (cRotatingUI._nStartTime > Time.time)
             {
-                m_RotatingUI._compTarget.gameObject.SetActive(m_RotatingUI._bVisibleBeforeStart);
-                if (m_RotatingUI._bVisibleBeforeStart == true)
+                cRotatingUI._compTarget.gameObject.SetActive(cRotatingUI._bVisibleBeforeStart);
+                if (cRotatingUI._bVisibleBeforeStart == true)
                 {
-                    for (Transform csParent = m_RotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
+                    for (Transform csParent = cRotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
                     {
                         csParent.gameObject.SetActive(true);
                     }
                 }
-                Component[] ngChilds = m_RotatingUI._compTarget.GetComponentsInChildren<Component>(true);
+                Component[] ngChilds = cRotatingUI._compTarget.GetComponentsInChildren<Component>(true);
                 for (int k = 0; k < ngChilds.Length; k++)
                 {
-                    ngChilds[k].gameObject.SetActive(m_RotatingUI._bVisibleBeforeStart);
+                    ngChilds[k].gameObject.SetActive(cRotatingUI._bVisibleBeforeStart);
                 }
                 continue;
             }
-            if (m_RotatingUI._bReverse == false)
+            if (cRotatingUI._bReverse == false)
             {
                 // Each axis flag picks the direction, + or -, and the byte gives the number of
                 // full turns. All three axes are always overwritten, so an axis with 0 turns goes
                 // to 0 rather than keeping its starting angle.
-                Vector3 fRot = m_RotatingUI._originalRotation;
-                float fTemp = CDefine.CalPercent(m_RotatingUI._nEndTime - m_RotatingUI._nStartTime, Time.time - m_RotatingUI._nStartTime);
-                if (m_RotatingUI._bOrderX == true)
+                Vector3 fRot = cRotatingUI._originalRotation;
+                float fPer = CDefine.CalPercent(cRotatingUI._nEndTime - cRotatingUI._nStartTime, Time.time - cRotatingUI._nStartTime);
+                if (cRotatingUI._bOrderX == true)
                 {
-                    float fRotX = 360.0f * m_RotatingUI._byteDegreeX * fTemp;
+                    float fRotX = 360.0f * cRotatingUI._byteDegreeX * fPer;
                     fRot.x = fRotX;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotX = -360.0f * m_RotatingUI._byteDegreeX * fTemp;
+                    float fRotX = -360.0f * cRotatingUI._byteDegreeX * fPer;
                     fRot.x = fRotX;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI._bOrderY == true)
+                if (cRotatingUI._bOrderY == true)
                 {
-                    float fRotY = 360.0f * m_RotatingUI._byteDegreeY * fTemp;
+                    float fRotY = 360.0f * cRotatingUI._byteDegreeY * fPer;
                     fRot.y = fRotY;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotY = -360.0f * m_RotatingUI._byteDegreeY * fTemp;
+                    float fRotY = -360.0f * cRotatingUI._byteDegreeY * fPer;
                     fRot.y = fRotY;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI._bOrderZ == true)
+                if (cRotatingUI._bOrderZ == true)
                 {
-                    float fRotZ = 360.0f * m_RotatingUI._byteDegreeZ * fTemp;
+                    float fRotZ = 360.0f * cRotatingUI._byteDegreeZ * fPer;
                     fRot.z = fRotZ;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
                 else
                 {
-                    float fRotZ = -360.0f * m_RotatingUI._byteDegreeZ * fTemp;
+                    float fRotZ = -360.0f * cRotatingUI._byteDegreeZ * fPer;
                     fRot.z = fRotZ;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
             }
             else
             {
                 // Reverse mode ignores the turn counts. Only flagged axes are written, starting
                 // from 180 degrees, and unflagged axes keep their starting angle.
-                Vector3 fRot = m_RotatingUI._originalRotation;
-                float fTemp = CDefine.CalPercent(m_RotatingUI._nEndTime - m_RotatingUI._nStartTime, Time.time - m_RotatingUI._nStartTime);
-                if (m_RotatingUI._bOrderX == true)
+                Vector3 fRot = cRotatingUI._originalRotation;
+                float fPer = CDefine.CalPercent(cRotatingUI._nEndTime - cRotatingUI._nStartTime, Time.time - cRotatingUI._nStartTime);
+                if (cRotatingUI._bOrderX == true)
                 {
-                    float fRotX = 180.0f + 180.0f * fTemp;
+                    float fRotX = 180.0f + 180.0f * fPer;
                     fRot.x = fRotX;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI._bOrderY == true)
+                if (cRotatingUI._bOrderY == true)
                 {
-                    float fRotY = 180.0f + 180.0f * fTemp;
+                    float fRotY = 180.0f + 180.0f * fPer;
                     fRot.y = fRotY;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
-                if (m_RotatingUI._bOrderZ == true)
+                if (cRotatingUI._bOrderZ == true)
                 {
-                    float fRotZ = 180.0f + 180.0f * fTemp;
+                    float fRotZ = 180.0f + 180.0f * fPer;
                     fRot.z = fRotZ;
-                    m_RotatingUI._compTarget.transform.localEulerAngles = fRot;
+                    cRotatingUI._compTarget.transform.localEulerAngles = fRot;
                 }
             }
             // Every running frame the widget, its parents and its descendants are forced active.
-            m_RotatingUI._compTarget.gameObject.SetActive(true);
-            for (Transform csParent = m_RotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
+            cRotatingUI._compTarget.gameObject.SetActive(true);
+            for (Transform csParent = cRotatingUI._compTarget.transform.parent; csParent != null; csParent = csParent.transform.parent)
             {
                 csParent.gameObject.SetActive(true);
             }
-            Component[] ngChildsStart = m_RotatingUI._compTarget.GetComponentsInChildren<Component>(true);
+            Component[] ngChildsStart = cRotatingUI._compTarget.GetComponentsInChildren<Component>(true);
             for (int k = 0; k < ngChildsStart.Length; k++)
             {
                 ngChildsStart[k].gameObject.SetActive(true);

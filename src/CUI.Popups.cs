@@ -23,7 +23,7 @@ public partial class CUI : MonoBehaviour {
 
     protected void EH_btn_Tutorial_Next() {
         CTutorialControl tutorialctrl = (CTutorialControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_TUTORIAL_CONTROL);
-        tutorialctrl.GoToNextStep(this as object);
+        tutorialctrl.GoToNextStep(this);
     }
 
     protected void EH_btn_TopHelpPage() {
@@ -115,7 +115,7 @@ public partial class CUI : MonoBehaviour {
         int totLife = 0;
         List<int> ItemIndex = new List<int>();
 
-        CItemInfo search_iteminfo = null;
+        CItemInfo search_iteminfo;
         foreach (int iteminfo_key in itemList_consume.Keys) {
             search_iteminfo = itemList_consume[iteminfo_key];
             if (search_iteminfo == null) {
@@ -145,7 +145,7 @@ public partial class CUI : MonoBehaviour {
         CItemControl itemctl = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
         Dictionary<int, CItemInfo> itemList_consume = itemctl.gameItemDB[CItemInfo.e_Part.consume];
 
-        CItemInfo search_iteminfo = null;
+        CItemInfo search_iteminfo;
         foreach (int iteminfo_key in itemList_consume.Keys) {
             search_iteminfo = itemList_consume[iteminfo_key];
             if (search_iteminfo == null) {
@@ -172,15 +172,12 @@ public partial class CUI : MonoBehaviour {
 
         CSingleton<CGlobalUI>.Instance.pvp_invite_msg.Time = 0.0f;
         if (!IsExistPopUIName("popup_PvE_join")) {
-            GameObject resultSound = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PvE_join"));
-            AddDynamicUI(resultSound.transform, "Anchor", string.Empty);
+            GameObject newObj = (GameObject)GameObject.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_PvE_join"));
+            AddDynamicUI(newObj.transform, "Anchor", string.Empty);
 
-            this.AddPopupUI(resultSound.name);
+            this.AddPopupUI(newObj.name);
             this.EditUILabelText("txt_PvE_join_name",
                 CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().UserName.Trim() + " 님의\n함께하기 초대", null);
-
-            CMapControl mapctl = (CMapControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_MAP_CONTROL);
-            stMapInfo mapinfo = mapctl.GetMapInfo(CSingleton<CGlobalUI>.Instance.GetPVPInviteMsg().HonorIndex);
 
             this.EditButtonLinkScript("Btt_PvE_join_accept", this, UIButtonMessage.Trigger.OnClick);
             this.EditButtonLinkFunction("Btt_PvE_join_accept", "EH_btn_InvitCallOK", UIButtonMessage.Trigger.OnClick);
@@ -451,8 +448,7 @@ public partial class CUI : MonoBehaviour {
         if (!string.IsNullOrEmpty(key)) {
             AddLocalizeComp(_target, key);
             CLocalizeComp item = FindLocalizeComp(_target);
-            string label;
-            label = CLocalization.Get(key, item != null && item.m_bForceEnglish);
+            string label = CLocalization.Get(key, item != null && item.m_bForceEnglish);
             if (label != null) {
                 text = label;
             }
@@ -887,8 +883,7 @@ public partial class CUI : MonoBehaviour {
         // item is built from that table entry. If neither lookup matches, no panel opens.
         CItem itm = CSingleton<CClient>.Instance.m_Player.m_Info.GetItem(ItemUId);
         if (itm == null) {
-            CItemInfo itemInfo = null;
-            itemInfo = itemctl.GetItemInfo((int)ItemUId);
+            CItemInfo itemInfo = itemctl.GetItemInfo((int)ItemUId);
             if (itemInfo == null) {
                 return;
             }

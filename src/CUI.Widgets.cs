@@ -12,7 +12,7 @@ public partial class CUI : MonoBehaviour
 	/// </summary>
 	private void UpdateUISpriteFillAmount()
 	{
-		CUISpriteFillAmount sprite_amount = null;
+		CUISpriteFillAmount sprite_amount;
 		foreach (string key in this._spriteFillAmountList.Keys)
 		{
 			sprite_amount = this._spriteFillAmountList[key];
@@ -62,10 +62,6 @@ public partial class CUI : MonoBehaviour
 		if (!this._activeUI.ContainsKey(UI_Name))
 		{
 			this._activeUI.Add(UI_Name, activeUI);
-		}
-		else
-		{
-			activeUI = null;
 		}
 	}
 
@@ -164,7 +160,7 @@ public partial class CUI : MonoBehaviour
 	// UI OnOff 업데이트.
 	private void UpdateActiveUI()
 	{
-		CActiveUI activeUI = null;
+		CActiveUI activeUI;
 		foreach (string key in this._activeUI.Keys)
 		{
 			activeUI = this._activeUI[key];
@@ -593,13 +589,13 @@ public partial class CUI : MonoBehaviour
 		else if (this.SetUI(UI_Name) == false)
 			return false;
 
-		bool old = false;
+		bool changed = false;
 
 
 		this._target.gameObject.layer = layerNum;
 		
 		if (setChild == false)
-			old = true;
+			changed = true;
 
 		if (setChild == true)
 		{
@@ -609,12 +605,12 @@ public partial class CUI : MonoBehaviour
 				if (childAry[i].gameObject.layer != layerNum)
 				{
 					childAry[i].gameObject.layer = layerNum;
-					old = true;
+					changed = true;
 				}
 			}
 		}
 
-		return old;
+		return changed;
 	}
 
 	public Vector3 GetLocalScale(string UI_Name)
@@ -872,17 +868,17 @@ public partial class CUI : MonoBehaviour
 			return;
 		}
 
-		Component SuperParentFan = this._components[parentName];
+		Component parentComp = this._components[parentName];
 		if (this._components.ContainsKey(childName) == false)
 		{
 			return;
 		}
 
-		Component ParentFan = this._components[childName];
-		ParentFan.gameObject.transform.parent = SuperParentFan.gameObject.transform;
-		ParentFan.gameObject.transform.localPosition = Vector3.zero;
-		ParentFan.gameObject.transform.localRotation = Quaternion.identity;
-		ParentFan.gameObject.transform.localScale = Vector3.one;
+		Component childComp = this._components[childName];
+		childComp.gameObject.transform.parent = parentComp.gameObject.transform;
+		childComp.gameObject.transform.localPosition = Vector3.zero;
+		childComp.gameObject.transform.localRotation = Quaternion.identity;
+		childComp.gameObject.transform.localScale = Vector3.one;
 	}
 
 	/// <summary>
@@ -1135,7 +1131,7 @@ public partial class CUI : MonoBehaviour
 		for (int i = 0; i < childAry.Length; ++i)
 		{
 			// Matches the exact type only, so subclasses of the given type are kept.
-			if ((childAry[i] as object).GetType() == type)
+			if (childAry[i].GetType() == type)
 			{
 				UITweener tween = (childAry[i] as UITweener);
 				UnityEngine.Object.Destroy(tween);
@@ -1153,10 +1149,9 @@ public partial class CUI : MonoBehaviour
 		CSingleton<CTouchManager>.Instance.ResetTouch();
 		CSingleton<CGameUIManager>.Instance.HideGameUI();
 		CSingleton<CClient>.Instance.Cb_OnBufferReceivedFromServer = null;
-		bool preAsync = false;
 
 		// 원격레벨 : AddressableAsset없이 레벨로딩
-		preAsync = CMiscManager.Instance.addressablePreLoadLevel(levelName);
+		bool preAsync = CMiscManager.Instance.addressablePreLoadLevel(levelName);
 
 		// Checked again because the preload call may have changed the state that DV reads.
 		if (!CDefine.DV())

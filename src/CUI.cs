@@ -9,7 +9,7 @@ using UnityEngine;
 
 public partial class CUI : MonoBehaviour
 {
-    private static float _installApkCompleteCheckTime = 0.0f;
+    private static float _lastChatDisplayTime = 0.0f;
 
     #region Variable of Components
 
@@ -432,7 +432,6 @@ public partial class CUI : MonoBehaviour
 
         _components.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearUIButton()
@@ -449,7 +448,6 @@ public partial class CUI : MonoBehaviour
 
         _button.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearUIJoystick()
@@ -466,7 +464,6 @@ public partial class CUI : MonoBehaviour
 
         _joystick.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearUIDraggablePanel()
@@ -483,7 +480,6 @@ public partial class CUI : MonoBehaviour
 
         _uiDraggablePanel.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearUIButtonMessage()
@@ -500,7 +496,6 @@ public partial class CUI : MonoBehaviour
 
         _uiButtonMessages.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearAnimation()
@@ -517,7 +512,6 @@ public partial class CUI : MonoBehaviour
 
         _animations.Clear();
         tempList.Clear();
-        tempList = null;
     }
 
     public void ClearActiveUI()
@@ -534,7 +528,6 @@ public partial class CUI : MonoBehaviour
 
         _activeUI.Clear();
         tempList.Clear();
-        tempList = null;
 
         for (int i = 0; i < _activeListDestroy.Count; i++)
         {
@@ -558,18 +551,18 @@ public partial class CUI : MonoBehaviour
 
     private void LoadChatWindow()
     {
-        UnityEngine.Object Obj = ResourceSwitcher.Load("Prefabs/UI/ChatWindow");
+        UnityEngine.Object objPrefab = ResourceSwitcher.Load("Prefabs/UI/ChatWindow");
 
-        if (Obj == null)
+        if (objPrefab == null)
             return;
 
-        GameObject GO = (GameObject)Instantiate(Obj);
+        GameObject goChatWindow = (GameObject)Instantiate(objPrefab);
 
-        if (GO == null)
+        if (goChatWindow == null)
             return;
 
         // set parent
-        AddDynamicUI(GO.transform, "Anchor");
+        AddDynamicUI(goChatWindow.transform, "Anchor");
 
         ActiveUI("ChatTextList", false, true);
         ActiveUI("ChatInput", false, true);
@@ -603,8 +596,7 @@ public partial class CUI : MonoBehaviour
         string chat = GetUILabelText("ChatTextListUILabel");
 
         // Hides the chat list once 3 seconds have passed since the last new chat line was shown.
-        // Despite its name, _installApkCompleteCheckTime is the time of that last display.
-        if (_installApkCompleteCheckTime + 3f < Time.time)
+        if (_lastChatDisplayTime + 3f < Time.time)
         {
             ActiveUI("ChatTextList", false, true);
         }
@@ -622,7 +614,7 @@ public partial class CUI : MonoBehaviour
 
         if (_lastDisplayChat == string.Empty)
         {
-            _installApkCompleteCheckTime = Time.time;
+            _lastChatDisplayTime = Time.time;
             ActiveUI("ChatTextList", true, true);
 
             int clockStringSize = CSingleton<CClock>.Instance.GetTimeString().Length;
@@ -640,7 +632,7 @@ public partial class CUI : MonoBehaviour
             {
                 if (chat[i - 1] == '\n')
                 {
-                    _installApkCompleteCheckTime = Time.time;
+                    _lastChatDisplayTime = Time.time;
                     ActiveUI("ChatTextList", true, true);
 
                     int clockStringSize = CSingleton<CClock>.Instance.GetTimeString().Length;
@@ -665,26 +657,24 @@ public partial class CUI : MonoBehaviour
         }
         else if (chatstring.Contains(keyCL))
 		{	
-			string level = keyCL;
 			// The argument begins one character after the command, which skips the separating
 			// space. Example: "/cl 30" gives 3 + 1 < 6, so "30" is parsed. A command with no
 			// argument, or with a non-numeric one, sends nothing.
-			if(level.Length +  1 < chatstring.Length)
+			if(keyCL.Length +  1 < chatstring.Length)
 			{
 				// The level is sent as a short, so values outside the short range wrap.
 				int clevel;
-				if (int.TryParse(chatstring.Substring(level.Length + 1, chatstring.Length - (level.Length + 1)), out clevel) == false)
+				if (int.TryParse(chatstring.Substring(keyCL.Length + 1, chatstring.Length - (keyCL.Length + 1)), out clevel) == false)
 					return;
 				_ClientGame.SendC_GS_ADMIN_LEVEL((short)clevel);
 			}
 		}
         else if (chatstring.Contains(keygi))
         {
-            string dataitem = keygi;
-            if (dataitem.Length + 1 < chatstring.Length)
+            if (keygi.Length + 1 < chatstring.Length)
             {
                 int itemcode;
-                if (int.TryParse(chatstring.Substring(dataitem.Length + 1, chatstring.Length - (dataitem.Length + 1)), out itemcode) == false)
+                if (int.TryParse(chatstring.Substring(keygi.Length + 1, chatstring.Length - (keygi.Length + 1)), out itemcode) == false)
                     return;
 
                 CItemControl itemcontrol = (CItemControl)CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_START_INIT);
@@ -701,33 +691,30 @@ public partial class CUI : MonoBehaviour
 		}
 		else if(chatstring.Contains(keysp))
 		{
-			string itemname = keysp;
-			if(itemname.Length + 1 < chatstring.Length)
+			if(keysp.Length + 1 < chatstring.Length)
 			{
 				int life;
-				if (int.TryParse(chatstring.Substring(itemname.Length + 1, chatstring.Length - (itemname.Length + 1)), out life) == false)
+				if (int.TryParse(chatstring.Substring(keysp.Length + 1, chatstring.Length - (keysp.Length + 1)), out life) == false)
 					return;
 				_ClientGame.SendC_GS_ADMIN_LIFE(life);
 			}			
 		}
 		else if(chatstring.Contains(keygold))
 		{
-			string gold = keygold;
-			if(gold.Length + 1 < chatstring.Length)
+			if(keygold.Length + 1 < chatstring.Length)
 			{
 				int cgold;
-				if (int.TryParse(chatstring.Substring(gold.Length + 1, chatstring.Length - (gold.Length + 1)), out cgold) == false)
+				if (int.TryParse(chatstring.Substring(keygold.Length + 1, chatstring.Length - (keygold.Length + 1)), out cgold) == false)
 					return;
 				_ClientGame.SendC_GS_ADMIN_GOLD(cgold);
 			}
 		}
 		else if(chatstring.Contains(keycash))
 		{
-			string cash = keycash;
-			if(cash.Length + 1 < chatstring.Length)
+			if(keycash.Length + 1 < chatstring.Length)
 			{
 				int ccash;
-				if (int.TryParse(chatstring.Substring(cash.Length + 1, chatstring.Length - (cash.Length + 1)), out ccash) == false)
+				if (int.TryParse(chatstring.Substring(keycash.Length + 1, chatstring.Length - (keycash.Length + 1)), out ccash) == false)
 					return;
 				_ClientGame.SendC_GS_ADMIN_CASH(ccash);
 			}
