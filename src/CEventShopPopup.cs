@@ -74,7 +74,7 @@ public class CEventShopPopup : MonoBehaviour
         {
             CFileControl FileControl = (CFileControl)((CClient.instance.Control(CControl.EControlID.CI_FILE_CONTROL))); 
 
-            string strProgamerSetup = "_event";
+            string strSuffix = "_event";
             
             // Time left until the end time set in SetExpireDateTime. It goes negative once the
             // event is over.
@@ -83,12 +83,12 @@ public class CEventShopPopup : MonoBehaviour
 			// Only the Hours component is shown, so whole days drop out. For example, 90000
 			// seconds left (25 hours) reads 01:00:00.
 			string strRefresh = string.Format("{0:00}:{1:00}:{2:00}", deltaTime.Hours, deltaTime.Minutes, deltaTime.Seconds);
-            FileControl.NGUI.EditUILabelText("popup_time" + strProgamerSetup, CLocalization.Get("script_eventshop_remaintime", true) + " : " + strRefresh);
+            FileControl.NGUI.EditUILabelText("popup_time" + strSuffix, CLocalization.Get("script_eventshop_remaintime", true) + " : " + strRefresh);
             // After expiry the components are negative, so the label is overwritten with zeros
             // instead.
             if (deltaTime.TotalSeconds <= 0)
             {
-                FileControl.NGUI.EditUILabelText("popup_time" + strProgamerSetup, CLocalization.Get("script_eventshop_remaintime", true) + " : 00:00:00");
+                FileControl.NGUI.EditUILabelText("popup_time" + strSuffix, CLocalization.Get("script_eventshop_remaintime", true) + " : 00:00:00");
             }
         }
 	}
@@ -105,60 +105,59 @@ public class CEventShopPopup : MonoBehaviour
         // Any open popup is removed before this one is built.
         FileControl.NGUI.RemovePopupUI();
 
-        string strProgamerSetup = "_event";
+        string strSuffix = "_event";
 
         GameObject Window = (GameObject)Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_event_item_Panel"));
-        FileControl.NGUI.AddDynamicUI(Window.transform, "Anchor", strProgamerSetup);
+        FileControl.NGUI.AddDynamicUI(Window.transform, "Anchor", strSuffix);
         // This popup name is what the option coroutines test for to decide whether to update
         // labels.
-        FileControl.NGUI.AddPopupUI("popup_event_item_Panel(Clone)" + strProgamerSetup);
+        FileControl.NGUI.AddPopupUI("popup_event_item_Panel(Clone)" + strSuffix);
 
-        FileControl.NGUI.ActiveUI("Btt_facebook_connect" + strProgamerSetup, false);
-        FileControl.NGUI.ActiveUI("txt_help" + strProgamerSetup, false);
-        FileControl.NGUI.ActiveUI("txt_facebook_request" + strProgamerSetup, false);
+        FileControl.NGUI.ActiveUI("Btt_facebook_connect" + strSuffix, false);
+        FileControl.NGUI.ActiveUI("txt_help" + strSuffix, false);
+        FileControl.NGUI.ActiveUI("txt_facebook_request" + strSuffix, false);
 
-        FileControl.NGUI.EditUILabelText("popup_title" + strProgamerSetup, null, "script_eventshop_popup_title_newshopitem");
-        FileControl.NGUI.EditUILabelText("popup_txt_message" + strProgamerSetup, null, "script_event_popup_msg_newshopitem");
+        FileControl.NGUI.EditUILabelText("popup_title" + strSuffix, null, "script_eventshop_popup_title_newshopitem");
+        FileControl.NGUI.EditUILabelText("popup_txt_message" + strSuffix, null, "script_event_popup_msg_newshopitem");
         
-		Vector3 pos = FileControl.NGUI.GetLocalPosition("popup_buy_item_Panel_set" + strProgamerSetup);
+		Vector3 pos = FileControl.NGUI.GetLocalPosition("popup_buy_item_Panel_set" + strSuffix);
 		pos.z = -300;
-		FileControl.NGUI.SetLocalPosition("popup_buy_item_Panel_set" + strProgamerSetup, pos);
+		FileControl.NGUI.SetLocalPosition("popup_buy_item_Panel_set" + strSuffix, pos);
 
         for (int i = 0; i < lstEventItem.Count; i++)
         {
             CItem item = lstEventItem[i];
-            GameObject Gp = null;
             // A slot prefab is created only when none exists for this index, so repeated calls
             // reuse the existing slots instead of adding duplicates.
-            if (FileControl.NGUI.GetUI("inven_armor(Clone)" + strProgamerSetup + i) == null)
+            if (FileControl.NGUI.GetUI("inven_armor(Clone)" + strSuffix + i) == null)
             {
                 Window = (GameObject)ResourceSwitcher.Load("Prefabs/UI/inven_armor");
-                Gp = (GameObject)Instantiate(Window);
+                GameObject goSlot = Instantiate(Window);
                 // Slot widgets get the suffix "_event" plus the index, which
                 // EH_btn_shop_item_buy_event later matches by button name.
-                FileControl.NGUI.AddDynamicUI(Gp.transform, "select_shop_grid" + strProgamerSetup, strProgamerSetup + i.ToString());
+                FileControl.NGUI.AddDynamicUI(goSlot.transform, "select_shop_grid" + strSuffix, strSuffix + i.ToString());
 		    }
             // Must run after the slot exists, because SetShopItem looks up the slot's widgets by
             // name.
-            SetShopItem(item, strProgamerSetup + i, i);
+            SetShopItem(item, strSuffix + i, i);
 
-            FileControl.NGUI.ActiveUI("rune_circle" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.ActiveUI("select_box" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.ActiveUI("effect_new" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.ActiveUI("txt_equip" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.ActiveUI("slot_check" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.ActiveUI("panel_cash_count" + strProgamerSetup + i.ToString(), false);
-            FileControl.NGUI.EditButtonLinkFunction("Btt_inven" + strProgamerSetup + i.ToString(), "EH_btn_shop_item_buy_event", UIButtonMessage.Trigger.OnClick);
-			FileControl.NGUI.EditButtonLinkScript("Btt_inven" + strProgamerSetup + i.ToString(), this, UIButtonMessage.Trigger.OnClick);
+            FileControl.NGUI.ActiveUI("rune_circle" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.ActiveUI("select_box" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.ActiveUI("effect_new" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.ActiveUI("txt_equip" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.ActiveUI("slot_check" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.ActiveUI("panel_cash_count" + strSuffix + i.ToString(), false);
+            FileControl.NGUI.EditButtonLinkFunction("Btt_inven" + strSuffix + i.ToString(), "EH_btn_shop_item_buy_event", UIButtonMessage.Trigger.OnClick);
+			FileControl.NGUI.EditButtonLinkScript("Btt_inven" + strSuffix + i.ToString(), this, UIButtonMessage.Trigger.OnClick);
 			// The button carries the item index as data, but the click handler finds the slot by
 			// the button's name.
-			FileControl.NGUI.SetUIData("Btt_inven" + strProgamerSetup + i.ToString(), item.m_sItemInfo.m_iItemIndex, UIButtonMessage.Trigger.OnClick);
+			FileControl.NGUI.SetUIData("Btt_inven" + strSuffix + i.ToString(), item.m_sItemInfo.m_iItemIndex, UIButtonMessage.Trigger.OnClick);
         }
 
         // The cell width is set before repositioning so the grid lays out with the new spacing.
-        UIGrid Grid = (UIGrid)FileControl.NGUI.GetUI("select_shop_grid" + strProgamerSetup);
+        UIGrid Grid = (UIGrid)FileControl.NGUI.GetUI("select_shop_grid" + strSuffix);
         Grid.cellWidth = 275.0f;
-        FileControl.NGUI.SetUIGridRepositionNow("select_shop_grid" + strProgamerSetup, true);
+        FileControl.NGUI.SetUIGridRepositionNow("select_shop_grid" + strSuffix, true);
 	}
 	
 	public void SetExpireDateTime(long lExpireDateTime)
@@ -208,7 +207,6 @@ public class CEventShopPopup : MonoBehaviour
 			FileControl.NGUI.ActiveUI("rune_circle" + strName, true);
 			break;
 		case CItemInfo.e_Part.ring:
-			int ringNum = (_item.m_sItemInfo.m_iItemIndex / 100) % 10;
 			string ring;
 			if (_item.m_sItemInfo.m_eShopType == CItemInfo.e_ShopType.coin)
 				ring = "A";
@@ -220,7 +218,6 @@ public class CEventShopPopup : MonoBehaviour
 			FileControl.NGUI.ActiveUI("rune_circle" + strName, true);
 			break;
 		case CItemInfo.e_Part.earring:
-			int earringNum = (_item.m_sItemInfo.m_iItemIndex / 100) % 10;		
 			string earring;
 			if (_item.m_sItemInfo.m_eShopType == CItemInfo.e_ShopType.coin)
 				earring = "A";
@@ -427,18 +424,15 @@ public class CEventShopPopup : MonoBehaviour
 
     void EH_btn_shop_item_buy_event(object obj)
     {
-        CFileControl FileControl = (CFileControl)((CClient.instance.Control(CControl.EControlID.CI_FILE_CONTROL))); 
-
         // The clicked button is matched by name against each slot's buy button. A name with no
         // match does nothing.
-        string item = ((GameObject)obj).name;
+        string strButtonName = ((GameObject)obj).name;
         for (int i = 0; i < lstEventItem.Count; i++)
         {
-            string strProgamerSetup = "_event";
+            string strSuffix = "_event";
 
-            string strItem = "Btt_inven" + strProgamerSetup + i.ToString();
-            CItemInfo shopItem = lstEventItem[i].m_sItemInfo;
-            if (strItem == item)
+            string strSlotButtonName = "Btt_inven" + strSuffix + i.ToString();
+            if (strSlotButtonName == strButtonName)
             {
                 ShowShopitemBuyPopup("_event" + i.ToString(), i);
                 break;
@@ -450,7 +444,6 @@ public class CEventShopPopup : MonoBehaviour
 	{
 		//	UI컨트롤 참조
         CFileControl FileControl = (CFileControl)(CClient.instance.Control(CControl.EControlID.CI_FILE_CONTROL)); 
-        CItemControl itemControl = (CItemControl)CClient.instance.Control(CControl.EControlID.CI_START_INIT); 
 		
         CUserInfo user_info = CClient.instance.m_mainPlayer.m_cUserInfo;
         // Cost equal to the player's cash is allowed. Only a higher cost opens the need-cash

@@ -879,7 +879,7 @@ public partial class CGlobalUI
                 gameClient.SendC_GS_EVENT_CONTINUE(eventItem);
 
                 CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", p_ctl.CurrentUI);
-                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", (object)10);
+                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", 10);
             }
         }
 
@@ -924,7 +924,7 @@ public partial class CGlobalUI
                 gameClient.SendC_GS_EVENT_CONTINUE(eventItem);
 
                 CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", p_ctl.CurrentUI);
-                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", (object)10);
+                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", 10);
             }
         }
 
@@ -945,7 +945,7 @@ public partial class CGlobalUI
         p_ctl.CurrentUI.EH_btn_popup_empty();
 
         NGUIPopupSetEmpty("script_const_waitting_for_reply", p_ctl.CurrentUI);
-        p_ctl.CurrentUI.StartCoroutine("DelayEH_btn_popup_empty", (object)20);
+        p_ctl.CurrentUI.StartCoroutine("DelayEH_btn_popup_empty", 20);
 
         if ( revMsg.sError != 0 )
         {
@@ -1003,8 +1003,7 @@ public partial class CGlobalUI
         // 서버로부터 갱신된 수치로 UI 갱신.
         SetMainUI(p_ctl.CurrentUI);
 
-        string strBuf = string.Empty;
-        strBuf = CLocalization.Get("script_const_get_reward_item");
+        string strBuf = CLocalization.Get("script_const_get_reward_item");
         strBuf = strBuf.Replace("%1", CLocalization.Get("script_const_odin") + " +" + Share_reward_Odin.ToString());
         NGUIPopupSetOk(strBuf, null, "onProcessGS_C_SHARE_REWARD", p_ctl.CurrentUI);
     }
@@ -1034,8 +1033,7 @@ public partial class CGlobalUI
         // 서버로부터 갱신된 수치로 UI 갱신.
         SetMainUI(p_ctl.CurrentUI);
 
-        int n_index = revMsg.questIndex.n;
-        CQuestPopup.instance.m_iQuestRewardIndex = n_index;
+        CQuestPopup.instance.m_iQuestRewardIndex = revMsg.questIndex.n;
 
         GameServer.CGameClient gameClient = (GameServer.CGameClient)CSingleton<CNetClient>.instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
         gameClient.SendC_GS_QUEST_LIST();
@@ -1080,8 +1078,7 @@ public partial class CGlobalUI
         // always continues.
         if ( nPrevOdin > 0 )
         {
-            string sOdinArrired = string.Empty;
-            sOdinArrired = CLocalization.Get("script_const_get_reward_item");
+            string sOdinArrired = CLocalization.Get("script_const_get_reward_item");
             sOdinArrired = sOdinArrired.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nPrevOdin.ToString());
             NGUIPopupSetOk(sOdinArrired, null, "onProcessGS_C_SHARE_REWARD", p_ctl.CurrentUI);
         }
@@ -1111,8 +1108,7 @@ public partial class CGlobalUI
             // 서버로부터 갱신된 수치로 UI 갱신.
             SetMainUI(p_ctl.CurrentUI);
 
-            string strBuf = string.Empty;
-            strBuf = CLocalization.Get("script_const_get_reward_item");
+            string strBuf = CLocalization.Get("script_const_get_reward_item");
             strBuf = strBuf.Replace("%1", CLocalization.Get("script_const_odin") + " +" + revMsg.add_seller_cash_reward.n.ToString());
             NGUIPopupSetOk(strBuf, null, "RemovePopupUI", p_ctl.CurrentUI);
         }
@@ -1174,7 +1170,7 @@ public partial class CGlobalUI
                 gameClient.SendC_GS_EQUIP_ITEM(newId, 1);
             
                 CSingleton<CGlobalUI>.instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", p_ctl.CurrentUI);
-                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", (object)10);
+                p_ctl.CurrentUI.StartCoroutine("WaitForCloseEmpty", 10);
             }
         }
     }
@@ -1260,11 +1256,10 @@ public partial class CGlobalUI
         {
             case ErrorNum.NONE:
 
-                int nPrevOdin = revMsg.ps_cash.n - CSingleton<CClient>.instance.user.player.cash;
+                int nGainOdin = revMsg.ps_cash.n - CSingleton<CClient>.instance.user.player.cash;
 
-                string sOdinArrired = string.Empty;
-                sOdinArrired = CLocalization.Get("script_const_get_reward_item");
-                sOdinArrired = sOdinArrired.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nPrevOdin.ToString());
+                string sOdinArrired = CLocalization.Get("script_const_get_reward_item");
+                sOdinArrired = sOdinArrired.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nGainOdin.ToString());
                 NGUIPopupSetOk(sOdinArrired, null, "RemovePopupUI", p_ctl.CurrentUI);
 
                 // 서버로부터 갱신된 수치로 UI 갱신.
@@ -1291,16 +1286,16 @@ public partial class CGlobalUI
                 {
                     if ( revMsg.ps_result.n > 0 )
                     {
-                        string nAlreadyErr;
+                        string strCouponErr;
                         switch ( revMsg.ps_result.n )
                         {
                             case 1:
-                                nAlreadyErr = CLocalization.Get("script_kakao_coupon_error_notmatch");
-                                NGUIPopupSetOk(nAlreadyErr, null, "RemovePopupUI", p_ctl.CurrentUI);
+                                strCouponErr = CLocalization.Get("script_kakao_coupon_error_notmatch");
+                                NGUIPopupSetOk(strCouponErr, null, "RemovePopupUI", p_ctl.CurrentUI);
                                 break;
                             case 2:
-                                nAlreadyErr = CLocalization.Get("script_kakao_coupon_error_alreadyget");
-                                NGUIPopupSetOk(nAlreadyErr, null, "RemovePopupUI", p_ctl.CurrentUI);
+                                strCouponErr = CLocalization.Get("script_kakao_coupon_error_alreadyget");
+                                NGUIPopupSetOk(strCouponErr, null, "RemovePopupUI", p_ctl.CurrentUI);
                                 break;
                         }
                     }
@@ -1308,11 +1303,10 @@ public partial class CGlobalUI
                     {
                         // The gain is computed before the cash is replaced, as in the friend
                         // invite.
-                        int nPrevOdin = revMsg.ps_cash.n - CSingleton<CClient>.instance.user.player.cash;
+                        int nGainOdin = revMsg.ps_cash.n - CSingleton<CClient>.instance.user.player.cash;
 
-                        string sOdinArrived = string.Empty;
-                        sOdinArrived = CLocalization.Get("script_const_get_reward_item");
-                        sOdinArrived = sOdinArrived.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nPrevOdin.ToString());
+                        string sOdinArrived = CLocalization.Get("script_const_get_reward_item");
+                        sOdinArrived = sOdinArrived.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nGainOdin.ToString());
                         NGUIPopupSetOk(sOdinArrived, null, "RemovePopupUI", p_ctl.CurrentUI);
 
                         // 서버로부터 갱신된 수치로 UI 갱신.
@@ -1377,25 +1371,25 @@ public partial class CGlobalUI
                     CSingleton<CClient>.instance.user.player.cash = revMsg.cash.n;
                     SetMainUI(p_ctl.CurrentUI);
 
-                    string strBuf2 = CLocalization.Get("script_format_buy_item_success");
+                    string strSuccess = CLocalization.Get("script_format_buy_item_success");
                     string CheckFunc = "CheckReceiptFile";
                     object CheckData = null;
                     // Only these two shop indexes have a title and an ownership flag. Any other
                     // index leaves the "%1" placeholder in the text.
                     if ( revMsg.shopCashIndex.n == 65537 )
                     {
-                        strBuf2 = strBuf2.Replace("%1", CLocalization.Get("script_monthly_package_title"));
+                        strSuccess = strSuccess.Replace("%1", CLocalization.Get("script_monthly_package_title"));
                         CSingleton<CClient>.instance.user.player.player_monthly_package = true;
                     }
                     if ( revMsg.shopCashIndex.n == 65538 )
                     {
-                        strBuf2 = strBuf2.Replace("%1", CLocalization.Get("script_rookie_package_title"));
+                        strSuccess = strSuccess.Replace("%1", CLocalization.Get("script_rookie_package_title"));
                         CSingleton<CClient>.instance.user.player.player_rookie_package = true;
                         
                         p_ctl.CurrentUI.ActiveUI("Btt_rookie_package", false, false);
                     }
 
-                    NGUIPopupSetOk(strBuf2, CheckData, CheckFunc, p_ctl.CurrentUI);
+                    NGUIPopupSetOk(strSuccess, CheckData, CheckFunc, p_ctl.CurrentUI);
 
                     AddSelectCardEffect(p_ctl.CurrentUI, p_ctl.CurrentUI.GetUI("popup_set_ok(Clone)9999").gameObject);
 
@@ -1618,8 +1612,8 @@ public partial class CGlobalUI
             {
                 for ( int i = 0; i < audio_sources.Length; i++ )
                 {
-                    AudioSource k = (AudioSource)audio_sources[i];
-                    k.mute = true;
+                    AudioSource audio_source = (AudioSource)audio_sources[i];
+                    audio_source.mute = true;
                 }
             }
         }

@@ -176,15 +176,14 @@ public class CMainUI : CUI
 		if(CEventShopPopup.Instance.m_EventProductItem_ID > 0)
 		{
 			ActiveUI("Btt_event", true);
-			System.TimeSpan tsLeft1;
 			// The event shop countdown keeps running every frame while an event product id is set.
 			// The button hides itself once the remaining time reaches zero, even though the id
 			// stays set.
-			tsLeft1 = CEventShopPopup.Instance.m_SpecialExpiredTimer.Subtract(System.DateTime.Now);
-			string strH1 = string.Format("{0:00}:{1:00}:{2:00}", tsLeft1.Hours, tsLeft1.Minutes, tsLeft1.Seconds);
-			string strF1 = CLocalization.Get("script_event_shop");
-			EditUILabelText("Label_event_item", string.Format("{0}\n{1}", strF1, strH1));
-			if(tsLeft1.TotalSeconds <= 0)
+			System.TimeSpan tsEventLeft = CEventShopPopup.Instance.m_SpecialExpiredTimer.Subtract(System.DateTime.Now);
+			string strEventH = string.Format("{0:00}:{1:00}:{2:00}", tsEventLeft.Hours, tsEventLeft.Minutes, tsEventLeft.Seconds);
+			string strEventF = CLocalization.Get("script_event_shop");
+			EditUILabelText("Label_event_item", string.Format("{0}\n{1}", strEventF, strEventH));
+			if(tsEventLeft.TotalSeconds <= 0)
 			{
 				ActiveUI("Btt_event", false);
 			}
@@ -474,7 +473,6 @@ public class CMainUI : CUI
 		// are skipped, so they are never added twice.
 		CSingleton<CClient>.It.m_Player.m_Info.ClearEquipItem();
 
-		CItemControl cItemControl = CSingleton<CClient>.It.Control(CControl.EControlID.CI_START_INIT) as CItemControl;
 		CItem cItemAfter = null;
 		if (value.m_PackItemArray.array != null)
 		{
@@ -608,8 +606,7 @@ public class CMainUI : CUI
 		//PVP탭 정보
 		CUnitControl UnitControl = CSingleton<CClient>.It.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
 		CUser cUser = CSingleton<CClient>.It.m_Player;
-		CPVPClass cPVP;
-		cPVP = UnitControl.GetPVPClass(cUser.m_Info.m_nLastRankIndex * 10, cUser.m_Info.GetPlayerChapter());
+		CPVPClass cPVP = UnitControl.GetPVPClass(cUser.m_Info.m_nLastRankIndex * 10, cUser.m_Info.GetPlayerChapter());
 		int Honor = cPVP.m_nPVP;
 		// Honor packs three grade digits: 347 gives cLevel 3, mLevel (347 - 300) / 10 = 4 and
 		// sLevel 7, passed to SetPvpGrade in that order.
@@ -774,8 +771,7 @@ public class CMainUI : CUI
 
 		// PVP탭 정보
 		CUnitControl cUnitControl = CSingleton<CClient>.It.Control(CControl.EControlID.CI_UNIT_CONTROL) as CUnitControl;
-		CPVPClass cPVP;
-		cPVP = cUnitControl.GetPVPClass(pUserInfo.m_nLastRankIndex * 10, pUserInfo.GetPlayerChapter());
+		CPVPClass cPVP = cUnitControl.GetPVPClass(pUserInfo.m_nLastRankIndex * 10, pUserInfo.GetPlayerChapter());
 		int nHonor = cPVP.m_nPVP;
 		// Same three-digit split of the honor value as on entering the lobby: 125 gives 1, 2 and
 		// 5.
@@ -831,7 +827,6 @@ public class CMainUI : CUI
 		bEventStartPack = value.m_nEventStartPackItemType.n;
 		nEventStartPackArrow = value.m_nEventStartPackCount.n;
 		bOptionReview = value.m_bOptionReview.b;
-		GameServer.CGameClient gameClient = CSingleton<CNetClient>.It.GetClient(CNetClient.E_CLIENT.CLIENT_GAME) as GameServer.CGameClient;
 		int nReceiveArrow = CSingleton<CClient>.It.m_Player.m_Info.m_nEventStartPackItemRewardArrow;
 		// A pending arrow reward is shown first, and its OK button calls ReceiveArrowFinished,
 		// which then shows the start-pack reward. Otherwise the reward is shown at once.
@@ -860,8 +855,7 @@ public class CMainUI : CUI
 		{
 			foreach (GameServer.CGamePacket.PackItem itempack in value.m_PackItemArray.array)
 			{
-				CItem cItemNow;
-				cItemNow = new CItem(itempack);
+				CItem cItemNow = new CItem(itempack);
 
 				if (cItemNow != null)
 				{
@@ -1359,43 +1353,39 @@ public class CMainUI : CUI
 		CSingleton<CGlobalUI>.It.NGUIPopupSetReview (this);
 	}
 
-	private void ProcessEventReward(byte bCheckIn, int eAmount, bool bOption)
+	private void ProcessEventReward(byte bContentType, int nAmount, bool bOption)
 	{
-		string strReward = string.Empty;
-		strReward = CLocalization.Get("script_const_get_reward_item");
+		string strReward = CLocalization.Get("script_const_get_reward_item");
 
-		switch((eContentType)bCheckIn)
+		switch((eContentType)bContentType)
 		{
 			case eContentType.cash :
-				int nDiamond = eAmount;
-				strReward = strReward.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nDiamond);
-				CSingleton<CClient>.It.m_Player.m_Info.m_nDiamond += eAmount;
+				strReward = strReward.Replace("%1", CLocalization.Get("script_const_odin") + " +" + nAmount);
+				CSingleton<CClient>.It.m_Player.m_Info.m_nDiamond += nAmount;
 				break;
 			case eContentType.gold :
-				int nMoney = eAmount;
-				strReward = strReward.Replace("%1", CLocalization.Get("script_const_gold") + " +" + nMoney);
-				CSingleton<CClient>.It.m_Player.m_Info.m_nGold += eAmount;
+				strReward = strReward.Replace("%1", CLocalization.Get("script_const_gold") + " +" + nAmount);
+				CSingleton<CClient>.It.m_Player.m_Info.m_nGold += nAmount;
 				break;
 			case eContentType.life :
-				int nLife = eAmount;
-				strReward = strReward.Replace("%1", CLocalization.Get("script_const_life") + " +" + nLife);
-				CSingleton<CClient>.It.m_Player.m_Info.m_nLife += eAmount;
+				strReward = strReward.Replace("%1", CLocalization.Get("script_const_life") + " +" + nAmount);
+				CSingleton<CClient>.It.m_Player.m_Info.m_nLife += nAmount;
 				break;
 		}
 
 		// Item type 0 with bOption set shows only the review popup. A positive type shows the
 		// reward first, and its OK button leads to the review popup when bOption is set.
-		if(bCheckIn == 0 && bOption)
+		if(bContentType == 0 && bOption)
 		{
 			CSingleton<CGlobalUI>.It.NGUIPopupSetReview (this);
 		}
 
-		if(bCheckIn > 0 && bOption)
+		if(bContentType > 0 && bOption)
 		{
 			CSingleton<CGlobalUI>.It.NGUIPopupSetOk(strReward, null, "OptionReview", this);
 		}
 
-		if(bCheckIn > 0 && !bOption)
+		if(bContentType > 0 && !bOption)
 		{
 			CSingleton<CGlobalUI>.It.NGUIPopupSetOk(strReward, null, "RemovePopupUI", this);
 		}

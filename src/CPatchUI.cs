@@ -70,7 +70,7 @@ public class CPatchUI : CUI
        cFileControl.LoadFile();
 
        CSoundControl cSoundControl = (CSoundControl)CSingleton<CClient>.GetInstance().Control(CControl.EControlID.CI_SOUND_CONTROL);
-       cSoundControl.m_cUI = (CUI)this;
+       cSoundControl.m_cUI = this;
        ResourceSwitcher.Init();
 
         if (getInitYFromResourcesSuccess == true)
@@ -98,16 +98,16 @@ public class CPatchUI : CUI
        // Aspect-ratio fit. A height/width ratio above 0.6 keeps the width and scales the height
        // from DEVICE_MIN_SCREEN_SIZE; below 0.6 it keeps the height. A ratio of exactly 0.6 is
        // left unchanged.
-       float fHW = (float)UnityEngine.Screen.height / (float)UnityEngine.Screen.width;
+       float fHW = (float)UnityEngine.Screen.height / UnityEngine.Screen.width;
        if (fHW > 0.6f)
        {
-           float seat = Screen.width / CDefine.DEVICE_MIN_SCREEN_SIZE.x;
-           Screen.SetResolution(Screen.width, (int)(CDefine.DEVICE_MIN_SCREEN_SIZE.y * seat), false);
+           float fScale = Screen.width / CDefine.DEVICE_MIN_SCREEN_SIZE.x;
+           Screen.SetResolution(Screen.width, (int)(CDefine.DEVICE_MIN_SCREEN_SIZE.y * fScale), false);
        }
        else if (fHW < 0.6f)
        {
-           float seat = Screen.height / CDefine.DEVICE_MIN_SCREEN_SIZE.y;
-           Screen.SetResolution((int)(CDefine.DEVICE_MIN_SCREEN_SIZE.x * seat), Screen.height, false);
+           float fScale = Screen.height / CDefine.DEVICE_MIN_SCREEN_SIZE.y;
+           Screen.SetResolution((int)(CDefine.DEVICE_MIN_SCREEN_SIZE.x * fScale), Screen.height, false);
        }
 
        EditUISpriteFillAmount("progress_bar", 0.0f);
@@ -225,10 +225,10 @@ public class CPatchUI : CUI
                    // The exact type check clears the localization key only on plain CLocalizeComp
                    // components and skips subclasses. This keeps the sprite set on the next line
                    // from being overwritten by localization.
-                   foreach (CLocalizeComp strLocalize in GetUI("company_logo").gameObject.GetComponents<CLocalizeComp>())
+                   foreach (CLocalizeComp localizeComp in GetUI("company_logo").gameObject.GetComponents<CLocalizeComp>())
                    {
-                       if (strLocalize.GetType() == typeof(CLocalizeComp))
-                           strLocalize.m_strKey = null;
+                       if (localizeComp.GetType() == typeof(CLocalizeComp))
+                           localizeComp.m_strKey = null;
                    }
                    EditUISprite("company_logo", "archerking_splash_img");
 

@@ -234,11 +234,11 @@ public class CResultUI : CUI
 		mClient_Data_User.nPVPWinCount = packet.n32TotalPVPWinCount.n;
 		mApplyPVPReward = packet.bApplyReward.b;
 		// Base 20 points. A win adds 70, a draw adds 30 and a loss adds 0.
-		int num = 20;
-		int num2 = 0;
+		int nBasePoint = 20;
+		int nVictoryPoint = 0;
 		if (packet.bPVPClassWin.b)
 		{
-			num2 = 70;
+			nVictoryPoint = 70;
 			ActiveUI("result_pvp_draw", false, false);
 			ActiveUI("result_pvp_lose", false, false);
 			ActiveUI("result_pvp_win", true, false);
@@ -251,31 +251,31 @@ public class CResultUI : CUI
 		}
 		else
 		{
-			num2 = 30;
+			nVictoryPoint = 30;
 			ActiveUI("result_pvp_lose", false, false);
 			ActiveUI("result_pvp_win", false, false);
 			ActiveUI("result_pvp_draw", true, false);
 		}
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		EditUILabelText("txt_Lv", "Lv. " + cUnitControl.ExpToLevel(totalExp));
-		CPVPClass pVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
-		int n32AddPVPClassPoint = pVPClass.n32AddPVPClassPoint;
-		int honor = mClient_Data_User.nClass * 10;
+		CPVPClass cPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
+		int n32AddPVPClassPoint = cPVPClass.n32AddPVPClassPoint;
+		int honorValue = mClient_Data_User.nClass * 10;
 		// Each draw counted in the packet adds 10. Example: a win with 2 draws gives 20 + 70 + 20
 		// = 110.
-		int num3 = num + num2 + 10 * packet.n32PVPClassDrawCount.n * 1;
-		mTotalPoint = num3;
+		int nMatchPoint = nBasePoint + nVictoryPoint + 10 * packet.n32PVPClassDrawCount.n * 1;
+		mTotalPoint = nMatchPoint;
 		// Honour is computed from the match points before the class bonus is added. The total
 		// shown on screen then includes n32AddPVPClassPoint.
-		int num4 = pVPClass.RewardHonor(mClient_Data_User.nClass * 10, mTotalPoint, mClient_Data_User.GetPlayerChapter());
-		mHonorPoint = num4;
-		mTotalPoint = num3 + n32AddPVPClassPoint;
+		int nRewardHonor = cPVPClass.RewardHonor(mClient_Data_User.nClass * 10, mTotalPoint, mClient_Data_User.GetPlayerChapter());
+		mHonorPoint = nRewardHonor;
+		mTotalPoint = nMatchPoint + n32AddPVPClassPoint;
 		EditUILabelText("number_class_point", InsertComma(n32AddPVPClassPoint.ToString()));
 		EditUILabelText("number_honor_point", InsertComma(mHonorPoint.ToString()));
 		EditUILabelText("number_total_point", InsertComma(mTotalPoint.ToString()));
-		EditUILabelText("number_pvp_victory", InsertComma(num2.ToString()));
+		EditUILabelText("number_pvp_victory", InsertComma(nVictoryPoint.ToString()));
 		EditUILabelText("number_pvp_avoid", packet.n32PVPClassDrawCount.n + " X " + InsertComma(10.ToString()));
-		EditUILabelText("number_pvp_base", InsertComma(num.ToString()));
+		EditUILabelText("number_pvp_base", InsertComma(nBasePoint.ToString()));
 		EditUILabelText("number_reward_gold", InsertComma(packet.n32RewardGold.n.ToString()));
 		EditUILabelText("number_reward_exp", InsertComma(packet.n32RewardExp.n.ToString()));
 		EditUILabelText("reward_gold_num", InsertComma(packet.n32RewardGold.n.ToString()));
@@ -298,32 +298,32 @@ public class CResultUI : CUI
 		ActiveUI("class_point_set");
 		ActiveUI("honor_bar");
 		ActiveUI("exp_bar", false);
-		int numberOfStars = pVPClass.m_numberOfStars;
-		int honor2 = pVPClass.GetHonor(mClient_Data_User.nClass * 10);
-		int needHonor = pVPClass.m_nNeedHonor;
-		float num5 = CDefine.CalPercent(needHonor, honor2);
+		int numberOfStars = cPVPClass.m_numberOfStars;
+		int classHonor = cPVPClass.GetHonor(mClient_Data_User.nClass * 10);
+		int needHonor = cPVPClass.m_nNeedHonor;
+		float fHonorFill = CDefine.CalPercent(needHonor, classHonor);
 		// Shows one decimal, truncated rather than rounded. A fill of 0.4567 shows 45.6%.
-		EditUILabelText("txt_honor_num", (Mathf.Floor(num5 * 1000f) / 10f).ToString() + "%");
-		EditUISpriteFillAmount("uisprite_honor_bar", num5);
-		CPVPClass pVPClass2 = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10 + mHonorPoint, mClient_Data_User.GetPlayerChapter());
-		int numberOfStars2 = pVPClass2.m_numberOfStars;
-		int honor3 = pVPClass2.GetHonor(mClient_Data_User.nClass * 10 + mHonorPoint);
-		int needHonor2 = pVPClass2.m_nNeedHonor;
-		float num6 = CDefine.CalPercent(needHonor2, honor3);
+		EditUILabelText("txt_honor_num", (Mathf.Floor(fHonorFill * 1000f) / 10f).ToString() + "%");
+		EditUISpriteFillAmount("uisprite_honor_bar", fHonorFill);
+		CPVPClass cNextPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10 + mHonorPoint, mClient_Data_User.GetPlayerChapter());
+		int nextNumberOfStars = cNextPVPClass.m_numberOfStars;
+		int nextClassHonor = cNextPVPClass.GetHonor(mClient_Data_User.nClass * 10 + mHonorPoint);
+		int nextNeedHonor = cNextPVPClass.m_nNeedHonor;
+		float fNextHonorFill = CDefine.CalPercent(nextNeedHonor, nextClassHonor);
 		// When the star count rises, the preview bar shows full. Otherwise it previews the fill
 		// reached within the same class.
-		if (numberOfStars < numberOfStars2)
+		if (numberOfStars < nextNumberOfStars)
 		{
 			EditUISpriteFillAmount("uisprite_next_honor_bar", 1f);
 		}
 		else
 		{
-			EditUISpriteFillAmount("uisprite_next_honor_bar", num6);
+			EditUISpriteFillAmount("uisprite_next_honor_bar", fNextHonorFill);
 		}
 		// Number of star steps to animate. Zero means the bar only slides within the current
 		// class.
-		mHonorShiftNextValue = numberOfStars2 - numberOfStars;
-		mHonorShiftCurrentValue = honor;
+		mHonorShiftNextValue = nextNumberOfStars - numberOfStars;
+		mHonorShiftCurrentValue = honorValue;
 		mHonorShiftNeedRate = mClient_Data_User.nClass * 10 + mHonorPoint;
 		mHonorShiftEndWait = true;
 		CQuestControl cQuestControl = (CQuestControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_QUEST_CONTROL);
@@ -331,7 +331,6 @@ public class CResultUI : CUI
 		CSingleton<CGlobalUI>.instance.mPVPCheck = true;
 		// The save happens right after the PvP totals are applied, before quests are checked.
 		cFileControl.SaveFile();
-		CQuestControl cQuestControl2 = cQuestControl;
 		E_QUEST_TYPE nEvent = E_QUEST_TYPE.pvp_result;
 		// Quest value is 1 for a win, 2 for a loss and 0 for a draw.
 		int nValue;
@@ -347,7 +346,7 @@ public class CResultUI : CUI
 		{
 			nValue = 0;
 		}
-		cQuestControl2.CheckQuestMessage(nEvent, nValue);
+		cQuestControl.CheckQuestMessage(nEvent, nValue);
 		if (packet.bPVPClassWin.b)
 		{
 			// Leaderboard score is raised only on a win. Example: chapter 3 gives 5 + 15 = 20.
@@ -415,8 +414,8 @@ public class CResultUI : CUI
 				CSingleton<CClient>.instance.mCurrentZone.mNextMap = 0;
 			}
 		}
-		CPVPClass pVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
-		int n32AddPVPClassPoint = pVPClass.n32AddPVPClassPoint;
+		CPVPClass cPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
+		int n32AddPVPClassPoint = cPVPClass.n32AddPVPClassPoint;
 		EditUILabelText("number_total_point", InsertComma((packet.n32AddRankPoint.n + packet.n32AddRankBonus.n + packet.n32MissionBonus.n + n32AddPVPClassPoint).ToString()));
 		EditUILabelText("number_rank_point", InsertComma(packet.n32AddRankPoint.n.ToString()));
 		EditUILabelText("number_rank_bonus", InsertComma(packet.n32AddRankBonus.n.ToString()));
@@ -537,28 +536,28 @@ public class CResultUI : CUI
 		}
 		QuestCheck((CUnitControl.e_Rank)packet.n32TotalRank.n);
 		EditUILabelText("txt_Lv", "Lv. " + cUnitControl.ExpToLevel(totalExp));
-		int num = cUnitControl.ExpToLevel(totalExp);
-		int num2 = cUnitControl.LevelToGainExp(totalExp);
-		int num3 = cUnitControl.LevelNeedExp(num);
-		float num4 = CDefine.CalPercent(num3, num2);
-		EditUILabelText("txt_exp_num", (Mathf.Floor(num4 * 1000f) / 10f).ToString() + "%");
-		EditUISpriteFillAmount("uisprite_exp_bar", num4);
-		int num5 = cUnitControl.ExpToLevel(mClient_Data_User.nExp);
-		int num6 = cUnitControl.LevelToGainExp(mClient_Data_User.nExp);
-		int num7 = cUnitControl.LevelNeedExp(num5);
-		float num8 = CDefine.CalPercent(num7, num6);
+		int nPrevLevel = cUnitControl.ExpToLevel(totalExp);
+		int nPrevGainExp = cUnitControl.LevelToGainExp(totalExp);
+		int nPrevNeedExp = cUnitControl.LevelNeedExp(nPrevLevel);
+		float fPrevExpFill = CDefine.CalPercent(nPrevNeedExp, nPrevGainExp);
+		EditUILabelText("txt_exp_num", (Mathf.Floor(fPrevExpFill * 1000f) / 10f).ToString() + "%");
+		EditUISpriteFillAmount("uisprite_exp_bar", fPrevExpFill);
+		int nNewLevel = cUnitControl.ExpToLevel(mClient_Data_User.nExp);
+		int nNewGainExp = cUnitControl.LevelToGainExp(mClient_Data_User.nExp);
+		int nNewNeedExp = cUnitControl.LevelNeedExp(nNewLevel);
+		float fNewExpFill = CDefine.CalPercent(nNewNeedExp, nNewGainExp);
 		// A level-up fills the preview bar and records which level-up share reward applies.
-		if (num < num5)
+		if (nPrevLevel < nNewLevel)
 		{
 			EditUISpriteFillAmount("uisprite_next_exp_bar", 1f);
-			mShareLevelup = cUnitControl.GetShareRewardLevelup(num5);
+			mShareLevelup = cUnitControl.GetShareRewardLevelup(nNewLevel);
 		}
 		else
 		{
-			EditUISpriteFillAmount("uisprite_next_exp_bar", num8);
+			EditUISpriteFillAmount("uisprite_next_exp_bar", fNewExpFill);
 		}
 		// Levels gained in this match. Zero means the bar only slides within one level.
-		mExpShiftValue = num5 - num;
+		mExpShiftValue = nNewLevel - nPrevLevel;
 		mExpShiftUILevel = mClient_Data_User.nExp;
 		mExpShiftLv = totalExp;
 		ActiveUI("reward_lottery_set", false);
@@ -614,12 +613,12 @@ public class CResultUI : CUI
 				// Markers shown at once get a short 0.1 s tween delay.
 				if (type == typeof(TweenColor) || type == typeof(TweenScale))
 				{
-					UITweener uITweener = (UITweener)componentsInChildren[j];
-					uITweener.delay = 0.1f;
+					UITweener tweener = (UITweener)componentsInChildren[j];
+					tweener.delay = 0.1f;
 				}
 			}
 		}
-		float num = 0.3f;
+		float fDelayStep = 0.3f;
 		for (int k = total - consume + 1; k <= total; k++)
 		{
 			switch (k)
@@ -629,23 +628,23 @@ public class CResultUI : CUI
 				PlayRewardPointSound();
 				break;
 			case 2:
-				StartCoroutine(FinishedRewardPointEffect(num * (float)k, "lottery_point_02", "result_rank_B"));
+				StartCoroutine(FinishedRewardPointEffect(fDelayStep * k, "lottery_point_02", "result_rank_B"));
 				break;
 			case 3:
-				StartCoroutine(FinishedRewardPointEffect(num * (float)k, "lottery_point_03", "result_rank_A"));
+				StartCoroutine(FinishedRewardPointEffect(fDelayStep * k, "lottery_point_03", "result_rank_A"));
 				break;
 			case 4:
-				StartCoroutine(FinishedRewardPointEffect(num * (float)k, "lottery_point_04", "result_rank_A+"));
+				StartCoroutine(FinishedRewardPointEffect(fDelayStep * k, "lottery_point_04", "result_rank_A+"));
 				break;
 			case 5:
-				StartCoroutine(FinishedRewardPointEffect(num * (float)k, "lottery_point_05", "result_rank_S"));
+				StartCoroutine(FinishedRewardPointEffect(fDelayStep * k, "lottery_point_05", "result_rank_S"));
 				break;
 			}
 		}
 		// The last marker's scale tween calls FinishedRewardPointEffect, which reveals the final
 		// rank.
-		TweenScale component = GetUI("lottery_point_0" + total).GetComponent<TweenScale>();
-		component.callWhenFinished = "FinishedRewardPointEffect";
+		TweenScale tweenScale = GetUI("lottery_point_0" + total).GetComponent<TweenScale>();
+		tweenScale.callWhenFinished = "FinishedRewardPointEffect";
 	}
 
 	private void PlayRewardPointSound()
@@ -697,27 +696,27 @@ public class CResultUI : CUI
 		}
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		CUserInfo mClient_Data_User = CSingleton<CClient>.instance.mClient_Data.m_MainPlayer_Info;
-		CPVPClass pVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
-		int honor = pVPClass.GetHonor(mClient_Data_User.nClass * 10);
-		int needHonor = pVPClass.m_nNeedHonor;
-		float num = CDefine.CalPercent(needHonor, honor);
-		CPVPClass pVPClass2 = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10 + mHonorPoint, mClient_Data_User.GetPlayerChapter());
-		int honor2 = pVPClass2.GetHonor(mClient_Data_User.nClass * 10 + mHonorPoint);
-		int needHonor2 = pVPClass2.m_nNeedHonor;
-		float num2 = CDefine.CalPercent(needHonor2, honor2);
+		CPVPClass cPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
+		int honor = cPVPClass.GetHonor(mClient_Data_User.nClass * 10);
+		int needHonor = cPVPClass.m_nNeedHonor;
+		float fHonorFill = CDefine.CalPercent(needHonor, honor);
+		CPVPClass cNextPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10 + mHonorPoint, mClient_Data_User.GetPlayerChapter());
+		int nextHonor = cNextPVPClass.GetHonor(mClient_Data_User.nClass * 10 + mHonorPoint);
+		int nextNeedHonor = cNextPVPClass.m_nNeedHonor;
+		float fNextHonorFill = CDefine.CalPercent(nextNeedHonor, nextHonor);
 		// Within one class the fill moves from the old value to the new one. The progress fraction
 		// reaches 1 after (new fill - old fill) seconds.
 		if (mHonorShiftNextValue == 0)
 		{
-			EditUILabelText("txt_honor", honor2 + " / " + needHonor);
-			float num3 = CDefine.CalPercent(num2 - num, Time.time - mHonorShiftTime);
-			int num4 = (int)((float)(honor2 - honor) * num3) + honor;
-			float num5 = CDefine.CalPercent(needHonor, num4);
-			EditUILabelText("txt_honor_num", (Mathf.Floor(num5 * 1000f) / 10f).ToString() + "%");
-			EditUISpriteFillAmount("uisprite_honor_bar", num5);
+			EditUILabelText("txt_honor", nextHonor + " / " + needHonor);
+			float fProgress = CDefine.CalPercent(fNextHonorFill - fHonorFill, Time.time - mHonorShiftTime);
+			int nShownHonor = (int)((nextHonor - honor) * fProgress) + honor;
+			float fShownFill = CDefine.CalPercent(needHonor, nShownHonor);
+			EditUILabelText("txt_honor_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+			EditUISpriteFillAmount("uisprite_honor_bar", fShownFill);
 			// On completion the stored class is advanced and the PvP grade is split into digits.
 			// Example: grade 314 gives 3, 1 and 4.
-			if (1f <= num3)
+			if (1f <= fProgress)
 			{
 				mHonorShift = false;
 				UITweener.virgin = true;
@@ -725,58 +724,58 @@ public class CResultUI : CUI
 				ActiveUI("txt_help");
 				mView = true;
 				mClient_Data_User.nClass = mHonorShiftNeedRate / 10;
-				CPVPClass pVPClass3 = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
-				int needHonor3 = pVPClass3.m_nNeedHonor;
-				int honor3 = pVPClass3.GetHonor(mClient_Data_User.nClass * 10);
-				EditUILabelText("playNextHonor", "/ " + InsertComma(needHonor3.ToString()));
-				EditUILabelText("playNowHonor", InsertComma(honor3.ToString()));
-				int pvp_grade = pVPClass3.m_PVPGrade;
+				CPVPClass cNewPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
+				int newNeedHonor = cNewPVPClass.m_nNeedHonor;
+				int newHonor = cNewPVPClass.GetHonor(mClient_Data_User.nClass * 10);
+				EditUILabelText("playNextHonor", "/ " + InsertComma(newNeedHonor.ToString()));
+				EditUILabelText("playNowHonor", InsertComma(newHonor.ToString()));
+				int pvp_grade = cNewPVPClass.m_PVPGrade;
 				int pvpPivot = pvp_grade / 100;
-				int num6 = (pvp_grade - pvpPivot * 100) / 10;
+				int pvpMedal = (pvp_grade - pvpPivot * 100) / 10;
 				int pvp_number = pvp_grade % 10;
-				SetPvpGrade(pvpPivot, num6, pvp_number);
+				SetPvpGrade(pvpPivot, pvpMedal, pvp_number);
 			}
 		}
 		else
 		{
-			EditUILabelText("txt_honor", honor2 + " / " + needHonor2);
+			EditUILabelText("txt_honor", nextHonor + " / " + nextNeedHonor);
 			// The elapsed time is offset by the starting fill, so each whole second crosses one
 			// step. Example: a start of 0.4 after 1.6 s gives 2.0, meaning two steps crossed.
-			float num7 = CDefine.FloorPoint(Time.time + num - mHonorShiftTime, 0f);
-			int num8 = (int)num7;
+			float fStepProgress = CDefine.FloorPoint(Time.time + fHonorFill - mHonorShiftTime, 0f);
+			int nCrossedSteps = (int)fStepProgress;
 			// Runs once per newly crossed step. It spawns the rank-up popup, which is destroyed
 			// after 2 s.
-			if (mExpShiftLevel != num8)
+			if (mExpShiftLevel != nCrossedSteps)
 			{
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_rank_up"));
-				gameObject.transform.parent = GetUI("Anchor").gameObject.transform;
-				gameObject.transform.localPosition = GetUI("Anchor").gameObject.transform.localPosition;
-				gameObject.transform.localRotation = GetUI("Anchor").gameObject.transform.localRotation;
-				gameObject.transform.localScale = GetUI("Anchor").gameObject.transform.localScale;
-				gameObject.SetActive(true);
-				StartCoroutine(DestroyCopytxtLvUp(2f, gameObject));
-				Component uI = GetUI("txt_Lv_up");
-				if (uI != null)
+				GameObject goRankUp = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_rank_up"));
+				goRankUp.transform.parent = GetUI("Anchor").gameObject.transform;
+				goRankUp.transform.localPosition = GetUI("Anchor").gameObject.transform.localPosition;
+				goRankUp.transform.localRotation = GetUI("Anchor").gameObject.transform.localRotation;
+				goRankUp.transform.localScale = GetUI("Anchor").gameObject.transform.localScale;
+				goRankUp.SetActive(true);
+				StartCoroutine(DestroyCopytxtLvUp(2f, goRankUp));
+				Component lvUpLabel = GetUI("txt_Lv_up");
+				if (lvUpLabel != null)
 				{
-					mGOLvUpEventCopy = UnityEngine.Object.Instantiate(uI.gameObject);
-					mGOLvUpEventCopy.transform.parent = uI.gameObject.transform.parent;
-					mGOLvUpEventCopy.transform.localPosition = uI.gameObject.transform.localPosition;
-					mGOLvUpEventCopy.transform.localRotation = uI.gameObject.transform.localRotation;
-					mGOLvUpEventCopy.transform.localScale = uI.gameObject.transform.localScale;
+					mGOLvUpEventCopy = UnityEngine.Object.Instantiate(lvUpLabel.gameObject);
+					mGOLvUpEventCopy.transform.parent = lvUpLabel.gameObject.transform.parent;
+					mGOLvUpEventCopy.transform.localPosition = lvUpLabel.gameObject.transform.localPosition;
+					mGOLvUpEventCopy.transform.localRotation = lvUpLabel.gameObject.transform.localRotation;
+					mGOLvUpEventCopy.transform.localScale = lvUpLabel.gameObject.transform.localScale;
 					mGOLvUpEventCopy.SetActive(true);
 					StartCoroutine(DestroyCopytxtLvUp(2f, mGOLvUpEventCopy));
 				}
 			}
 			// After the last crossing, the bar fills from empty to the new fill.
-			if (mHonorShiftNextValue <= (int)num7)
+			if (mHonorShiftNextValue <= (int)fStepProgress)
 			{
-				float num9 = CDefine.CalPercent(num2, Time.time + num - mHonorShiftTime - num7);
-				int num10 = (int)((float)honor2 * num9);
-				float num11 = CDefine.CalPercent(needHonor2, num10);
-				EditUILabelText("txt_honor_num", (Mathf.Floor(num11 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_honor_bar", num11);
-				EditUISpriteFillAmount("uisprite_next_honor_bar", num2);
-				if (1f <= num9)
+				float fProgress = CDefine.CalPercent(fNextHonorFill, Time.time + fHonorFill - mHonorShiftTime - fStepProgress);
+				int nShownHonor = (int)(nextHonor * fProgress);
+				float fShownFill = CDefine.CalPercent(nextNeedHonor, nShownHonor);
+				EditUILabelText("txt_honor_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_honor_bar", fShownFill);
+				EditUISpriteFillAmount("uisprite_next_honor_bar", fNextHonorFill);
+				if (1f <= fProgress)
 				{
 					mHonorShift = false;
 					UITweener.virgin = true;
@@ -784,31 +783,31 @@ public class CResultUI : CUI
 					ActiveUI("txt_help");
 					mView = true;
 					mClient_Data_User.nClass = mHonorShiftNeedRate / 10;
-					CPVPClass pVPClass4 = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
-					int pvp_grade2 = pVPClass4.m_PVPGrade;
-					int pvpPivot2 = pvp_grade2 / 100;
-					int num12 = (pvp_grade2 - pvpPivot2 * 100) / 10;
-					int pvp_number2 = pvp_grade2 % 10;
-					SetPvpGrade(pvpPivot2, num12, pvp_number2);
+					CPVPClass cNewPVPClass = cUnitControl.GetPVPClass(mClient_Data_User.nClass * 10, mClient_Data_User.GetPlayerChapter());
+					int pvp_grade = cNewPVPClass.m_PVPGrade;
+					int pvpPivot = pvp_grade / 100;
+					int pvpMedal = (pvp_grade - pvpPivot * 100) / 10;
+					int pvp_number = pvp_grade % 10;
+					SetPvpGrade(pvpPivot, pvpMedal, pvp_number);
 				}
 			}
-			else if ((int)num7 == 0)
+			else if ((int)fStepProgress == 0)
 			{
-				float num13 = CDefine.CalPercent(1f, Time.time + num - mHonorShiftTime);
-				int num14 = (int)((float)(needHonor - honor) * num13) + honor;
-				float num15 = CDefine.CalPercent(needHonor, num14);
-				EditUILabelText("txt_honor_num", (Mathf.Floor(num15 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_honor_bar", num15);
+				float fProgress = CDefine.CalPercent(1f, Time.time + fHonorFill - mHonorShiftTime);
+				int nShownHonor = (int)((needHonor - honor) * fProgress) + honor;
+				float fShownFill = CDefine.CalPercent(needHonor, nShownHonor);
+				EditUILabelText("txt_honor_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_honor_bar", fShownFill);
 			}
 			else
 			{
-				float num16 = CDefine.CalPercent(1f, Time.time + num - mHonorShiftTime - num7);
-				int num17 = (int)((float)needHonor * num16);
-				float num18 = CDefine.CalPercent(needHonor, num17);
-				EditUILabelText("txt_honor_num", (Mathf.Floor(num18 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_honor_bar", num18);
+				float fProgress = CDefine.CalPercent(1f, Time.time + fHonorFill - mHonorShiftTime - fStepProgress);
+				int nShownHonor = (int)(needHonor * fProgress);
+				float fShownFill = CDefine.CalPercent(needHonor, nShownHonor);
+				EditUILabelText("txt_honor_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_honor_bar", fShownFill);
 			}
-			mExpShiftLevel = num8;
+			mExpShiftLevel = nCrossedSteps;
 		}
 	}
 
@@ -826,24 +825,24 @@ public class CResultUI : CUI
 			return;
 		}
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-		int num = cUnitControl.ExpToLevel(mExpShiftLv);
-		int num2 = cUnitControl.LevelToGainExp(mExpShiftLv);
-		int num3 = cUnitControl.LevelNeedExp(num);
-		float num4 = CDefine.CalPercent(num3, num2);
-		int num5 = cUnitControl.ExpToLevel(mExpShiftUILevel);
-		int num6 = cUnitControl.LevelToGainExp(mExpShiftUILevel);
-		int num7 = cUnitControl.LevelNeedExp(num5);
-		float num8 = CDefine.CalPercent(num7, num6);
+		int nPrevLevel = cUnitControl.ExpToLevel(mExpShiftLv);
+		int nPrevGainExp = cUnitControl.LevelToGainExp(mExpShiftLv);
+		int nPrevNeedExp = cUnitControl.LevelNeedExp(nPrevLevel);
+		float fPrevExpFill = CDefine.CalPercent(nPrevNeedExp, nPrevGainExp);
+		int nNewLevel = cUnitControl.ExpToLevel(mExpShiftUILevel);
+		int nNewGainExp = cUnitControl.LevelToGainExp(mExpShiftUILevel);
+		int nNewNeedExp = cUnitControl.LevelNeedExp(nNewLevel);
+		float fNewExpFill = CDefine.CalPercent(nNewNeedExp, nNewGainExp);
 		// No level gained, so the bar slides from the old fill to the new one. The fraction
 		// reaches 1 after (new - old) seconds.
 		if (mExpShiftValue == 0)
 		{
-			float num9 = CDefine.CalPercent(num8 - num4, Time.time - mExpShiftTime);
-			int num10 = (int)((float)(num6 - num2) * num9) + num2;
-			float num11 = CDefine.CalPercent(num3, num10);
-			EditUILabelText("txt_exp_num", (Mathf.Floor(num11 * 1000f) / 10f).ToString() + "%");
-			EditUISpriteFillAmount("uisprite_exp_bar", num11);
-			if (1f <= num9)
+			float fProgress = CDefine.CalPercent(fNewExpFill - fPrevExpFill, Time.time - mExpShiftTime);
+			int nShownExp = (int)((nNewGainExp - nPrevGainExp) * fProgress) + nPrevGainExp;
+			float fShownFill = CDefine.CalPercent(nPrevNeedExp, nShownExp);
+			EditUILabelText("txt_exp_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+			EditUISpriteFillAmount("uisprite_exp_bar", fShownFill);
+			if (1f <= fProgress)
 			{
 				mExpShift = false;
 				UITweener.virgin = true;
@@ -856,43 +855,43 @@ public class CResultUI : CUI
 		{
 			// Starting fill plus elapsed seconds. The whole part is the number of levels crossed
 			// so far. Example: a start of 0.7 after 0.5 s gives 1.2, meaning one level crossed.
-			float num12 = CDefine.FloorPoint(Time.time + num4 - mExpShiftTime, 0f);
-			int num13 = (int)num12;
-			if (mExpShiftLevel != num13)
+			float fLevelProgress = CDefine.FloorPoint(Time.time + fPrevExpFill - mExpShiftTime, 0f);
+			int nCrossedLevels = (int)fLevelProgress;
+			if (mExpShiftLevel != nCrossedLevels)
 			{
 				// The level label advances once for each crossed level.
-				EditUILabelText("txt_Lv", "Lv. " + (byte)(num + num12));
+				EditUILabelText("txt_Lv", "Lv. " + (byte)(nPrevLevel + fLevelProgress));
 				AddImpactUI("txt_Lv", 0f, 0.8f, true, true);
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_equipment_levelup"));
-				gameObject.transform.parent = GetUI("Anchor").gameObject.transform;
-				gameObject.transform.localPosition = GetUI("Anchor").gameObject.transform.localPosition;
-				gameObject.transform.localRotation = GetUI("Anchor").gameObject.transform.localRotation;
-				gameObject.transform.localScale = GetUI("Anchor").gameObject.transform.localScale;
-				gameObject.SetActive(true);
-				StartCoroutine(DestroyCopytxtLvUp(2f, gameObject));
-				Component uI = GetUI("txt_Lv_up");
-				if (uI != null)
+				GameObject goLevelUp = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_equipment_levelup"));
+				goLevelUp.transform.parent = GetUI("Anchor").gameObject.transform;
+				goLevelUp.transform.localPosition = GetUI("Anchor").gameObject.transform.localPosition;
+				goLevelUp.transform.localRotation = GetUI("Anchor").gameObject.transform.localRotation;
+				goLevelUp.transform.localScale = GetUI("Anchor").gameObject.transform.localScale;
+				goLevelUp.SetActive(true);
+				StartCoroutine(DestroyCopytxtLvUp(2f, goLevelUp));
+				Component lvUpLabel = GetUI("txt_Lv_up");
+				if (lvUpLabel != null)
 				{
-					mGOLvUpEventCopy = UnityEngine.Object.Instantiate(uI.gameObject);
-					mGOLvUpEventCopy.transform.parent = uI.gameObject.transform.parent;
-					mGOLvUpEventCopy.transform.localPosition = uI.gameObject.transform.localPosition;
-					mGOLvUpEventCopy.transform.localRotation = uI.gameObject.transform.localRotation;
-					mGOLvUpEventCopy.transform.localScale = uI.gameObject.transform.localScale;
+					mGOLvUpEventCopy = UnityEngine.Object.Instantiate(lvUpLabel.gameObject);
+					mGOLvUpEventCopy.transform.parent = lvUpLabel.gameObject.transform.parent;
+					mGOLvUpEventCopy.transform.localPosition = lvUpLabel.gameObject.transform.localPosition;
+					mGOLvUpEventCopy.transform.localRotation = lvUpLabel.gameObject.transform.localRotation;
+					mGOLvUpEventCopy.transform.localScale = lvUpLabel.gameObject.transform.localScale;
 					mGOLvUpEventCopy.SetActive(true);
 					StartCoroutine(DestroyCopytxtLvUp(2f, mGOLvUpEventCopy));
 				}
 			}
 			// All levels are crossed, so the bar fills up to the final level's fill and the
 			// animation ends.
-			if (mExpShiftValue <= (int)num12)
+			if (mExpShiftValue <= (int)fLevelProgress)
 			{
-				float num14 = CDefine.CalPercent(num8, Time.time + num4 - mExpShiftTime - num12);
-				int num15 = (int)((float)num6 * num14);
-				float num16 = CDefine.CalPercent(num7, num15);
-				EditUILabelText("txt_exp_num", (Mathf.Floor(num16 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_exp_bar", num16);
-				EditUISpriteFillAmount("uisprite_next_exp_bar", num8);
-				if (1f <= num14)
+				float fProgress = CDefine.CalPercent(fNewExpFill, Time.time + fPrevExpFill - mExpShiftTime - fLevelProgress);
+				int nShownExp = (int)(nNewGainExp * fProgress);
+				float fShownFill = CDefine.CalPercent(nNewNeedExp, nShownExp);
+				EditUILabelText("txt_exp_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_exp_bar", fShownFill);
+				EditUISpriteFillAmount("uisprite_next_exp_bar", fNewExpFill);
+				if (1f <= fProgress)
 				{
 					mExpShift = false;
 					UITweener.virgin = true;
@@ -901,26 +900,26 @@ public class CResultUI : CUI
 					mView = true;
 				}
 			}
-			else if ((int)num12 == 0)
+			else if ((int)fLevelProgress == 0)
 			{
-				float num17 = CDefine.CalPercent(1f, Time.time + num4 - mExpShiftTime);
-				int num18 = (int)((float)(num3 - num2) * num17) + num2;
-				float num19 = CDefine.CalPercent(num3, num18);
-				EditUILabelText("txt_exp_num", (Mathf.Floor(num19 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_exp_bar", num19);
+				float fProgress = CDefine.CalPercent(1f, Time.time + fPrevExpFill - mExpShiftTime);
+				int nShownExp = (int)((nPrevNeedExp - nPrevGainExp) * fProgress) + nPrevGainExp;
+				float fShownFill = CDefine.CalPercent(nPrevNeedExp, nShownExp);
+				EditUILabelText("txt_exp_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_exp_bar", fShownFill);
 			}
 			else
 			{
 				// Intermediate levels fill from empty to full in one second each, using that
 				// level's required experience.
-				float num20 = CDefine.CalPercent(1f, Time.time + num4 - mExpShiftTime - num12);
-				int num21 = cUnitControl.LevelNeedExp((int)((float)num + num12));
-				int num22 = (int)((float)num21 * num20);
-				float num23 = CDefine.CalPercent(num21, num22);
-				EditUILabelText("txt_exp_num", (Mathf.Floor(num23 * 1000f) / 10f).ToString() + "%");
-				EditUISpriteFillAmount("uisprite_exp_bar", num23);
+				float fProgress = CDefine.CalPercent(1f, Time.time + fPrevExpFill - mExpShiftTime - fLevelProgress);
+				int nLevelNeedExp = cUnitControl.LevelNeedExp((int)(nPrevLevel + fLevelProgress));
+				int nShownExp = (int)(nLevelNeedExp * fProgress);
+				float fShownFill = CDefine.CalPercent(nLevelNeedExp, nShownExp);
+				EditUILabelText("txt_exp_num", (Mathf.Floor(fShownFill * 1000f) / 10f).ToString() + "%");
+				EditUISpriteFillAmount("uisprite_exp_bar", fShownFill);
 			}
-			mExpShiftLevel = num13;
+			mExpShiftLevel = nCrossedLevels;
 		}
 	}
 
@@ -943,13 +942,13 @@ public class CResultUI : CUI
 		CSystemMessageControl cSystemMessageControl = (CSystemMessageControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_SYSTEM_MESSAGE_CONTROL);
 		CUserInfo mClient_Data_User = CSingleton<CClient>.instance.mClient_Data.m_MainPlayer_Info;
 		List<CQuestProcess> list = cQuestControl.TypeQuestList(E_QUEST_TYPE.character_levelup);
-		int num = cUnitControl.ExpToLevel(mClient_Data_User.nExp);
+		int nLevel = cUnitControl.ExpToLevel(mClient_Data_User.nExp);
 		if (list.Count > 0)
 		{
 			foreach (CQuestProcess item in list)
 			{
 				// Only level-up quests without an NPC are advanced here.
-				if (item.nValue1 <= num && item.nQuestNpc == 0)
+				if (item.nValue1 <= nLevel && item.nQuestNpc == 0)
 				{
 					cGameClient.SendC_GS_QUEST_PROCESS(item.nStepIndex, 1);
 					item.QuestProcess();
@@ -961,18 +960,18 @@ public class CResultUI : CUI
 		list = cQuestControl.CheckQuestList(nEvent, mCurrentMapIndex);
 		if (list.Count > 0)
 		{
-			foreach (CQuestProcess item2 in list)
+			foreach (CQuestProcess item in list)
 			{
 				foreach (int key in CSingleton<CGlobalUI>.instance.mQuestMonsterProgress.Keys)
 				{
 					// A target of 0 matches any monster key.
-					if (item2.nValue3 == key || item2.nValue3 == 0)
+					if (item.nValue3 == key || item.nValue3 == 0)
 					{
-						cGameClient.SendC_GS_QUEST_PROCESS(item2.nStepIndex, CSingleton<CGlobalUI>.instance.mQuestMonsterProgress[key]);
-						item2.QuestProcess(CSingleton<CGlobalUI>.instance.mQuestMonsterProgress[key]);
-						if (item2.nValue2_Now == item2.nValue2_Max)
+						cGameClient.SendC_GS_QUEST_PROCESS(item.nStepIndex, CSingleton<CGlobalUI>.instance.mQuestMonsterProgress[key]);
+						item.QuestProcess(CSingleton<CGlobalUI>.instance.mQuestMonsterProgress[key]);
+						if (item.nValue2_Now == item.nValue2_Max)
 						{
-							cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item2.stepName);
+							cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item.stepName);
 						}
 					}
 				}
@@ -991,15 +990,15 @@ public class CResultUI : CUI
 			list = cQuestControl.CheckQuestList(E_QUEST_TYPE.mission_score, mCurrentMapIndex);
 			if (list.Count > 0)
 			{
-				foreach (CQuestProcess item3 in list)
+				foreach (CQuestProcess item in list)
 				{
-					if (item3.nValue3 <= (int)rank)
+					if (item.nValue3 <= (int)rank)
 					{
-						cGameClient.SendC_GS_QUEST_PROCESS(item3.nStepIndex, 1);
-						item3.QuestProcess();
-						if (item3.nValue2_Now == item3.nValue2_Max)
+						cGameClient.SendC_GS_QUEST_PROCESS(item.nStepIndex, 1);
+						item.QuestProcess();
+						if (item.nValue2_Now == item.nValue2_Max)
 						{
-							cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item3.stepName);
+							cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item.stepName);
 						}
 					}
 				}
@@ -1011,28 +1010,28 @@ public class CResultUI : CUI
 				list = cQuestControl.CheckQuestList(nEvent, mCurrentMapIndex);
 				if (list.Count > 0)
 				{
-					foreach (CQuestProcess item4 in list)
+					foreach (CQuestProcess item in list)
 					{
-						if (item4.nValue3 == 0)
+						if (item.nValue3 == 0)
 						{
-							cGameClient.SendC_GS_QUEST_PROCESS(item4.nStepIndex, 1);
-							item4.QuestProcess();
-							if (item4.nValue2_Now == item4.nValue2_Max)
+							cGameClient.SendC_GS_QUEST_PROCESS(item.nStepIndex, 1);
+							item.QuestProcess();
+							if (item.nValue2_Now == item.nValue2_Max)
 							{
-								cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item4.stepName);
+								cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item.stepName);
 							}
 						}
 						else
 						{
 							for (int i = 0; i < mClient_Data_User.mStageUseItem.Count; i++)
 							{
-								if (mClient_Data_User.mStageUseItem[i] == item4.nValue3)
+								if (mClient_Data_User.mStageUseItem[i] == item.nValue3)
 								{
-									cGameClient.SendC_GS_QUEST_PROCESS(item4.nStepIndex, 1);
-									item4.QuestProcess();
-									if (item4.nValue2_Now == item4.nValue2_Max)
+									cGameClient.SendC_GS_QUEST_PROCESS(item.nStepIndex, 1);
+									item.QuestProcess();
+									if (item.nValue2_Now == item.nValue2_Max)
 									{
-										cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item4.stepName);
+										cSystemMessageControl.Add(E_SYS_MESSAGE.questitem, 5f, item.stepName);
 									}
 								}
 							}
@@ -1050,85 +1049,85 @@ public class CResultUI : CUI
 		}
 		// Per chapter, these count normal maps and then clears at C or better, B or better, A or
 		// better, S or better, and SS. A rank counts toward every lower tier.
-		Dictionary<ushort, int> dictionary = new Dictionary<ushort, int>();
-		Dictionary<ushort, int> dictionary2 = new Dictionary<ushort, int>();
-		Dictionary<ushort, int> dictionary3 = new Dictionary<ushort, int>();
-		Dictionary<ushort, int> dictionary4 = new Dictionary<ushort, int>();
-		Dictionary<ushort, int> dictionary5 = new Dictionary<ushort, int>();
-		Dictionary<ushort, int> dictionary6 = new Dictionary<ushort, int>();
-		foreach (int key2 in cMapControl.mMapInfo.Keys)
+		Dictionary<ushort, int> dicMapCount = new Dictionary<ushort, int>();
+		Dictionary<ushort, int> dicClearC = new Dictionary<ushort, int>();
+		Dictionary<ushort, int> dicClearB = new Dictionary<ushort, int>();
+		Dictionary<ushort, int> dicClearA = new Dictionary<ushort, int>();
+		Dictionary<ushort, int> dicClearS = new Dictionary<ushort, int>();
+		Dictionary<ushort, int> dicClearSS = new Dictionary<ushort, int>();
+		foreach (int nMapIndex in cMapControl.mMapInfo.Keys)
 		{
-			stMapInfo stMapInfo2 = cMapControl.mMapInfo[key2];
-			if (stMapInfo2.nPlayType != stMapInfo.e_Type.normal)
+			stMapInfo mapInfo = cMapControl.mMapInfo[nMapIndex];
+			if (mapInfo.nPlayType != stMapInfo.e_Type.normal)
 			{
 				continue;
 			}
-			ushort chapter = stMapInfo2.nChapter;
-			if (!dictionary.ContainsKey(chapter))
+			ushort chapter = mapInfo.nChapter;
+			if (!dicMapCount.ContainsKey(chapter))
 			{
-				dictionary.Add(chapter, 0);
-				dictionary2.Add(chapter, 0);
-				dictionary3.Add(chapter, 0);
-				dictionary4.Add(chapter, 0);
-				dictionary5.Add(chapter, 0);
-				dictionary6.Add(chapter, 0);
+				dicMapCount.Add(chapter, 0);
+				dicClearC.Add(chapter, 0);
+				dicClearB.Add(chapter, 0);
+				dicClearA.Add(chapter, 0);
+				dicClearS.Add(chapter, 0);
+				dicClearSS.Add(chapter, 0);
 			}
-			dictionary[chapter]++;
-			if (!mClient_Data_User.mClearMapInfo.ContainsKey(key2))
+			dicMapCount[chapter]++;
+			if (!mClient_Data_User.mClearMapInfo.ContainsKey(nMapIndex))
 			{
 				continue;
 			}
-			stClearMapInfo stClearMapInfo = mClient_Data_User.mClearMapInfo[key2];
+			stClearMapInfo stClearMapInfo = mClient_Data_User.mClearMapInfo[nMapIndex];
 			switch (stClearMapInfo.eClearRank)
 			{
 			case CUnitControl.e_Rank.C:
-				dictionary2[chapter]++;
+				dicClearC[chapter]++;
 				break;
 			case CUnitControl.e_Rank.B:
-				dictionary2[chapter]++;
-				dictionary3[chapter]++;
+				dicClearC[chapter]++;
+				dicClearB[chapter]++;
 				break;
 			case CUnitControl.e_Rank.A:
-				dictionary2[chapter]++;
-				dictionary3[chapter]++;
-				dictionary4[chapter]++;
+				dicClearC[chapter]++;
+				dicClearB[chapter]++;
+				dicClearA[chapter]++;
 				break;
 			case CUnitControl.e_Rank.S:
-				dictionary2[chapter]++;
-				dictionary3[chapter]++;
-				dictionary4[chapter]++;
-				dictionary5[chapter]++;
+				dicClearC[chapter]++;
+				dicClearB[chapter]++;
+				dicClearA[chapter]++;
+				dicClearS[chapter]++;
 				break;
 			case CUnitControl.e_Rank.SS:
-				dictionary2[chapter]++;
-				dictionary3[chapter]++;
-				dictionary4[chapter]++;
-				dictionary5[chapter]++;
-				dictionary6[chapter]++;
+				dicClearC[chapter]++;
+				dicClearB[chapter]++;
+				dicClearA[chapter]++;
+				dicClearS[chapter]++;
+				dicClearSS[chapter]++;
 				break;
 			}
 		}
 		ushort nChapter = stMapInfo.nChapter;
-		foreach (ushort key20 in dictionary.Keys)
+		foreach (ushort chapter in dicMapCount.Keys)
 		{
 			// Only the chapter of the map just played is checked. Each tier is reported only when
 			// every normal map in the chapter reaches it, and the extra argument selects the tier
 			// from 5 to 8.
-			if (nChapter == key20 && dictionary[key20] <= dictionary2[key20])
+			if (nChapter == chapter && dicMapCount[chapter] <= dicClearC[chapter])
 			{
-				cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, key20);
-				if (dictionary[key20] <= dictionary3[key20])
+				cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, chapter);
+				if (dicMapCount[chapter] <= dicClearB[chapter])
 				{
-					cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, key20, 5);
-					if (dictionary[key20] <= dictionary4[key20])
+					cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, chapter, 5);
+					if (dicMapCount[chapter] <= dicClearA[chapter])
 					{
-						cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, key20, 6);
-						if (dictionary[key20] <= dictionary5[key20])
+						cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, chapter, 6);
+						if (dicMapCount[chapter] <= dicClearS[chapter])
 						{
-							cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, key20, 7);
-							if (dictionary[key20] <= dictionary6[key20])
+							cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, chapter, 7);
+							if (dicMapCount[chapter] <= dicClearSS[chapter])
 							{
-								cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, key20, 8);
+								cQuestControl.CheckQuestMessage(E_QUEST_TYPE.chapter_clear, chapter, 8);
 							}
 						}
 					}
@@ -1143,27 +1142,26 @@ public class CResultUI : CUI
 	/// </summary>
 	private void ShowShareRewardChapterClearPopup()
 	{
-		string text = "_chapter";
+		string strSuffix = "_chapter";
 		mChapterClear = false;
 		mAllowExit = false;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
-		AddDynamicUI(gameObject.transform, "Anchor", text);
-		AddPopupUI("popup_share_result(Clone)" + text);
-		EditButtonLinkScript("Btt_touch" + text, this);
-		EditButtonLinkFunction("Btt_touch" + text, string.Empty);
-		ActiveUI("Btt_facebook_connect" + text, false);
-		ActiveUI("popup_Btt_continue" + text, false);
-		ActiveUI("popup_bg_b" + text, false);
-		ActiveUI("Facebook_event_chapter" + text, false);
-		int num = mChapter;
-		ActiveUI("chapter_boss_0" + num + text);
-		string text2 = CLocalization.Get("script_facebookshare_msg_type2");
-		text2 = text2.Replace("%1", num.ToString());
-		CSoomlaManager.sInstance.m_strMessage = text2;
-		text2 = CLocalization.Get("script_chapter_event_img_text");
-		text2 = text2.Replace("%1", num.ToString());
-		EditUILabelText("ItemUILabel_txt" + text, null, "script_event_img_title_kakao");
-		EditUILabelText("ItemUILabel" + text, text2);
+		GameObject goPopup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
+		AddDynamicUI(goPopup.transform, "Anchor", strSuffix);
+		AddPopupUI("popup_share_result(Clone)" + strSuffix);
+		EditButtonLinkScript("Btt_touch" + strSuffix, this);
+		EditButtonLinkFunction("Btt_touch" + strSuffix, string.Empty);
+		ActiveUI("Btt_facebook_connect" + strSuffix, false);
+		ActiveUI("popup_Btt_continue" + strSuffix, false);
+		ActiveUI("popup_bg_b" + strSuffix, false);
+		ActiveUI("Facebook_event_chapter" + strSuffix, false);
+		ActiveUI("chapter_boss_0" + mChapter + strSuffix);
+		string strText = CLocalization.Get("script_facebookshare_msg_type2");
+		strText = strText.Replace("%1", mChapter.ToString());
+		CSoomlaManager.sInstance.m_strMessage = strText;
+		strText = CLocalization.Get("script_chapter_event_img_text");
+		strText = strText.Replace("%1", mChapter.ToString());
+		EditUILabelText("ItemUILabel_txt" + strSuffix, null, "script_event_img_title_kakao");
+		EditUILabelText("ItemUILabel" + strSuffix, strText);
 		StartCoroutine(CSoomlaManager.sInstance.SoomlaTakeScreenshot());
 		// Buttons are enabled after 1 s so the screenshot coroutine has time to run first.
 		StartCoroutine(EnableShareChapterClearPopup(1f));
@@ -1172,47 +1170,47 @@ public class CResultUI : CUI
 	private IEnumerator EnableShareChapterClearPopup(float time)
 	{
 		yield return new WaitForSeconds(time);
-		string text = "_chapter";
-		ActiveUI("Btt_facebook_connect" + text);
-		EditButtonLinkFunction("Btt_facebook_connect" + text, "EH_btn_ShareImage_Facebook");
-		EditButtonLinkScript("Btt_facebook_connect" + text, this);
+		string strSuffix = "_chapter";
+		ActiveUI("Btt_facebook_connect" + strSuffix);
+		EditButtonLinkFunction("Btt_facebook_connect" + strSuffix, "EH_btn_ShareImage_Facebook");
+		EditButtonLinkScript("Btt_facebook_connect" + strSuffix, this);
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
 		// Share data 2 marks the chapter-clear reward, 6 the level-up reward and 1 the PvP reward.
-		EditUILabelText("txt_facebook_request" + text, "x" + cUnitControl.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_CHAPTERCLEAR).ToString());
-		SetUIData("Btt_facebook_connect" + text, 2);
-		ActiveUI("popup_Btt_continue" + text);
-		EditButtonLinkFunction("popup_Btt_continue" + text, "EH_btn_Continue_Result");
-		EditButtonLinkScript("popup_Btt_continue" + text, this);
+		EditUILabelText("txt_facebook_request" + strSuffix, "x" + cUnitControl.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_CHAPTERCLEAR).ToString());
+		SetUIData("Btt_facebook_connect" + strSuffix, 2);
+		ActiveUI("popup_Btt_continue" + strSuffix);
+		EditButtonLinkFunction("popup_Btt_continue" + strSuffix, "EH_btn_Continue_Result");
+		EditButtonLinkScript("popup_Btt_continue" + strSuffix, this);
 	}
 
 	private void ShowShareRewardLevelupPopup()
 	{
 		mShareLevelup = CUnitControl.E_SHARE_REWARD_LEVELUP_LEVEL.NONE;
 		mAllowExit = false;
-		string text = "_levelup";
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
-		AddDynamicUI(gameObject.transform, "Anchor", text);
-		AddPopupUI("popup_share_result(Clone)" + text);
-		EditButtonLinkScript("Btt_touch" + text, this);
-		EditButtonLinkFunction("Btt_touch" + text, string.Empty);
-		ActiveUI("Facebook_event" + text);
+		string strSuffix = "_levelup";
+		GameObject goPopup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_share_result"));
+		AddDynamicUI(goPopup.transform, "Anchor", strSuffix);
+		AddPopupUI("popup_share_result(Clone)" + strSuffix);
+		EditButtonLinkScript("Btt_touch" + strSuffix, this);
+		EditButtonLinkFunction("Btt_touch" + strSuffix, string.Empty);
+		ActiveUI("Facebook_event" + strSuffix);
 		// Picks a random background from 1 to 6. The upper bound of Next is exclusive.
-		int num = new System.Random().Next(1, 7);
-		string name = "sns_0" + num;
-		EditUISprite("Share_image_bg" + text, name);
-		ActiveUI("Btt_facebook_connect" + text, false);
-		ActiveUI("popup_Btt_continue" + text, false);
-		ActiveUI("popup_bg_b" + text, false);
+		int nBgIndex = new System.Random().Next(1, 7);
+		string strBgSprite = "sns_0" + nBgIndex;
+		EditUISprite("Share_image_bg" + strSuffix, strBgSprite);
+		ActiveUI("Btt_facebook_connect" + strSuffix, false);
+		ActiveUI("popup_Btt_continue" + strSuffix, false);
+		ActiveUI("popup_bg_b" + strSuffix, false);
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-		int num2 = cUnitControl.ExpToLevel(CSingleton<CClient>.instance.mClient_Data.m_MainPlayer_Info.nExp);
-		string text2 = CLocalization.Get("script_facebookshare_title_type6");
-		text2 = text2.Replace("%1", num2.ToString());
-		CSoomlaManager.sInstance.m_strTitle = text2;
+		int nLevel = cUnitControl.ExpToLevel(CSingleton<CClient>.instance.mClient_Data.m_MainPlayer_Info.nExp);
+		string strText = CLocalization.Get("script_facebookshare_title_type6");
+		strText = strText.Replace("%1", nLevel.ToString());
+		CSoomlaManager.sInstance.m_strTitle = strText;
 		CSoomlaManager.sInstance.m_strMessage = string.Empty;
-		text2 = CLocalization.Get("script_levelup_event_img_text");
-		text2 = text2.Replace("%1", num2.ToString());
-		EditUILabelText("ItemUILabel_txt" + text, null, "script_event_img_title_kakao");
-		EditUILabelText("ItemUILabel" + text, text2);
+		strText = CLocalization.Get("script_levelup_event_img_text");
+		strText = strText.Replace("%1", nLevel.ToString());
+		EditUILabelText("ItemUILabel_txt" + strSuffix, null, "script_event_img_title_kakao");
+		EditUILabelText("ItemUILabel" + strSuffix, strText);
 		StartCoroutine(CSoomlaManager.sInstance.SoomlaTakeScreenshot());
 		StartCoroutine(EnableShareLevelupPopup(1f));
 	}
@@ -1220,17 +1218,17 @@ public class CResultUI : CUI
 	private IEnumerator EnableShareLevelupPopup(float time)
 	{
 		yield return new WaitForSeconds(time);
-		string text = "_levelup";
-		ActiveUI("Btt_facebook_connect" + text);
-		EditButtonLinkFunction("Btt_facebook_connect" + text, "EH_btn_ShareImage_Facebook");
-		EditButtonLinkScript("Btt_facebook_connect" + text, this);
-		ActiveUI("popup_bg_b" + text, false);
+		string strSuffix = "_levelup";
+		ActiveUI("Btt_facebook_connect" + strSuffix);
+		EditButtonLinkFunction("Btt_facebook_connect" + strSuffix, "EH_btn_ShareImage_Facebook");
+		EditButtonLinkScript("Btt_facebook_connect" + strSuffix, this);
+		ActiveUI("popup_bg_b" + strSuffix, false);
 		CUnitControl cUnitControl = (CUnitControl)CSingleton<CClient>.instance.Control(CControl.EControlID.CI_UNIT_CONTROL);
-		EditUILabelText("txt_facebook_request" + text, "x" + cUnitControl.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_LEVELUP));
-		SetUIData("Btt_facebook_connect" + text, 6);
-		ActiveUI("popup_Btt_continue" + text);
-		EditButtonLinkFunction("popup_Btt_continue" + text, "EH_btn_Continue_Result");
-		EditButtonLinkScript("popup_Btt_continue" + text, this);
+		EditUILabelText("txt_facebook_request" + strSuffix, "x" + cUnitControl.GetShareRewardValue(CUnitControl.E_SHARE_REWARD_TYPE.SHARE_REWARD_LEVELUP));
+		SetUIData("Btt_facebook_connect" + strSuffix, 6);
+		ActiveUI("popup_Btt_continue" + strSuffix);
+		EditButtonLinkFunction("popup_Btt_continue" + strSuffix, "EH_btn_Continue_Result");
+		EditButtonLinkScript("popup_Btt_continue" + strSuffix, this);
 	}
 
 	/// <summary>
@@ -1240,8 +1238,8 @@ public class CResultUI : CUI
 	{
 		mApplyPVPReward = false;
 		mAllowExit = false;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
-		AddDynamicUI(gameObject.transform, "Anchor");
+		GameObject goPopup = (GameObject)UnityEngine.Object.Instantiate(ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
+		AddDynamicUI(goPopup.transform, "Anchor");
 		AddPopupUI("popup_lotto_result(Clone)");
 		EditButtonLinkScript("Btt_close", this);
 		EditButtonLinkFunction("Btt_close", string.Empty);
@@ -1256,22 +1254,21 @@ public class CResultUI : CUI
 		ActiveUI("Background", false);
 		if (File.Exists(CSoomlaManager.mPathScreenShot))
 		{
-			Component uI = GetUI("bg_texture");
-			if (uI != null)
+			Component bgComponent = GetUI("bg_texture");
+			if (bgComponent != null)
 			{
-				UITexture component = uI.GetComponent<UITexture>();
-				if (component != null)
+				UITexture bgTexture = bgComponent.GetComponent<UITexture>();
+				if (bgTexture != null)
 				{
-					Texture2D texture2D = null;
 					byte[] data = File.ReadAllBytes(CSoomlaManager.mPathScreenShot);
 					// The 2x2 size is only a placeholder. LoadImage resizes the texture to the
 					// image it loads.
-					texture2D = new Texture2D(2, 2);
+					Texture2D texture2D = new Texture2D(2, 2);
 					texture2D.LoadImage(data);
 					// The old texture is destroyed before replacement, so repeated popups do not
 					// keep earlier textures alive.
-					UnityEngine.Object.DestroyImmediate(component.mainTexture);
-					component.mainTexture = texture2D;
+					UnityEngine.Object.DestroyImmediate(bgTexture.mainTexture);
+					bgTexture.mainTexture = texture2D;
 					GC.Collect();
 				}
 			}

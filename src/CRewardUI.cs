@@ -321,10 +321,10 @@ public class CRewardUI : CUI
 	/// </summary>
 	void ClearGridElement(string gridName, string pattern)
 	{
-		Component obj = GetUI(gridName);
-		if (obj != null)
+		Component componentGrid = GetUI(gridName);
+		if (componentGrid != null)
 		{
-			Component[] comps = obj.GetComponentsInChildren<Component>(true);
+			Component[] comps = componentGrid.GetComponentsInChildren<Component>(true);
 			foreach (Component comp in comps)
 			{
 				if (comp.name.Contains(pattern))
@@ -338,7 +338,7 @@ public class CRewardUI : CUI
 	#region < Buy Immediately Item >
 	public override void NetworkMessageParser(CGamePacket.SUB pksSUB, PKS_PACKET pksPacket)
 	{
-		switch ((CGamePacket.SUB)pksSUB)
+		switch (pksSUB)
 		{
 		case CGamePacket.SUB.GS_C_SELECT_REWARD:
 			ProcessGS_C_SELECT_REWARD(pksPacket as CGamePacket.GS_C_SELECT_REWARD);
@@ -457,12 +457,12 @@ public class CRewardUI : CUI
 		// screenshot share.
 		if (((m_iPickup >= 0) && (lUniqueID > 0)))
 		{
-			if (m_dicLotteryBoardItems[(int)m_iPickup] != null)
+			if (m_dicLotteryBoardItems[m_iPickup] != null)
 			{
-				if (m_dicLotteryBoardItems[(int)m_iPickup].m_Item != null)
+				if (m_dicLotteryBoardItems[m_iPickup].m_Item != null)
 				{
-					m_dicLotteryBoardItems[(int)m_iPickup].m_Item.m_uniqueID = lUniqueID;
-					CClient.Instance.userData.userInfo.AddItem(m_dicLotteryBoardItems[(int)m_iPickup].m_Item);
+					m_dicLotteryBoardItems[m_iPickup].m_Item.m_uniqueID = lUniqueID;
+					CClient.Instance.userData.userInfo.AddItem(m_dicLotteryBoardItems[m_iPickup].m_Item);
 				}
 			}
 
@@ -527,21 +527,21 @@ public class CRewardUI : CUI
 		m_RewardContentValue = rcvPakcet.eContentValue.n;
 
 		// 슬롯 표시용. 다른 슬롯 OPEN 전. 리워드 0이 뜰 수 있으므로...
-		m_PickLife0 = m_dicLotteryBoardItems[(int)0].m_I_Picked;
-		m_PickLife1 = m_dicLotteryBoardItems[(int)1].m_I_Picked;
-		m_PickLife2 = m_dicLotteryBoardItems[(int)2].m_I_Picked;
+		m_PickLife0 = m_dicLotteryBoardItems[0].m_I_Picked;
+		m_PickLife1 = m_dicLotteryBoardItems[1].m_I_Picked;
+		m_PickLife2 = m_dicLotteryBoardItems[2].m_I_Picked;
 
 		if (m_iPickup == 0)
 		{
-			m_dicLotteryBoardItems[(int)0].m_I_Picked = 1;
+			m_dicLotteryBoardItems[0].m_I_Picked = 1;
 		}
 		if (m_iPickup == 1)
 		{
-			m_dicLotteryBoardItems[(int)1].m_I_Picked = 1;
+			m_dicLotteryBoardItems[1].m_I_Picked = 1;
 		}
 		if (m_iPickup == 2)
 		{
-			m_dicLotteryBoardItems[(int)2].m_I_Picked = 1;
+			m_dicLotteryBoardItems[2].m_I_Picked = 1;
 		}
 
 		// m_bFreeLottery is true for a draw and false for a purchase. A draw runs the roulette
@@ -584,12 +584,12 @@ public class CRewardUI : CUI
 		long lUniqueID = rcvPakcet.nDBItemUniqueID.n;
 		if (((m_iPickup >= 0) && (lUniqueID > 0)))
 		{
-			if (m_dicLotteryBoardItems[(int)m_iPickup] != null)
+			if (m_dicLotteryBoardItems[m_iPickup] != null)
 			{
-				if (m_dicLotteryBoardItems[(int)m_iPickup].m_Item != null)
+				if (m_dicLotteryBoardItems[m_iPickup].m_Item != null)
 				{
-					m_dicLotteryBoardItems[(int)m_iPickup].m_Item.m_uniqueID = lUniqueID;
-					CClient.Instance.userData.userInfo.AddItem(m_dicLotteryBoardItems[(int)m_iPickup].m_Item);
+					m_dicLotteryBoardItems[m_iPickup].m_Item.m_uniqueID = lUniqueID;
+					CClient.Instance.userData.userInfo.AddItem(m_dicLotteryBoardItems[m_iPickup].m_Item);
 				}
 			}
 
@@ -728,7 +728,7 @@ public class CRewardUI : CUI
 
 		// Fills in the cost label of each of the three slots. Items use their lottery cash price;
 		// other slots use the type rate for their contents part.
-		for (int i = 0; i < (int)3; i++)
+		for (int i = 0; i < 3; i++)
 		{
 			switch (m_dicLotteryBoardItems[i].m_ContentsCategory)
 			{
@@ -1061,7 +1061,7 @@ public class CRewardUI : CUI
 
 		if ((m_iPickup >= 0) && (m_iPickup < m_dicLotteryBoardItems.Count) && (iCount == 0))
 		{
-			CLotteryItem item = m_dicLotteryBoardItems[(int)m_iPickup];
+			CLotteryItem item = m_dicLotteryBoardItems[m_iPickup];
 			if (item.m_ContentsCategory == eContentType.gold) SetTweenerEnable("Btt_gold_set", true);
 			if (item.m_ContentsCategory == eContentType.cash) SetTweenerEnable("Btt_cash_set", true);
 			if (item.m_ContentsCategory == eContentType.life) SetTweenerEnable("Btt_life_set", true);
@@ -1174,7 +1174,7 @@ public class CRewardUI : CUI
 		}
 
 		string strPostfix = "_buypopup";
-		GameObject gameObjectPopup = (GameObject)GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_buy_equip_item_Panel"));
+		GameObject gameObjectPopup = GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_buy_equip_item_Panel"));
 		AddDynamicUI(gameObjectPopup.transform, "Anchor", strPostfix);
 		AddPopupUI("popup_buy_equip_item_Panel(Clone)" + strPostfix);
 
@@ -1323,11 +1323,11 @@ public class CRewardUI : CUI
 	void CardSetting(CLotteryItem item, int i, string panelname)
 	{
 		GameObject slotSource = (GameObject)ResourceSwitcher.Load("Prefabs/UI/inven_armor");
-		GameObject temp = null;
+		GameObject gameObjectCard = null;
 		if (GetUI(string.Concat("inven_armor(Clone)", i)) == null)
 		{
-			temp = GameObject.Instantiate(slotSource) as GameObject;
-			AddDynamicUI(temp.transform, panelname, i.ToString());
+			gameObjectCard = GameObject.Instantiate(slotSource);
+			AddDynamicUI(gameObjectCard.transform, panelname, i.ToString());
 			ActiveUI("inven_armor(Clone)" + i, true, true);
 		}
 
@@ -1336,7 +1336,6 @@ public class CRewardUI : CUI
 		EditButtonLinkFunction("Btt_inven" + i, "EH_btn_ImmediatelyBuy", UIButtonMessage.Trigger.OnClick);
 		SetUIData("Btt_inven" + i, i, UIButtonMessage.Trigger.OnClick);
 
-		CGameClient _gameClient = (CGameClient)CNetClient.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
 		CGlobalUI.E_REWARD_TYPE type = CGlobalUI.Instance.m_RewardType;
 		if (type == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
 		{
@@ -1636,7 +1635,6 @@ public class CRewardUI : CUI
 				CItemControl itemControl = (CItemControl)(CClient.Instance.Control(CControl.EControlID.CI_START_INIT));
 				if (item.m_Item.m_dicOption.Count > 0)
 				{
-					float fValue = item.m_Item.m_dicOption[0].m_opValue;
 					CLotteryOption lotteryOption = itemControl.GetLotteryOption(item.m_Item.m_iGrowLevel, item.m_I_ContentsPart, (int)item.m_Item.m_dicOption[0].m_opType);
 					// Places the option value within its lottery range, as a percentage. For
 					// example, min 10, max 20 and value 19 give (19 - 10) / (20 - 10) × 100 = 90,
@@ -1670,7 +1668,7 @@ public class CRewardUI : CUI
 
 	private void ShowSharePopup()
 	{
-		GameObject gameObjectPopup = (GameObject)GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
+		GameObject gameObjectPopup = GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
 
 		string strPostfix = "Winning";
 		AddDynamicUI(gameObjectPopup.transform, "Anchor", strPostfix);
@@ -1682,15 +1680,15 @@ public class CRewardUI : CUI
 		COptionControl optionControl = (COptionControl)(CClient.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL));
 		if (optionControl.m_iFX == COptionControl.E_FX.FX_OFF)
 		{
-			Component gameObject = GetUI("Fx_card_select" + strPostfix);
-			if (gameObject != null)
+			Component componentFx = GetUI("Fx_card_select" + strPostfix);
+			if (componentFx != null)
 			{
-				Component[] component = gameObject.transform.GetComponentsInChildren(typeof(AudioSource), true);
-				if (component.Length > 0)
+				Component[] components = componentFx.transform.GetComponentsInChildren(typeof(AudioSource), true);
+				if (components.Length > 0)
 				{
-					for (int i = 0; i < component.Length; i++)
+					for (int i = 0; i < components.Length; i++)
 					{
-						AudioSource audioSource = (AudioSource)component[i];
+						AudioSource audioSource = (AudioSource)components[i];
 						audioSource.mute = true;
 					}
 				}
@@ -1716,8 +1714,8 @@ public class CRewardUI : CUI
 		if (m_iPickup == 1) iSlot = ARROW_RIGHT_INDEX;
 		if (m_iPickup == 2) iSlot = ARROW_BOTTOM_INDEX;
 
-		Component obj = GetUI("inven_armor(Clone)" + iSlot.ToString());
-		GameObject shareObj = (GameObject)UnityEngine.Object.Instantiate(obj.gameObject);
+		Component componentCard = GetUI("inven_armor(Clone)" + iSlot.ToString());
+		GameObject shareObj = UnityEngine.Object.Instantiate(componentCard.gameObject);
 		AddDynamicUI(shareObj.transform, "Item_panel" + strPostfix, strPostfix);
 		ActiveUI("panel_cash" + iSlot.ToString() + strPostfix, false, false);
 
@@ -1793,8 +1791,8 @@ public class CRewardUI : CUI
 	private void ShowImmediatelyBuyItem()
 	{
 		CLotteryItem item = null;
-		if (m_dicLotteryBoardItems.ContainsKey((int)m_iPickup))
-			item = m_dicLotteryBoardItems[(int)m_iPickup];
+		if (m_dicLotteryBoardItems.ContainsKey(m_iPickup))
+			item = m_dicLotteryBoardItems[m_iPickup];
 
 		string strRewardName = null;
 		if (item != null)
@@ -1850,18 +1848,18 @@ public class CRewardUI : CUI
 	{
 		if (iCase == 1)
 		{
-			m_dicLotteryBoardItems1.Add(ARROW_CENTER_INDEX, m_dicLotteryBoardItems[(int)0]);
+			m_dicLotteryBoardItems1.Add(ARROW_CENTER_INDEX, m_dicLotteryBoardItems[0]);
 		}
 		if (iCase == 2)
 		{
-			m_dicLotteryBoardItems2.Add(ARROW_RIGHT_INDEX, m_dicLotteryBoardItems[(int)1]);
+			m_dicLotteryBoardItems2.Add(ARROW_RIGHT_INDEX, m_dicLotteryBoardItems[1]);
 		}
 		if (iCase == 3)
 		{
-			m_dicLotteryBoardItems3.Add(ARROW_BOTTOM_INDEX, m_dicLotteryBoardItems[(int)2]);
+			m_dicLotteryBoardItems3.Add(ARROW_BOTTOM_INDEX, m_dicLotteryBoardItems[2]);
 		}
 
-		for (int i = 1; i < (int)4; i++)
+		for (int i = 1; i < 4; i++)
 		{
 			List<int> listKeyItems = new List<int>();
 
@@ -1901,13 +1899,13 @@ public class CRewardUI : CUI
 			}
 		}
 
-		CLotteryItem item1 = new CLotteryItem();
+		CLotteryItem bonusItem = new CLotteryItem();
 		// The bonus card amount is drawn from 0..49, and its contents part is iCase + 2.
-		item1.m_I_BonusCost = UnityEngine.Random.Range(0, 50);
-		item1.m_I_ContentsPart = iCase + 2;
+		bonusItem.m_I_BonusCost = UnityEngine.Random.Range(0, 50);
+		bonusItem.m_I_ContentsPart = iCase + 2;
 		if (iCase == 1)
 		{
-			m_dicLotteryBoardItems1.Add(ARROW_CENTER_INDEX + 5, item1);
+			m_dicLotteryBoardItems1.Add(ARROW_CENTER_INDEX + 5, bonusItem);
 
 			foreach (int key in m_dicLotteryBoardItems1.Keys)
 			{
@@ -1916,7 +1914,7 @@ public class CRewardUI : CUI
 		}
 		if (iCase == 2)
 		{
-			m_dicLotteryBoardItems2.Add(ARROW_RIGHT_INDEX + 5, item1);
+			m_dicLotteryBoardItems2.Add(ARROW_RIGHT_INDEX + 5, bonusItem);
 
 			foreach (int key in m_dicLotteryBoardItems2.Keys)
 			{
@@ -1925,7 +1923,7 @@ public class CRewardUI : CUI
 		}
 		if (iCase == 3)
 		{
-			m_dicLotteryBoardItems3.Add(ARROW_BOTTOM_INDEX + 5, item1);
+			m_dicLotteryBoardItems3.Add(ARROW_BOTTOM_INDEX + 5, bonusItem);
 
 			foreach (int key in m_dicLotteryBoardItems3.Keys)
 			{
@@ -2016,7 +2014,7 @@ public class CRewardUI : CUI
 
 		// A transparent empty popup covers the screen during the shuffle. Its label is hidden and
 		// its background alpha is 0, so it blocks taps without showing anything.
-		GameObject gameObjectPopup = (GameObject)GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_set_empty"));
+		GameObject gameObjectPopup = GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_set_empty"));
 		AddDynamicUI(gameObjectPopup.transform, "Anchor", "Reward");
 
 		AddPopupUI(gameObjectPopup.transform.name);
@@ -2058,7 +2056,6 @@ public class CRewardUI : CUI
 		Vector4 slotClip1 = panelLotteryBoardItemPack1.baseClipRegion;
 
 		UIGrid gridLotteryBoardItems1 = (UIGrid)GetUI("itempack1_grid");
-		int slotPos1Y = (int)(slotPos1.y / (gridLotteryBoardItems1.cellHeight / 2.0f));
 		if (m_fTimerLotteryBoardItem1 > 0)
 		{
 			slotPos1.y -= SLOT_SPEED * fDelta;
@@ -2102,7 +2099,6 @@ public class CRewardUI : CUI
 		Vector4 slotClip2 = panelLotteryBoardItemPack2.baseClipRegion;
 
 		UIGrid gridLotteryBoardItems2 = (UIGrid)GetUI("itempack2_grid");
-		int slotPos2Y = (int)(slotPos2.y / (gridLotteryBoardItems2.cellHeight / 2.0f));
 		if (m_fTimerLotteryBoardItem2 > 0)
 		{
 			slotPos2.y -= SLOT_SPEED * fDelta;
@@ -2679,7 +2675,7 @@ public class CRewardUI : CUI
 		EditUILabelText("Label_Boom_R", strMessage);
 		EditUILabelText("Label_Boom_TR", strMessage);
 
-		GameObject gameObjectPopup = (GameObject)GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
+		GameObject gameObjectPopup = GameObject.Instantiate((GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_lotto_result"));
 		string strPostfix = "Winning";
 		AddDynamicUI(gameObjectPopup.transform, "Anchor", strPostfix);
 		AddPopupUI(gameObjectPopup.transform.name);
@@ -2692,15 +2688,15 @@ public class CRewardUI : CUI
 		COptionControl optionControl = (COptionControl)(CClient.Instance.Control(CControl.EControlID.CI_OPTION_CONTROL));
 		if (optionControl.m_iFX == COptionControl.E_FX.FX_OFF)
 		{
-			Component gameObject = GetUI("Fx_card_select" + strPostfix);
-			if (gameObject != null)
+			Component componentFx = GetUI("Fx_card_select" + strPostfix);
+			if (componentFx != null)
 			{
-				Component[] component = gameObject.transform.GetComponentsInChildren(typeof(AudioSource), true);
-				if (component.Length > 0)
+				Component[] components = componentFx.transform.GetComponentsInChildren(typeof(AudioSource), true);
+				if (components.Length > 0)
 				{
-					for (int i = 0; i < component.Length; i++)
+					for (int i = 0; i < components.Length; i++)
 					{
-						AudioSource audioSource = (AudioSource)component[i];
+						AudioSource audioSource = (AudioSource)components[i];
 						audioSource.mute = true;
 					}
 				}
@@ -2794,15 +2790,7 @@ public class CRewardUI : CUI
 
 		if ((m_iPickup >= 0) && (m_iPickup < m_dicLotteryBoardItems.Count) && (iRoleteCount == 0))
 		{
-			CLotteryItem item = m_dicLotteryBoardItems[(int)m_iPickup];
-
-			bool bFlag = false;
-			if (item.m_ContentsCategory == eContentType.life ||
-				item.m_ContentsCategory == eContentType.gold ||
-				item.m_ContentsCategory == eContentType.cash)
-			{
-				bFlag = true;
-			}
+			CLotteryItem item = m_dicLotteryBoardItems[m_iPickup];
 
 			if (item.m_Item != null)
 			{
@@ -2880,7 +2868,7 @@ public class CRewardUI : CUI
 
 			if ((m_iPickup >= 0) && (m_iPickup < m_dicLotteryBoardItems.Count) && (iRoleteCount == 0))
 			{
-				CLotteryItem item = m_dicLotteryBoardItems[(int)m_iPickup];
+				CLotteryItem item = m_dicLotteryBoardItems[m_iPickup];
 				if (item.m_ContentsCategory == eContentType.gold) SetTweenerEnable("Btt_gold_set", true);
 				if (item.m_ContentsCategory == eContentType.cash) SetTweenerEnable("Btt_cash_set", true);
 				if (item.m_ContentsCategory == eContentType.life) SetTweenerEnable("Btt_life_set", true);
@@ -2905,10 +2893,10 @@ public class CRewardUI : CUI
 		}
 
 		if ((m_iPickup >= 0) && (iRoleteCount == 0) &&
-			(m_dicLotteryBoardItems[(int)m_iPickup] != null) &&
-			m_dicLotteryBoardItems[(int)m_iPickup].m_ContentsCategory != eContentType.life &&
-			m_dicLotteryBoardItems[(int)m_iPickup].m_ContentsCategory != eContentType.gold &&
-			m_dicLotteryBoardItems[(int)m_iPickup].m_ContentsCategory != eContentType.cash &&
+			(m_dicLotteryBoardItems[m_iPickup] != null) &&
+			m_dicLotteryBoardItems[m_iPickup].m_ContentsCategory != eContentType.life &&
+			m_dicLotteryBoardItems[m_iPickup].m_ContentsCategory != eContentType.gold &&
+			m_dicLotteryBoardItems[m_iPickup].m_ContentsCategory != eContentType.cash &&
 			 GetActiveUI("item_rare" + iImageUiIndex))
 		{
 			ActiveUI("Btt_popup_share_reward" + strPostfix, true, true);
@@ -2929,21 +2917,21 @@ public class CRewardUI : CUI
 	// 효과 사라지게
 	void RemoveResultPopup()
 	{
-		string stringObject = "Winning";
+		string strPostfix = "Winning";
 		if (CGlobalUI.Instance.m_RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_GACHA)
 		{
-			ActiveUI("Btt_popup_set_ok_no_no" + stringObject, true, true);
-			ActiveUI("Btt_GoBack_result" + stringObject, true, true);
-			ActiveUI("popup_txt_cost_num" + stringObject, false, true);
-			ActiveUI("popup_image_gold" + stringObject, false, true);
+			ActiveUI("Btt_popup_set_ok_no_no" + strPostfix, true, true);
+			ActiveUI("Btt_GoBack_result" + strPostfix, true, true);
+			ActiveUI("popup_txt_cost_num" + strPostfix, false, true);
+			ActiveUI("popup_image_gold" + strPostfix, false, true);
 		}
 
 		if (CGlobalUI.Instance.m_RewardType == CGlobalUI.E_REWARD_TYPE.REWARD_MISSION)
 		{
-			ActiveUI("Btt_popup_set_ok_no_no" + stringObject, true, true);
-			ActiveUI("Btt_GoBack_result" + stringObject, true, true);
-			ActiveUI("popup_txt_cost_num" + stringObject, false, true);
-			ActiveUI("popup_image_gold" + stringObject, false, true);
+			ActiveUI("Btt_popup_set_ok_no_no" + strPostfix, true, true);
+			ActiveUI("Btt_GoBack_result" + strPostfix, true, true);
+			ActiveUI("popup_txt_cost_num" + strPostfix, false, true);
+			ActiveUI("popup_image_gold" + strPostfix, false, true);
 		}
 	}
 
@@ -3112,8 +3100,8 @@ public class CRewardUI : CUI
 		int iLength = CRewardUI.cfObjBoardInfos.GetLength(0);
 		for (int i = 0; i < iLength; i++)
 		{
-			Component gameObject = GetUI(CRewardUI.cfObjBoardInfos[i]);
-			Component[] components = gameObject.GetComponentsInChildren<Component>(true);
+			Component componentArrow = GetUI(CRewardUI.cfObjBoardInfos[i]);
+			Component[] components = componentArrow.GetComponentsInChildren<Component>(true);
 			for (int j = 0; j < components.Length; j++)
 			{
 				Type compType = components[j].GetType();
@@ -3160,8 +3148,8 @@ public class CRewardUI : CUI
 		int iLength = CRewardUI.cfObjBoomInfos.GetLength(0);
 		for (int i = 0; i < iLength; i++)
 		{
-			Component gameObject = GetUI(CRewardUI.cfObjBoomInfos[i]);
-			Component[] components = gameObject.GetComponentsInChildren<Component>(true);
+			Component componentBoom = GetUI(CRewardUI.cfObjBoomInfos[i]);
+			Component[] components = componentBoom.GetComponentsInChildren<Component>(true);
 			for (int j = 0; j < components.Length; j++)
 			{
 				Type compType = components[j].GetType();
@@ -3179,8 +3167,8 @@ public class CRewardUI : CUI
 	private AudioSource InitSound(string strSoundName)
 	{
 		UnityEngine.Object UnitySoundOb = ResourceSwitcher.Load("Prefabs/zSound/" + strSoundName);
-		GameObject gameObject = (GameObject)GameObject.Instantiate(UnitySoundOb);
-		AudioSource audioSource = (AudioSource)gameObject.GetComponent(typeof(AudioSource));
+		GameObject gameObjectSound = (GameObject)GameObject.Instantiate(UnitySoundOb);
+		AudioSource audioSource = (AudioSource)gameObjectSound.GetComponent(typeof(AudioSource));
 		if (audioSource == null) return null;
 		return audioSource;
 	}
