@@ -56,15 +56,15 @@ public class CLocalization : MonoBehaviour
             UIFont[] uiFontList = Resources.FindObjectsOfTypeAll(typeof(UIFont)) as UIFont[];
             for (int i = 0, imax = uiFontList.Length; i < imax; ++i)
             {
-                UIFont tempTextMesh = uiFontList[i];
-                if (tempTextMesh.name == "SAF_B")
+                UIFont uiFont = uiFontList[i];
+                if (uiFont.name == "SAF_B")
                 {
-                    m_pUISAFBFont = tempTextMesh;
+                    m_pUISAFBFont = uiFont;
                 }
 
-                if (tempTextMesh.name == "NotoSans_Font")
+                if (uiFont.name == "NotoSans_Font")
                 {
-                    m_pUINotoSansFont = tempTextMesh;
+                    m_pUINotoSansFont = uiFont;
                 }
             }
         }
@@ -76,10 +76,10 @@ public class CLocalization : MonoBehaviour
             mEnglish = null;
         }
         
-        UnityEngine.Object obj = ResourceSwitcher.Load("Localization/" + "English", typeof(TextAsset));
-        if (obj != null)
+        UnityEngine.Object englishAsset = ResourceSwitcher.Load("Localization/" + "English", typeof(TextAsset));
+        if (englishAsset != null)
         {
-            ByteReader reader = new ByteReader((obj as TextAsset));
+            ByteReader reader = new ByteReader((englishAsset as TextAsset));
             if (reader != null)
             {
                 mEnglish = reader.ReadDictionary();

@@ -103,12 +103,11 @@ public class OptionManager : MonoBehaviour {
       m_ui.EditButtonLinkFunction("Btt_google_signin", "EH_BTN_KAKAO", UIButtonMessage.Trigger.OnClick);
       m_ui.EditUILabelText("txt_google_signin", null, "script_kakao_account");
       m_ui.ActiveUI(("txt_kakao_accountid"), true, true);
-      string str = string.Empty;
-      str = CLocalization.Get("script_kakao_account_id", false);
+      string strAccountId = CLocalization.Get("script_kakao_account_id", false);
       // %1 in the localized text is replaced by the Kakao user id, e.g. "ID: %1" with id 123
       // becomes "ID: 123".
-      str = str.Replace("%1", KakaoLocalUser.LocalUser.id);
-      m_ui.EditUILabelText("txt_kakao_accountid", str, null);
+      strAccountId = strAccountId.Replace("%1", KakaoLocalUser.LocalUser.id);
+      m_ui.EditUILabelText("txt_kakao_accountid", strAccountId, null);
       //»ç¿îµå¿É¼Ç
       if (optionControl.eSound == COptionControl.E_SOUND.SOUND_ON) {
          m_ui.SetUISpriteColor("Background_music", ON_COLOR);
@@ -194,19 +193,19 @@ public class OptionManager : MonoBehaviour {
       else {
          // On success the reply is id and name split by the result separator; fewer than two parts
          // is handled as a failure.
-         string[] tempID = mID.Split(AccountManager.ResultSeparator, System.StringSplitOptions.None);
+         string[] strIdAndName = mID.Split(AccountManager.ResultSeparator, System.StringSplitOptions.None);
          
-         if (tempID.Length > 1) {
-            CGameClient tempClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
+         if (strIdAndName.Length > 1) {
+            CGameClient gameClient = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);
             
             if (!PlayGamesPlatform.Instance.localUser.authenticated) {
-               CSingleton<CNetClient>.Instance.GoogleID = tempID[0];
-               CSingleton<CNetClient>.Instance.GoogleName = tempID[1];
+               CSingleton<CNetClient>.Instance.GoogleID = strIdAndName[0];
+               CSingleton<CNetClient>.Instance.GoogleName = strIdAndName[1];
                CSingleton<CNetClient>.Instance.Nickname = CSingleton<CNetClient>.Instance.GoogleName;
                
                // The server is told the new id and name only when Play Games did not authenticate
                // locally.
-               tempClient.SendC_GS_UPDATE_ID(CSingleton<CNetClient>.Instance.UserIndex, CSingleton<CNetClient>.Instance.GoogleID, CSingleton<CNetClient>.Instance.GoogleName);
+               gameClient.SendC_GS_UPDATE_ID(CSingleton<CNetClient>.Instance.UserIndex, CSingleton<CNetClient>.Instance.GoogleID, CSingleton<CNetClient>.Instance.GoogleName);
             }
             
             EnableGoogleLoginButton(true);
@@ -355,9 +354,9 @@ public class OptionManager : MonoBehaviour {
 		// coupon 
 		m_ui.ActiveUI("popup_option_panel_coupon", false, true);
 
-		string tempString = m_ui.GetUILabelText("UILabel_Coupon").Trim();
+		string strCoupon = m_ui.GetUILabelText("UILabel_Coupon").Trim();
 		// An empty entry or a lone "|" is rejected with a prompt to enter a coupon.
-		if(tempString == string.Empty || tempString == null || tempString == "|")
+		if(strCoupon == string.Empty || strCoupon == null || strCoupon == "|")
 		{
 				CSingleton<CGlobalUI>.Instance.NGUIPopupSetOk(CLocalization.Get("script_kakao_input_coupon", false), null, "RemovePopupUI", m_ui);	
 		}
@@ -366,7 +365,7 @@ public class OptionManager : MonoBehaviour {
 			// The field is cleared before sending so a second tap cannot resend the same code.
 			m_ui.EditUILabelText(m_ui.GetUI("UILabel_Coupon").name, string.Empty,null);	
 			CGameClient client = (CGameClient)CSingleton<CNetClient>.Instance.GetClient(CNetClient.E_CLIENT.CLIENT_GAME);					
-			client.SendC_GS_KAKAO_GIFT_COUPON(tempString);
+			client.SendC_GS_KAKAO_GIFT_COUPON(strCoupon);
 				
 			CSingleton<CGlobalUI>.Instance.NGUIPopupSetEmpty("script_const_waitting_for_reply", m_ui);
 			// A waiting popup is shown for the reply; the coroutine gets 10 as its wait limit.

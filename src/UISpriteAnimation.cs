@@ -72,14 +72,14 @@ public class UISpriteAnimation : MonoBehaviour
 		if (_active && _spriteNames.Count > 1 && Application.isPlaying && _framesPerSecond > 0f)
 		{
 			_delta += Time.deltaTime;
-			var num = 1f / _framesPerSecond;
+			var frameTime = 1f / _framesPerSecond;
 
-			if (num < _delta)
+			if (frameTime < _delta)
 			{
 				// Carry the leftover time into the next frame so the average rate holds. At 30 fps
 				// one frame lasts about 0.033 s, so a _delta of 0.05 leaves about 0.017. At most
 				// one frame advances per Update.
-				_delta = (num > 0f) ? _delta - num : 0f;
+				_delta = (frameTime > 0f) ? _delta - frameTime : 0f;
 
 				if (_active)
 				{
