@@ -115,11 +115,11 @@ public class CAnimatorMonster : CAnimatorController
 						{
 							CUnitManager unitMgr = (CUnitManager)Manager( CManager.EManagerID.MI_UNIT_MANAGER );
 							
-							CUnit unit = unitMgr.SearchToNearestEnemy( _unit,false );
+							CUnit nearestEnemy = unitMgr.SearchToNearestEnemy( _unit,false );
 							
-							if( unit != null )
+							if( nearestEnemy != null )
 							{
-								_unit.SetTargetRotation( this.transform.position, unit.moveInfo.position );
+								_unit.SetTargetRotation( this.transform.position, nearestEnemy.moveInfo.position );
 							}
 							_unit.unitState.isAIStop = false;
 						}
@@ -185,11 +185,11 @@ public class CAnimatorMonster : CAnimatorController
 						
 						CUnitManager unitMgr3 = (CUnitManager)Manager( CManager.EManagerID.MI_UNIT_MANAGER );
 						
-						CUnit targetUnit3 = unitMgr3.GetUserUnit();
+						CUnit userUnit = unitMgr3.GetUserUnit();
 						
-						if( targetUnit3 != null )
+						if( userUnit != null )
 						{
-							_unit.SetTargetRotation( this.transform.position, targetUnit3.moveInfo.position );
+							_unit.SetTargetRotation( this.transform.position, userUnit.moveInfo.position );
 						}
 							
 						break;
@@ -249,13 +249,9 @@ public class CAnimatorMonster : CAnimatorController
 				case e_State.Run:
 				case e_State.Swim:
 				case e_State.Fly:
-					float distance;
+					float distance = Vector3.Distance( _unit.moveInfo.forwardDirection, this.transform.position );
 					
-					distance = Vector3.Distance( _unit.moveInfo.forwardDirection, this.transform.position );
-					
-					Vector3 targetPos;
-					
-					targetPos = _unit.GetDestination();
+					Vector3 targetPos = _unit.GetDestination();
 					
 					// Corner 0 is the agent's own position, so corner 1 is the next point to head
 					// for; without a path the unit's destination is used.

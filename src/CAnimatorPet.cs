@@ -96,9 +96,9 @@ public class CAnimatorPet : CAnimatorController
 	/// <summary>
 	/// The pet is tested again after the wait because it may be cleared during the delay.
 	/// </summary>
-	IEnumerator ResetPetAnimState( float fadeTime )
+	IEnumerator ResetPetAnimState( float delay )
 	{
-		yield return new WaitForSeconds( fadeTime );
+		yield return new WaitForSeconds( delay );
 
 		if( _pet != null )
 		{

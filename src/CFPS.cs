@@ -3,7 +3,7 @@ using UnityEngine;
 public class CFPS  {
 
 	private float fps;
-	private float showUpdateTime;
+	private float showFpsValue;
 	private float updateUseTime;
 	private int frames;
 	private int accuFrames;
@@ -49,11 +49,11 @@ public class CFPS  {
 	}
 
 	/// <summary>
-	/// The clamped value is kept in showUpdateTime.
+	/// The clamped value is kept in showFpsValue.
 	/// </summary>
 	public float showFps {
-		get { return showUpdateTime; }
-		set {showUpdateTime = value;}
+		get { return showFpsValue; }
+		set {showFpsValue = value;}
 	}
 
 	public float updataInterval {

@@ -266,13 +266,12 @@ public class CFriendKakao : MonoBehaviour
         CFileControl cFC = CSingleton<CClient>.Instance.Control(CControl.EControlID.CI_FILE_CONTROL) as CFileControl;
 
         GameObject objPrefabs = (GameObject)ResourceSwitcher.Load("Prefabs/UI/popup_kakao_friend");
-        GameObject result = null;
 
         cFC.m_cUIManager.RemoveDynamicUI("popup_kakao_friend(Clone)");
         if (cFC.m_cUIManager.GetUI("popup_kakao_friend(Clone)") == null)
         {
-            result = Instantiate(objPrefabs) as GameObject;
-            cFC.m_cUIManager.AddDynamicUI(result.transform, "Anchor", string.Empty);
+            GameObject objPopup = Instantiate(objPrefabs);
+            cFC.m_cUIManager.AddDynamicUI(objPopup.transform, "Anchor", string.Empty);
         }
 
         cFC.m_cUIManager.AddPopupUI("popup_kakao_friend(Clone)");
@@ -388,8 +387,8 @@ public class CFriendKakao : MonoBehaviour
                 {
                     continue;
                 }
-                GameObject result = Instantiate(objPrefabs) as GameObject;
-                cFC.m_cUIManager.AddDynamicUI(result.transform, "kakao_friend_list_grid", member.UserID);
+                GameObject objItem = Instantiate(objPrefabs);
+                cFC.m_cUIManager.AddDynamicUI(objItem.transform, "kakao_friend_list_grid", member.UserID);
 
                 cFC.m_cUIManager.EditUILabelText("txt_friend_name" + member.UserID, member.NickName, null);
 
@@ -465,8 +464,8 @@ public class CFriendKakao : MonoBehaviour
                     continue;
                 }
 
-                GameObject result = Instantiate(objPrefabs) as GameObject;
-                cFC.m_cUIManager.AddDynamicUI(result.transform, "kakao_friend_list_grid", member.UserID);
+                GameObject objItem = Instantiate(objPrefabs);
+                cFC.m_cUIManager.AddDynamicUI(objItem.transform, "kakao_friend_list_grid", member.UserID);
 
                 cFC.m_cUIManager.EditUILabelText("txt_friend_name" + member.UserID, member.NickName, null);
                 cFC.m_cUIManager.EditUILabelText("txt_friend_explain" + member.UserID, member.UserID, null);
@@ -754,13 +753,12 @@ public class CFriendKakao : MonoBehaviour
 
         if (File.Exists(m_strKakaoPath + filename))
         {
-            byte[] bitmap = null;
-            bitmap = File.ReadAllBytes(m_strKakaoPath + filename);
+            byte[] bitmap = File.ReadAllBytes(m_strKakaoPath + filename);
             // The 48x48 size is only a starting size. LoadImage replaces it with the size of the
             // decoded image.
-            Texture2D Megatexture2D = new Texture2D(48, 48);
-            Megatexture2D.LoadImage(bitmap);
-            dicProfileTexture.Add(strURL, Megatexture2D);
+            Texture2D profileTexture = new Texture2D(48, 48);
+            profileTexture.LoadImage(bitmap);
+            dicProfileTexture.Add(strURL, profileTexture);
             cCUI.EditUITexture(strUIName, dicProfileTexture[strURL]);
             return;
         }

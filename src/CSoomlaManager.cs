@@ -88,8 +88,8 @@ public class CSoomlaManager : MonoBehaviour
 			_target.AddPopupUI( _popupName );
 			_target.ActiveUI(_popupName, true, true);
 			
-			Component _eff		= _target.GetUI(_popupName);
-			Vector3 _pos		= _eff.gameObject.transform.localPosition;
+			Component _popup		= _target.GetUI(_popupName);
+			Vector3 _pos		= _popup.gameObject.transform.localPosition;
 			// Moved 10 units toward the camera so the popup draws in front of the other UI.
 			_pos.z				-= 10.0f;
 			_target.SetLocalPosition(_popupName, _pos, null);
@@ -237,7 +237,7 @@ public class CSoomlaManager : MonoBehaviour
 		int iWidth		= (int) ((iHeight * CDefine.UI_DESIGN_SIZE.x) / CDefine.UI_DESIGN_SIZE.y);
 		// 1.91 matches the 1200x630 output (1200/630 is about 1.905); e.g. a height of 1080 gives
 		// a width of 2062.
-		int iWidthNew	= (int) ( (float)iHeight * 1.91f );
+		int iWidthNew	= (int) ( iHeight * 1.91f );
 
 		Texture2D tex	= new Texture2D(iWidthNew, iHeight, TextureFormat.RGB24, false);
 		// Fills the wider canvas with black first so the strips beside the centred crop are not
@@ -286,10 +286,7 @@ public class CSoomlaManager : MonoBehaviour
 	private Texture2D ScaleTexture(Texture2D source, int targetWidth, int targetHeight)
 	{
 		Texture2D result = new Texture2D(targetWidth, targetHeight, source.format, false);
-		// incX and incY are unused; sampling uses j/width and i/height, which runs from 0 up to
-		// just under 1.
-		float incX = (1.0f / (float)targetWidth);
-		float incY = (1.0f / (float)targetHeight);
+		// Sampling uses j/width and i/height, which runs from 0 up to just under 1.
 
 		for (int i=0;i<result.height;++i)
 		{
@@ -297,7 +294,7 @@ public class CSoomlaManager : MonoBehaviour
 			{
 				// Bilinear sampling reads from the source at any size, so source and target sizes
 				// need not match.
-				Color newColor = source.GetPixelBilinear((float)j/(float)result.width, (float)i/(float)result.height);
+				Color newColor = source.GetPixelBilinear((float)j/result.width, (float)i/result.height);
 				result.SetPixel(j, i, newColor);
 			}
 		}
@@ -331,9 +328,6 @@ public class CSoomlaManager : MonoBehaviour
 	
 	public void SoomlaUploadImage(string strTitle, string strMessage, string eff = "") {
 
-		string _strMessage	= strMessage;
-		string _strTitle	= strTitle;
-
 		// When not signed in, this starts a login and returns without uploading; the share has to
 		// be started again after login.
 		if( !FB.IsLoggedIn) 
@@ -350,8 +344,8 @@ public class CSoomlaManager : MonoBehaviour
 		// The file name is built from the player value minus a constant plus the Unix seconds, so
 		// the same player gets a new name each second.
 		string strGUID 		= (CSingleton<CClient>.Instance.m_Player.m_Index - 1310230000000000).ToString();
-		int strDecimal 		= (int)(System.DateTime.Now - new System.DateTime (1970, 01, 01, 0, 0, 0, 0)).TotalSeconds;
-		string strFileName	= strGUID + strDecimal.ToString() + ".png";
+		int iUnixSeconds 		= (int)(System.DateTime.Now - new System.DateTime (1970, 01, 01, 0, 0, 0, 0)).TotalSeconds;
+		string strFileName	= strGUID + iUnixSeconds.ToString() + ".png";
 
 		WWWForm wwwForm 	= new WWWForm();
 
@@ -360,17 +354,15 @@ public class CSoomlaManager : MonoBehaviour
 		StartCoroutine(HandleWWWRequest("http://upload.example/api/fileup/upload.php", wwwForm, (request) => {
 			// The reply holds the image URL, the Android link and the iOS link, separated by
 			// "__sep__"; a missing part leaves the earlier value in place.
-			string[] tmArray = request.text.Split(new string[] {"__sep__"}, System.StringSplitOptions.None);
-			if( tmArray.Length > 0 )
-				m_strImageURL = tmArray[0];
-			if( tmArray.Length > 1 )
-				m_strLinkAndroid = tmArray[1];
-			if( tmArray.Length > 2 )
-				m_strLinkIOS = tmArray[2];
+			string[] strParts = request.text.Split(new string[] {"__sep__"}, System.StringSplitOptions.None);
+			if( strParts.Length > 0 )
+				m_strImageURL = strParts[0];
+			if( strParts.Length > 1 )
+				m_strLinkAndroid = strParts[1];
+			if( strParts.Length > 2 )
+				m_strLinkIOS = strParts[2];
 
-			string _strLink	= string.Empty;
-			
-			_strLink				= m_strLinkAndroid;
+			string _strLink	= m_strLinkAndroid;
 				
 			// Only the Android link is posted. An empty or relative link or image URL fails the
 			// upload as an error reply does.
@@ -381,7 +373,7 @@ public class CSoomlaManager : MonoBehaviour
 				NGUIPopupSetOk( CLocalization.Get( "script_facebook_check_network", false ), string.Empty, "UploadImageFailed", FileManager._ui );
 				return;
 			}
-			FBUpdateStory(_strMessage, _strTitle, "[4Story M]", link, image);
+			FBUpdateStory(strMessage, strTitle, "[4Story M]", link, image);
 		} , (error) => 
 		{
 			CFileControl 			FileManager		= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
@@ -493,8 +485,6 @@ public class CSoomlaManager : MonoBehaviour
 
 	public void onSocialActionFailed(string strErrMsg)
 	{
-		string strTemp		= strErrMsg;
-		
 		CFileControl 	FileManager	= (CFileControl)CSingleton<CClient>.Instance.Control( CControl.EControlID.CI_FILE_CONTROL );
 		FileManager._ui.ShareImageCallback("FALSE", strErrMsg, m_iShareFacebookType );
 		
